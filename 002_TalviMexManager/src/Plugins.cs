@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System.IO;
+using System.Text;
+using System.Reflection;
+using System.Runtime.InteropServices;
+
+namespace TalviMex.Manager
+{
+    /// <summary>
+    /// Plugins will be added into list only with these we can work.
+    /// This class allows to work with dll-files indirectly
+    /// </summary>
+    public class Plugins
+    {
+        /// <summary>
+        /// Loads all plugins from directory relative to MathManager
+        /// </summary>
+        /// <param name="path">path</param>
+        public static List<PluginInfo> Load(string path)
+        {
+            List<PluginInfo> pluginsList = new List<PluginInfo>();
+            path += "plugins";
+
+            if (new DirectoryInfo(path).Exists)
+                foreach (string f in Directory.GetFiles(path, "*.dll"))
+                    pluginsList.AddRange(LoadOne(f));
+
+            return pluginsList;
+        }
+
+        /// <summary>
+        /// Loads one plugin and stores it into list if this plugin can be worked
+        /// </summary>
+        /// <param name="fileName">The file name of plugin</param>
+        public static List<PluginInfo> LoadOne(string fileName)
+        {
+            List<PluginInfo> pluginsList = new List<PluginInfo>();
+
+            try
+            {
+                Assembly dll = Assembly.LoadFrom(fileName);
+                Type[] types = dll.GetTypes();
+
+                foreach (Type t in types)
+                    foreach (Type i in t.GetInterfaces())
+                        if (i.Equals(Type.GetType(typeof(IPlugin).ToString())))
+                        {
+                            IPlugin g = (IPlugin)Activator.CreateInstance(t);
+                            g.Initialize();
+
+                            Guid id = new Guid();
+                            string title = string.Empty,
+                                desc = string.Empty,
+                                comp = string.Empty;
+
+                            object[] ch = dll.GetCustomAttributes(typeof(GuidAttribute), false);
+                            if (ch.Length > 0)
+                                id = new Guid(((GuidAttribute)ch[0]).Value);
+
+                            ch = dll.GetCustomAttributes(typeof(AssemblyTitleAttribute), false);
+                            if (ch.Length > 0)
+                                title = ((AssemblyTitleAttribute)ch[0]).Title;
+
+                            ch = dll.GetCustomAttributes(typeof(AssemblyDescriptionAttribute), false);
+                            if (ch.Length > 0)
+                                desc = ((AssemblyDescriptionAttribute)ch[0]).Description;
+
+                            ch = dll.GetCustomAttributes(typeof(AssemblyCompanyAttribute), false);
+                            if (ch.Length > 0)
+                                comp = ((AssemblyCompanyAttribute)ch[0]).Company;
+
+                            pluginsList.Add(new PluginInfo(g,
+                                new AssemblyInfo(title, desc, comp, dll.GetName().Version, id),
+                                fileName));
+
+                            break;
+                        }
+            } catch (Exception e)
+            {
+                MessageBox.Show(EvaluationException.GetErrorText(Error.PluginCannotBeEnabled) + "\n\n" + e.Message);
+            }
+
+            foreach (PluginInfo x in pluginsList)
+            {
+                List<string> alerts = new List<string>();
+                foreach (AssemblyInfo i in x.Plugin.Dependences)
+                    if (i.PublicGuid == GlobalParams.Info.PublicGuid)
+                    {
+                        if (i.Version > GlobalParams.Info.Version)
+                            alerts.Add(string.Format(
+                                EvaluationException.GetErrorText(Error.PluginRequiresNewerProgram),
+                                x.Info.Title, i.Title, i.Version.ToString()));
+                    } else
+                    {
+                        bool pl = false;
+
+                        foreach (PluginInfo y in pluginsList)
+                            if (y != x)
+                                if (i.PublicGuid == y.Info.PublicGuid)
+                                {
+                                    pl = true;
+
+                                    if (i.Version > y.Info.Version)
+                                        alerts.Add(string.Format(
+                                            EvaluationException.GetErrorText(Error.PluginRequiresNewerPlugin),
+                                            x.Info.Title, i.Title, i.Version.ToString()));
+
+                                    break;
+                                }
+
+                        if (!pl)
+                            alerts.Add(string.Format(
+                                EvaluationException.GetErrorText(Error.PluginRequiresForPlugin),
+                                x.Info.Title, i.Title, i.Version.ToString(), i.PublicGuid.ToString()));
+                    }
+
+                if (alerts.Count > 0)
+                {
+                    string st = string.Format(
+                        EvaluationException.GetErrorText(Error.AlertsOccuredOnPluginOpen),
+                        x.Info.Title) + "\n";
+
+                    for (int i = 0; i < alerts.Count; i++)
+                        st += "\t" + alerts[i] + "\n";
+
+                    st += string.Format(
+                        EvaluationException.GetErrorText(Error.PluginCanBeOpenedWithErrors),
+                        x.Info.Title);
+
+                    if (MessageBox.Show(st, GlobalParams.Info.Title + " " + GlobalParams.Info.Version.ToString(),
+                        MessageBoxButtons.YesNo, MessageBoxIcon.Question,
+                        MessageBoxDefaultButton.Button2) == DialogResult.No)
+                        x.Enabled = false;
+                }
+            }
+
+            return pluginsList;
+        }
+
+        /// <summary>
+        /// Gets plugins hash
+        /// </summary>
+        public static string GetPluginsHash()
+        {
+            StringBuilder sb = new StringBuilder(GlobalParams.plugins.Count.ToString());
+
+            foreach (PluginInfo p in GlobalParams.plugins)
+            {
+                sb.Append(p.Info.PublicGuid.ToString());
+                sb.Append(p.Enabled.ToString());
+            }
+
+            return sb.ToString();
+        }
+    }
+}

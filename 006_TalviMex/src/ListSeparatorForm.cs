@@ -1,0 +1,35 @@
+using TalviMex.Manager;
+using System;
+using System.Windows.Forms;
+
+public sealed partial class ListSeparatorForm : Form {
+    private System.ComponentModel.IContainer components;
+    private Label lblDescription;
+    private TextBox txtExample;
+    private ComboBox cmbSeparator;
+    private Label lblTitle;
+    private MainMenu mainMenu1;
+    private MenuItem comm1;
+
+    public ListSeparatorForm()
+    {
+        InitializeComponent();
+        this.lblTitle.Text = GlobalParams.StringsGUI[121];
+        this.lblDescription.Text = GlobalParams.StringsGUI[122].Replace(StringLookup.ol(-1722070748), StringLookup.ol(-1722070737));
+        this.cmbSeparator.Items.Clear();
+        this.cmbSeparator.Items.Add(StringLookup.ol(-1722070761));
+        this.cmbSeparator.Items.Add(StringLookup.ol(-1722070780));
+        this.cmbSeparator.SelectedIndex = 0;
+        this.comm1.Text = GlobalParams.StringsGUI[6];
+        this.Text = GlobalParams.StringsGUI[103];
+    }
+    
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing && components != null) {
+            components.Dispose();
+        }
+        base.Dispose(disposing);
+    }
+    
+}

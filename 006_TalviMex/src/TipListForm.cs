@@ -1,0 +1,231 @@
+using System;
+using System.Windows.Forms;
+using TalviMex.Manager;
+using TalviMex.Controls;
+using System.Drawing;
+using System.ComponentModel;
+
+public sealed partial class TipListForm : Form
+{
+	private IContainer components;
+	private MainMenu mainMenu;
+	private Label LabelGetStarted;
+	private VariousList VariousRecent;
+	private MenuItem Menu_Choose;
+	private MenuItem Menu_Exit;
+	private TextBox LabelDescription;
+
+	public TipListForm()
+	{
+		InitializeComponent();
+		VariousRecent.ItemHeight = GlobalParams.ScreenFactorAccept(17);
+	}
+
+	private void TipListForm_Load(object sender, EventArgs e)
+	{
+		FillItems();
+		VariousRecent.SelectedIndex = 0;
+	}
+
+	private void FillItems()
+	{
+		Text = GlobalParams.StringsGUI[74] + StringLookup.ol(-1722069861) + GlobalParams.StringsGUI[188];
+		LabelGetStarted.Text = GlobalParams.StringsGUI[188];
+		Menu_Choose.Text = GlobalParams.StringsGUI[89];
+		Menu_Exit.Text = GlobalParams.StringsGUI[90];
+
+		VariousRecent.Items.Clear();
+		AddTip(53, StringLookup.ol(-1722066358), 129, TipCategory.Operator);
+		AddTip(58, StringLookup.ol(-1722065475), 130, TipCategory.Operator);
+		AddTip(61, StringLookup.ol(-1722072828), 131, TipCategory.Operator);
+		AddTip(62, StringLookup.ol(-1722065500), 132, TipCategory.Operator);
+		AddTip(60, StringLookup.ol(-1722065492), 133, TipCategory.Operator);
+		AddTip(54, StringLookup.ol(-1722065516), 134, TipCategory.Operator);
+		AddTip(55, StringLookup.ol(-1722065508), 135, TipCategory.Operator);
+		AddTip(56, StringLookup.ol(-1722065532), 136, TipCategory.Operator);
+		AddTip(57, StringLookup.ol(-1722065521), 137, TipCategory.Operator);
+		AddTip(59, StringLookup.ol(-1722065418), 138, TipCategory.Constant);
+		AddTip(37, StringLookup.ol(-1722072804), 139, TipCategory.Operator);
+		AddTip(40, StringLookup.ol(-1722065410), 140, TipCategory.Operator);
+		AddTip(36, StringLookup.ol(-1722065439), 141, TipCategory.Operator);
+		AddTip(31, StringLookup.ol(-1722065432), 142, TipCategory.Function);
+		AddTip(32, StringLookup.ol(-1722069793), 143, TipCategory.Function);
+		AddTip(33, StringLookup.ol(-1722072065), 144, TipCategory.Operator);
+		AddTip(35, StringLookup.ol(-1722065456), 145, TipCategory.Operator);
+		AddTip(44, StringLookup.ol(-1722065448), 146, TipCategory.Operator);
+		AddTip(30, StringLookup.ol(-1722065472), 147, TipCategory.Function);
+		AddTip(29, StringLookup.ol(-1722065464), 148, TipCategory.Function);
+		AddTip(34, StringLookup.ol(-1722065616), 149, TipCategory.Operator);
+		AddTip(52, StringLookup.ol(-1722065605), 150, TipCategory.Constant);
+	}
+
+	private void AddTip(int titleIndex, string value, int descriptionIndex, TipCategory category)
+	{
+		string title = GlobalParams.StringsToolTip[titleIndex];
+		string description = GlobalParams.StringsToolTip[descriptionIndex];
+		VariousRecent.Items.Add(new TipItem(title, value, description, category));
+	}
+
+	public string GetSelectedValue()
+	{
+		return ((TipItem)VariousRecent.Items[VariousRecent.SelectedIndex]).rf();
+	}
+
+	private void Menu_Choose_Click(object sender, EventArgs e)
+	{
+		if (VariousRecent.SelectedIndex > -1)
+		{
+			DialogResult = DialogResult.OK;
+			return;
+		}
+		Menu_Exit_Click(null, null);
+	}
+
+	private void Menu_Exit_Click(object sender, EventArgs e)
+	{
+		DialogResult = DialogResult.Cancel;
+	}
+
+	private void VariousRecent_SelectedIndexChanged(object sender, EventArgs e)
+	{
+		TipItem item = (TipItem)VariousRecent.Items[VariousRecent.SelectedIndex];
+		string text = item.rg() + StringLookup.ol(-1722069066);
+		switch (item.vp())
+		{
+			case TipCategory.Constant:
+				text += GlobalParams.StringsToolTip[126];
+				break;
+			case TipCategory.Operator:
+				text += GlobalParams.StringsToolTip[127];
+				break;
+			case TipCategory.Function:
+				text += GlobalParams.StringsToolTip[128];
+				break;
+		}
+		LabelDescription.Text = text;
+	}
+
+	private void TipListForm_Resize(object sender, EventArgs e)
+	{
+		LabelGetStarted.Location = new Point(GlobalParams.ScreenFactorAccept(2), GlobalParams.ScreenFactorAccept(2));
+		LabelGetStarted.Size = new Size(Width - GlobalParams.ScreenFactorAccept(4), LabelGetStarted.Height);
+
+		VariousRecent.Location = new Point(LabelGetStarted.Left, LabelGetStarted.Bottom + GlobalParams.ScreenFactorAccept(2));
+		VariousRecent.Size = new Size(LabelGetStarted.Width,
+			((GlobalParams.Platform == PlatformType.WM) ? 4 : 6) * VariousRecent.ItemHeight);
+
+		LabelDescription.Location = new Point(LabelGetStarted.Left, VariousRecent.Bottom + GlobalParams.ScreenFactorAccept(2));
+		LabelDescription.Size = new Size(Width - GlobalParams.ScreenFactorAccept(4), Height - VariousRecent.Bottom - GlobalParams.ScreenFactorAccept(4));
+	}
+
+	private void VariousRecent_KeyDown(object sender, KeyEventArgs e)
+	{
+		if (e.KeyCode == System.Windows.Forms.Keys.Left || e.KeyCode == System.Windows.Forms.Keys.Right)
+		{
+			LabelDescription.Focus();
+		}
+		else if (e.KeyCode == System.Windows.Forms.Keys.Return)
+		{
+			Menu_Choose_Click(null, null);
+		}
+		else if (e.KeyCode == System.Windows.Forms.Keys.Escape)
+		{
+			Menu_Exit_Click(null, null);
+		}
+	}
+
+	private void LabelDescription_KeyDown(object sender, KeyEventArgs e)
+	{
+		if (e.KeyCode == System.Windows.Forms.Keys.Left || e.KeyCode == System.Windows.Forms.Keys.Right)
+		{
+			VariousRecent.Focus();
+		}
+	}
+
+	protected override void Dispose(bool disposing)
+	{
+		if (disposing && components != null)
+		{
+			components.Dispose();
+		}
+		base.Dispose(disposing);
+	}
+
+	private void InitializeComponent()
+	{
+		mainMenu = new MainMenu();
+		Menu_Choose = new MenuItem();
+		Menu_Exit = new MenuItem();
+		LabelGetStarted = new Label();
+		LabelDescription = new TextBox();
+		VariousRecent = new VariousList();
+		SuspendLayout();
+
+		mainMenu.MenuItems.Add(Menu_Choose);
+		mainMenu.MenuItems.Add(Menu_Exit);
+
+		Menu_Choose.Text = StringLookup.ol(-1722065629);
+		Menu_Choose.Click += new EventHandler(Menu_Choose_Click);
+
+		Menu_Exit.Text = StringLookup.ol(-1722065640);
+		Menu_Exit.Click += new EventHandler(Menu_Exit_Click);
+
+		LabelGetStarted.Location = new Point(3, 1);
+		LabelGetStarted.Name = StringLookup.ol(-1722070607);
+		LabelGetStarted.Size = new Size(233, 17);
+
+		LabelDescription.Location = new Point(4, 133);
+		LabelDescription.Multiline = true;
+		LabelDescription.Name = StringLookup.ol(-1722069692);
+		LabelDescription.ReadOnly = true;
+		LabelDescription.ScrollBars = ScrollBars.Vertical;
+		LabelDescription.Size = new Size(233, 132);
+		LabelDescription.TabIndex = 2;
+		LabelDescription.KeyDown += new KeyEventHandler(LabelDescription_KeyDown);
+
+		VariousRecent.ItemHeight = 20;
+		VariousRecent.Location = new Point(3, 21);
+		VariousRecent.Name = StringLookup.ol(-1722065547);
+		VariousRecent.SelectedIndex = 0;
+		VariousRecent.Size = new Size(233, 100);
+		VariousRecent.TabIndex = 1;
+		VariousRecent.Text = StringLookup.ol(-1722066071);
+		VariousRecent.KeyDown += new KeyEventHandler(VariousRecent_KeyDown);
+		VariousRecent.SelectedIndexChanged += new EventHandler(VariousRecent_SelectedIndexChanged);
+
+		AutoScaleDimensions = new SizeF(96F, 96F);
+		AutoScaleMode = AutoScaleMode.Dpi;
+		AutoScroll = true;
+		ClientSize = new Size(240, 268);
+		Controls.Add(LabelDescription);
+		Controls.Add(VariousRecent);
+		Controls.Add(LabelGetStarted);
+		Menu = mainMenu;
+		Name = StringLookup.ol(-1722065566);
+		Text = StringLookup.ol(-1722065566);
+		Load += new EventHandler(TipListForm_Load);
+		Resize += new EventHandler(TipListForm_Resize);
+		ResumeLayout(false);
+	}
+
+	private sealed partial class TipItem : VariousItem
+	{
+		private string name;
+		private string value;
+		private string description;
+		private TipCategory category;
+
+		public TipItem(string name, string value, string description, TipCategory category) : base(name, 4, 2)
+		{
+			this.name = name;
+			this.value = value;
+			this.description = description;
+			this.category = category;
+		}
+
+		public override string ToString()
+		{
+			return name;
+		}
+	}
+}

@@ -1,0 +1,307 @@
+using System.Collections;
+using TalviMex.Manager;
+
+namespace TalviMex.Math.Symbolic {
+    public sealed class Expansion {
+        public Expansion() {}
+
+        private static MItem Flatten(MItem a) {
+            if (a.Type == TermType.Operator) {
+                if (a.Text == Strings.Get(-996814111) || a.Text == Strings.Get(-996814119)) {
+                    for (int index = 0; index < a.Items.Length; index++) {
+                        if (a[index].Type == a.Type && a[index].Text == a.Text) {
+                            if (a.Text != Strings.Get(-996814111) || !a[index].Inverse) {
+                                for (int i = 0, j = a[index].Items.Length; i < j; i++) {
+                                    a.Items = MItem.ItemsInsertInto(a.Items, index, a[index][i]);
+                                    int current = index++;
+                                    if (a.Text == Strings.Get(-996814111) || i == 0) {
+                                        a[current].Negative = a[index].Negative ? !a[current].Negative : a[current].Negative;
+                                    }
+
+                                    a[current].Inverse = a[index].Inverse ? !a[current].Inverse : a[current].Inverse;
+                                }
+
+                                a.Items = MItem.ItemsRemoveAt(a.Items, index--);
+                            }
+                        }
+                    }
+                }
+            }
+
+            return a;
+        }
+
+        private static MItem Canonicalize(MItem a) {
+            if (a.Type == TermType.Operator) {
+                if (a.Text == Strings.Get(-996814138)) {
+                    a.Text = Strings.Get(-996814119);
+                    a[1].Inverse = !a[1].Inverse;
+                } else if (a.Text == Strings.Get(-996814146)) {
+                    if (a.Items.Length == 1) {
+                        a = a[0];
+                        a.Negative = !a.Negative;
+                    } else if (a.Items.Length == 2) {
+                        a.Text = Strings.Get(-996814111);
+                        a[1].Negative = !a[1].Negative;
+                    }
+                }
+            }
+
+            return a;
+        }
+
+        private static MItem PrepareRecursive(MItem a) {
+            for (int index = a.Items.Length - 1; index >= 0; index--) {
+                a[index] = PrepareRecursive(a[index]);
+            }
+
+            a = Canonicalize(a);
+            a = Flatten(a);
+            return a;
+        }
+
+        public static MItem Prepare(ref MItem value) {
+            return PrepareRecursive(value);
+        }
+
+        private static void GetSummands(
+            MItem a,
+            out MItem[] by) {
+            if (a.Type == TermType.Operator &&
+                a.Text == Strings.Get(-996814111) &&
+                !a.Inverse) {
+                by = a.Items;
+                if (a.Negative) {
+                    for (int index = 0;
+                         index < by.Length;
+                         index++) {
+                        by[index].Negative =
+                            !by[index].Negative;
+                    }
+                }
+            } else {
+                MItem[] single = new MItem[1];
+                single[0] = a;
+                by = single;
+            }
+        }
+
+        private static MItem MultiplyOut(MItem a) {
+            if (a.Text == Strings.Get(-996814119)) {
+                MItem[] factors;
+                Expansion.GetSummands(a[0], out factors);
+                {
+                    MItem[] j, k;
+                    int i = 1;
+                    for (; i < a.Items.Length; i++) {
+                        Expansion.GetSummands(a[i], out j);
+                        int u, w;
+                        int count = factors.Length * j.Length;
+                        k = new MItem[count];
+                        for (w = factors.Length - 1; w >= 0; w--) {
+                            for (u = j.Length - 1; u >= 0; u--) {
+                                count--;
+                                k[count] = new MItem(
+                                    new MItem[0],
+                                    Strings.Get(-996814119),
+                                    TermType.Operator,
+                                    TermOrigin.Implicit,
+                                    false,
+                                    false);
+                                MItem product = k[count];
+                                product.Items =
+                                    new MItem[2]{
+                                        factors[w],
+                                        j[u],
+                                    };
+                                k[count] =
+                                    Flatten(k[count]);
+                                k[count] =
+                                    Arithmetic.Compute(k[count]);
+                                k[count] =
+                                    Arithmetic.Reduce(k[count]);
+                            }
+                        }
+
+                        factors = k;
+                    }
+                }
+
+                if (factors.Length > 1) {
+                    a = new MItem(
+                        new MItem[0],
+                        Strings.Get(-996814111),
+                        TermType.Operator,
+                        TermOrigin.Implicit,
+                        a.Negative,
+                        a.Inverse);
+                    a.Items = factors;
+                } else {
+                    if (a.Negative) {
+                        factors[0].Negative =
+                            !factors[0].Negative;
+                    }
+
+                    if (a.Inverse) {
+                        factors[0].Inverse =
+                            !factors[0].Inverse;
+                    }
+                    a = factors[0];
+                }
+            }
+
+            return a;
+        }
+
+        private static MItem ExpandRecursive(MItem a) {
+            for (int index = a.Items.Length - 1;
+                 index >= 0;
+                 index--) {
+                a[index] = ExpandRecursive(a[index]);
+            }
+
+            a = MultiplyOut(a);
+            return a;
+        }
+
+        public static MItem Expand(ref MItem value) {
+            return ExpandRecursive(value);
+        }
+    }
+}
+
+namespace TalviMex.Math.Symbolic {
+    public class Converter {
+        public Converter() {}
+
+        public static MItem ToMItem(string value) {
+            return MItemConversion.z(value);
+        }
+
+        public static MItem ToMItem(TalviMex.Manager.Term[] value) {
+            Stack stack = new Stack();
+            for (int i = 0; i < value.Length; i++) {
+                MItem[] items =
+                    new MItem[value[i].ChildCount];
+                for (int j = items.Length - 1; j >= 0; j--) {
+                    items[j] = (MItem)stack.Pop();
+                }
+                switch (value[i].Type) {
+                    case TermType.Operand:
+                        stack.Push(
+                            new MItem(
+                                MathMethods.SetSystemSeparator(
+                                    value[i].Text)));
+                        break;
+                    case TermType.Operator:
+                        stack.Push(
+                            MItem.Create(
+                                items,
+                                value[i].Text,
+                                TermType.Operator,
+                                TermOrigin.Implicit,
+                                false,
+                                false // operator
+                            ));
+                        break;
+                    case TermType.Function:
+                        stack.Push(
+                            MItem.Create(
+                                items,
+                                value[i].Text,
+                                TermType.Function,
+                                TermOrigin.Explicit,
+                                false,
+                                false // function
+                            ));
+                        break;
+                    case TermType.Bracket:
+                        stack.Push(items[0]);
+                        break; // bracket
+                }
+            }
+            return (MItem)stack.Pop();
+        }
+
+        public static string ToString(MItem value) {
+            return value.ToString();
+        }
+
+        private sealed class MItemConversion : TalviMex.Manager.Conversion<MItem> {
+            public MItemConversion() {}
+
+            protected override MItem CreateOperand(
+                ref string s) {
+                return new MItem(s); // operand
+            }
+
+            protected override MItem CreateOperator(
+                ref string s,
+                int a) {
+                return new MItem(
+                    new MItem[a],
+                    s,
+                    TermType.Operator,
+                    TermOrigin.Implicit,
+                    false,
+                    false); // operator
+            }
+
+            protected override MItem CreateFunction(
+                ref string s) {
+                return new MItem(
+                    new MItem[1],
+                    s,
+                    TermType.Function,
+                    TermOrigin.Explicit,
+                    false,
+                    false); // function
+            }
+
+            protected override MItem CreateBracket(
+                ref string s) {
+                return new MItem(
+                    new MItem[1],
+                    s,
+                    TermType.Bracket,
+                    TermOrigin.Implicit,
+                    false,
+                    false); // bracket
+            }
+
+            protected override void PushFromStack(
+                MItem a) {
+                if (a.Type == TermType.Function ||
+                    a.Type == TermType.Operator) {
+                    MItem[] items =
+                        new MItem[a.Items.Length];
+                    for (int i = items.Length - 1; i >= 0; i--) {
+                        items[i] = this.result.Pop();
+                    }
+                    this.result.Push(
+                        MItem.Create(items,
+                                     a.Text,
+                                     a.Type,
+                                     a.Origin,
+                                     false,
+                                     false));
+                }
+            }
+
+            protected override int PushFromStack(
+                MItem a,
+                MItem b) {
+                if (a.Type ==
+                        TermType.Bracket &&
+                    b.Type == TermType.Function) {
+                    b.Items = MItem.ItemsAddRange(
+                        b.Items,
+                        new MItem[this.stk.Pop() -
+                        b.Items.Length]);
+                }
+
+                return MathMethods.Priority(b.Text);
+            }
+        }
+    }
+}
