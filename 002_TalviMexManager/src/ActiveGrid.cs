@@ -11,7 +11,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 namespace TalviMex.Manager {
-    public class ActiveGrid : Control
+    public class ActiveGrid : System.Windows.Forms.Control
     {
 
         /// <summary>

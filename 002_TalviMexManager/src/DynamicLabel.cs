@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace TalviMex.Manager
 {
-    public class DynamicLabel : Control
+    public class DynamicLabel : System.Windows.Forms.Control
     {
         private Bitmap bitmap;
         private Graphics graphics;

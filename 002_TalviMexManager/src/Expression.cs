@@ -175,7 +175,7 @@ namespace TalviMex.Manager
 		/// <returns>Возвращает массив термов.</returns>
 		public static Term[] SubTerms(Term[] source, int startIndex, int count) {
 			Term[] result = new Term[count];
-			for (int i = startIndex, k = 0; i < Math.Min(startIndex + count, source.Length); i++, k++) { result[k] = source[i]; }
+			for (int i = startIndex, k = 0; i < System.Math.Min(startIndex + count, source.Length); i++, k++) { result[k] = source[i]; }
 			return result;
 		}
 		#region Check Definition

@@ -11,394 +11,486 @@ namespace TalviMex.Manager
 		/// Конструктор <see cref="Functions"/> с параметрами по умолчанию.
 		/// </summary>
 		public Functions() { }
-		private static string getFunction(int index) { return GlobalParams.BuiltInFunctions[index].Text; }
 		/// <summary>
 		/// символьное дифференцирование
 		/// </summary>
-		public static string Diff { get { return getFunction(0); } }
+		public const string Diff = "diff";
 		/// <summary>
 		/// график
 		/// </summary>
-		public static string Graph { get { return getFunction(1); } }
+		public const string Graph = "graph";
 		/// <summary>
 		/// Выражает формулу, как правильная сумма одночленов и возвращает её (развертывание выражения)
 		/// </summary>
-		public static string Expand { get { return getFunction(2); } }
+		public const string Expand = "expand";
 		/// <summary>
 		/// Натуральный логарифм
 		/// </summary>
-		public static string Ln { get { return getFunction(3); } }
+		public const string Ln = "ln";
 		/// <summary>
 		/// гиперболический синус
 		/// </summary>
-		public static string Sh { get { return getFunction(4); } }
+		public const string Sh = "sh";
 		/// <summary>
 		/// гиперболический косинус
 		/// </summary>
-		public static string Ch { get { return getFunction(5); } }
+		public const string Ch = "ch";
 		/// <summary>
 		/// гиперболический тангенс
 		/// </summary>
-		public static string Th { get { return getFunction(6); } }
+		public const string Th = "th";
 		/// <summary>
 		/// гиперболический котангенс
 		/// </summary>
-		public static string Cth { get { return getFunction(7); } }
+		public const string Cth = "cth";
 		/// <summary>
 		/// гиперболический секанс
 		/// </summary>
-		public static string Sech { get { return getFunction(8); } }
+		public const string Sech = "sech";
 		/// <summary>
 		/// гиперболический косеканс
 		/// </summary>
-		public static string CosecH { get { return getFunction(9); } }
+		public const string CosecH = "cosech";
 		/// <summary>
 		/// обратный гиперболический синус
 		/// </summary>
-		public static string Arsh { get { return getFunction(10); } }
+		public const string Arsh = "arsh";
 		/// <summary>
 		/// обратный гиперболический косинус
 		/// </summary>
-		public static string Arch { get { return getFunction(11); } }
+		public const string Arch = "arch";
 		/// <summary>
 		/// обратный гиперболический тангенс
 		/// </summary>
-		public static string Arth { get { return getFunction(12); } }
+		public const string Arth = "arth";
 		/// <summary>
 		/// обратный гиперболический котангенс
 		/// </summary>
-		public static string Arcth { get { return getFunction(13); } }
+		public const string Arcth = "arcth";
 		/// <summary>
 		/// знак аргумента
 		/// </summary>
-		public static string Sign { get { return getFunction(14); } }
+		public const string Sign = "sign";
 		/// <summary>
 		/// обратный синус
 		/// </summary>
-		public static string Arcsin { get { return getFunction(15); } }
+		public const string Arcsin = "arcsin";
 		/// <summary>
 		/// обратный косинус
 		/// </summary>
-		public static string Arccos { get { return getFunction(16); } }
+		public const string Arccos = "arccos";
 		/// <summary>
 		/// обратный тангенс
 		/// </summary>
-		public static string Arctg { get { return getFunction(17); } }
+		public const string Arctg = "arctg";
 		/// <summary>
 		/// обратный котангенс
 		/// </summary>
-		public static string Arcctg { get { return getFunction(18); } }
+		public const string Arcctg = "arcctg";
 		/// <summary>
 		/// синус
 		/// </summary>
-		public static string Sin { get { return getFunction(19); } }
+		public const string Sin = "sin";
 		/// <summary>
 		/// косинус
 		/// </summary>
-		public static string Cos { get { return getFunction(20); } }
+		public const string Cos = "cos";
 		/// <summary>
 		/// тангенс
 		/// </summary>
-		public static string Tg { get { return getFunction(21); } }
+		public const string Tg = "tg";
 		/// <summary>
 		/// котангенс
 		/// </summary>
-		public static string Ctg { get { return getFunction(22); } }
+		public const string Ctg = "ctg";
 		/// <summary>
 		/// секанс
 		/// </summary>
-		public static string Sec { get { return getFunction(23); } }
+		public const string Sec = "sec";
 		/// <summary>
 		/// косеканс
 		/// </summary>
-		public static string Cosec { get { return getFunction(24); } }
+		public const string Cosec = "cosec";
 		/// <summary>
 		/// десятичный логарифм
 		/// </summary>
-		public static string Lg { get { return getFunction(25); } }
+		public const string Lg = "lg";
 		/// <summary>
 		/// логарифмическая функция
 		/// </summary>
-		public static string Log { get { return getFunction(26); } }
+		public const string Log = "log";
 		/// <summary>
 		/// процентное выражения аргумента
 		/// </summary>
-		public static string Perc { get { return getFunction(27); } }
+		public const string Perc = "perc";
 		/// <summary>
 		/// квадратный корень
 		/// </summary>
-		public static string Sqrt { get { return getFunction(28); } }
+		public const string Sqrt = "sqrt";
 		/// <summary>
 		/// корень степени N
 		/// </summary>
-		public static string Nthroot { get { return getFunction(29); } }
+		public const string Nthroot = "nthroot";
 		/// <summary>
 		/// след матрицы
 		/// </summary>
-		public static string Tr { get { return getFunction(30); } }
+		public const string Tr = "tr";
 		/// <summary>
 		/// абсолютная величина аргумента
 		/// </summary>
-		public static string Abs { get { return getFunction(31); } }
+		public const string Abs = "abs";
 		/// <summary>
 		/// определитель матрицы
 		/// </summary>
-		public static string Det { get { return getFunction(32); } }
+		public const string Det = "det";
 		/// <summary>
 		/// ранг матрицы
 		/// </summary>
-		public static string Rank { get { return getFunction(33); } }
+		public const string Rank = "rank";
 		/// <summary>
 		/// матрица обратная матрице
 		/// </summary>
-		public static string Invert { get { return getFunction(34); } }
+		public const string Invert = "invert";
 		/// <summary>
 		/// транспонирование матрицы
 		/// </summary>
-		public static string Transpose { get { return getFunction(35); } }
+		public const string Transpose = "transpose";
 		/// <summary>
 		/// аргумент комплексного числа
 		/// </summary>
-		public static string Arg { get { return getFunction(36); } }
+		public const string Arg = "arg";
 		/// <summary>
 		/// Vminor
 		/// </summary>
-		public static string Vminor { get { return getFunction(37); } }
+		public const string Vminor = "vminor";
 		/// <summary>
 		/// минор матрицы
 		/// </summary>
-		public static string Minor { get { return getFunction(38); } }
+		public const string Minor = "minor";
 		/// <summary>
 		/// алгебраическое дополнение
 		/// </summary>
-		public static string Alg { get { return getFunction(39); } }
+		public const string Alg = "alg";
 		/// <summary>
 		/// формат записи матрицы со скобяточками
 		/// </summary>
-		public static string Mat { get { return getFunction(40); } }
+		public const string Mat = "mat";
 		/// <summary>
 		/// система уравнений
 		/// </summary>
-		public static string Sys { get { return getFunction(41); } }
+		public const string Sys = "sys";
 		/// <summary>
 		/// обратный секанс
 		/// </summary>
-		public static string Arcsec { get { return getFunction(42); } }
+		public const string Arcsec = "arcsec";
 		/// <summary>
 		/// обратный косеканс
 		/// </summary>
-		public static string Arccosec { get { return getFunction(43); } }
+		public const string Arccosec = "arccosec";
 		/// <summary>
 		/// округление до целого числа
 		/// </summary>
-		public static string Int { get { return getFunction(44); } }
+		public const string Int = "int";
 		/// <summary>
 		/// преобразование выражения аргумента в выражение с типом text
 		/// </summary>
-		public static string A2t { get { return getFunction(45); } }
+		public const string A2t = "a2t";
 		/// <summary>
 		/// вывод строки матрицы
 		/// </summary>
-		public static string Row { get { return getFunction(46); } }
+		public const string Row = "row";
 		/// <summary>
 		/// вывод столбца матрицы
 		/// </summary>
-		public static string Col { get { return getFunction(47); } }
+		public const string Col = "col";
 		/// <summary>
 		/// вывод элемента матрицы
 		/// </summary>
-		public static string El { get { return getFunction(48); } }
+		public const string El = "el";
 		/// <summary>
 		/// количество строк матрицы
 		/// </summary>
-		public static string Rows { get { return getFunction(50); } }
+		public const string Rows = "rows";
 		/// <summary>
 		/// количество столбцов матрицы
 		/// </summary>
-		public static string Cols { get { return getFunction(51); } }
+		public const string Cols = "cols";
 		/// <summary>
 		/// перевод координат из прямоугольных координат в полярные
 		/// </summary>
-		public static string Xy2pol { get { return getFunction(52); } }
+		public const string Xy2pol = "xy2pol";
 		/// <summary>
 		/// перевод координат из полярных в прямоугольные координаты
 		/// </summary>
-		public static string Pol2xy { get { return getFunction(53); } }
+		public const string Pol2xy = "pol2xy";
 		/// <summary>
 		/// сумма
 		/// </summary>
-		public static string Sum { get { return getFunction(54); } }
+		public const string Sum = "sum";
 		/// <summary>
 		/// произведение всех аргументов
 		/// </summary>
-		public static string Product { get { return getFunction(55); } }
+		public const string Product = "product";
 		/// <summary>
 		/// действительная часть комплексного числа
 		/// </summary>
-		public static string Re { get { return getFunction(56); } }
+		public const string Re = "re";
 		/// <summary>
 		/// мнимая часть комплексного числа
 		/// </summary>
-		public static string Im { get { return getFunction(57); } }
+		public const string Im = "im";
 		/// <summary>
 		/// корни полинома
 		/// </summary>
-		public static string Polyroots { get { return getFunction(58); } }
+		public const string Polyroots = "polyroots";
 		/// <summary>
 		/// экспонента
 		/// </summary>
-		public static string Exp { get { return getFunction(59); } }
+		public const string Exp = "exp";
 		/// <summary>
 		/// максимум из присланных аргументов
 		/// </summary>
-		public static string Max { get { return getFunction(60); } }
+		public const string Max = "max";
 		/// <summary>
 		/// минимум из присланных аргументов
 		/// </summary>
-		public static string Min { get { return getFunction(61); } }
+		public const string Min = "min";
 		/// <summary>
 		/// подматрица (минор) матрицы
 		/// </summary>
-		public static string Submatrix { get { return getFunction(62); } }
+		public const string Submatrix = "submatrix";
 		/// <summary>
 		/// собственные числа квадратной матрицы
 		/// </summary>
-		public static string Eigenvals { get { return getFunction(63); } }
+		public const string Eigenvals = "eigenvals";
 		/// <summary>
 		/// округление до целого
 		/// </summary>
-		public static string Trunc { get { return getFunction(64); } }
+		public const string Trunc = "trunc";
 		/// <summary>
 		/// математическое округление числа до целого
 		/// </summary>
-		public static string Round { get { return getFunction(65); } }
+		public const string Round = "round";
 		/// <summary>
 		/// остаток от деления двух чисел
 		/// </summary>
-		public static string Mod { get { return getFunction(66); } }
+		public const string Mod = "mod";
 		/// <summary>
 		/// генерация единичной матрицы
 		/// </summary>
-		public static string Identity { get { return getFunction(67); } }
+		public const string Identity = "identity";
 		/// <summary>
 		/// размер массива аргументов
 		/// </summary>
-		public static string Length { get { return getFunction(68); } }
+		public const string Length = "length";
 		/// <summary>
 		/// логическое выражения "ЕСЛИ"
 		/// </summary>
-		public static string If { get { return getFunction(69); } }
+		public const string If = "if";
 		/// <summary>
 		/// случайное значение из диапазона от 0 до аргумента
 		/// </summary>
-		public static string Random { get { return getFunction(70); } }
+		public const string Random = "random";
 		/// <summary>
 		/// нахождение корня уравнения
 		/// </summary>
-		public static string Solve { get { return getFunction(71); } }
+		public const string Solve = "solve";
 		/// <summary>
 		/// циклическое изменение выражения "С параметром"
 		/// </summary>
-		public static string For { get { return getFunction(72); } }
+		public const string For = "for";
 		/// <summary>
 		/// выбор из нескольких условий
 		/// </summary>
-		public static string Switch { get { return getFunction(73); } }
+		public const string Switch = "switch";
 		/// <summary>
 		/// циклическое выражения "Пока"
 		/// </summary>
-		public static string While { get { return getFunction(74); } }
+		public const string While = "while";
 		/// <summary>
 		/// вывод линии
 		/// </summary>
-		public static string Line { get { return getFunction(75); } }
+		public const string Line = "line";
 		/// <summary>
 		/// создание матрицы
 		/// </summary>
-		public static string Matrix { get { return getFunction(76); } }
+		public const string Matrix = "matrix";
 		/// <summary>
 		/// предел функции
 		/// </summary>
-		public static string Lim { get { return getFunction(77); } }
+		public const string Lim = "lim";
 		/// <summary>
 		/// запись в файл
 		/// </summary>
-		public static string WFile { get { return getFunction(78); } }
+		public const string WFile = "wfile";
 		/// <summary>
 		/// чтение из файла
 		/// </summary>
-		public static string RFile { get { return getFunction(79); } }
+		public const string RFile = "rfile";
 		/// <summary>
 		/// получение информации из файла (размер, дата, и т.д.)
 		/// </summary>
-		public static string DFile { get { return getFunction(80); } }
+		public const string DFile = "dfile";
 		/// <summary>
 		/// нахождение разницы между максимумом и минимумом массива аргументов
 		/// </summary>
-		public static string Range { get { return getFunction(81); } }
+		public const string Range = "range";
 		/// <summary>
 		/// гамма-функция
 		/// </summary>
-		public static string Gamma { get { return getFunction(82); } }
+		public const string Gamma = "gamma";
 		/// <summary>
 		/// числитель и знаменатель частного
 		/// </summary>
-		public static string Numden { get { return getFunction(83); } }
+		public const string Numden = "numden";
 		/// <summary>
 		/// объединение нескольких матриц одинакового размера в одну значением "вставка снизу"
 		/// </summary>
-		public static string Stack { get { return getFunction(84); } }
+		public const string Stack = "stack";
 		/// <summary>
 		/// матрица, заполненная нулями, кроме диагонали, на которой расположены числа аргумента
 		/// </summary>
-		public static string Diag { get { return getFunction(85); } }
+		public const string Diag = "diag";
 		/// <summary>
 		/// объединение нескольких матриц одинакового размера в одну значением "вставка справа"
 		/// </summary>
-		public static string Augment { get { return getFunction(86); } }
+		public const string Augment = "augment";
 		/// <summary>
 		/// получает выражение из текстового
 		/// </summary>
-		public static string Eval { get { return getFunction(87); } }
+		public const string Eval = "eval";
 		/// <summary>
 		/// линейная интерполяция
 		/// </summary>
-		public static string Linterp { get { return getFunction(88); } }
+		public const string Linterp = "linterp";
 		/// <summary>
 		/// сплайновая интерполяция
 		/// </summary>
-		public static string Cinterp { get { return getFunction(89); } }
+		public const string Cinterp = "cinterp";
 		/// <summary>
 		/// линейная интерполяция для массива аргументов
 		/// </summary>
-		public static string Ainterp { get { return getFunction(90); } }
+		public const string Ainterp = "ainterp";
 		/// <summary>
 		/// бесконечная норма
 		/// </summary>
-		public static string NormI { get { return getFunction(91); } }
+		public const string NormI = "normi";
 		/// <summary>
 		/// норма 1
 		/// </summary>
-		public static string Norm1 { get { return getFunction(92); } }
+		public const string Norm1 = "norm1";
 		/// <summary>
 		/// евклидова норма
 		/// </summary>
-		public static string NormE { get { return getFunction(93); } }
+		public const string NormE = "norme";
 		/// <summary>
 		/// сортировка
 		/// </summary>
-		public static string Sort { get { return getFunction(94); } }
+		public const string Sort = "sort";
 		/// <summary>
 		/// сортировка строк
 		/// </summary>
-		public static string RSort { get { return getFunction(95); } }
+		public const string RSort = "rsort";
 		/// <summary>
 		/// сортировка столбцов
 		/// </summary>
-		public static string CSort { get { return getFunction(96); } }
+		public const string CSort = "csort";
 		/// <summary>
 		/// обратный порядок элементов
 		/// </summary>
-		public static string Reverse { get { return getFunction(97); } }
+		public const string Reverse = "reverse";
+			// Names of the built-in functions that GlobalParams.BuiltInFunctions registers.
+		public const string AngleToDegree = "angletodegree";
+		public const string AngleToRad = "angletorad";
+		public const string Atan2 = "atan2";
+		public const string BinomialCoefficent = "binomialcoefficent";
+		public const string Cbrt = "cbrt";
+		public const string Christoffel = "christoffel";
+		public const string Circul = "circul";
+		public const string Colon = "colon";
+		public const string Column = "column";
+		public const string Conj = "conj";
+		public const string Conjugate = "conjugate";
+		public const string Conv = "conv";
+		public const string Corrcoef = "corrcoef";
+		public const string Cov = "cov";
+		public const string CreateVector = "createvector";
+		public const string Criticalpoints = "criticalpoints";
+		public const string Cross = "cross";
+		public const string Ctransp = "ctransp";
+		public const string Ctranspose = "ctranspose";
+		public const string Dawson = "dawson";
+		public const string Default = "default";
+		public const string Deg = "deg";
+		public const string Determinant = "determinant";
+		public const string Ei = "ei";
+		public const string Eig = "eig";
+		public const string Expm1 = "expm1";
+		public const string Eye = "eye";
+		public const string Fact = "fact";
+		public const string Factorial = "factorial";
+		public const string Fortran = "fortran";
+		public const string Fractal = "fractal";
+		public const string GammaFunction = "gammafunction";
+		public const string Gcd = "gcd";
+		public const string Gcdex = "gcdex";
+		public const string Gradient = "gradient";
+		public const string Hilbertmat = "hilbertmat";
+		public const string ImaginaryPart = "imaginarypart";
+		public const string Integral = "integral";
+		public const string Integrate = "integrate";
+		public const string Interpolate = "interpolate";
+		public const string Invhilb = "invhilb";
+		public const string Invhilbertmat = "invhilbertmat";
+		public const string Jacobi = "jacobi";
+		public const string Julia = "julia";
+		public const string Koch = "koch";
+		public const string Lambertw = "lambertw";
+		public const string Latex = "latex";
+		public const string Lb = "lb";
+		public const string Lcm = "lcm";
+		public const string Linspace = "linspace";
+		public const string Ln1 = "ln1";
+		public const string Log10 = "log10";
+		public const string Log2 = "log2";
+		public const string Logspace = "logspace";
+		public const string Magic = "magic";
+		public const string Mandelbrot = "mandelbrot";
+		public const string Map = "map";
+		public const string MapRow = "maprow";
+		public const string Maximum = "maximum";
+		public const string Mean = "mean";
+		public const string Minimum = "minimum";
+		public const string Norm = "norm";
+		public const string OneStep = "onestep";
+		public const string Plot = "plot";
+		public const string Poly = "poly";
+		public const string Polyderoot = "polyderoot";
+		public const string Polyval = "polyval";
+		public const string Polyvalm = "polyvalm";
+		public const string Primes = "primes";
+		public const string Prod = "prod";
+		public const string ProductLog = "productlog";
+		public const string Rad = "rad";
+		public const string RealPart = "realpart";
+		public const string Ref = "ref";
+		public const string Root = "root";
+		public const string Roots = "roots";
+		public const string Rot90 = "rot90";
+		public const string Rref = "rref";
+		public const string Sierpinsky = "sierpinsky";
+		public const string Slice = "slice";
+		public const string Solveode = "solveode";
+		public const string Spec = "spec";
+		public const string Specrad = "specrad";
+		public const string Step = "step";
+		public const string Stieltjes = "stieltjes";
+		public const string String = "string";
+		public const string Summation = "summation";
+		public const string Swapsize = "swapsize";
+		public const string Taylor = "taylor";
+		public const string Test = "test";
+		public const string TotalDifferential = "totaldifferential";
+		public const string Transp = "transp";
 	}
 }

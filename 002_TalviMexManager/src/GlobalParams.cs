@@ -33,7 +33,7 @@ namespace TalviMex.Manager
         public static string[] StringsToolTip;
         public static string[,] AvailableLanguages;
         public static readonly DateTime ReleaseDate = new DateTime(2012, 9, 1);
-        public static readonly AssemblyInfo Info = new AssemblyInfo("TalviMex Manager", new Version(0, 90), new Guid("9F32BFA9-F8C8-41C7-95A8-A50888C36EAE"));
+        public static readonly AssemblyInfo Info = new AssemblyInfo("TalviMex Manager", new Version(0, 90), new Guid("a37cba83-b69c-4c71-9992-55ff666763bd"));
         public static Guid namingWorld = new Guid("484D5AED-D73F-464F-A9BB-CF93AF150B14");
         public static Guid namingEuro = new Guid("033F447F-B1FA-4061-A568-59FAA1F567A5");
         public static string CurLang3Letter = string.Empty;
@@ -68,7 +68,18 @@ namespace TalviMex.Manager
         public static bool IsWebApplication = false;
         public static OptimizationType DefinitionOptimization = OptimizationType.Symbolic;
         public static List<PluginInfo> Plugins = new List<PluginInfo>();
-        private static Control controlClone = new Control();
+        public static string BracketBegin = Brackets.LeftVisible;
+        public static string BracketEnd = Brackets.RightVisible;
+        public static string MatrixBegin = Brackets.LeftInvisible;
+        public static string MatrixEnd = Brackets.RightInvisible;
+        public static string PluginsFolder = "plugins";
+        public static string PluginsFilter = "*.dll";
+        public static string PluginInterfaceName = typeof(IPlugin).AssemblyQualifiedName;
+        /// <summary>
+        /// Names of the functions in the order of <see cref="Function"/>'s indices.
+        /// </summary>
+        public static string[] StringsFunctions = new string[] { Functions.Diff, Functions.Graph, Functions.Expand, Functions.Ln, Functions.Sh, Functions.Ch, Functions.Th, Functions.Cth, Functions.Sech, Functions.CosecH, Functions.Arsh, Functions.Arch, Functions.Arth, Functions.Arcth, Functions.Sign, Functions.Arcsin, Functions.Arccos, Functions.Arctg, Functions.Arcctg, Functions.Sin, Functions.Cos, Functions.Tg, Functions.Ctg, Functions.Sec, Functions.Cosec, Functions.Lg, Functions.Log, Functions.Perc, Functions.Sqrt, Functions.Nthroot, Functions.Tr, Functions.Abs, Functions.Det, Functions.Rank, Functions.Invert, Functions.Transpose, Functions.Arg, Functions.Vminor, Functions.Minor, Functions.Alg, Functions.Mat, Functions.Sys, Functions.Arcsec, Functions.Arccosec, Functions.Int, Functions.A2t, Functions.Row, Functions.Col, Functions.El, Functions.Rows, Functions.Cols, Functions.Xy2pol, Functions.Pol2xy, Functions.Sum, Functions.Product, Functions.Re, Functions.Im, Functions.Polyroots, Functions.Exp, Functions.Max, Functions.Min, Functions.Submatrix, Functions.Eigenvals, Functions.Trunc, Functions.Round, Functions.Mod, Functions.Identity, Functions.Length, Functions.If, Functions.Random, Functions.Solve, Functions.For, Functions.Switch, Functions.While, Functions.Line, Functions.Matrix, Functions.Lim, Functions.WFile, Functions.RFile, Functions.DFile, Functions.Range, Functions.Gamma, Functions.Numden, Functions.Stack, Functions.Diag, Functions.Augment, Functions.Eval, Functions.Linterp, Functions.Cinterp, Functions.Ainterp, Functions.NormI, Functions.Norm1, Functions.NormE, Functions.Sort, Functions.RSort, Functions.CSort, Functions.Reverse };
+        private static System.Windows.Forms.Control controlClone = new System.Windows.Forms.Control();
         private static int scrollBarWidth = 0;
         private static Guid currentNamingType;
         private static char argumentsSeparator = GlobalParams.ArgumentsSeparatorSystem;
@@ -649,9 +660,9 @@ namespace TalviMex.Manager
             b = value.B.ToString("X2");
 
             return "#" +
-                ((r == "00") ? "000000" : r) +
-                ((g == "00") ? "000000" : g) +
-                ((b == "00") ? "000000" : b);
+                ((r == "00") ? "00" : r) +
+                ((g == "00") ? "00" : g) +
+                ((b == "00") ? "00" : b);
         }
 
         /// <summary>

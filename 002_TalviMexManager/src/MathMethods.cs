@@ -30,8 +30,9 @@ namespace TalviMex.Manager
             return true;
         }
         /// <summary>
-        /// Tokens not listed rank 12; multiplicative operators rank below additive ones, and "and"
-        /// and "or" rank above comparisons.
+        /// Tokens not listed rank 12 (operands and functions); brackets and separators rank 0; a
+        /// higher rank binds tighter, so multiplicative operators rank above additive ones, and
+        /// "and" and "or" rank below comparisons.
         /// </summary>
         public static int Priority(string value)
         {
@@ -43,45 +44,65 @@ namespace TalviMex.Manager
             switch (value)
             {
                 case "$$":
-                case "#":
                 case "##":
                 case "**":
+                case Brackets.LeftVisible:
+                case Brackets.RightVisible:
+                case Brackets.LeftInvisible:
+                case Brackets.RightInvisible:
                     return 0;
                 case "^-1":
                 case "^+1":
                 case "'":
-                    return 1;
+                case Operators.Exponentiation:
+                case Operators.Factorial:
+                case Operators.UnitOperator:
+                    return 11;
                 case "%":
-                    return 2;
+                    return 10;
                 case "!!":
-                    return 3;
+                    return 9;
                 case "*":
                 case "/":
                 case "\\":
                 case "Mod":
-                    return 5;
+                case Operators.VectorMultiplication:
+                    return 8;
                 case "|Range`":
                 case "|Exclude`":
                 case "+":
                 case "-":
-                case ":=":
-                    return 6;
+                case Operators.PlusMinus:
+                    return 7;
                 case "where":
                 case "where-User":
                 case "where-System":
                 case "where-All":
                 case "=>":
-                    return 7;
-                case "=":
+                    return 6;
+                case Operators.BooleanLess:
+                case Operators.BooleanMore:
+                case Operators.BooleanLessOrEqual:
+                case Operators.BooleanMoreOrEqual:
+                case Operators.BooleanEqual:
+                case Operators.BooleanNotEqual:
                 case "~":
-                    return 8;
+                    return 5;
                 case "and":
-                    return 9;
+                case Operators.BooleanAnd:
+                    return 4;
                 case "or":
-                    return 10;
+                case Operators.BooleanOr:
+                case Operators.BooleanXor:
+                    return 3;
+                case "=":
+                case Operators.SymbolicEqual:
+                    return 2;
+                case ":=":
+                case Operators.Definition:
                 case ">>":
                 case "<<":
-                    return 11;
+                    return 1;
             }
 
             return 12;

@@ -79,7 +79,7 @@ namespace TalviMex.Manager
                         }
             } catch (Exception e)
             {
-                MessageBox.Show(EvaluationException.GetErrorText(Error.PluginCannotBeEnabled) + "\n\n" + e.Message);
+                MessageBox.Show(EvaluationException.GetErrorText(Errors.PluginCannotBeEnabled) + "\n\n" + e.Message);
             }
 
             foreach (PluginInfo x in pluginsList)
@@ -90,7 +90,7 @@ namespace TalviMex.Manager
                     {
                         if (i.Version > GlobalParams.Info.Version)
                             alerts.Add(string.Format(
-                                EvaluationException.GetErrorText(Error.PluginRequiresNewerProgram),
+                                EvaluationException.GetErrorText(Errors.PluginRequiresNewerProgram),
                                 x.Info.Title, i.Title, i.Version.ToString()));
                     } else
                     {
@@ -104,7 +104,7 @@ namespace TalviMex.Manager
 
                                     if (i.Version > y.Info.Version)
                                         alerts.Add(string.Format(
-                                            EvaluationException.GetErrorText(Error.PluginRequiresNewerPlugin),
+                                            EvaluationException.GetErrorText(Errors.PluginRequiresNewerPlugin),
                                             x.Info.Title, i.Title, i.Version.ToString()));
 
                                     break;
@@ -112,21 +112,21 @@ namespace TalviMex.Manager
 
                         if (!pl)
                             alerts.Add(string.Format(
-                                EvaluationException.GetErrorText(Error.PluginRequiresForPlugin),
+                                EvaluationException.GetErrorText(Errors.PluginRequiresForPlugin),
                                 x.Info.Title, i.Title, i.Version.ToString(), i.PublicGuid.ToString()));
                     }
 
                 if (alerts.Count > 0)
                 {
                     string st = string.Format(
-                        EvaluationException.GetErrorText(Error.AlertsOccuredOnPluginOpen),
+                        EvaluationException.GetErrorText(Errors.AlertsOccuredOnPluginOpen),
                         x.Info.Title) + "\n";
 
                     for (int i = 0; i < alerts.Count; i++)
                         st += "\t" + alerts[i] + "\n";
 
                     st += string.Format(
-                        EvaluationException.GetErrorText(Error.PluginCanBeOpenedWithErrors),
+                        EvaluationException.GetErrorText(Errors.PluginCanBeOpenedWithErrors),
                         x.Info.Title);
 
                     if (MessageBox.Show(st, GlobalParams.Info.Title + " " + GlobalParams.Info.Version.ToString(),
@@ -144,9 +144,9 @@ namespace TalviMex.Manager
         /// </summary>
         public static string GetPluginsHash()
         {
-            StringBuilder sb = new StringBuilder(GlobalParams.plugins.Count.ToString());
+            StringBuilder sb = new StringBuilder(GlobalParams.Plugins.Count.ToString());
 
-            foreach (PluginInfo p in GlobalParams.plugins)
+            foreach (PluginInfo p in GlobalParams.Plugins)
             {
                 sb.Append(p.Info.PublicGuid.ToString());
                 sb.Append(p.Enabled.ToString());

@@ -92,7 +92,7 @@ namespace TalviMex.Manager
             dependences = new List<AssemblyInfo>();
             shared = new List<Definition>();
             local = new List<Definition>();
-            optimize = GlobalParams.IsDefinitionsOptimized;
+            optimize = GlobalParams.DefinitionOptimization;
         }
 
         /// <summary>
@@ -157,6 +157,19 @@ namespace TalviMex.Manager
         public void AddTerminator(Term term)
         {
             shared.Add(new Definition(term.Text, null, term.ChildCount == 0 ? null : new Term[term.ChildCount]));
+        }
+
+        /// <summary>
+        /// Finds the latest definition of a variable (ChildCount 0) or a function with as many variables as term's children
+        /// </summary>
+        /// <param name="term">term to find</param>
+        /// <param name="index">its index in this store, -1 if not found</param>
+        public bool Contains(Term term, out int index)
+        {
+            for (index = shared.Count - 1; index >= 0; index--)
+                if (shared[index].Name == term.Text && (term.ChildCount == 0 ? !shared[index].IsFunction : shared[index].IsFunction && shared[index].Variables.Length == term.ChildCount))
+                    return true;
+            return false;
         }
 
         /// <summary>

@@ -83,7 +83,9 @@ namespace TalviMex.Manager
 		/// <summary>Single.</summary>
 		Single = 3,
 		/// <summary>Standard.</summary>
-		Standart = 4
+		Standart = 4,
+		/// <summary>Names 003 uses: principal value only (Single), first real value (Standart), real values, imaginary values.</summary>
+		both = Single, firstReal = Standart, real = Real, imagi = Imaginary
 	}
 
 	/// <summary>
@@ -98,7 +100,13 @@ namespace TalviMex.Manager
 		/// <summary>Auto mode do fractions only if has no float part.</summary>
 		Auto = 2,
 		/// <summary>Undefined mode.</summary>
-		Undefined = 3
+		Undefined = 3,
+		/// <summary>Name 004 uses for Decimal (fractions off).</summary>
+		Off = Decimal,
+		/// <summary>Names 005 uses for Decimal, Fraction and Auto.</summary>
+		NoFractions = Decimal, AlwaysFractions = Fraction, AutoFractions = Auto,
+		/// <summary>Names 003 uses: none for Decimal, SimpleStandard for Auto (a fraction only when short), SimpleSmart for Fraction.</summary>
+		none = Decimal, SimpleStandard = Auto, SimpleSmart = Fraction
 	}
 
 	/// <summary>
@@ -146,6 +154,8 @@ namespace TalviMex.Manager
 		Strings = 32,
 		/// <summary>File.</summary>
 		Files = 64,
+		/// <summary>Common functions.</summary>
+		Common = 128,
 	}
 
 	/// <summary>
@@ -163,7 +173,12 @@ namespace TalviMex.Manager
         Plugin = 2,
 
         /// <summary>User-defined.</summary>
-        UserDefined = 3
+        UserDefined = 3,
+
+        /// <summary>Names 008 uses: a number or constant (Numeric, Implicit, Input), a name (Unknow), built by MMath (User).</summary>
+        Numeric = 4, Implicit = Numeric, Input = Numeric, Unknow = Undefined, User = UserDefined,
+        /// <summary>Names 008 uses: built by evaluation, parsed function, preferred first when sorting, matrix.</summary>
+        Calculated = 5, Explicit = 6, Suggested = 7, Other = 8
     }
 
     /// <summary>
@@ -181,7 +196,15 @@ namespace TalviMex.Manager
         Function = 3,
 
         /// <summary>Bracket</summary>
-        Bracket = 4
+        Bracket = 4,
+
+        /// <summary>Names 004 uses: Variable for Operand, Block for Function (the sys/line/mat terms).</summary>
+        Variable = Operand, Block = Function,
+
+        /// <summary>Names 003 and 008 use: A, Number for Operand; MO, Operation, Expression for Operator; MF, FunctionOrVariable, Matrix (mat) for Function.</summary>
+        A = Operand, Number = Operand, MO = Operator, Operation = Operator, Expression = Operator, MF = Function, FunctionOrVariable = Function, Matrix = Function,
+        /// <summary>Name (008).</summary>
+        Name = 5
     }
     
     /// <summary>Defines kind of operating system.</summary>
@@ -210,7 +233,25 @@ namespace TalviMex.Manager
         PPC = 2,
 
         /// <summary>Smartphone platform.</summary>
-        Smartphone = 3
+        Smartphone = 3,
+
+        /// <summary>Names 004 uses: Tablet for PC, Mobile for PPC, WindowsCE for Smartphone.</summary>
+        Tablet = PC, Mobile = PPC, WindowsCE = Smartphone
+    }
+
+    /// <summary>Kind of mouse cursor a region asks the worksheet to show.</summary>
+    public enum CursorType : int
+    {
+        /// <summary>Default arrow.</summary>
+        Default = 0,
+        /// <summary>Text insertion (I-beam).</summary>
+        Insertion = 1,
+        /// <summary>Diagonal resize.</summary>
+        SizeNWSE = 2,
+        /// <summary>Vertical resize.</summary>
+        SizeNS = 3,
+        /// <summary>Horizontal resize.</summary>
+        SizeWE = 4
     }
 
 	/// <summary>System codes for errors.</summary>
@@ -218,6 +259,8 @@ namespace TalviMex.Manager
 	{
 		/// <summary>None.</summary>
 		NoError = -1,
+		/// <summary>None (name 005 uses).</summary>
+		NoErrors = NoError,
 		/// <summary>Error while evaluating: found two operands in sequence in series of terms.</summary>
 		EmptyElements = 0,
 		/// <summary>Error while evaluating: found two operators in sequence in series of terms.</summary>
@@ -270,6 +313,8 @@ namespace TalviMex.Manager
 		DimensionsDifferent = 24 ,
 		/// <summary>Computation aborted by user.</summary>
 		ProcessingInterruptedByUser = 25,
+		/// <summary>Name 004 uses when its evaluation thread is aborted.</summary>
+		CalculationInProgress = ProcessingInterruptedByUser,
 		/// <summary>Error while evaluating: argument must be a vector.</summary>
 		ArgumentMustBeVector = 26 ,
 		/// <summary>Resource file could not be loaded because it requires newer version of a TalviMex program.</summary>
@@ -282,6 +327,9 @@ namespace TalviMex.Manager
 		AlertsOccuredOnFileOpen = 30,
 		/// <summary>Resource file was loaded in distorted manner.</summary>
 		FileCanBeOpenedWithErrors = 31,
+		/// <summary>Names 005 uses for the five file-dependency messages above.</summary>
+		DependenceVersionConflict = FileRequiresNewerProgram, PluginVersionConflict = FileRequiresNewerPlugin, DependenceNotFound = FileRequiresForPlugin,
+		DependencesListHeader = AlertsOccuredOnFileOpen, DependencesContinueOpening = FileCanBeOpenedWithErrors,
 		/// <summary>TalviMex component could not be loaded.</summary>
 		PluginCannotBeEnabled = 32,
 		/// <summary>TalviMex component could not be loaded because it requires newer version of a TalviMex program.</summary>
@@ -401,7 +449,30 @@ namespace TalviMex.Manager
 		/// <summary>Error while storing/transmitting file via cloud: passwors do not match.</summary>
 		PasswordEntriesDoNotMatch = 90,
 		/// <summary>Error while storing/transmitting file via cloud: wrong password.</summary>
-		PasswordDoesNotMatch = 91
+		PasswordDoesNotMatch = 91,
+
+		/// <summary>Names 003, 007 and 008 use for the errors above.</summary>
+		LNonFull = EmptyElements, UserInputNotHandled = EmptyElements, OneEqual = EmptyOperators, VariableNotDefined = NotDefined,
+		ArgumentMustBeInteger = LimitsMustBeInteger, OutOfVectorRange = LimitsMustBeReal, NoRealRootsFound = NoRealRoots, EqualsOperatorExpected = InequalitiesNotSupported,
+		BadArgument = TypeConversionError, InvalidArgumentType = TypeConversionError, UnsupportedFormat = TypeConversionError, NotZero = ArgumentCanNotBeZero, PowResIsEmpty = NoResult,
+		Undefined = Uncertainty, UndefArg = Uncertainty, UnknownResultDivisionByZero = Uncertainty, InfiniteCplx = Uncertainty, OperationNotSupported = Uncertainty,
+		PositiveIntegerArgumentExpected = ArgumentMustBePositiveInteger, IncorrectInput = ArgumentMustBePositiveInteger, IncorrectArgument = RoundingCoefficientError,
+		LastParameterMustBeVariable = VariableOfIntegrationNotSpecified, FunctionInvalidOperation = RealPartMustBeMoreThanZero,
+		MatrixDimMismatchAdd = DimensionsDifferent, MatrixSizesInequal = DimensionsDifferent, MatrixWrongDimM1onVMinor = DimensionsDifferent, MatrixMustBeBigger = DimensionsDifferent,
+		VectorNeeded = ArgumentMustBeVector, N_VectorNeeded = ArgumentMustBeVector, InvalidDiag = ArgumentMustBeVector, BadArgumentType = ArgumentMustBeVector,
+		Psu = FunctionNotDefined, UndefinedFunction = FunctionNotDefined, Infinity = ResultIsAboveMaxAllowedPositiveNumber, NANFromStringAbbrevated = CanNotParseString,
+		BadArgumentFormat = WrongArguments, IllegalArgument = WrongArguments, InvalidArgument = WrongArguments, Exp2High = WrongArguments, Incorrect_input_1 = ActionCouldNotBePerformedWithText,
+		NoZeroDividing = DivisionByZero, InfCplx1 = DivisionByZero, UndefLn = LogarithmOfZeroIsNotDefined,
+		ArgumentMustBeReal = ArgumentMustBeRealNumber, InvalidRealArgument = ArgumentMustBeRealNumber, MustRealnum = ArgumentMustBeRealNumber, RealNumberNeeded = ArgumentMustBeRealNumber, NotValidNumber = ArgumentMustBeRealNumber,
+		MatrixDimMismatchMul = NumberOfRowsOrColumnsDoNotMatch, MatrixSizesNotCompatible = NumberOfRowsOrColumnsDoNotMatch, HomogeneousMatrixRequired = NumberOfRowsOrColumnsDoNotMatch,
+		MatrixDimMismatchDiv = DivisorMatrixMustBeSquare, OnlyVectorMultiplicationAllowed = CrossProductCanNotBeCalculated, WrongParameters = CrossProductCanNotBeCalculated,
+		CannotEvaluate = CanNotCalculate, FailedToComputeIntegral = CanNotCalculate, CannotDifferentiate = CanNotCalculate, PowNotSup = CanNotCalculate, SinCosTanNonConvergence = CanNotCalculate, CannotPerformArithmeticOperationsOnThisNumber = CanNotCalculate,
+		MatrixIsNotSquare = MatrixMustBeSquare, CannotCalcFactorial = FactorialNotDefined, ArgumentMustBeNonNegativeInteger = FactorialNotDefined, ExpectedToBeLogical = FactorialNotDefined, MatrixIsNotInvertible = MatrixNoninvertible, MatrixIsSingular = MatrixNoninvertible,
+		ArgumentMustBeMatrix = ArgumentMustBeMatrixOrVector, MatrixArgumentNeeded = ArgumentMustBeMatrixOrVector, MatrixNeeded = ArgumentMustBeMatrixOrVector, MatrixRequired = ArgumentMustBeMatrixOrVector,
+		LogBase0 = LogarithmCanNotBeZeroBase, BaseCannotBeZeroInLog = LogarithmCanNotBeZeroBase, LogBase1 = LogarithmCanNotBeOneBase, BaseCannotBeEqualOneInLog = LogarithmCanNotBeOneBase,
+		UnitsMismatch = UnitsDontMatch, EqualStructure = UnitsDontMatch, CannotPerformOperationsWithObjectsOfDifferentUnits_1 = UnitsDontMatch, UnknownMItemError = CanNotParse,
+		WrongDimension = OperationCanNotBePerformedWithUnits, ArgumentDoesNotMatchToExpected = ArgumentDoesNotMatchToExpectedKind, FunctionHaveSoleSolution = ArgumentDoesNotMatchToExpectedKind,
+		BadIndex = NoElementByIndex, IndexOutOfRange = NoElementByIndex, IndexOutsideBounds = NoElementByIndex, MatrixWrongIndex = NoElementByIndex, WrongRowOrCol = NoElementByIndex
 	}
 
 	/// <summary>

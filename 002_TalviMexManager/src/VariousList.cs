@@ -7,7 +7,7 @@ namespace TalviMex.Manager
 	/// <summary>
 	/// Control to display additional controls and struct.
 	/// </summary>
-	public class VariousList : Control
+	public class VariousList : System.Windows.Forms.Control
 	{
 		#region Constants and Fields
 
@@ -159,7 +159,7 @@ namespace TalviMex.Manager
 				}
 				else
 				{
-					vsb.Value = Math.Max(vsb.Minimum, vsb.Maximum - Size.Height / ItemHeight + 1);
+					vsb.Value = System.Math.Max(vsb.Minimum, vsb.Maximum - Size.Height / ItemHeight + 1);
 				}
 			}
 		}
