@@ -110,3 +110,34 @@ public class ProbePlugin : IPlugin {
 		}
 	}
 }
+
+namespace Manager.Tests
+{
+	public class LanguageTests
+	{
+		[Fact]
+		public void LanguagesLoadAndOneIsChosenByCodeOrFallsBackToEnglish()
+		{
+			GlobalParams.LoadAvailableLanguages();
+			Assert.Equal("ENG", GlobalParams.AvailableLanguages[0, 0]);
+			GlobalParams.SetLanguage("xyz");
+			Assert.Equal("ENG", GlobalParams.CurLang3Letter);
+			GlobalParams.SetLanguage("eng");
+			Assert.Equal("English", GlobalParams.CurLangFull);
+			Assert.Equal("Division by zero.", EvaluationException.GetErrorText(Errors.DivisionByZero));
+		}
+
+		[Fact]
+		public void UnitsLoadAndAreLookedUp()
+		{
+			GlobalParams.LoadAvailableLanguages();
+			GlobalParams.SetLanguage("eng");
+			GlobalParams.InitUnits();
+			UnitDefinition km;
+			Assert.True(UnitDefinition.IsUnitPreserved(new Term("'km", TermType.Operand, 0), out km));
+			Assert.Equal(UnitSections.Length, km.Type);
+			Assert.Equal("1000 'm *", string.Join(" ", km.Relation.Select(t => t.Text)));
+			Assert.False(UnitDefinition.IsUnitPreserved(new Term("'zz", TermType.Operand, 0), out km));
+		}
+	}
+}
