@@ -1,14 +1,10 @@
 using System;
 using TalviMex.Manager;
 using TalviMex.Control;
-using TalviMex.Plugins;
 using System.Drawing;
 using System.IO;
+using System.Text;
 using System.Drawing.Imaging;
-using TalviMex.Math;
-using TalviMex.Math.Numeric;
-using TalviMex.Math.Symbolic;
-using TalviMex.Math.Calculations;
 
 namespace HTMLFileType
 {
@@ -21,7 +17,7 @@ namespace HTMLFileType
         {
             if (context.Extension == ".htm" | context.Extension == ".html")
             {
-                using (StreamWriter sw = new StreamWriter(stream))                    
+                using (StreamWriter sw = new StreamWriter(stream, new UTF8Encoding(false), 1024, true))                    
                 {
                     if (stream != null)
                     {
@@ -44,7 +40,7 @@ namespace HTMLFileType
                                     if (((IRegionFormatable)enumerator.Current).Italic) regionFormat += " font-style: italic;";
                                     if (((IRegionFormatable)enumerator.Current).Underline || !string.IsNullOrEmpty(enumerator.Current.link)) regionFormat += " text-decoration: underline;";
                                     if (enumerator.Current.Border) regionFormat += " border: solid 1px Black;";
-                                    sw.WriteLine("<div style=\"" + regionPosition + " width: " + enumerator.Current.Size.Width + ";\"><span style=\"" + regionFormat + "\">" + enumerator.Current.ToString().Replace("\r", " <BR>") + "</span></div>");
+                                    sw.WriteLine("<div style=\"" + regionPosition + " width: " + enumerator.Current.Size.Width + ";\"><span style=\"" + regionFormat + "\">" + System.Net.WebUtility.HtmlEncode(enumerator.Current.ToString()).Replace("\r", " <BR>") + "</span></div>");
                                 }
                                 else
                                 {                               

@@ -41,5 +41,9 @@ namespace TalviMex.Manager
 		/// Files
 		/// </summary>
 		Files = 64,
+		/// <summary>
+		/// Sections of the handheld function list (006 Functions)
+		/// </summary>
+		Operators = 128, Constants = 256, Functions = 512, BooleanExpressions = 1024, Vectors = 2048, MatrixAlgebra = 4096, UserDefined = 8192,
 	}
 }

@@ -492,5 +492,13 @@ namespace TalviMex.Manager
 		public const string Test = "test";
 		public const string TotalDifferential = "totaldifferential";
 		public const string Transp = "transp";
+		// Names 003 and 008 compare with operator and operand texts.
+		public const string Plus = Operators.Composition, Minus = Operators.Substraction, PlusMinus = Operators.PlusMinus, MinusPlus = Operators.MinusPlus, Not = Operators.BooleanNot;
+		public const string Multiplication = Operators.Multiplication, Mul = Operators.Multiplication, Division = Operators.Division, Div = Operators.Division, Power = Operators.Exponentiation, Pow = Operators.Exponentiation;
+		public const string Equal = Operators.BooleanEqual, NotEqual = Operators.BooleanNotEqual, Greater = Operators.BooleanMore, Less = Operators.BooleanLess;
+		public const string GreaterEq = Operators.BooleanMoreOrEqual, GreaterEqual = Operators.BooleanMoreOrEqual, LessEq = Operators.BooleanLessOrEqual, LessEqual = Operators.BooleanLessOrEqual;
+		public const string And = Operators.BooleanAnd, Or = Operators.BooleanOr, Xor = Operators.BooleanXor, MultiplicationVector = Operators.VectorMultiplication;
+		public const string Empty = Symbols.EmptyOperand, Inf = Symbols.Infinity, Pi = "π", PiValue = "3.14159265358979323846", Eu = "%e", EuValue = "2.71828182845904523536", I = "%i";
+		public const string VMinor = Vminor, FFT = "fft", solvels = "solvels";
 	}
 }

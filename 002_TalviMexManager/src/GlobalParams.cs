@@ -79,6 +79,17 @@ namespace TalviMex.Manager
         /// Names of the functions in the order of <see cref="Function"/>'s indices.
         /// </summary>
         public static string[] StringsFunctions = new string[] { Functions.Diff, Functions.Graph, Functions.Expand, Functions.Ln, Functions.Sh, Functions.Ch, Functions.Th, Functions.Cth, Functions.Sech, Functions.CosecH, Functions.Arsh, Functions.Arch, Functions.Arth, Functions.Arcth, Functions.Sign, Functions.Arcsin, Functions.Arccos, Functions.Arctg, Functions.Arcctg, Functions.Sin, Functions.Cos, Functions.Tg, Functions.Ctg, Functions.Sec, Functions.Cosec, Functions.Lg, Functions.Log, Functions.Perc, Functions.Sqrt, Functions.Nthroot, Functions.Tr, Functions.Abs, Functions.Det, Functions.Rank, Functions.Invert, Functions.Transpose, Functions.Arg, Functions.Vminor, Functions.Minor, Functions.Alg, Functions.Mat, Functions.Sys, Functions.Arcsec, Functions.Arccosec, Functions.Int, Functions.A2t, Functions.Row, Functions.Col, Functions.El, Functions.Rows, Functions.Cols, Functions.Xy2pol, Functions.Pol2xy, Functions.Sum, Functions.Product, Functions.Re, Functions.Im, Functions.Polyroots, Functions.Exp, Functions.Max, Functions.Min, Functions.Submatrix, Functions.Eigenvals, Functions.Trunc, Functions.Round, Functions.Mod, Functions.Identity, Functions.Length, Functions.If, Functions.Random, Functions.Solve, Functions.For, Functions.Switch, Functions.While, Functions.Line, Functions.Matrix, Functions.Lim, Functions.WFile, Functions.RFile, Functions.DFile, Functions.Range, Functions.Gamma, Functions.Numden, Functions.Stack, Functions.Diag, Functions.Augment, Functions.Eval, Functions.Linterp, Functions.Cinterp, Functions.Ainterp, Functions.NormI, Functions.Norm1, Functions.NormE, Functions.Sort, Functions.RSort, Functions.CSort, Functions.Reverse };
+        /// <summary>
+        /// Key panels (006 TabsControl, BmpButton): the sub-folder of ApplicationPath that holds
+        /// panel/ and img/ (empty, or ending with a separator) and the title bar and key look that
+        /// the last loaded panel file sets.
+        /// </summary>
+        public static string pth = string.Empty;
+        public static int TabPanelTitleHeight;
+        public static int titleF;
+        public static Color titleC, titleFC, buttonL;
+        public static Bitmap ttlLeft, ttlCenter, ttlRight;
+        public static Bitmap[] toolBt;
         private static System.Windows.Forms.Control controlClone = new System.Windows.Forms.Control();
         private static int scrollBarWidth = 0;
         private static Guid currentNamingType;

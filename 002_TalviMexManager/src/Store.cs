@@ -4,9 +4,9 @@ using System.Collections.Generic;
 namespace TalviMex.Manager
 {
     /// <summary>
-    /// Represents defined variables and functions
+    /// Represents defined variables and functions; it is the context the engines evaluate in
     /// </summary>
-    public class Store
+    public class Store : ActionContext
     {
         private List<AssemblyInfo> dependences;
         private List<Definition> shared;
@@ -89,7 +89,7 @@ namespace TalviMex.Manager
         /// </summary>
         public Store()
         {
-            dependences = new List<AssemblyInfo>();
+            dependences = base.Dependences;
             shared = new List<Definition>();
             local = new List<Definition>();
             optimize = GlobalParams.DefinitionOptimization;

@@ -156,6 +156,8 @@ namespace TalviMex.Manager
 		Files = 64,
 		/// <summary>Common functions.</summary>
 		Common = 128,
+		/// <summary>Names 006's FunctionPickerForm uses: Basic for Common, Matrix for MatricesAndVectors; and its sections Analysis and Statistics.</summary>
+		Basic = Common, Matrix = MatricesAndVectors, Analytic = 256, Statistic = 512,
 	}
 
 	/// <summary>
@@ -236,7 +238,10 @@ namespace TalviMex.Manager
         Smartphone = 3,
 
         /// <summary>Names 004 uses: Tablet for PC, Mobile for PPC, WindowsCE for Smartphone.</summary>
-        Tablet = PC, Mobile = PPC, WindowsCE = Smartphone
+        Tablet = PC, Mobile = PPC, WindowsCE = Smartphone,
+
+        /// <summary>Names 006 uses: WinCE for WindowsCE; H_HPC, a Handheld PC (wide, low screen).</summary>
+        WinCE = WindowsCE, H_HPC = 4
     }
 
     /// <summary>Kind of mouse cursor a region asks the worksheet to show.</summary>

@@ -82,6 +82,15 @@ namespace TalviMex.Manager
             _texts.Add(guid, name);
         }
 
+        /// <summary>
+        /// The name stored for a naming type, else the default name (as NameGuid would choose).
+        /// </summary>
+        public string GetName(Guid guid)
+        {
+            string tmp = (string)_texts[guid];
+            return string.IsNullOrEmpty(tmp) ? (string)_texts[Guid.Empty] : tmp;
+        }
+
         public static bool ChangeTermNamingType(Term term, Guid fromType, Guid toType)
         {
             TermInfo result;

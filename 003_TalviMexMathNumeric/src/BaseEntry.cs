@@ -32,15 +32,15 @@ namespace TalviMex.Math.Numeric
 		#region tostring methods
 		public virtual Term[] ToTerms()
 		{
-			return ToTerms(15, 15, Interface.FRACTIONS_TYPE);
+			return ToTerms(15, 15, GlobalParams.FractionsTypeNumeric);
 		}
 		public virtual Term[] ToTerms(int decimalPlaces, int exponentialThreshold, FractionsType fractionType)
 		{
-			return Converter.ToTerms(this.ToString(decimalPlaces, exponentialThreshold, fractionType));
+			return TalviMex.Manager.Converter.ToTerms(this.ToString(decimalPlaces, exponentialThreshold, fractionType));
 		}
 		public override string ToString()
 		{
-			return this.ToString(15, 15, Interface.FRACTIONS_TYPE);
+			return this.ToString(15, 15, GlobalParams.FractionsTypeNumeric);
 		}
 		public abstract string ToString(int decimalPlaces, int exponentialThreshold, FractionsType fractionType);
 		#endregion

@@ -29,7 +29,7 @@ namespace TalviMex.Math.Numeric
             for (int i = 1; i < term.ChildCount; i++)
                 args += GlobalParams.ArgumentsSeparator + Functions.Empty;
             throw new EvaluationException(Errors.Psu, new Exception(count.ToString()),
-                term.Text + GlobalParams.FunctionArgumentsOpenBrace + args + GlobalParams.FunctionArgumentsCloseBrace + " " + EvaluationException.GetErrorText(Errors.Psu));
+                term.Text + GlobalParams.BracketBegin + args + GlobalParams.BracketEnd + " " + EvaluationException.GetErrorText(Errors.Psu));
         }
 
         static void PerformOperator(Term term, ref int count, ref TNumber[] stack, ref int length)
@@ -796,7 +796,7 @@ namespace TalviMex.Math.Numeric
 
                         if (obj_value == Functions.Inf)
                         {
-                            stack[length] = new TInfinity(InfType.infPos);
+                            stack[length] = new TInfinity(term_minus ? InfType.infNeg : InfType.infPos);
 
                             continue;
                         }

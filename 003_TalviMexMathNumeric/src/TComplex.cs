@@ -30,6 +30,8 @@ namespace TalviMex.Math.Numeric
 				Units = new MItem(re.Units);
 			} else if (!re.Units.MathEqual(im.Units)) {
 				throw new EvaluationException(Errors.UnitsMismatch);
+			} else {
+				Units = new MItem(re.Units);
 			}
 			Re = new TInfinity(re.Value);
 			Im = new TInfinity(im.Value);
@@ -43,6 +45,8 @@ namespace TalviMex.Math.Numeric
 				Units = new MItem(re.Units);
 			} else if (!re.Units.MathEqual(im.Units)) {
 				throw new EvaluationException(Errors.UnitsMismatch);
+			} else {
+				Units = new MItem(re.Units);
 			}
 			Re = new TInfinity(re);
 			Im = new TInfinity(im);
@@ -58,6 +62,8 @@ namespace TalviMex.Math.Numeric
 				Units = new MItem(re.Units);
 			} else if (!re.Units.MathEqual(im.Units)) {
 				throw new EvaluationException(Errors.UnitsMismatch);
+			} else {
+				Units = new MItem(re.Units);
 			}
 			Re = new TInfinity(re);
 			Im = new TInfinity(im);
@@ -358,7 +364,7 @@ namespace TalviMex.Math.Numeric
 						temp += (mRe / pie - 2 * temp1) * System.Math.PI;
 					}
 					s.matrix[i] = new TComplex(ftemp * System.Math.Round(System.Math.Cos(temp), 15), ftemp * System.Math.Round(System.Math.Sin(temp), 15));
-					MItem iUnit = Converter.ToMItem(c.ToTerms());
+					MItem iUnit = TalviMex.Math.Symbolic.Converter.ToMItem(c.ToTerms());
 					s.matrix[i].obj.Units = Units ^ Expansion.Prepare(ref iUnit);
 
 					if (GlobalParams.ansType_ISO == AnswerType.both)

@@ -354,17 +354,17 @@ namespace TalviMex.Math.Numeric
             if (isText)
                 return Text;
             String units = Units.ToString();
-            if (units == BinaryDecoder.ab(1947197156))
+            if (units == StringLookup.GetString(1947197156))
                 units = String.Empty;
             else
-                units = BinaryDecoder.ab(1947196580) + units;
+                units = StringLookup.GetString(1947196580) + units;
 
-            string[] exponent = Value.ToString(BinaryDecoder.ab(1947197180) + decimalPlaces).Split('E');
+            string[] exponent = Value.ToString(StringLookup.GetString(1947197180) + decimalPlaces).Split('E');
 
             string number = MathMethods.LongNumber(exponent[0]);
             int n = Convert.ToInt32(exponent[1]);
 
-            if (number == BinaryDecoder.ab(1947197172))
+            if (number == StringLookup.GetString(1947197172))
                 return number;
 
             if (System.Math.Abs(n) < exponentialThreshold && n < 0 || System.Math.Abs(n) < exponentialThreshold && n >= 0)
@@ -372,7 +372,7 @@ namespace TalviMex.Math.Numeric
                     units;
 
             else
-                return MathMethods.SetUserSeparator(number + BinaryDecoder.ab(1947197132) + n.ToString() + BinaryDecoder.ab(1947197144)) +
+                return MathMethods.SetUserSeparator(number + StringLookup.GetString(1947197132) + n.ToString() + StringLookup.GetString(1947197144)) +
                     units;
         }
     }

@@ -47,7 +47,7 @@ namespace TalviMex.Math.Numeric
 
         public static void SimplifyDecimal(double D, out TDouble num, out TDouble den)
         {
-            string str = D.ToString(BinaryDecoder.ab(1947197136)).TrimEnd('0').TrimEnd(GlobalParams.DecimalSymbolSystem);
+            string str = D.ToString(StringLookup.GetString(1947197136)).TrimEnd('0').TrimEnd(GlobalParams.DecimalSymbolSystem);
             if (str.Split(GlobalParams.DecimalSymbolSystem).Length == 2)
             {
                 num = Convert.ToDouble(str.Replace(GlobalParams.DecimalSymbolSystem.ToString(), string.Empty));
@@ -471,10 +471,10 @@ namespace TalviMex.Math.Numeric
         public override string ToString(int decimalPlaces, int exponentialThreshold, FractionsType fractionType)
         {
             String units = Units.ToString();
-            if (units == BinaryDecoder.ab(1947197156))
+            if (units == StringLookup.GetString(1947197156))
                 units = String.Empty;
             else
-                units = BinaryDecoder.ab(1947196580) + units;
+                units = StringLookup.GetString(1947196580) + units;
 
             if (num.Value == 0 || (System.Math.Round(num.Value) == num.Value && denominator.Value == 1))
                 return num.ToString(decimalPlaces, exponentialThreshold, fractionType) + units;
@@ -493,9 +493,9 @@ namespace TalviMex.Math.Numeric
             }
             if (notReducedFraction)
             {
-                return (num.Value < 0 ? BinaryDecoder.ab(1947196620) : String.Empty) +
-                BinaryDecoder.ab(1947197098) + num.ToString(decimalPlaces, exponentialThreshold, fractionType).TrimStart('-') +
-                     BinaryDecoder.ab(1947197090) + denominator.ToString(decimalPlaces, exponentialThreshold, fractionType) + BinaryDecoder.ab(1947197144) + units;
+                return (num.Value < 0 ? StringLookup.GetString(1947196620) : String.Empty) +
+                StringLookup.GetString(1947197098) + num.ToString(decimalPlaces, exponentialThreshold, fractionType).TrimStart('-') +
+                     StringLookup.GetString(1947197090) + denominator.ToString(decimalPlaces, exponentialThreshold, fractionType) + StringLookup.GetString(1947197144) + units;
             }
             if (fractionType == FractionsType.SimpleSmart || reducedFraction)
             {
@@ -508,12 +508,12 @@ namespace TalviMex.Math.Numeric
                     TFraction tmp = (TFraction)nap.obj;
                     if (denominator.Value != 1 && (tmp.num.Value.ToString().Length > num.Value.ToString().Length
                             || tmp.denominator.Value.ToString().Length > denominator.Value.ToString().Length))
-                        return (num.Value < 0 ? BinaryDecoder.ab(1947196620) : String.Empty) +
-                            BinaryDecoder.ab(1947197098) + num.ToString(decimalPlaces, exponentialThreshold, fractionType).TrimStart('-') +
-                            BinaryDecoder.ab(1947197090) + denominator.ToString(decimalPlaces, exponentialThreshold, fractionType) + BinaryDecoder.ab(1947197144) + units;
-                    return (tmp.num.Value < 0 ? BinaryDecoder.ab(1947196620) : String.Empty) +
-                        BinaryDecoder.ab(1947197098) + tmp.num.ToString(decimalPlaces, exponentialThreshold, fractionType).TrimStart('-') +
-                        BinaryDecoder.ab(1947197090) + tmp.denominator.ToString(decimalPlaces, exponentialThreshold, fractionType) + BinaryDecoder.ab(1947197144) + units;
+                        return (num.Value < 0 ? StringLookup.GetString(1947196620) : String.Empty) +
+                            StringLookup.GetString(1947197098) + num.ToString(decimalPlaces, exponentialThreshold, fractionType).TrimStart('-') +
+                            StringLookup.GetString(1947197090) + denominator.ToString(decimalPlaces, exponentialThreshold, fractionType) + StringLookup.GetString(1947197144) + units;
+                    return (tmp.num.Value < 0 ? StringLookup.GetString(1947196620) : String.Empty) +
+                        StringLookup.GetString(1947197098) + tmp.num.ToString(decimalPlaces, exponentialThreshold, fractionType).TrimStart('-') +
+                        StringLookup.GetString(1947197090) + tmp.denominator.ToString(decimalPlaces, exponentialThreshold, fractionType) + StringLookup.GetString(1947197144) + units;
                 }
                 else if (nap.obj is TDouble)
                 {

@@ -231,7 +231,7 @@ namespace TalviMex.Math.Numeric
                 else if (c2.Kind == InfType.infNeg) rez = new TNumber(InfType.infNeg);
                 else if (c2.Kind == InfType.val)
                     if (c2.num.Value == 0)
-                        if (multiZero) rez = new TNumber(0);
+                        if (multiZero) rez = (TNumber)0.0;
                         else throw new EvaluationException(Errors.Undefined);
                     else rez = new TNumber(c2.num.Value > 0 ? InfType.infPos : InfType.infNeg);
             }
@@ -241,7 +241,7 @@ namespace TalviMex.Math.Numeric
                 else if (c2.Kind == InfType.infNeg) rez = new TNumber(InfType.infPos);
                 else if (c2.Kind == InfType.val)
                     if (c2.num.Value == 0)
-                        if (multiZero) rez = new TNumber(0);
+                        if (multiZero) rez = (TNumber)0.0;
                         else throw new EvaluationException(Errors.Undefined);
                     else rez = new TNumber(c2.num.Value > 0 ? InfType.infNeg : InfType.infPos);
             }
@@ -249,12 +249,12 @@ namespace TalviMex.Math.Numeric
             {
                 if (c2.Kind == InfType.infPos)
                     if (c1.num.Value == 0)
-                        if (multiZero) rez = new TNumber(0);
+                        if (multiZero) rez = (TNumber)0.0;
                         else throw new EvaluationException(Errors.Undefined);
                     else rez = new TNumber(c1.num.Value > 0 ? InfType.infPos : InfType.infNeg);
                 else if (c2.Kind == InfType.infNeg)
                     if (c1.num.Value == 0)
-                        if (multiZero) rez = new TNumber(0);
+                        if (multiZero) rez = (TNumber)0.0;
                         else throw new EvaluationException(Errors.Undefined);
                     else rez = new TNumber(c1.num.Value > 0 ? InfType.infNeg : InfType.infPos);
                 else if (c2.Kind == InfType.val)
@@ -286,8 +286,8 @@ namespace TalviMex.Math.Numeric
             }
             else if (c1.Kind == InfType.val)
             {
-                if (c2.Kind == InfType.infPos) rez = new TNumber((TFraction)0);
-                else if (c2.Kind == InfType.infNeg) rez = new TNumber((TFraction)0);
+                if (c2.Kind == InfType.infPos) rez = new TNumber(new TFraction(0));
+                else if (c2.Kind == InfType.infNeg) rez = new TNumber(new TFraction(0));
                 else if (c2.Kind == InfType.val)
                     rez = new TFraction(c1.num, c1.Denominator).Div(new TFraction(c2.num, c2.Denominator));
             }
@@ -417,15 +417,15 @@ namespace TalviMex.Math.Numeric
                     if (powInf.Kind == InfType.infPos)
                         if (this.num.Value == 0) rez = new TNumber((TFraction)(TDouble)0);
                         else if (num.Value == 1 && Denominator.Value == 1) throw new EvaluationException(Errors.Undefined);
-                        else rez = new TNumber(InfType.infPos);
+                        else rez = System.Math.Abs(ToDouble()) < 1 ? new TNumber((TFraction)(TDouble)0) : new TNumber(InfType.infPos);
                     else if (powInf.Kind == InfType.infNeg)
                         if (this.num.Value == 0) rez = new TNumber(InfType.infPos);
-                        else rez = new TNumber((TFraction)(TDouble)0);
+                        else rez = System.Math.Abs(ToDouble()) < 1 ? new TNumber(InfType.infPos) : new TNumber((TFraction)(TDouble)0);
                     else if (powInf.Kind == InfType.val)
                         rez = new TNumber(new TFraction(num, Denominator)).Power(new TFraction(powInf.num, powInf.Denominator));
                 }
 
-                Math.Symbolic.MItem powVal = powInf.ToTerms().ToMItem();
+                Math.Symbolic.MItem powVal = Math.Symbolic.Converter.ToMItem(powInf.ToTerms());
                 rez.obj.Units = Units ^ Math.Symbolic.Expansion.Prepare(ref powVal);
 
                 return rez;

@@ -195,7 +195,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				return base.Sub (value);
+				return Sub (value);
 			}
 		}
 		
@@ -231,7 +231,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				return base.Mul (value);
+				return Mul (value);
 			}
 		}
 		
@@ -266,7 +266,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				return base.Div (value);
+				return Div (value);
 			}
 		}
 		
@@ -301,7 +301,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				return base.Pow (value);
+				return Pow (value);
 			}
 		}
 
@@ -351,7 +351,7 @@ namespace TalviMex.Math.Numeric
 			{
 				for(int j = 0; j < c.unit.GetLength (0); ++j)
 				{
-					c.unit [j, i] = c1.unit [j, i] + c2;
+					c.unit [j, i] = c1.unit [j, i] + (TNumber)c2;
 				}
 			}
 			
@@ -369,7 +369,7 @@ namespace TalviMex.Math.Numeric
 			{
 				for(int j = 0; j < c.unit.GetLength (0); ++j)
 				{
-					c.unit [j, i] = c1 + c2.unit [j, i];
+					c.unit [j, i] = (TNumber)c1 + c2.unit [j, i];
 				}
 			}
 			
@@ -415,7 +415,7 @@ namespace TalviMex.Math.Numeric
 			{
 				for(int j = 0; j < c.unit.GetLength (0); ++j)
 				{
-					c.unit [j, i] = c1.unit [j, i] - c2;
+					c.unit [j, i] = c1.unit [j, i] - (TNumber)c2;
 				}
 			}
 			
@@ -432,7 +432,7 @@ namespace TalviMex.Math.Numeric
 			{
 				for(int j = 0; j < c.unit.GetLength (0); ++j)
 				{
-					c.unit [j, i] = c1 - c2.unit [j, i];
+					c.unit [j, i] = (TNumber)c1 - c2.unit [j, i];
 				}
 			}
 			
@@ -505,7 +505,7 @@ namespace TalviMex.Math.Numeric
 			{
 				for(int j = 0; j < c.unit.GetLength (0); ++j)
 				{
-					c.unit [j, i] = c1.unit [j, i] * c2;
+					c.unit [j, i] = c1.unit [j, i] * (TNumber)c2;
 				}
 			}
 
@@ -521,7 +521,7 @@ namespace TalviMex.Math.Numeric
 			{
 				for(int j = 0; j < c.unit.GetLength (0); ++j)
 				{
-					c.unit [j, i] = c1 * c2.unit [j, i];
+					c.unit [j, i] = (TNumber)c1 * c2.unit [j, i];
 				}
 			}
 
@@ -550,7 +550,7 @@ namespace TalviMex.Math.Numeric
 			{
 				for(int j = 0; j < c.unit.GetLength (0); ++j)
 				{
-					c.unit [j, i] = c1.unit [j, i] / c2;
+					c.unit [j, i] = c1.unit [j, i] / (TNumber)c2;
 				}
 			}
 
@@ -638,9 +638,9 @@ namespace TalviMex.Math.Numeric
 					throw new EvaluationException (Errors.InvalidRealArgument);
 				}
 				
-				// c starts with this matrix's array. A negative exponent puts the inverse in its
+				// c starts with a copy of this matrix's array. A negative exponent puts the inverse in its
 				// place, and zero fills c.unit with the identity pattern.
-				TMatrix c = new TMatrix (unit);
+				TMatrix c = new TMatrix (this.Duplicate ());
 	
 				if(i < 0)
 				{
@@ -783,12 +783,12 @@ namespace TalviMex.Math.Numeric
 			}
 
             // Only nn/2 values are returned, as an nn/2 x 1 column. Each value is the square root
-            // of data[2i]² + data[2i+1]², so nn = 8 gives 4 rows.
+            // of data[2i+1]² + data[2i+2]² (bin i in the 1-based layout), so nn = 8 gives 4 rows.
             TNumber[,] result = new TNumber[nn / 2, 1];
 			
 			for(i = 0; i < nn / 2; ++i)
 			{
-				result [i, 0] = System.Math.Sqrt (data [i * 2] * data [i * 2] + data [i * 2 + 1] * data [i * 2 + 1]);
+				result [i, 0] = System.Math.Sqrt (data [i * 2 + 1] * data [i * 2 + 1] + data [i * 2 + 2] * data [i * 2 + 2]);
 			}
 			
 			return new TMatrix (result);
@@ -3388,7 +3388,7 @@ namespace TalviMex.Math.Numeric
 			// followed by the argument separator, then the row count, separator, column count and
 			// closing parenthesis. [[1,2],[3,4]] gives the name followed by (1,2,3,4,2,2), with
 			// the separator shown as a comma.
-			string text = Functions.Mat + Operators.LPar;
+			string text = Functions.Mat + Brackets.LeftVisible;
 
 			for(int i = 0; i < unit.GetLength (0); ++i)
 			{
@@ -3401,7 +3401,7 @@ namespace TalviMex.Math.Numeric
 
 			return text + unit.GetLength (0) + 
 						  GlobalParams.ArgumentsSeparator.ToString () + 
-						  unit.GetLength (1) + Operators.RPar;
+						  unit.GetLength (1) + Brackets.RightVisible;
 		}
 
 		/// <summary>Текстовое представление матрицы по строкам.</summary>

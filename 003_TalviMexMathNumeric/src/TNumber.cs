@@ -317,25 +317,25 @@ namespace TalviMex.Math.Numeric {
                                 TComplex ro = new TComplex(3 * (4 * m.unit[0, 0] * m.unit[2, 0] * m.unit[2, 0] * m.unit[2, 0] - m.unit[1, 0] * m.unit[1, 0] * m.unit[2, 0] * m.unit[2, 0] + m.unit[0, 0] * m.unit[3, 0] * (27 * m.unit[0, 0] * m.unit[3, 0] - 18 * m.unit[1, 0] * m.unit[2, 0]) + 4 * m.unit[3, 0] * m.unit[1, 0] * m.unit[1, 0] * m.unit[1, 0]));
                                 TComplex de = new TComplex(12 * m.unit[0, 0] * (3 * m.unit[1, 0] * m.unit[2, 0] - 9 * m.unit[0, 0] * m.unit[3, 0] + ro.Power(new TFraction(1, 2))) - 8 * m.unit[1, 0] * m.unit[1, 0] * m.unit[1, 0]);
                                 de = (TComplex)de.Power(new TFraction(1, 3));
-                                TComplex s = (TComplex)((de / 2 - 2 * (3 * m.unit[2, 0] * m.unit[0, 0] - m.unit[1, 0] * m.unit[1, 0]) / de - m.unit[1, 0]) / (3 * m.unit[0, 0]));
-                                TComplex n = (TComplex)(m.unit[1, 0] + m.unit[0, 0] * s);
-                                TComplex r = (TComplex)new TComplex(n * n + 4 * m.unit[0, 0] * m.unit[3, 0] / s).Power(new TFraction(1, 2));
+                                TComplex s = (TComplex)((de / 2 - 2 * (3 * m.unit[2, 0] * m.unit[0, 0] - m.unit[1, 0] * m.unit[1, 0]) / (TNumber)de - m.unit[1, 0]) / (3 * m.unit[0, 0]));
+                                TComplex n = (TComplex)(m.unit[1, 0] + m.unit[0, 0] * (TNumber)s);
+                                TComplex r = (TComplex)new TComplex(n * n + 4 * m.unit[0, 0] * m.unit[3, 0] / (TNumber)s).Power(new TFraction(1, 2));
                                 res.unit[0, 0] = s;
-                                res.unit[1, 0] = (TNumber)0 - n + r;
+                                res.unit[1, 0] = (TNumber)0 - (TNumber)n + (TNumber)r;
                                 res.unit[1, 0] /= 2 * m.unit[0, 0];
-                                res.unit[2, 0] = (TNumber)0 - n - r;
+                                res.unit[2, 0] = (TNumber)0 - (TNumber)n - (TNumber)r;
                                 res.unit[2, 0] /= 2 * m.unit[0, 0];
                                 return (TNumber)res;
                             }
                             else if (m.unit.GetLength(0) == 5)
                             {
-                                TComplex p = m.unit[1, 0] / m.unit[0, 0];
-                                TComplex q = m.unit[2, 0] / m.unit[0, 0];
-                                TComplex r = m.unit[3, 0] / m.unit[0, 0];
-                                TComplex s = m.unit[4, 0] / m.unit[0, 0];
-                                TComplex g = 3 * p * p / 8 - q;
-                                TComplex h = q * p / 2 - r - p * p * p / 8;
-                                TComplex z = 3 * p * p * p * p / 256 - s + r * p / 4 - q * p * p / 16;
+                                TNumber p = m.unit[1, 0] / m.unit[0, 0];
+                                TNumber q = m.unit[2, 0] / m.unit[0, 0];
+                                TNumber r = m.unit[3, 0] / m.unit[0, 0];
+                                TNumber s = m.unit[4, 0] / m.unit[0, 0];
+                                TNumber g = 3 * p * p / 8 - q;
+                                TNumber h = q * p / 2 - r - p * p * p / 8;
+                                TNumber z = 3 * p * p * p * p / 256 - s + r * p / 4 - q * p * p / 16;
                                 TNumber[,] m1 = new TNumber[4, 1];
                                 m1[0, 0] = 8;
                                 m1[1, 0] = 4 * g;
@@ -351,12 +351,12 @@ namespace TalviMex.Math.Numeric {
                                         break;
                                     }
                                 if (zz == null) throw new EvaluationException(Errors.CannotEvaluate);
-                                TComplex M = (TComplex)(new TNumber(g + 2 * zz)).Power(new TFraction(1, 2));
+                                TComplex M = (TComplex)(g + 2 * zz).Power(new TFraction(1, 2));
                                 TNumber v = (TNumber)0;
                                 TNumber[,] m2 = new TNumber[3, 1];
                                 m2[0, 0] = 1;
                                 m2[1, 0] = 0 - M;
-                                m2[2, 0] = h / (2 * M) + zz;
+                                m2[2, 0] = h / (2 * M) + (TNumber)zz;
                                 TMatrix r1 = (TMatrix)(v - (((TNumber)new TMatrix(m2)).Polyroots2() + p / 4));
                                 TNumber w = (TNumber)0;
                                 TNumber[,] m3 = new TNumber[3, 1];
@@ -389,7 +389,7 @@ namespace TalviMex.Math.Numeric {
                         double[] re = new double[m1.unit.GetLength(0)];
                         for (int i = re.Length - 1; i >= 0; i--)
                             re[i] = m1.unit[i, 0].obj.ToDouble();
-                        return (TNumber)((TMatrix)obj).FFT(re, (int)((TDouble)c1.obj).ToDouble(), 1);
+                        return (TNumber)((TMatrix)obj).FFT(re, (int)((TDouble)c1.obj).ToDouble(), 0);
                     }
             }
             throw new EvaluationException(Errors.VectorNeeded);
@@ -1652,7 +1652,7 @@ namespace TalviMex.Math.Numeric {
                         throw new EvaluationException(Errors.MatrixNeeded);
                     k += other[i].unit.GetLength(0);
                 }
-                return (TMatrix)middle.Stack(other, k);
+                return (TMatrix)middle.StackRows(other, k);
             }
             if (!(obj is TSystem)) {
                 TMatrix m = new TMatrix(new TNumber[value.Length + 1, 1]);
@@ -1683,7 +1683,7 @@ namespace TalviMex.Math.Numeric {
                         throw new EvaluationException(Errors.MatrixNeeded);
                     k += other[i].unit.GetLength(1);
                 }
-                return (TMatrix)middle.Augment(other, k);
+                return (TMatrix)middle.StackColumns(other, k);
             }
             if (!(obj is TSystem)) {
                 TMatrix m = new TMatrix(new TNumber[1, value.Length + 1]);

@@ -88,8 +88,8 @@ namespace TalviMex.Control
                         gif.images[i] = plotRegion.DrawToBitmap();
                     }
                     // Restores the frame at vertexIndex so the region shows the same frame it
-                    // showed before the export.
-                    plotRegion.ren.v2d = plotRegion.vertexes2D[plotRegion.vertexIndex];
+                    // showed before the export (the first one while vertexIndex is -1).
+                    plotRegion.ren.v2d = plotRegion.vertexes2D[System.Math.Max(plotRegion.vertexIndex, 0)];
                     plotRegion.ren.Refresh();
                     plotRegion.ren.Actualize();
                 }
@@ -103,7 +103,7 @@ namespace TalviMex.Control
                         plotRegion.ren.Actualize();
                         gif.images[i] = plotRegion.DrawToBitmap();
                     }
-                    plotRegion.ren.v3d = plotRegion.vertexes3D[plotRegion.vertexIndex];
+                    plotRegion.ren.v3d = plotRegion.vertexes3D[System.Math.Max(plotRegion.vertexIndex, 0)];
                     plotRegion.ren.Refresh();
                     plotRegion.ren.Actualize();
                 }

@@ -1514,7 +1514,14 @@ namespace TalviMex.Control
         {
             if (e.InnerException != null)
             {
-                int position = Convert.ToInt32(e.InnerException.Message);
+                // An engine error carries its term position as the inner message; any other failure
+                // (e.g. a type initializer that threw) is shown for the whole expression.
+                int position;
+                if (!int.TryParse(e.InnerException.Message, out position))
+                {
+                    base.ShowError(e, -1, Term.Empty);
+                    return true;
+                }
                 if ((newIMG[position].Text != "x" && (!is3D || newIMG[position].Text != "y")) || newIMG[position].Type != TermType.Variable)
                 {
                     base.ShowError(e, position, newIMG[position]);
@@ -1795,12 +1802,12 @@ namespace TalviMex.Control
 
         public override void OnKeyDown(KeyEventArgs e)
         {
-            if (e.Alt && (e.KeyData & Keys.Right) == Keys.Right)
+            if (e.Alt && e.KeyCode == Keys.Right)
             {
                 this.ShowNextStep(true);
                 e.Handled = true;
             }
-            else if (e.Alt && (e.KeyData & Keys.Left) == Keys.Left)
+            else if (e.Alt && e.KeyCode == Keys.Left)
             {
                 this.ShowNextStep(false);
                 e.Handled = true;
@@ -1920,7 +1927,7 @@ namespace TalviMex.Control
             return base.ToString();
         }
 
-        public virtual bool DoINeedToBeRecalculated(RegionEvaluable.EquCheckType type)
+        public override bool DoINeedToBeRecalculated(RegionEvaluable.EquCheckType type)
         {
             return base.Evaluable && type != RegionEvaluable.EquCheckType.elementType;
         }
@@ -1934,7 +1941,7 @@ namespace TalviMex.Control
             this.possibleSteps.Clear();
             for (int i = 0; i < store.Count; i++)
             {
-                if (store[i].Answer.Length > 2 && store[i].Answer[store[i].Answer.Length - 2].Text == "1" && store[i].Answer[store[i].Answer.Length - 1].Text == Functions.Mat && store[i].Answer[store[i].Answer.Length - 1].Type == TermType.Block)
+                if (store[i].Answer != null && store[i].Answer.Length > 2 && store[i].Answer[store[i].Answer.Length - 2].Text == "1" && store[i].Answer[store[i].Answer.Length - 1].Text == Functions.Mat && store[i].Answer[store[i].Answer.Length - 1].Type == TermType.Block)
                 {
                     this.possibleSteps.Add(store[i].Name);
                 }
@@ -2178,7 +2185,7 @@ namespace TalviMex.Control
                     rType = RenderType.Points;
                 }
             }
-            this.scale_x = Convert.ToDouble(reader.GetAttribute("scale_x").Replace(',', GlobalParams.DecimalSymbolSystem).Replace(GlobalParams.DecimalSymbolStandard, GlobalParams.DecimalSymbolSystem));
+            this.scale_x = Convert.ToDouble((reader.GetAttribute("scale_x") ?? "0").Replace(',', GlobalParams.DecimalSymbolSystem).Replace(GlobalParams.DecimalSymbolStandard, GlobalParams.DecimalSymbolSystem));
             if (this.scale_x == 0.0)
             {
                 this.scale_x = 1.0;

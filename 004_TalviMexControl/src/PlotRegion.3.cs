@@ -3,8 +3,6 @@
  */
 using TalviMex.Manager;
 using System.Windows.Forms;
-using entities;
-using PlotEntities;
 
 namespace TalviMex.Control
 {

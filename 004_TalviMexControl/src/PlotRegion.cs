@@ -128,4 +128,19 @@ namespace TalviMex.Control
 			this.ry = (int)(cny - this.Y / dz);
 		}
 	}
+	/// <summary>
+	/// A 2D point drawn as a marker or a label (third column of a plotted matrix): its text, font
+	/// size (float.MinValue = the plot's font) and colour (Color.Empty = the axis colour).
+	/// </summary>
+	internal class Vertex2DText : Vertex2D
+	{
+		public string Text;
+		public float FontHeight = float.MinValue;
+		public System.Drawing.Color TextColor = System.Drawing.Color.Empty;
+
+		public Vertex2DText(double x, double y, string text) : base(x, y)
+		{
+			Text = text;
+		}
+	}
 }

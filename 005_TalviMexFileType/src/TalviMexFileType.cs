@@ -205,7 +205,7 @@ namespace TalviMexFileType
                                     }
                                     else if (currenttag == "precision")
                                         parsingContext.DecimalPlaces = Convert.ToInt32(reader.Value);
-                                    else if (currenttag == "exponentialThreshold")
+                                    else if (currenttag == "exponentialthreshold")
                                         parsingContext.ExponentialThreshold = Convert.ToInt32(reader.Value);
                                     else if (currenttag == "fractions")
                                     {
@@ -304,7 +304,7 @@ namespace TalviMexFileType
                     int _temptop = Convert.ToInt32(reader.GetAttribute("top")) * phofactor;
                     string readborder;
                     if (!string.IsNullOrEmpty(reader.GetAttribute("font-size")))
-                        font = Convert.ToInt16(reader.GetAttribute("font-size").Replace(GlobalParams.DecimalSymbolStandard, GlobalParams.DecimalSymbolSystem));
+                        font = (int)Convert.ToSingle(reader.GetAttribute("font-size").Replace(GlobalParams.DecimalSymbolStandard, GlobalParams.DecimalSymbolSystem));
                     else
                         font = 10;
                     if (!string.IsNullOrEmpty(reader.GetAttribute("color")))
@@ -455,12 +455,12 @@ namespace TalviMexFileType
                                                             terms.Add(new Term("—", TermType.Operator, 2));
                                                             break;
                                                     }
+                                                }
                                                     if (mathData.Contract.Count > 0)
                                                     {
                                                         terms.AddRange(mathData.Contract);
                                                         terms.Add(new Term("@", TermType.Operator, 2));
                                                     }
-                                                }
 
                                             }
                                             ((RegionEvaluable)controls[controls.Count - 1]).Terms = terms.ToArray();

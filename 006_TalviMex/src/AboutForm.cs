@@ -14,7 +14,7 @@ public sealed partial class AboutForm : Form {
         InitializeComponent();
         this.comm1.Text = GlobalParams.StringsGUI[508];
         this.comm2.Text = GlobalParams.StringsGUI[158];
-        this.lblTitle.Text = GlobalParams.StringsGUI[513] + StringLookup.ol(-1722070645);
+        this.lblTitle.Text = GlobalParams.StringsGUI[513] + StringLookup.GetString(-1722070645);
         this.Text = GlobalParams.StringsGUI[512];
     }
     

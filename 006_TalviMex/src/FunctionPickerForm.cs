@@ -123,7 +123,7 @@ public sealed partial class FunctionPickerForm : Form {
     public string BuildSignature()
     {
         FunctionPickerForm.FunctionItem f = (FunctionPickerForm.FunctionItem)lstContent.Items[lstContent.SelectedIndex];
-        string tmp = f.ItemName + StringLookup.ol(-1722070417);
+        string tmp = f.ItemName + StringLookup.GetString(-1722070417);
         for (int i = 1; i < f.ArgumentCount; i++) {
             tmp += GlobalParams.ArgumentsSeparator;
         }
@@ -152,7 +152,7 @@ public sealed partial class FunctionPickerForm : Form {
         lstIndex.SelectedIndex = 0;
         lstContent.ItemHeight = GlobalParams.ScreenFactorAccept(17);
         lstContent.SelectedIndex = 0;
-        Text = GlobalParams.StringsGUI[74] + StringLookup.ol(-1722069861) + GlobalParams.StringsGUI[88];
+        Text = GlobalParams.StringsGUI[74] + StringLookup.GetString(-1722069861) + GlobalParams.StringsGUI[88];
     }
     #region Functions
     private FunctionSections GetFSection(int i)
@@ -243,9 +243,9 @@ public sealed partial class FunctionPickerForm : Form {
         lblContent.Location = new Point(lblIndex.Right + GlobalParams.ScreenFactorAccept(2), GlobalParams.ScreenFactorAccept(2));
         lblContent.Size = new Size(Width / 2 - GlobalParams.ScreenFactorAccept(3), lblContent.Height);
         lstIndex.Location = new Point(lblIndex.Left, lblIndex.Bottom + GlobalParams.ScreenFactorAccept(2));
-        lstIndex.Size = new Size(lblIndex.Width, (GlobalParams.Platform == PlatformType.WindowsMobile ? 4 : 6) * lstIndex.ItemHeight);
+        lstIndex.Size = new Size(lblIndex.Width, (GlobalParams.Platform == PlatformType.PPC ? 4 : 6) * lstIndex.ItemHeight);
         lstContent.Location = new Point(lblContent.Left, lblContent.Bottom + GlobalParams.ScreenFactorAccept(2));
-        lstContent.Size = new Size(lblContent.Width, (GlobalParams.Platform == PlatformType.WindowsMobile ? 4 : 6) * lstContent.ItemHeight);
+        lstContent.Size = new Size(lblContent.Width, (GlobalParams.Platform == PlatformType.PPC ? 4 : 6) * lstContent.ItemHeight);
         txtContent.Location = new Point(lblIndex.Left, lstIndex.Bottom + GlobalParams.ScreenFactorAccept(2));
         txtContent.Size = new Size(Width - GlobalParams.ScreenFactorAccept(4), Height - lstIndex.Bottom - GlobalParams.ScreenFactorAccept(4));
     }
@@ -271,11 +271,21 @@ public sealed partial class FunctionPickerForm : Form {
         public override string Text
         {
             get {
-                return ItemName + (HasCount ? StringLookup.ol(-1722070831) + ArgumentCount + StringLookup.ol(-1722070990) : string.Empty);
+                return ItemName + (HasCount ? StringLookup.GetString(-1722070831) + ArgumentCount + StringLookup.GetString(-1722070990) : string.Empty);
             }
             set { ItemName = value; }
         }
         public override string ToString() { return Text; }
+
+        int IComparable.CompareTo(object obj)
+        {
+            if (obj is FunctionItem) {
+                int comp = string.Compare(ItemName.ToLower(), ((FunctionItem)obj).ItemName.ToLower());
+                if (comp == 0) return ArgumentCount - ((FunctionItem)obj).ArgumentCount;
+                return comp;
+            }
+            return 0;
+        }
     }
     #endregion
 }

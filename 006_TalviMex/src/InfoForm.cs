@@ -26,13 +26,13 @@ public sealed partial class InfoForm : Form {
         InitializeComponent();
         this.Text = GlobalParams.Info.Title;
         this.lblName.Text = GlobalParams.Info.Title;
-        this.lblTitle3.Text = GlobalParams.StringsGUI[174] + StringLookup.ol(-1722070645);
-        this.lblComment.Text = GlobalParams.StringsGUI[1] + StringLookup.ol(-1722070797) + GlobalParams.StringsGUI[181].ToLower() + StringLookup.ol(-1722070645);
-        this.lblTitle.Text = StringLookup.ol(-1722070790);
-        this.lblTitle4.Text = GlobalParams.StringsGUI[4] + StringLookup.ol(-1722070645);
-        this.lblTitle1.Text = GlobalParams.StringsGUI[3] + StringLookup.ol(-1722070645);
-        this.lblCopyright.Text = GlobalParams.StringsGUI[2] + StringLookup.ol(-1722070645);
-        this.lblTitle5.Text = GlobalParams.StringsGUI[98] + StringLookup.ol(-1722070831) + GlobalParams.CurLangFull + StringLookup.ol(-1722070824);
+        this.lblTitle3.Text = GlobalParams.StringsGUI[174] + StringLookup.GetString(-1722070645);
+        this.lblComment.Text = GlobalParams.StringsGUI[1] + StringLookup.GetString(-1722070797) + GlobalParams.StringsGUI[181].ToLower() + StringLookup.GetString(-1722070645);
+        this.lblTitle.Text = StringLookup.GetString(-1722070790);
+        this.lblTitle4.Text = GlobalParams.StringsGUI[4] + StringLookup.GetString(-1722070645);
+        this.lblTitle1.Text = GlobalParams.StringsGUI[3] + StringLookup.GetString(-1722070645);
+        this.lblCopyright.Text = GlobalParams.StringsGUI[2] + StringLookup.GetString(-1722070645);
+        this.lblTitle5.Text = GlobalParams.StringsGUI[98] + StringLookup.GetString(-1722070831) + GlobalParams.CurLangFull + StringLookup.GetString(-1722070824);
         this.lblTitle6.Text = GlobalParams.StringsGUI[99];
         
         this.comm1.Text = GlobalParams.StringsGUI[6];

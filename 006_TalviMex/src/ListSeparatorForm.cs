@@ -15,10 +15,10 @@ public sealed partial class ListSeparatorForm : Form {
     {
         InitializeComponent();
         this.lblTitle.Text = GlobalParams.StringsGUI[121];
-        this.lblDescription.Text = GlobalParams.StringsGUI[122].Replace(StringLookup.ol(-1722070748), StringLookup.ol(-1722070737));
+        this.lblDescription.Text = GlobalParams.StringsGUI[122].Replace(StringLookup.GetString(-1722070748), StringLookup.GetString(-1722070737));
         this.cmbSeparator.Items.Clear();
-        this.cmbSeparator.Items.Add(StringLookup.ol(-1722070761));
-        this.cmbSeparator.Items.Add(StringLookup.ol(-1722070780));
+        this.cmbSeparator.Items.Add(StringLookup.GetString(-1722070761));
+        this.cmbSeparator.Items.Add(StringLookup.GetString(-1722070780));
         this.cmbSeparator.SelectedIndex = 0;
         this.comm1.Text = GlobalParams.StringsGUI[6];
         this.Text = GlobalParams.StringsGUI[103];

@@ -98,24 +98,24 @@ public sealed class PasswordDialog : Form
 		Menu_Cancel.Click += new EventHandler(Menu_Cancel_Click);
 
 		PasswordRepeat.Location = new Point(2, 59);
-		PasswordRepeat.Name = StringLookup.ol(-1722069875);
+		PasswordRepeat.Name = StringLookup.GetString(-1722069875);
 		PasswordRepeat.PasswordChar = '*';
 		PasswordRepeat.Size = new Size(235, 21);
 		PasswordRepeat.TabIndex = 5;
 
 		LabelPasswordRepeat.Location = new Point(-1, 43);
-		LabelPasswordRepeat.Name = StringLookup.ol(-1722070118);
+		LabelPasswordRepeat.Name = StringLookup.GetString(-1722070118);
 		LabelPasswordRepeat.Size = new Size(238, 16);
 		LabelPasswordRepeat.TabIndex = 6;
 
 		PasswordDestination.Location = new Point(2, 20);
-		PasswordDestination.Name = StringLookup.ol(-1722070620);
+		PasswordDestination.Name = StringLookup.GetString(-1722070620);
 		PasswordDestination.PasswordChar = '*';
 		PasswordDestination.Size = new Size(235, 21);
 		PasswordDestination.TabIndex = 4;
 
 		LabelPasswordDestination.Location = new Point(-1, 4);
-		LabelPasswordDestination.Name = StringLookup.ol(-1722070607);
+		LabelPasswordDestination.Name = StringLookup.GetString(-1722070607);
 		LabelPasswordDestination.Size = new Size(238, 16);
 		LabelPasswordDestination.TabIndex = 7;
 
@@ -128,8 +128,8 @@ public sealed class PasswordDialog : Form
 		Controls.Add(PasswordDestination);
 		Controls.Add(LabelPasswordDestination);
 		Menu = mainMenu;
-		Name = StringLookup.ol(-1722069766);
-		Text = StringLookup.ol(-1722069766);
+		Name = StringLookup.GetString(-1722069766);
+		Text = StringLookup.GetString(-1722069766);
 		Resize += new EventHandler(PasswordDialog_Resize);
 		ResumeLayout(false);
 	}

@@ -13,7 +13,7 @@ internal sealed class Resources2 {
     internal static ResourceManager GetResourceManager()
     {
         if (object.ReferenceEquals(resourceMan, null)) {
-            ResourceManager temp = new ResourceManager(StringLookup.ol(-1722066310), typeof(Resources2).Assembly);
+            ResourceManager temp = new ResourceManager(StringLookup.GetString(-1722066310), typeof(Resources2).Assembly);
             resourceMan = temp;
         }
         return resourceMan;

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using SDrw = System.Drawing;
 using SWin = System.Windows.Forms;
+using TabsControl = TalviMex.Handheld.TabsControl;
 
 /// <summary>
 /// Клас кнопки із зображенням на поверхні і виділенням кордонів.
@@ -42,7 +43,7 @@ public sealed class StateButton : PictureBox
 	/// <param name="fontSize">Розмір тексту на кнопці</param>
 	public StateButton(int width, int height, int fontSize)
 	{
-		this.font = new Font(StringLookup.ol(-1722071149), (float)fontSize, FontStyle.Regular);
+		this.font = new Font(StringLookup.GetString(-1722071149), (float)fontSize, FontStyle.Regular);
 		this.Size = new SDrw::Size(width, height);
 	}
 
@@ -131,13 +132,13 @@ public sealed class StateButton : PictureBox
 				if (pressed)
 				{
 					// Set help text button
-					ToolbarHost.ru.Enabled = false;
+					TabsControl.timerErrorHide.Enabled = false;
 					if (tooltips != null && stateIndex < tooltips.Length)
 					{
 						if (tooltips[stateIndex] != null && tooltips[stateIndex] != String.Empty)
 						{
-							ToolbarHost.rs.Text = tooltips[stateIndex];
-							Size helpButtonSize = ToolbarHost.rs.RealSize();
+							TabsControl.er.Text = tooltips[stateIndex];
+							Size helpButtonSize = TabsControl.er.RealSize();
 							int x = 0, y = 0;
 							if (this.Parent.Parent.ClientSize.Width - this.Parent.Left < helpButtonSize.Width)
 							{
@@ -155,30 +156,30 @@ public sealed class StateButton : PictureBox
 							{
 								y = this.Parent.Bottom;
 							}
-							ToolbarHost.rs.Location = new SDrw::Point(x, y);
-							ToolbarHost.rt.Enabled = true;
+							TabsControl.er.Location = new SDrw::Point(x, y);
+							TabsControl.timerErrorShow.Enabled = true;
 						}
-						else if (this.Parent.Parent.Controls.Contains(ToolbarHost.rs))
+						else if (this.Parent.Parent.Controls.Contains(TabsControl.er))
 						{
-							this.Parent.Parent.Controls.Remove(ToolbarHost.rs);
+							this.Parent.Parent.Controls.Remove(TabsControl.er);
 						}
 					}
-					else if (this.Parent.Parent.Controls.Contains(ToolbarHost.rs))
+					else if (this.Parent.Parent.Controls.Contains(TabsControl.er))
 					{
-						this.Parent.Parent.Controls.Remove(ToolbarHost.rs);
+						this.Parent.Parent.Controls.Remove(TabsControl.er);
 					}
 				}
 				else if ((this == pressedControl))
 				{
-					ToolbarHost.ru.Enabled = false;
-					ToolbarHost.ru.Enabled = true;
-					ToolbarHost.rt.Enabled = false;
+					TabsControl.timerErrorHide.Enabled = false;
+					TabsControl.timerErrorHide.Enabled = true;
+					TabsControl.timerErrorShow.Enabled = false;
 					pressedControl = null;
 				}
 			}
 
 			// Малюєм межі
-			SDrw::Pen pn = new SDrw::Pen(Palette.kd);
+			SDrw::Pen pn = new SDrw::Pen(GlobalParams.buttonL);
 			if (labels[1] != String.Empty)
 			{
 				e.Graphics.DrawLine(pn, 1 + offsetX, 1 + offsetY,
@@ -310,28 +311,28 @@ public sealed class StateButton : PictureBox
 				{
 					if (labels[0] == Functions.Mat)
 					{
-						clicked.Invoke(this, new SelectionEventArgs(StringLookup.ol(-1722072622)));
+						clicked.Invoke(this, new SelectionEventArgs(StringLookup.GetString(-1722072622)));
 					}
 					else
 					{
-						clicked.Invoke(this, new SelectionEventArgs(labels[0] + (appendSuffix[0] ? StringLookup.ol(-1722070417) : String.Empty)));
+						clicked.Invoke(this, new SelectionEventArgs(labels[0] + (appendSuffix[0] ? StringLookup.GetString(-1722070417) : String.Empty)));
 					}
 				}
 				else if (e.X >= 0 && e.X <= this.Width && e.Y < 0 && labels[1] != String.Empty)
 				{
-					clicked.Invoke(this, new SelectionEventArgs(labels[1] + (appendSuffix[1] ? StringLookup.ol(-1722070417) : String.Empty)));
+					clicked.Invoke(this, new SelectionEventArgs(labels[1] + (appendSuffix[1] ? StringLookup.GetString(-1722070417) : String.Empty)));
 				}
 				else if (e.X >= 0 && e.X <= this.Width && e.Y > this.Height && labels[2] != String.Empty)
 				{
-					clicked.Invoke(this, new SelectionEventArgs(labels[2] + (appendSuffix[2] ? StringLookup.ol(-1722070417) : String.Empty)));
+					clicked.Invoke(this, new SelectionEventArgs(labels[2] + (appendSuffix[2] ? StringLookup.GetString(-1722070417) : String.Empty)));
 				}
 				else if (e.X < 0 && e.Y >= 0 && e.Y <= this.Height && labels[3] != String.Empty)
 				{
-					clicked.Invoke(this, new SelectionEventArgs(labels[3] + (appendSuffix[3] ? StringLookup.ol(-1722070417) : String.Empty)));
+					clicked.Invoke(this, new SelectionEventArgs(labels[3] + (appendSuffix[3] ? StringLookup.GetString(-1722070417) : String.Empty)));
 				}
 				else if (e.X > this.Width && e.Y >= 0 && e.Y <= this.Height && labels[4] != String.Empty)
 				{
-					clicked.Invoke(this, new SelectionEventArgs(labels[4] + (appendSuffix[4] ? StringLookup.ol(-1722070417) : String.Empty)));
+					clicked.Invoke(this, new SelectionEventArgs(labels[4] + (appendSuffix[4] ? StringLookup.GetString(-1722070417) : String.Empty)));
 				}
 			}
 

@@ -29,34 +29,34 @@ public sealed partial class TipListForm : Form
 
 	private void FillItems()
 	{
-		Text = GlobalParams.StringsGUI[74] + StringLookup.ol(-1722069861) + GlobalParams.StringsGUI[188];
+		Text = GlobalParams.StringsGUI[74] + StringLookup.GetString(-1722069861) + GlobalParams.StringsGUI[188];
 		LabelGetStarted.Text = GlobalParams.StringsGUI[188];
 		Menu_Choose.Text = GlobalParams.StringsGUI[89];
 		Menu_Exit.Text = GlobalParams.StringsGUI[90];
 
 		VariousRecent.Items.Clear();
-		AddTip(53, StringLookup.ol(-1722066358), 129, TipCategory.Operator);
-		AddTip(58, StringLookup.ol(-1722065475), 130, TipCategory.Operator);
-		AddTip(61, StringLookup.ol(-1722072828), 131, TipCategory.Operator);
-		AddTip(62, StringLookup.ol(-1722065500), 132, TipCategory.Operator);
-		AddTip(60, StringLookup.ol(-1722065492), 133, TipCategory.Operator);
-		AddTip(54, StringLookup.ol(-1722065516), 134, TipCategory.Operator);
-		AddTip(55, StringLookup.ol(-1722065508), 135, TipCategory.Operator);
-		AddTip(56, StringLookup.ol(-1722065532), 136, TipCategory.Operator);
-		AddTip(57, StringLookup.ol(-1722065521), 137, TipCategory.Operator);
-		AddTip(59, StringLookup.ol(-1722065418), 138, TipCategory.Constant);
-		AddTip(37, StringLookup.ol(-1722072804), 139, TipCategory.Operator);
-		AddTip(40, StringLookup.ol(-1722065410), 140, TipCategory.Operator);
-		AddTip(36, StringLookup.ol(-1722065439), 141, TipCategory.Operator);
-		AddTip(31, StringLookup.ol(-1722065432), 142, TipCategory.Function);
-		AddTip(32, StringLookup.ol(-1722069793), 143, TipCategory.Function);
-		AddTip(33, StringLookup.ol(-1722072065), 144, TipCategory.Operator);
-		AddTip(35, StringLookup.ol(-1722065456), 145, TipCategory.Operator);
-		AddTip(44, StringLookup.ol(-1722065448), 146, TipCategory.Operator);
-		AddTip(30, StringLookup.ol(-1722065472), 147, TipCategory.Function);
-		AddTip(29, StringLookup.ol(-1722065464), 148, TipCategory.Function);
-		AddTip(34, StringLookup.ol(-1722065616), 149, TipCategory.Operator);
-		AddTip(52, StringLookup.ol(-1722065605), 150, TipCategory.Constant);
+		AddTip(53, StringLookup.GetString(-1722066358), 129, TipCategory.Operator);
+		AddTip(58, StringLookup.GetString(-1722065475), 130, TipCategory.Operator);
+		AddTip(61, StringLookup.GetString(-1722072828), 131, TipCategory.Operator);
+		AddTip(62, StringLookup.GetString(-1722065500), 132, TipCategory.Operator);
+		AddTip(60, StringLookup.GetString(-1722065492), 133, TipCategory.Operator);
+		AddTip(54, StringLookup.GetString(-1722065516), 134, TipCategory.Operator);
+		AddTip(55, StringLookup.GetString(-1722065508), 135, TipCategory.Operator);
+		AddTip(56, StringLookup.GetString(-1722065532), 136, TipCategory.Operator);
+		AddTip(57, StringLookup.GetString(-1722065521), 137, TipCategory.Operator);
+		AddTip(59, StringLookup.GetString(-1722065418), 138, TipCategory.Constant);
+		AddTip(37, StringLookup.GetString(-1722072804), 139, TipCategory.Operator);
+		AddTip(40, StringLookup.GetString(-1722065410), 140, TipCategory.Operator);
+		AddTip(36, StringLookup.GetString(-1722065439), 141, TipCategory.Operator);
+		AddTip(31, StringLookup.GetString(-1722065432), 142, TipCategory.Function);
+		AddTip(32, StringLookup.GetString(-1722069793), 143, TipCategory.Function);
+		AddTip(33, StringLookup.GetString(-1722072065), 144, TipCategory.Operator);
+		AddTip(35, StringLookup.GetString(-1722065456), 145, TipCategory.Operator);
+		AddTip(44, StringLookup.GetString(-1722065448), 146, TipCategory.Operator);
+		AddTip(30, StringLookup.GetString(-1722065472), 147, TipCategory.Function);
+		AddTip(29, StringLookup.GetString(-1722065464), 148, TipCategory.Function);
+		AddTip(34, StringLookup.GetString(-1722065616), 149, TipCategory.Operator);
+		AddTip(52, StringLookup.GetString(-1722065605), 150, TipCategory.Constant);
 	}
 
 	private void AddTip(int titleIndex, string value, int descriptionIndex, TipCategory category)
@@ -89,7 +89,7 @@ public sealed partial class TipListForm : Form
 	private void VariousRecent_SelectedIndexChanged(object sender, EventArgs e)
 	{
 		TipItem item = (TipItem)VariousRecent.Items[VariousRecent.SelectedIndex];
-		string text = item.rg() + StringLookup.ol(-1722069066);
+		string text = item.rg() + StringLookup.GetString(-1722069066);
 		switch (item.vp())
 		{
 			case TipCategory.Constant:
@@ -112,7 +112,7 @@ public sealed partial class TipListForm : Form
 
 		VariousRecent.Location = new Point(LabelGetStarted.Left, LabelGetStarted.Bottom + GlobalParams.ScreenFactorAccept(2));
 		VariousRecent.Size = new Size(LabelGetStarted.Width,
-			((GlobalParams.Platform == PlatformType.WM) ? 4 : 6) * VariousRecent.ItemHeight);
+			((GlobalParams.Platform == PlatformType.PPC) ? 4 : 6) * VariousRecent.ItemHeight);
 
 		LabelDescription.Location = new Point(LabelGetStarted.Left, VariousRecent.Bottom + GlobalParams.ScreenFactorAccept(2));
 		LabelDescription.Size = new Size(Width - GlobalParams.ScreenFactorAccept(4), Height - VariousRecent.Bottom - GlobalParams.ScreenFactorAccept(4));
@@ -164,19 +164,19 @@ public sealed partial class TipListForm : Form
 		mainMenu.MenuItems.Add(Menu_Choose);
 		mainMenu.MenuItems.Add(Menu_Exit);
 
-		Menu_Choose.Text = StringLookup.ol(-1722065629);
+		Menu_Choose.Text = StringLookup.GetString(-1722065629);
 		Menu_Choose.Click += new EventHandler(Menu_Choose_Click);
 
-		Menu_Exit.Text = StringLookup.ol(-1722065640);
+		Menu_Exit.Text = StringLookup.GetString(-1722065640);
 		Menu_Exit.Click += new EventHandler(Menu_Exit_Click);
 
 		LabelGetStarted.Location = new Point(3, 1);
-		LabelGetStarted.Name = StringLookup.ol(-1722070607);
+		LabelGetStarted.Name = StringLookup.GetString(-1722070607);
 		LabelGetStarted.Size = new Size(233, 17);
 
 		LabelDescription.Location = new Point(4, 133);
 		LabelDescription.Multiline = true;
-		LabelDescription.Name = StringLookup.ol(-1722069692);
+		LabelDescription.Name = StringLookup.GetString(-1722069692);
 		LabelDescription.ReadOnly = true;
 		LabelDescription.ScrollBars = ScrollBars.Vertical;
 		LabelDescription.Size = new Size(233, 132);
@@ -185,11 +185,11 @@ public sealed partial class TipListForm : Form
 
 		VariousRecent.ItemHeight = 20;
 		VariousRecent.Location = new Point(3, 21);
-		VariousRecent.Name = StringLookup.ol(-1722065547);
+		VariousRecent.Name = StringLookup.GetString(-1722065547);
 		VariousRecent.SelectedIndex = 0;
 		VariousRecent.Size = new Size(233, 100);
 		VariousRecent.TabIndex = 1;
-		VariousRecent.Text = StringLookup.ol(-1722066071);
+		VariousRecent.Text = StringLookup.GetString(-1722066071);
 		VariousRecent.KeyDown += new KeyEventHandler(VariousRecent_KeyDown);
 		VariousRecent.SelectedIndexChanged += new EventHandler(VariousRecent_SelectedIndexChanged);
 
@@ -201,8 +201,8 @@ public sealed partial class TipListForm : Form
 		Controls.Add(VariousRecent);
 		Controls.Add(LabelGetStarted);
 		Menu = mainMenu;
-		Name = StringLookup.ol(-1722065566);
-		Text = StringLookup.ol(-1722065566);
+		Name = StringLookup.GetString(-1722065566);
+		Text = StringLookup.GetString(-1722065566);
 		Load += new EventHandler(TipListForm_Load);
 		Resize += new EventHandler(TipListForm_Resize);
 		ResumeLayout(false);

@@ -6,6 +6,7 @@ using TalviMex.Manager;
 using TalviMex.Math;
 using TalviMex.Math.Numeric;
 using TalviMex.Math.Symbolic;
+using Converter = TalviMex.Math.Symbolic.Converter;
 
 namespace SpecialFunctions
 {
@@ -175,7 +176,7 @@ namespace SpecialFunctions
 				bool flag = false;
 				try
 				{
-					if (((TInfinity)TalviMex.Math.Numeric.Expression.Calculate(topLimit, store)).inf == InfType.Pos)
+					if (((TInfinity)TalviMex.Math.Numeric.Expression.Calculate(topLimit, store)).Kind == InfType.infPos)
 					{
 						bottom = TalviMex.Math.Numeric.Expression.Calculate(bottomLimit, store).obj.ToDouble();
 						if (bottom == 0)
@@ -580,7 +581,7 @@ namespace SpecialFunctions
 
 			for (i = 0; i < length; i++)
 			{
-				store.AddDefinition(c0[0].Text, range[i]);
+				store.AddDefinition(c0[0].Text, range[i], null);
 				Decision.Preprocessing(c2, ref store);
 			}
 
@@ -595,7 +596,7 @@ namespace SpecialFunctions
 				c0[0] = new Term("0", TermType.Operand, 0);
 				c0[c0.Length - 1] = new Term("+", TermType.Operator, 2);
 				TNumber temp = Decision.NumericCalculation(c0, ref store);
-				store.AddDefinition(varr.Text, temp.obj.ToTerms());
+				store.AddDefinition(varr.Text, temp.obj.ToTerms(), null);
 			}
 			catch
 			{

@@ -1000,7 +1000,7 @@ namespace TalviMex.Control
             IDataObject data = Clipboard.GetDataObject();
             if (data.GetDataPresent(DataFormats.UnicodeText))
             {
-                Text = (string)data.GetData(DataFormats.UnicodeText);
+                Text = Text.Insert(watch, StringModifier((string)data.GetData(DataFormats.UnicodeText)));
                 OnCommandSend("");
                 return true;
             }

@@ -145,16 +145,16 @@ namespace TalviMex
 
 				// list
 				List<UnitType> types = new List<UnitType>();
-				foreach(KeyValuePair<string, UnitDefinition> def in GlobalParams.Units)
+				foreach(KeyValuePair<string, UnitDefinition> def in GlobalParams.BuiltInUnitsLinear)
 				{
-					if (!types.Contains(def.Value.Type))
-						types.Add(def.Value.Type);
+					if (!types.Contains((UnitType)def.Value.Type))
+						types.Add((UnitType)def.Value.Type);
 				}
 
-				foreach (KeyValuePair<string, UnitDefinition> def in GlobalParams.UnitsSpecial)
+				foreach (KeyValuePair<string, UnitDefinition> def in GlobalParams.BuiltInUnitsNonLinear)
 				{
-					if (!types.Contains(def.Value.Type))
-						types.Add(def.Value.Type);
+					if (!types.Contains((UnitType)def.Value.Type))
+						types.Add((UnitType)def.Value.Type);
 				}
 
 				List<ListBoxItemDimention> items = new List<ListBoxItemDimention>();
@@ -162,7 +162,7 @@ namespace TalviMex
 					items.Add(new ListBoxItemDimention(type));
 
 				items.Sort();
-				lbDimentions.Items.Add(new ListBoxItemDimention(UnitType.None));
+				lbDimentions.Items.Add(new ListBoxItemDimention(UnitType.All));
 				lbDimentions.Items.AddRange(items.ToArray());
 
 				if (lbDimentions.Items.Count>0)
@@ -177,14 +177,14 @@ namespace TalviMex
 				{
 					List<ListBoxItemUnit> units = new List<ListBoxItemUnit>();
 					UnitType type = ((ListBoxItemDimention)lbDimentions.Items[lbDimentions.SelectedIndex]).Type;
-					foreach(KeyValuePair<string, UnitDefinition> def in GlobalParams.Units)
+					foreach(KeyValuePair<string, UnitDefinition> def in GlobalParams.BuiltInUnitsLinear)
 					{
-						if (def.Value.Type == type || type == UnitType.None)
+						if ((UnitType)def.Value.Type == type || type == UnitType.All)
 							units.Add(new ListBoxItemUnit(def.Key, def.Value.Description));
 					}
-					foreach (KeyValuePair<string, UnitDefinition> def in GlobalParams.UnitsSpecial)
+					foreach (KeyValuePair<string, UnitDefinition> def in GlobalParams.BuiltInUnitsNonLinear)
 					{
-						if (def.Value.Type == type || type == UnitType.None)
+						if ((UnitType)def.Value.Type == type || type == UnitType.All)
 							units.Add(new ListBoxItemUnit(def.Key, def.Value.Description));
 					}
 					units.Sort();

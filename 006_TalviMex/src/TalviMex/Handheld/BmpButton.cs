@@ -89,7 +89,7 @@ namespace TalviMex.Handheld
 
 		private bool IsClick;
 
-		private Control lastcontrol;
+		private System.Windows.Forms.Control lastcontrol;
 
 		public BmpButton(int width, int height, int FontSize)
 		{

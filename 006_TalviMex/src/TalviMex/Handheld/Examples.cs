@@ -14,13 +14,9 @@ using System.IO;
 using TalviMex.Manager;
 using TalviMex.Control;
 using TalviMex.Math;
-using TalviMex.Graphic;
 using System.Collections.Generic;
 using System.Collections;
 
-using TalviMex.CustomLibrary;
-using TalviMex.CustomLibrary.Manager;
-using TalviMex.CustomLibrary.Commons;
 
 namespace TalviMex.Handheld
 {

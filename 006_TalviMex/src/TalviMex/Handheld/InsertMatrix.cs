@@ -173,7 +173,7 @@ namespace TalviMex.Handheld
                                                                              new Point(centerX + 2 * mark, this.Height - 2 * step) });
             // The preview is rebuilt on every paint, so it always follows the current rows and
             // cols.
-            math.Terms = new Term[] { new Term("#", TermType.Symbol, 0) };
+            math.Terms = new Term[] { new Term("#", TermType.Operand, 0) };
             math.Action(SelectedMatrix);
 
             // When the real preview would not fit inside the area below the strip less three steps

@@ -14,6 +14,8 @@ namespace TalviMex.Handheld
 		private System.Windows.Forms.MainMenu mainMenu5;
 		private System.Windows.Forms.MenuItem menuItem72;
 		private System.Windows.Forms.MenuItem menuItem73;
+		private System.Windows.Forms.MenuItem menuItem74;
+		private System.Windows.Forms.MenuItem menuItem75;
 		#region Methods
 
 		public MathBook()
@@ -27,6 +29,8 @@ namespace TalviMex.Handheld
 
 			menuItem72.Text = GlobalParams.StringsGUI[142];
 			menuItem73.Text = GlobalParams.StringsGUI[143];
+			menuItem74.Text = GlobalParams.StringsGUI[313];
+			menuItem75.Text = GlobalParams.StringsGUI[314];
 			this.Text = GlobalParams.StringsGUI[141];
 		}
 		#endregion
@@ -81,6 +85,8 @@ namespace TalviMex.Handheld
             this.mainMenu5 = new System.Windows.Forms.MainMenu();
             this.menuItem72 = new System.Windows.Forms.MenuItem();
             this.menuItem73 = new System.Windows.Forms.MenuItem();
+            this.menuItem74 = new System.Windows.Forms.MenuItem();
+            this.menuItem75 = new System.Windows.Forms.MenuItem();
             this.SuspendLayout();
             // 
             // book
@@ -95,6 +101,8 @@ namespace TalviMex.Handheld
             // 
             this.mainMenu5.MenuItems.Add(this.menuItem72);
             this.mainMenu5.MenuItems.Add(this.menuItem73);
+            this.mainMenu5.MenuItems.Add(this.menuItem74);
+            this.mainMenu5.MenuItems.Add(this.menuItem75);
             // 
             // menuItem72
             // 
@@ -105,6 +113,8 @@ namespace TalviMex.Handheld
             // 
             this.menuItem73.Text = "";
             this.menuItem73.Click += new System.EventHandler(this.MathBook_Home);
+            this.menuItem74.Click += new System.EventHandler(this.MathBook_Back);
+            this.menuItem75.Click += new System.EventHandler(this.MathBook_Copy);
             // 
             // MathBook
             // 

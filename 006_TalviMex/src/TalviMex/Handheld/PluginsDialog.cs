@@ -1,6 +1,6 @@
 /*
- * Dialog that lists the entries of GlobalParams.plugins, shows the selected one's details and
- * turns it on or off. Load fills the list in the same order as GlobalParams.plugins, so the list's
+ * Dialog that lists the entries of GlobalParams.Plugins, shows the selected one's details and
+ * turns it on or off. Load fills the list in the same order as GlobalParams.Plugins, so the list's
  * SelectedIndex is used directly as an index into that collection throughout. Disabled entries
  * carry a "* " prefix that Start removes and Stop adds. RefreshControls keeps exactly one of Start
  * and Stop enabled for a selection. Resize stacks the controls top to bottom and splits the
@@ -161,7 +161,7 @@ namespace TalviMex.Handheld
             bool stopEnable = false;
             if (lbPluginsList.Items.Count > 0 && lbPluginsList.SelectedIndex != -1)
             {
-                if (GlobalParams.plugins[lbPluginsList.SelectedIndex].Enabled)
+                if (GlobalParams.Plugins[lbPluginsList.SelectedIndex].Enabled)
                 {
                     stopEnable = true;
                 }
@@ -180,7 +180,7 @@ namespace TalviMex.Handheld
         private void PluginsDialog_Load(object sender, System.EventArgs e)
         {
             this.lbPluginsList.Items.Clear();
-            foreach (PluginInfo pi in GlobalParams.plugins)
+            foreach (PluginInfo pi in GlobalParams.Plugins)
             {
                 lbPluginsList.Items.Add(new VariousItem((!pi.Enabled ? "* " : "") + pi.Info.Title + " (" + pi.Info.Version.ToString()+ ")", GlobalParams.ScreenFactorAccept(4), 0));
             }
@@ -196,9 +196,9 @@ namespace TalviMex.Handheld
         private void btnStart_Click(object sender, System.EventArgs e)
         {
             if (lbPluginsList.SelectedIndex == -1) return;
-            if (!GlobalParams.plugins[lbPluginsList.SelectedIndex].Enabled)
+            if (!GlobalParams.Plugins[lbPluginsList.SelectedIndex].Enabled)
             {
-                GlobalParams.plugins[lbPluginsList.SelectedIndex].Enabled = true;
+                GlobalParams.Plugins[lbPluginsList.SelectedIndex].Enabled = true;
                 // Replace removes every occurrence of "* " in the text, not only the leading one.
                 lbPluginsList.Items[lbPluginsList.SelectedIndex].Text = lbPluginsList.Items[lbPluginsList.SelectedIndex].Text.Replace("* ", "");
                 lbPluginsList.Invalidate();
@@ -212,9 +212,9 @@ namespace TalviMex.Handheld
         private void btnStop_Click(object sender, System.EventArgs e)
         {
             if (lbPluginsList.SelectedIndex == -1) return;
-            if (GlobalParams.plugins[lbPluginsList.SelectedIndex].Enabled)
+            if (GlobalParams.Plugins[lbPluginsList.SelectedIndex].Enabled)
             {
-                GlobalParams.plugins[lbPluginsList.SelectedIndex].Enabled = false;
+                GlobalParams.Plugins[lbPluginsList.SelectedIndex].Enabled = false;
                 lbPluginsList.Items[lbPluginsList.SelectedIndex].Text = "* " + lbPluginsList.Items[lbPluginsList.SelectedIndex].Text;
                 lbPluginsList.Invalidate();
             }
@@ -230,18 +230,18 @@ namespace TalviMex.Handheld
         {
             if (lbPluginsList.Items.Count > 0 && lbPluginsList.SelectedIndex != -1)
             {
-                lbTitle.Text = GlobalParams.plugins[lbPluginsList.SelectedIndex].Info.Title;
-                tbAuthor.Text = GlobalParams.plugins[lbPluginsList.SelectedIndex].Info.Author;
-                tbDescription.Text = GlobalParams.plugins[lbPluginsList.SelectedIndex].Info.Description;
-                if (GlobalParams.plugins[lbPluginsList.SelectedIndex].Plugin is IPluginHandleEvaluation)
+                lbTitle.Text = GlobalParams.Plugins[lbPluginsList.SelectedIndex].Info.Title;
+                tbAuthor.Text = GlobalParams.Plugins[lbPluginsList.SelectedIndex].Info.Author;
+                tbDescription.Text = GlobalParams.Plugins[lbPluginsList.SelectedIndex].Info.Description;
+                if (GlobalParams.Plugins[lbPluginsList.SelectedIndex].Plugin is IPluginHandleEvaluation)
                 {
-                    TermInfo[] ti = ((IPluginHandleEvaluation)GlobalParams.plugins[lbPluginsList.SelectedIndex].Plugin).TermsHandled;
+                    TermInfo[] ti = ((IPluginHandleEvaluation)GlobalParams.Plugins[lbPluginsList.SelectedIndex].Plugin).TermsHandled;
                     if (ti.Length > 0)
                     {
                         tbDescription.Text = tbDescription.Text + "\r\n\r\n"+ GlobalParams.StringsGUI[226] + ":\r\n";
                         for (int i = 0; i < ti.Length; i++)
                         {
-                            tbDescription.Text = tbDescription.Text + ti[i].GetName(GlobalParams.FunctionNameGuid) + ti[i].Description + "\r\n";
+                            tbDescription.Text = tbDescription.Text + ti[i].GetName(GlobalParams.NamingType) + ti[i].Description + "\r\n";
                         }
                     }
                         
@@ -299,7 +299,7 @@ namespace TalviMex.Handheld
         private System.Windows.Forms.TextBox tbAuthor;
         private System.Windows.Forms.TextBox tbDescription;
         /// <summary>
-        /// Row positions match the indexes in GlobalParams.plugins.
+        /// Row positions match the indexes in GlobalParams.Plugins.
         /// </summary>
         private TalviMex.Manager.VariousList lbPluginsList;
         private System.Windows.Forms.MenuItem menuItem1;

@@ -8,15 +8,7 @@ using System.Windows.Forms;
 using TalviMex.Manager;
 using TalviMex.Math;
 using TalviMex.Math.Numeric;
-using TalviMex.Graphic;
-using TalviMex.TempAppStuff;
-using TalviMex.CustomLibrary;
-using TalviMex.CustomLibrary.Gui;
 using TalviMex.Control;
-using TalviMex.ReportPageSetup;
-using TalviMex.CustomLibrary.FileSupport;
-using TalviMex.CustomLibrary.Commons;
-using TalviMex.CustomLibrary.Manager;
 
 namespace TalviMex.Handheld
 {

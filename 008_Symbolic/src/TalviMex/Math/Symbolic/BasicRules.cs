@@ -14,7 +14,7 @@ namespace TalviMex.Math.Symbolic {
             ref Dictionary<string, MItem> dic) {
             if (b.Type == TermType.Operand) {
                 if (b.Origin != TermOrigin.Implicit ||
-                    b.Text.StartsWith(Strings.Get(-996813947))) {
+                    b.Text.StartsWith(StringLookup.GetString(-996813947))) {
                     if (a.Inverse == b.Inverse) {
                         var c = a.Inverse ?
                                 a.GetItemWithOptions(false, true) :
@@ -172,16 +172,16 @@ namespace TalviMex.Math.Symbolic {
         private static IEnumerable<Rule> GetRules() {
             if (rules == null) {
                 List<Rule> a = new List<Rule>();
-                AddRule(a, Strings.Get(-996813939), Strings.Get(-996813925), RuleKind.Both);
-                AddRule(a, Strings.Get(-996813911), Strings.Get(-996813897), RuleKind.Both);
-                AddRule(a, Strings.Get(-996813880), Strings.Get(-996813855), RuleKind.Decompose);
-                AddRule(a, Strings.Get(-996813845), Strings.Get(-996814080), RuleKind.Decompose);
-                AddRule(a, Strings.Get(-996814070), Strings.Get(-996814050), RuleKind.Compose);
-                AddRule(a, Strings.Get(-996814035), Strings.Get(-996814015), RuleKind.Compose);
-                AddRule(a, Strings.Get(-996814004), Strings.Get(-996813984), RuleKind.Compose);
-                AddRule(a, Strings.Get(-996813969), Strings.Get(-996814205), RuleKind.Compose);
-                AddRule(a, Strings.Get(-996814194), Strings.Get(-996814174), RuleKind.Compose);
-                AddRule(a, Strings.Get(-996814166), Strings.Get(-996814174), RuleKind.Compose);
+                AddRule(a, StringLookup.GetString(-996813939), StringLookup.GetString(-996813925), RuleKind.Both);
+                AddRule(a, StringLookup.GetString(-996813911), StringLookup.GetString(-996813897), RuleKind.Both);
+                AddRule(a, StringLookup.GetString(-996813880), StringLookup.GetString(-996813855), RuleKind.Decompose);
+                AddRule(a, StringLookup.GetString(-996813845), StringLookup.GetString(-996814080), RuleKind.Decompose);
+                AddRule(a, StringLookup.GetString(-996814070), StringLookup.GetString(-996814050), RuleKind.Compose);
+                AddRule(a, StringLookup.GetString(-996814035), StringLookup.GetString(-996814015), RuleKind.Compose);
+                AddRule(a, StringLookup.GetString(-996814004), StringLookup.GetString(-996813984), RuleKind.Compose);
+                AddRule(a, StringLookup.GetString(-996813969), StringLookup.GetString(-996814205), RuleKind.Compose);
+                AddRule(a, StringLookup.GetString(-996814194), StringLookup.GetString(-996814174), RuleKind.Compose);
+                AddRule(a, StringLookup.GetString(-996814166), StringLookup.GetString(-996814174), RuleKind.Compose);
                 rules = a;
             }
 

@@ -7,14 +7,14 @@ namespace TalviMex.Math.Symbolic {
 
         private static MItem Flatten(MItem a) {
             if (a.Type == TermType.Operator) {
-                if (a.Text == Strings.Get(-996814111) || a.Text == Strings.Get(-996814119)) {
+                if (a.Text == StringLookup.GetString(-996814111) || a.Text == StringLookup.GetString(-996814119)) {
                     for (int index = 0; index < a.Items.Length; index++) {
                         if (a[index].Type == a.Type && a[index].Text == a.Text) {
-                            if (a.Text != Strings.Get(-996814111) || !a[index].Inverse) {
+                            if (a.Text != StringLookup.GetString(-996814111) || !a[index].Inverse) {
                                 for (int i = 0, j = a[index].Items.Length; i < j; i++) {
                                     a.Items = MItem.ItemsInsertInto(a.Items, index, a[index][i]);
                                     int current = index++;
-                                    if (a.Text == Strings.Get(-996814111) || i == 0) {
+                                    if (a.Text == StringLookup.GetString(-996814111) || i == 0) {
                                         a[current].Negative = a[index].Negative ? !a[current].Negative : a[current].Negative;
                                     }
 
@@ -33,15 +33,15 @@ namespace TalviMex.Math.Symbolic {
 
         private static MItem Canonicalize(MItem a) {
             if (a.Type == TermType.Operator) {
-                if (a.Text == Strings.Get(-996814138)) {
-                    a.Text = Strings.Get(-996814119);
+                if (a.Text == StringLookup.GetString(-996814138)) {
+                    a.Text = StringLookup.GetString(-996814119);
                     a[1].Inverse = !a[1].Inverse;
-                } else if (a.Text == Strings.Get(-996814146)) {
+                } else if (a.Text == StringLookup.GetString(-996814146)) {
                     if (a.Items.Length == 1) {
                         a = a[0];
                         a.Negative = !a.Negative;
                     } else if (a.Items.Length == 2) {
-                        a.Text = Strings.Get(-996814111);
+                        a.Text = StringLookup.GetString(-996814111);
                         a[1].Negative = !a[1].Negative;
                     }
                 }
@@ -68,7 +68,7 @@ namespace TalviMex.Math.Symbolic {
             MItem a,
             out MItem[] by) {
             if (a.Type == TermType.Operator &&
-                a.Text == Strings.Get(-996814111) &&
+                a.Text == StringLookup.GetString(-996814111) &&
                 !a.Inverse) {
                 by = a.Items;
                 if (a.Negative) {
@@ -87,7 +87,7 @@ namespace TalviMex.Math.Symbolic {
         }
 
         private static MItem MultiplyOut(MItem a) {
-            if (a.Text == Strings.Get(-996814119)) {
+            if (a.Text == StringLookup.GetString(-996814119)) {
                 MItem[] factors;
                 Expansion.GetSummands(a[0], out factors);
                 {
@@ -103,7 +103,7 @@ namespace TalviMex.Math.Symbolic {
                                 count--;
                                 k[count] = new MItem(
                                     new MItem[0],
-                                    Strings.Get(-996814119),
+                                    StringLookup.GetString(-996814119),
                                     TermType.Operator,
                                     TermOrigin.Implicit,
                                     false,
@@ -117,9 +117,9 @@ namespace TalviMex.Math.Symbolic {
                                 k[count] =
                                     Flatten(k[count]);
                                 k[count] =
-                                    Arithmetic.Compute(k[count]);
+                                    MMath.NumberSimplifier(k[count]);
                                 k[count] =
-                                    Arithmetic.Reduce(k[count]);
+                                    MMath.PowerSimp(k[count]);
                             }
                         }
 
@@ -130,7 +130,7 @@ namespace TalviMex.Math.Symbolic {
                 if (factors.Length > 1) {
                     a = new MItem(
                         new MItem[0],
-                        Strings.Get(-996814111),
+                        StringLookup.GetString(-996814111),
                         TermType.Operator,
                         TermOrigin.Implicit,
                         a.Negative,
@@ -229,6 +229,10 @@ namespace TalviMex.Math.Symbolic {
 
         private sealed class MItemConversion : TalviMex.Manager.Conversion<MItem> {
             public MItemConversion() {}
+
+            internal static MItem z(string value) {
+                return new MItemConversion().ToPostfix(ref value).Pop(); // the root
+            }
 
             protected override MItem CreateOperand(
                 ref string s) {

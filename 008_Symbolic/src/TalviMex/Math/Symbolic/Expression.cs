@@ -412,7 +412,7 @@ namespace TalviMex.Math.Symbolic {
         } else if (xr.Text == "90") {
           res = HalfTurn / 2d;
         }
-        if (x.Text != Functions.Arctg) {
+        if (res.Text != Functions.Arctg) {
           res.Negative = x.Negative;
         }
       }
@@ -505,7 +505,7 @@ namespace TalviMex.Math.Symbolic {
     /// Specifies Differentiate(nthroot(&lt;arg&gt;;&lt;arg 2&gt;;&lt;var&gt;)
     /// </summary>
     static MItem funcItemDiffNNthroot(MItem x, MItem variable) {
-      return differentiationItem(x[0], variable)/(x[1]*funcItemNthroot(x[0], x[1]-1d));
+      return differentiationItem(x[0], variable)/(x[1]*funcItemNthroot(x[0] ^ (x[1]-1d), x[1]));
     }
 
     /// <summary>
@@ -646,7 +646,7 @@ namespace TalviMex.Math.Symbolic {
     /// </summary>
     static MItem funcItemDiffNSys(MItem x, MItem variable) {
       MItem y;
-      if (x.Text == Functions.Sum) {
+      if (x.Text == Functions.Plus) {
         y = differentiationItem(x[0], variable);
         for (int i = 1, ie = x.Items.Length; i < ie; i++) {
           y += differentiationItem(x[i], variable);
@@ -819,6 +819,7 @@ namespace TalviMex.Math.Symbolic {
         }
         if (i == -1) {
           MItem res = new MItem(MathMethods.LongNumberSystem(System.Math.Abs(v)));
+          res.Inverse = x.Inverse;
           return res;
         }
       }
@@ -854,11 +855,11 @@ namespace TalviMex.Math.Symbolic {
     /// </summary>
     static MItem funcItemTrunc(MItem x) {
       if (x.IsDouble()) {
-        return new MItem(System.Math.Floor(x.ToDouble()).ToString());
+        return new MItem(System.Math.Truncate(x.ToDouble()).ToString());
       }
       
       if (x.Inverse && x.Origin == TermOrigin.Input) {
-        return new MItem(new MItem[] { }, MathMethods.LongNumberSystem(System.Math.Floor(1d/Convert.ToDouble(x.Text))), TermType.Number, TermOrigin.Input, x.Negative, x.Inverse);
+        return new MItem(new MItem[] { }, MathMethods.LongNumberSystem(System.Math.Truncate(1d/Convert.ToDouble(x.Text))), TermType.Number, TermOrigin.Input, x.Negative, false);
       }
       if (x.Type == TermType.Operation && x.Text == Functions.Mul) {
         double v = 1d;
@@ -874,7 +875,7 @@ namespace TalviMex.Math.Symbolic {
           }
         }
         if (i == -1) {
-          MItem res = new MItem(MathMethods.LongNumberSystem(System.Math.Floor(v)));
+          MItem res = new MItem(MathMethods.LongNumberSystem(System.Math.Truncate(v)));
           if (x.Negative) {
             res.Negative = !res.Negative;
           }
@@ -919,7 +920,7 @@ namespace TalviMex.Math.Symbolic {
       if (x == 1d) {
         return Constants.Zero;
       }
-      if (x.Type == TermType.Number && x.Text == Name.NapierLogarithmBase) {
+      if (x.Type == TermType.Number && x.Text == Constants.NaturalLogarithm) {
         return 1d;
       }
       return MItem.Create(new MItem[] { x }, Functions.Ln, TermType.Function, TermOrigin.Calculated, false, false);
@@ -1115,7 +1116,7 @@ namespace TalviMex.Math.Symbolic {
     /// </summary>
     static MItem funcItemArccos(MItem x) {
       if (x.Negative) {
-        return HalfTurn / 2d - MItem.Create(new MItem[] { x.GetItemWithOptions(true, false) }, Functions.Arcsin, TermType.Function, TermOrigin.Calculated, false, false);
+        return HalfTurn / 2d + MItem.Create(new MItem[] { x.GetItemWithOptions(true, false) }, Functions.Arcsin, TermType.Function, TermOrigin.Calculated, false, false);
       }
       return MItem.Create(new MItem[] { x }, Functions.Arccos, TermType.Function, TermOrigin.Calculated, false, false);
     }
@@ -1169,7 +1170,7 @@ namespace TalviMex.Math.Symbolic {
         if (n < 1 || n > mtr.Rows || mtr.Cols != 1) {
           throw new EvaluationException(Errors.IndexOutsideBounds);
         }
-        res = mtr[n - 1, 0];
+        res = MItem.Create(mtr[n - 1, 0]);
         res.Negative = x.Negative ? !res.Negative : res.Negative;
       } else {
         res = MItem.Create(new MItem[] { x, y }, Functions.El, TermType.Function, TermOrigin.Calculated, false, false);
@@ -1194,7 +1195,7 @@ namespace TalviMex.Math.Symbolic {
         if (i < 1 || j < 1 || i > mtr.Rows || j > mtr.Cols) {
           throw new EvaluationException(Errors.IndexOutsideBounds);
         }
-        res = mtr[i - 1, j - 1];
+        res = MItem.Create(mtr[i - 1, j - 1]);
         res.Negative = x.Negative ? !res.Negative : res.Negative;
       } else {
         res = MItem.Create(new MItem[] { x, y, z }, Functions.El, TermType.Function, TermOrigin.Calculated, false, false);
@@ -1337,7 +1338,7 @@ namespace TalviMex.Math.Symbolic {
       for (int i = 0; i < n; i++) {
         for (int j = 0; j < n; j++) {
           if (i == j) {
-            mtr[j + i*n] = x[i];
+            mtr[j + i*n] = MItem.Create(x[i]);
             if (x.Negative) {
               mtr[j + i*n].Negative = !mtr[j + i*n].Negative;
             }
@@ -1370,7 +1371,7 @@ namespace TalviMex.Math.Symbolic {
         int i, j;
         for (i = 0; i < mres.Rows; i++) {
           for (j = 0; j < mres.Cols; j++) {
-            mr[i, j] = mres[i, j];
+            mr[i, j] = MItem.Create(mres[i, j]);
             if (mres.Negative) {
               mr[i, j].Negative = !mr[i, j].Negative;
             }
@@ -1380,7 +1381,7 @@ namespace TalviMex.Math.Symbolic {
         for (l = 0; l < marr.Length; l++) {
           for (j = 0; j < marr[l].Rows; j++) {
             for (int k = 0; k < marr[l].Cols; k++) {
-              mr[i, k] = marr[l][j, k];
+              mr[i, k] = MItem.Create(marr[l][j, k]);
               if (marr[l].Negative) {
                 mr[i, k].Negative = !mr[i, k].Negative;
               }
@@ -1422,14 +1423,20 @@ namespace TalviMex.Math.Symbolic {
         int i, j;
         for (j = 0; j < mres.Cols; j++) {
           for (i = 0; i < mres.Rows; i++) {
-            mr[i, j] = mres[i, j];
+            mr[i, j] = MItem.Create(mres[i, j]);
+            if (mres.Negative) {
+              mr[i, j].Negative = !mr[i, j].Negative;
+            }
           }
         }
         int l;
         for (l = 0; l < marr.Length; l++) {
           for (i = 0; i < marr[l].Cols; i++) {
             for (int k = 0; k < marr[l].Rows; k++) {
-              mr[k, j] = marr[l][k, i];
+              mr[k, j] = MItem.Create(marr[l][k, i]);
+              if (marr[l].Negative) {
+                mr[k, j].Negative = !mr[k, j].Negative;
+              }
             }
             j++;
           }
@@ -1602,7 +1609,7 @@ namespace TalviMex.Math.Symbolic {
         MItem mi = item[i];
         for (int j = i + 1; j < item.Items.Length; ) {
           MItem temp = Uniting(mi, item[j]);
-          if (temp.Text != Functions.Sum) {
+          if (temp.Text != Functions.Plus) {
             mi = temp;
             item.Items = MItem.ItemsRemoveAt(item.Items, j);
           } else {
@@ -1684,7 +1691,7 @@ namespace TalviMex.Math.Symbolic {
       if (item1.IsDouble()) {
         double res = 1d;
         long i = (long)item1.ToDouble();
-        if (i <= -1d) {
+        if (i <= -1d || i != item1.ToDouble()) {
           throw new EvaluationException(Errors.CannotCalcFactorial);
         }
         for (int j = 2; j <= i; j++) {
@@ -1693,7 +1700,7 @@ namespace TalviMex.Math.Symbolic {
         return new MItem(MathMethods.LongNumberSystem(res));
       } else if (item1.ContainsVariable()) {
         MItem[] items = new MItem[] { item1 };
-        return new MItem(items, Functions.Factorial, TermType.Operation, TermOrigin.Input, false, false);
+        return new MItem(items, Operators.Factorial, TermType.Operation, TermOrigin.Input, false, false);
       } else {
         throw new EvaluationException(Errors.CannotCalcFactorial);
       }
@@ -1708,7 +1715,7 @@ namespace TalviMex.Math.Symbolic {
     static MItem operationItemBody(MItem item, ActionContext store) {
       MItem Result = null;
       switch (item.Text) {
-          case Functions.Sum:
+          case Functions.Plus:
             Result = sumItemBody(item, store);
             break;
           case Functions.Mul:
@@ -1720,10 +1727,10 @@ namespace TalviMex.Math.Symbolic {
               Result = AtomEvaluation(Result, store);
             }
             break;
-          case Functions.Factorial:
+          case Operators.Factorial:
             Result = factorialItemBody(item, store);
             break;
-          case Functions.Cross:
+          case Functions.MultiplicationVector:
             MItem left = AtomEvaluation(item[0], store);
             MItem right = AtomEvaluation(item[1], store);
             if (left is MMatrix && right is MMatrix) {
@@ -1750,7 +1757,7 @@ namespace TalviMex.Math.Symbolic {
                 Result = Constants.Zero;
               }
             } else {
-              Result = item;
+              Result = item.GetItemWithOptions(true, true);
             }
             break;
           case Functions.NotEqual:
@@ -1771,7 +1778,7 @@ namespace TalviMex.Math.Symbolic {
                 Result = Constants.One;
               }
             } else {
-              Result = item;
+              Result = item.GetItemWithOptions(true, true);
             }
             break;
           case Functions.LessEqual:
@@ -1784,7 +1791,7 @@ namespace TalviMex.Math.Symbolic {
                 Result = Constants.Zero;
               }
             } else {
-              Result = item;
+              Result = item.GetItemWithOptions(true, true);
             }
             break;
           case Functions.Less:
@@ -1797,7 +1804,7 @@ namespace TalviMex.Math.Symbolic {
                 Result = Constants.Zero;
               }
             } else {
-              Result = item;
+              Result = item.GetItemWithOptions(true, true);
             }
             break;
           case Functions.GreaterEqual:
@@ -1810,7 +1817,7 @@ namespace TalviMex.Math.Symbolic {
                 Result = Constants.Zero;
               }
             } else {
-              Result = item;
+              Result = item.GetItemWithOptions(true, true);
             }
             break;
           case Functions.Greater:
@@ -1823,16 +1830,17 @@ namespace TalviMex.Math.Symbolic {
                 Result = Constants.Zero;
               }
             } else {
-              Result = item;
+              Result = item.GetItemWithOptions(true, true);
             }
             break;
           default:
             for (int i = 0; i < item.Items.Length; i++) {
               item[i] = AtomEvaluation(item[i], store);
             }
-            Result = item;
+            Result = item.GetItemWithOptions(true, true);
             break;
         }
+        Result = MItem.Create(Result);
         Result.Inverse = item.Inverse ? !Result.Inverse : Result.Inverse;
         if (item.Negative) {
           Result = -Result;
@@ -1877,15 +1885,15 @@ namespace TalviMex.Math.Symbolic {
       } else if (item.Text == Functions.Arcsin && item.Items.Length == 1) {
         Result = funcItemSin0f(AtomEvaluation(item[0], store));
       } else if (item.Text == Functions.Arccos && item.Items.Length == 1) {
-        Result = funcItemCos0f(item[0]);
+        Result = funcItemCos0f(AtomEvaluation(item[0], store));
       } else if (item.Text == Functions.Arcsec && item.Items.Length == 1) {
-        Result = funcItemSec0f(item[0], store);
+        Result = funcItemSec0f(AtomEvaluation(item[0], store), store);
       } else if (item.Text == Functions.Arccosec && item.Items.Length == 1) {
-        Result = funcItemCosec0f(item[0], store);
+        Result = funcItemCosec0f(AtomEvaluation(item[0], store), store);
       } else if (item.Text == Functions.Arctg && item.Items.Length == 1) {
         Result = funcItemTan0f(AtomEvaluation(item[0], store));
       } else if (item.Text == Functions.Arcctg && item.Items.Length == 1) {
-        Result = funcItemCtg0f(item[0]);
+        Result = funcItemCtg0f(AtomEvaluation(item[0], store));
       } else if (item.Text == Functions.Numden && item.Items.Length == 1) {
         Result = funcItemFraction(AtomEvaluation(item[0], store));
       } else if (item.Text == Functions.El && item.Items.Length == 2) {
@@ -1973,7 +1981,7 @@ namespace TalviMex.Math.Symbolic {
         } else {
           Result = MItem.Create(new MItem[] { item[0] }, item.Text, TermType.Function, TermOrigin.Calculated, false, false);
         }
-      } else if (item.Text == Functions.Vminor && item.Items.Length == 1) {
+      } else if (item.Text == Functions.Vminor && item.Items.Length == 3) {
         item[0] = AtomEvaluation(item[0], store);
         if (item[0] is MMatrix) {
           Result = ((MMatrix)item[0]).VMinor((int)AtomEvaluation(item[1], store).ToDouble(), (int)AtomEvaluation(item[2], store).ToDouble());
@@ -1982,7 +1990,7 @@ namespace TalviMex.Math.Symbolic {
           Result.Items = MItem.ItemsAddRange(Result.Items, AtomEvaluation(item[1], store).Items);
           Result.Items = MItem.ItemsAddRange(Result.Items, AtomEvaluation(item[2], store).Items);
         }
-      } else if (item.Text == Functions.Minor && item.Items.Length == 1) {
+      } else if (item.Text == Functions.Minor && item.Items.Length == 3) {
         item[0] = AtomEvaluation(item[0], store);
         if (item[0] is MMatrix) {
           Result = ((MMatrix)item[0]).Minor((int)AtomEvaluation(item[1], store).ToDouble(), (int)AtomEvaluation(item[2], store).ToDouble());
@@ -1991,7 +1999,7 @@ namespace TalviMex.Math.Symbolic {
           Result.Items = MItem.ItemsAddRange(Result.Items, AtomEvaluation(item[1], store).Items);
           Result.Items = MItem.ItemsAddRange(Result.Items, AtomEvaluation(item[2], store).Items);
         }
-      } else if (item.Text == Functions.Alg && item.Items.Length == 1) {
+      } else if (item.Text == Functions.Alg && item.Items.Length == 3) {
         item[0] = AtomEvaluation(item[0], store);
         if (item[0] is MMatrix) {
           Result = ((MMatrix)item[0]).Cofactor((int)AtomEvaluation(item[1], store).ToDouble(), (int)AtomEvaluation(item[2], store).ToDouble());
@@ -2023,6 +2031,7 @@ namespace TalviMex.Math.Symbolic {
         }
         Result.Items = args;
       }
+      Result = MItem.Create(Result);
       Result.Inverse = item.Inverse ? !Result.Inverse : Result.Inverse;
       if (item.Negative) {
         Result = -Result;
@@ -2110,6 +2119,14 @@ namespace TalviMex.Math.Symbolic {
         GlobalParams.AppendToLog("Simplify out : " + value, "Symbolic.Expression.Simplify");
       }
       return value;
+    }
+
+    /// <summary>
+    /// Symbolic evaluation without the rules pass; BasicRules prepares its rules with it
+    /// </summary>
+    public static MItem Simplify(MItem value, ActionContext store) {
+      value = Expansion.Prepare(ref value);
+      return AtomEvaluation(value, store);
     }
     #endregion
   }

@@ -68,7 +68,7 @@ namespace TalviMex.Math.Symbolic
                     this.Text = Constants.Denumerator;
                     double num = Convert.ToDouble(text2.Replace(GlobalParams.DecimalSymbolSystem.ToString(), string.Empty));
                     double dem = System.Math.Pow(10, s[1].Length);
-                    PlaceholderType.Reduce(ref num, ref dem);
+                    MMath.FractionReduction(ref num, ref dem);
                     MItem[] tempItems = new MItem[2];
                     tempItems[0] = new MItem(MathMethods.LongNumberSystem(num));
                     tempItems[1] = new MItem(MathMethods.LongNumberSystem(dem));
@@ -297,9 +297,9 @@ namespace TalviMex.Math.Symbolic
                             itemFunc = (MItem)1 / (c2.Items[0] * c1.Items[0]);
                         return MItem.Create(new MItem[] { itemFunc }, c1.Text, c1.Type, c1.Origin, false, false);
                     }
-                result = PlaceholderType.MultiplyTwoMItemEachOther(c1, c2);
+                result = MMath.Factor(c1, c2);
             }
-            return PlaceholderType.SimplifyTo(result);
+            return MMath.Factorization(result);
         }
 
         /// <summary>
@@ -413,7 +413,7 @@ namespace TalviMex.Math.Symbolic
                     {
                         double val1 = item1.ToDouble();
                         double val2 = item2.GetItemWithOptions(false, true).ToDouble();
-                        PlaceholderType.Reduce(ref val1, ref val2);
+                        MMath.FractionReduction(ref val1, ref val2);
                         item1.Text = MathMethods.LongNumberSystem(val1);
                         item2.Text = MathMethods.LongNumberSystem(val2);
                     }
@@ -460,8 +460,8 @@ namespace TalviMex.Math.Symbolic
                 result = MItem.Create(new MItem[] { item1, item2 }, Constants.Product, TermType.Operator, TermOrigin.Numeric, false, false);
             //sign is placed regardless of what was done before
             result.Negative = resultNegative;
-            result = PlaceholderType.DivisionByNumberRemoval(result);
-            result = PlaceholderType.FractionSimplify(result);
+            result = MMath.NumberSimplifier(result);
+            result = MMath.PowerSimp(result);
             return result;
         }
 
@@ -527,7 +527,7 @@ namespace TalviMex.Math.Symbolic
                 else
                     return (MItem)1;
             }
-            else if(c1== Constants.Zero)
+            else if(c1== Constants.Zero && !c2.Negative)
                 return Constants.Zero;
             else if (c2 == Constants.One)
                 return c1;
@@ -541,7 +541,7 @@ namespace TalviMex.Math.Symbolic
                 result.Inverse = !result.Inverse;
                 return result;
             }
-            else if (c1.Type == TermType.Variable && c1.Text == Constants.ImaginaryUnit && c2.IsDouble())
+            else if (c1.Type == TermType.Variable && !c1.Negative && c1.Text == Constants.ImaginaryUnit && c2.IsDouble())
             {
                 double exponent = c2.ToDouble();
                 if (exponent == (int)exponent)
@@ -561,7 +561,7 @@ namespace TalviMex.Math.Symbolic
             //power exponentiation
             if (c1.Text == Constants.Power && !c1.Negative && ((c1[0].Text == Constants.NaturalLogarithm || c1[0].Text == Constants.Pi) && !c1[0].Negative || c1[0].Text[0] == Constants.Log[0] && !c1[0].Negative || c1[0].IsDouble() && !c1[0].Negative || c1[1].Inverse == c2.Inverse && c1[1].GetItemWithOptions(false, true).IsDouble() && c2.GetItemWithOptions(false, true).IsDouble()))
             {
-                MItem newitem = c1[0] ^ (c1[1] * c2);
+                MItem newitem = MItem.Create(c1[0] ^ (c1[1] * c2));
                 if (c1.Inverse)
                     newitem.Inverse = !newitem.Inverse;
                 return newitem;
@@ -572,10 +572,10 @@ namespace TalviMex.Math.Symbolic
                 if (c1.Negative)
                 {
                     newc1.Negative = false;
-                    c1[0].Negative = !c1[0].Negative;
+                    newc1[0].Negative = !newc1[0].Negative;
                 }
                 for (int j = 0; j < c1.Items.Length; j++)
-                    newc1[j] = c1[j] ^ c2;
+                    newc1[j] = newc1[j] ^ c2;
                 return newc1;
             }
             MItem result2 = MItem.Create(new MItem[] { c1, c2 }, Constants.Power, TermType.Operator, TermOrigin.Numeric, false, false);
@@ -712,7 +712,7 @@ namespace TalviMex.Math.Symbolic
         {
             if (this.Text != value.Text)
                 return false;
-            else if (this.Text != Constants.Plus && this.Text != Constants.Product && this.Text != value.Text)
+            else if (this.Text != Constants.Plus && this.Text != Constants.Product)
                 return this == value;
             else
             {
@@ -908,7 +908,7 @@ namespace TalviMex.Math.Symbolic
 
         public Term[] ToTerms()
         {
-            return Converter.ToTerms(ToString());
+            return TalviMex.Manager.Converter.ToTerms(ToString());
         }
 
         public override string ToString()

@@ -11,8 +11,10 @@ namespace TalviMex.Math.Symbolic
 		{
 			if (c1.Text == "^" && c2.Text == "^" && c1[1] == c2[1])
 			{
-				if (c1[1].IsNumber() && c1[1].GetItemWithOptions(true, false).ToNumber() >= 2.0)
+				if (c1[1].IsDouble() && c1[1].GetItemWithOptions(true, false).ToDouble() >= 2.0)
 				{
+					if (c1.Negative && c2.Negative)
+						return -Factor(-c1, -c2);
 					MItem first;
 					MItem second;
 					bool isDifference;
@@ -37,7 +39,7 @@ namespace TalviMex.Math.Symbolic
 							isDifference = false;
 						}
 					}
-					int power = (int)c1[1].ToNumber();
+					int power = (int)c1[1].ToDouble();
 					if (power % 2 == 0 && isDifference)
 					{
 						int half = power / 2;
@@ -137,9 +139,9 @@ namespace TalviMex.Math.Symbolic
 				index = numeratorList.Count - 1;
 				while (index >= 0)
 				{
-					if (numeratorList[index].IsNumber())
+					if (numeratorList[index].IsDouble())
 					{
-						numerator *= numeratorList[index].ToNumber();
+						numerator *= numeratorList[index].ToDouble();
 						numeratorList.RemoveAt(index);
 					}
 					index--;
@@ -147,9 +149,9 @@ namespace TalviMex.Math.Symbolic
 				index = denumeratorList.Count - 1;
 				while (index >= 0)
 				{
-					if (denumeratorList[index].IsNumber())
+					if (denumeratorList[index].IsDouble())
 					{
-						denominator *= denumeratorList[index].ToNumber();
+						denominator *= denumeratorList[index].ToDouble();
 						denumeratorList.RemoveAt(index);
 					}
 					index--;
@@ -192,7 +194,7 @@ namespace TalviMex.Math.Symbolic
 					}
 					else
 					{
-						result = new MItem(MItem.ToArrayCopy(factors), "*", TermType.Expression, TermOrigin.User, false, false);
+						result = new MItem(factors.ToArray(), "*", TermType.Expression, TermOrigin.User, false, false);
 					}
 				}
 				else
@@ -250,9 +252,9 @@ namespace TalviMex.Math.Symbolic
 			}
 			if (base1 == base2)
 			{
-				if (exponent1.IsNumber() && exponent2.IsNumber())
+				if (exponent1.IsDouble() && exponent2.IsDouble())
 				{
-					if (exponent1.ToNumber() <= exponent2.ToNumber())
+					if (exponent1.ToDouble() <= exponent2.ToDouble())
 					{
 						return c1;
 					}
@@ -540,7 +542,7 @@ namespace TalviMex.Math.Symbolic
 			if (bases.Count == 1)
 			{
 				numerator = bases[0] ^ exponents[0];
-				denominator = inverseBases[0] ^ inverseExponents[0];
+				denominator = MItem.Create(inverseBases[0] ^ inverseExponents[0]);
 				denominator.Inverse = !denominator.Inverse;
 			}
 			else
@@ -617,7 +619,7 @@ namespace TalviMex.Math.Symbolic
 		{
 			if (den == 0.0)
 			{
-				throw new EvaluationException(Error.DivisionByZero);
+				throw new EvaluationException(Errors.DivisionByZero);
 			}
 			if (num == 0.0)
 			{

@@ -91,7 +91,7 @@ namespace TalviMex.Math.Symbolic
             if (c1.Negative == c2.Negative)
             {
                 for (int i = c2.Items.Length - 3; i >= 0; i--)
-                    mat[i] = c1 + c2[i];
+                    mat[i] = c1.GetItemWithOptions(true, false) + c2[i];
             }
             else if (c2.Negative)
             {
@@ -101,7 +101,7 @@ namespace TalviMex.Math.Symbolic
             else if (c1.Negative)
             {
                 for (int i = c2.Items.Length - 3; i >= 0; i--)
-                    mat[i] = c2[i] - c1;
+                    mat[i] = c2[i] - c1.GetItemWithOptions(true, false);
             }
 
             return mat;
@@ -148,7 +148,7 @@ namespace TalviMex.Math.Symbolic
                 for (int i = 0; i < c11.Rows; i++)
                     result += c1[i, 0] * c2[i, 0];
 
-                return result;
+                return c1.Negative == c2.Negative ? result : -result;
             }
             if (c1.Cols == c2.Rows)
             {
@@ -292,7 +292,7 @@ namespace TalviMex.Math.Symbolic
         {
             if (this.Rows == this.Cols)
             {
-                MItem trace = this[0, 0];
+                MItem trace = MItem.Create(this[0, 0]);
                 for (int i = 1; i < this.Rows; i++)
                     trace = trace + this[i, i];
 
@@ -459,6 +459,8 @@ namespace TalviMex.Math.Symbolic
             for (int i = 0; i < lRows; i++)
                 cm *= ar[i, i];
             cm /= cl;
+            if (Negative && lRows % 2 != 0)
+                cm = -cm;
             if (asAction == Functions.Det)
                 return null;
 

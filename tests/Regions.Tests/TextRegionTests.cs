@@ -1,0 +1,191 @@
+extern alias text;
+extern alias plot;
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using TalviMex.Control;
+using TalviMex.Manager;
+using Xunit;
+using TextRegion = text::TalviMex.Control.TextRegion;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Regions.Tests
+{
+	/// <summary>
+	/// A worksheet on a shown form, with the plug-ins loaded by the Manager's own loader; the mouse and
+	/// drop handlers are protected, so this subclass hands them on.
+	/// </summary>
+	public class Sheet : Worksheet
+	{
+		static Sheet()
+		{
+			GlobalParams.LoadAvailableLanguages();
+			GlobalParams.SetLanguage("eng");
+			GlobalParams.Plugins.Clear();
+			foreach (Type type in new[] { typeof(TextRegion), typeof(plot::TalviMex.Control.PlotRegion), typeof(TalviMexFileType.TalviMexFileType) })
+				GlobalParams.Plugins.AddRange(PluginsManager.LoadOne(type.Assembly.Location));
+		}
+
+		public readonly Form Form = new Form();
+
+		public Sheet()
+		{
+			Form.Size = new Size(700, 500);
+			Dock = DockStyle.Fill;
+			Form.Controls.Add(this);
+			Form.Show();
+			Application.DoEvents();
+		}
+
+		public static IPluginCustomRegion Plugin(string tag)
+		{
+			return (IPluginCustomRegion)Worksheet.CustomRegionPlugins.First(p => Worksheet.AssemblyFileName(p) == tag).Plugin;
+		}
+
+		public void Mouse(string what, MouseButtons button, int x, int y, int delta = 0)
+		{
+			var e = new MouseEventArgs(button, 1, x, y, delta);
+			if (what == "down") OnMouseDown(e);
+			else if (what == "move") OnMouseMove(e);
+			else if (what == "up") OnMouseUp(e);
+			else OnMouseWheel(e);
+		}
+
+		public void Click(int x, int y)
+		{
+			Mouse("down", MouseButtons.Left, x, y);
+			Mouse("up", MouseButtons.Left, x, y);
+		}
+
+		public void Type(string value)
+		{
+			foreach (char c in value)
+				Insert(c.ToString());
+		}
+
+		public void Drop(string file)
+		{
+			var data = new DataObject(DataFormats.FileDrop, new[] { file });
+			Point screen = PointToScreen(new Point(300, 200));
+			OnDragDrop(new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.Copy));
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			base.Dispose(disposing);
+			Form.Dispose();
+		}
+	}
+
+	public class TextRegionTests
+	{
+		static TextRegion NewText(Sheet sheet, string value)
+		{
+			sheet.MenuButtonClick(Sheet.Plugin("text").MenuItems[0], null);
+			sheet.Type(value);
+			return (TextRegion)sheet.CurrentRegion;
+		}
+
+		[Fact]
+		public void TextIsTypedAWordIsSelectedByDoubleClickFormattedCopiedAndPastedAtTheCaret()
+		{
+			using (var sheet = new Sheet())
+			{
+				TextRegion text = NewText(sheet, "Hello world");
+				Assert.Equal("Hello world", text.Text);
+
+				int x = text.Location.X + text.Size.Width - 12, y = text.Location.Y + 8;
+				sheet.Click(x, y);
+				sheet.Click(x, y);
+				Assert.Equal(RegionSelectionStatus.Text, text.GetSelectionStatus());
+				Assert.True(sheet.Copy());
+				Assert.Equal("world", Clipboard.GetText());
+
+				int width = text.Size.Width;
+				text.Bold = text.Italic = text.Underline = true;
+				text.FontName = "DejaVu Serif";
+				text.OnCommandSend("");
+				Assert.NotEqual(width, text.Size.Width);
+
+				sheet.Insert("HOME");
+				Assert.True(sheet.Paste());
+				Assert.Equal("worldHello world", text.Text);
+			}
+		}
+
+		[Fact]
+		public void TypingIsUndoneAndRedone()
+		{
+			using (var sheet = new Sheet())
+			{
+				TextRegion text = NewText(sheet, "ab");
+				sheet.Undo();
+				Assert.Equal("a", text.Text);
+				sheet.Redo();
+				Assert.Equal("ab", text.Text);
+			}
+		}
+
+		[Fact]
+		public void ADroppedTxtFileBecomesATextRegion()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "regions-drop.txt");
+			File.WriteAllText(file, "first line\r\nsecond line");
+			using (var sheet = new Sheet())
+			{
+				sheet.Drop(file);
+				var text = Assert.IsType<TextRegion>(Assert.Single(sheet.Regions));
+				Assert.Equal("first line\rsecond line", text.Text);
+			}
+		}
+
+		[Fact]
+		public void SavedTextOpensWithItsFormatAndItsSecondLanguageShowsInTheTooltip()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "regions-text.sm");
+			string[,] languages = GlobalParams.AvailableLanguages;
+			try
+			{
+				GlobalParams.AvailableLanguages = new string[,] { { "ENG", "English" }, { "DEU", "Deutsch" } };
+				using (var sheet = new Sheet())
+				{
+					TextRegion text = NewText(sheet, "Good morning");
+					text.Italic = true;
+					Assert.True(sheet.Save(file));
+				}
+				// A second language's text, as a translator's file holds it.
+				File.WriteAllText(file, File.ReadAllText(file).Replace("</text>", "</text><text lang=\"deu\"><p>Guten Morgen</p></text>"));
+				using (var sheet = new Sheet())
+				{
+					Assert.True(sheet.Open(file));
+					var text = Assert.IsType<TextRegion>(Assert.Single(sheet.Regions));
+					Assert.Equal("Good morning", text.Text);
+					Assert.True(text.Italic);
+					text.Focused = false;
+					Bitmap tooltip;
+					Assert.True(text.TryGetTooltip(out tooltip));
+					Assert.True(tooltip.Width > 50);
+				}
+			}
+			finally
+			{
+				GlobalParams.AvailableLanguages = languages;
+			}
+		}
+
+		[Fact]
+		public void PastingWithNothingOnTheClipboardPastesNothing()
+		{
+			using (var sheet = new Sheet())
+			{
+				TextRegion text = NewText(sheet, "abc");
+				Clipboard.Clear();
+				Assert.False(text.Paste());
+				Assert.Equal("abc", text.Text);
+			}
+		}
+	}
+}
