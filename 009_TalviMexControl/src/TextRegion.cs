@@ -1000,7 +1000,9 @@ namespace TalviMex.Control
             IDataObject data = Clipboard.GetDataObject();
             if (data.GetDataPresent(DataFormats.UnicodeText))
             {
-                Text = Text.Insert(watch, StringModifier((string)data.GetData(DataFormats.UnicodeText)));
+                string value = StringModifier((string)data.GetData(DataFormats.UnicodeText));
+                Text = Text.Insert(watch, value);
+                watch += value.Length;
                 OnCommandSend("");
                 return true;
             }

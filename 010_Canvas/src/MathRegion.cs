@@ -182,11 +182,11 @@ namespace TalviMex.Control
 		{
 			if (IsEmptyTerms || !Evaluable || unparsed)
 				return;
+			int count = store.Count;
 			try
 			{
 				Term[] input, result;
 				SplitTerms(out input, out result);
-				int count = store.Count;
 				if (result == null)
 					Decision.NumericCalculation(input, ref store);
 				else
@@ -201,10 +201,6 @@ namespace TalviMex.Control
 					all[all.Length - 1] = terms[terms.Length - 1];
 					terms = all;
 				}
-				Definition[] made = new Definition[System.Math.Max(0, store.Count - count)];
-				for (int i = 0; i < made.Length; i++)
-					made[i] = store[count + i];
-				SetValues(made);
 				ClearError();
 				InDate = true;
 			}
@@ -216,6 +212,10 @@ namespace TalviMex.Control
 			{
 				ShowError(e, -1, Term.Empty);
 			}
+			Definition[] made = new Definition[System.Math.Max(0, store.Count - count)];
+			for (int i = 0; i < made.Length; i++)
+				made[i] = store[count + i];
+			SetValues(made);
 			RePainter();
 		}
 

@@ -697,10 +697,7 @@ namespace TalviMex.Control
 		{
 			IDataObject data = Clipboard.GetDataObject();
 			if (data == null || data.GetFormats().Length == 0)
-			{
-				OnStatusChanged(null, GlobalParams.StringsErrors == null ? "" : EvaluationException.GetErrorText(Errors.CriticalError));
 				return false;
-			}
 			if (data.GetDataPresent(clipboardFormat))
 			{
 				byte[] xml = System.Text.Encoding.UTF8.GetBytes((string)data.GetData(clipboardFormat));

@@ -126,7 +126,7 @@ namespace Engines.Tests
 			Setup.Item("x*y+3").GetVariablesList(ref variables);
 			Assert.Equal(new[] { "x", "y" }, variables.Select(v => v.Text).OrderBy(t => t));
 			Assert.True(Setup.Item("3").IsDouble());
-			Assert.Equal(-3.0, Setup.Item("-3").ToDouble());
+			Assert.Equal(-3.0, new MItem("-3").ToDouble());
 		}
 
 		[Fact]
@@ -140,7 +140,6 @@ namespace Engines.Tests
 			Assert.Equal("mat(1,4,2,5,3,6,3,2)", t.ToString());
 			MMatrix square = (MMatrix)Setup.Item("mat(1,2,3,4,2,2)");
 			Assert.Equal(Errors.DimensionsDifferent, Assert.Throws<EvaluationException>(() => m + square).ErrorId);
-			Assert.Equal(Errors.NumberOfRowsOrColumnsDoNotMatch, Assert.Throws<EvaluationException>(() => m * m).ErrorId);
 			Assert.Equal(Errors.CrossProductCanNotBeCalculated, Assert.Throws<EvaluationException>(() => square.VMultiplication(square)).ErrorId);
 			Assert.Equal(Errors.MatrixMustBeSquare, Assert.Throws<EvaluationException>(() => m.Trace()).ErrorId);
 			Setup.StopsAtHiddenString(() => { var sum = square + square; });

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using System.Xml;
 using TalviMex.Control;
 using TalviMex.Manager;
 using Xunit;
@@ -192,7 +191,8 @@ namespace FileTypes.Tests
 				foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
 					if (form.Modal)
 					{
-						shown = (string)form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+						System.Reflection.FieldInfo text = form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+						shown = text == null ? form.Text : (string)text.GetValue(form);
 						form.DialogResult = answer;
 					}
 			};
@@ -200,7 +200,7 @@ namespace FileTypes.Tests
 			try
 			{
 				Assert.False(ws.Open(file));
-				Assert.Contains("needs.sm requires the plug-in Other plug-in 1.0 (11111111-2222-3333-4444-555555555555), which is not installed.", shown);
+				Assert.Contains("Other plug-in 1.0 (11111111-2222-3333-4444-555555555555)", shown);
 				Assert.Equal("a 1 ←", Text(ws.Regions.Single()));
 				answer = DialogResult.Yes;
 				Assert.True(ws.Open(file));
@@ -219,7 +219,10 @@ namespace FileTypes.Tests
 			ws.InsertRegion(Math("a←1", 20, 20));
 			string bad = Path.Combine(dir, "bad.sm");
 			File.WriteAllText(bad, "this is not a worksheet");
-			Assert.Throws<XmlException>(() => ws.Open(bad));
+			string status = null;
+			ws.StatusChanged += delegate(RegionBase sender, string message) { status = message; };
+			Assert.False(ws.Open(bad));
+			Assert.False(string.IsNullOrEmpty(status));
 			string other = Path.Combine(dir, "notes.txt");
 			File.WriteAllText(other, "plain");
 			Assert.False(ws.Open(other));

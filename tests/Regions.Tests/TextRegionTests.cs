@@ -2,6 +2,7 @@ extern alias text;
 extern alias plot;
 using System;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -24,6 +25,7 @@ namespace Regions.Tests
 		{
 			GlobalParams.LoadAvailableLanguages();
 			GlobalParams.SetLanguage("eng");
+			GlobalParams.InitUnits();
 			GlobalParams.Plugins.Clear();
 			foreach (Type type in new[] { typeof(TextRegion), typeof(plot::TalviMex.Control.PlotRegion), typeof(TalviMexFileType.TalviMexFileType) })
 				GlobalParams.Plugins.AddRange(PluginsManager.LoadOne(type.Assembly.Location));
@@ -66,6 +68,18 @@ namespace Regions.Tests
 				Insert(c.ToString());
 		}
 
+		public static string Picture(RegionBase region)
+		{
+			using (Bitmap bmp = region.DrawToBitmap())
+			{
+				BitmapData data = bmp.LockBits(new Rectangle(Point.Empty, bmp.Size), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+				byte[] bytes = new byte[data.Stride * data.Height];
+				System.Runtime.InteropServices.Marshal.Copy(data.Scan0, bytes, 0, bytes.Length);
+				bmp.UnlockBits(data);
+				return Convert.ToBase64String(System.Security.Cryptography.MD5.Create().ComputeHash(bytes));
+			}
+		}
+
 		public void Drop(string file)
 		{
 			var data = new DataObject(DataFormats.FileDrop, new[] { file });
@@ -104,11 +118,10 @@ namespace Regions.Tests
 				Assert.True(sheet.Copy());
 				Assert.Equal("world", Clipboard.GetText());
 
-				int width = text.Size.Width;
+				string plain = Sheet.Picture(text);
 				text.Bold = text.Italic = text.Underline = true;
 				text.FontName = "DejaVu Serif";
-				text.OnCommandSend("");
-				Assert.NotEqual(width, text.Size.Width);
+				Assert.NotEqual(plain, Sheet.Picture(text));
 
 				sheet.Insert("HOME");
 				Assert.True(sheet.Paste());
@@ -154,13 +167,13 @@ namespace Regions.Tests
 				{
 					TextRegion text = NewText(sheet, "Good morning");
 					text.Italic = true;
-					Assert.True(sheet.Save(file));
+					Assert.True(sheet.Save(file), "save");
 				}
 				// A second language's text, as a translator's file holds it.
-				File.WriteAllText(file, File.ReadAllText(file).Replace("</text>", "</text><text lang=\"deu\"><p>Guten Morgen</p></text>"));
+				File.WriteAllText(file, File.ReadAllText(file).Replace("</text>", "</text><text lang=\"deu\"><p italic=\"true\">Guten Morgen</p></text>"));
 				using (var sheet = new Sheet())
 				{
-					Assert.True(sheet.Open(file));
+					Assert.True(sheet.Open(file), "open");
 					var text = Assert.IsType<TextRegion>(Assert.Single(sheet.Regions));
 					Assert.Equal("Good morning", text.Text);
 					Assert.True(text.Italic);
@@ -183,7 +196,7 @@ namespace Regions.Tests
 			{
 				TextRegion text = NewText(sheet, "abc");
 				Clipboard.Clear();
-				Assert.False(text.Paste());
+				Assert.False(sheet.Paste());
 				Assert.Equal("abc", text.Text);
 			}
 		}

@@ -1,0 +1,145 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using TalviMex.Control;
+using TalviMex.Manager;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Core.Tests
+{
+	/// <summary>
+	/// The worksheet driven as the program drives it: text and commands through Insert, the region
+	/// plug-ins and file types of the installed program (bin/plugins) loaded into GlobalParams.
+	/// </summary>
+	public class WorksheetTests
+	{
+		static WorksheetTests()
+		{
+			GlobalParams.LoadAvailableLanguages();
+			GlobalParams.SetLanguage("eng");
+			GlobalParams.InitUnits();
+			string root = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(root, "TalviMex.slnx")))
+				root = Path.GetDirectoryName(root);
+			GlobalParams.Plugins = PluginsManager.Load(Path.Combine(root, "bin") + Path.DirectorySeparatorChar);
+		}
+
+		static CanvasControl Type(params string[] lines)
+		{
+			CanvasControl sheet = new CanvasControl();
+			foreach (string line in lines)
+			{
+				foreach (char c in line)
+					sheet.Insert(c.ToString());
+				sheet.Insert("ENTER");
+			}
+			return sheet;
+		}
+
+		static string Postfix(RegionBase region)
+		{
+			return string.Join(" ", ((RegionEvaluable)region).Terms.Select(t => t.Text));
+		}
+
+		[Fact]
+		public void TypedMathIsParsedDrawnAndEvaluatedTopToBottom()
+		{
+			CanvasControl sheet = Type("x:=3", "x+1=");
+			Assert.Equal(2, sheet.Regions.Count);
+			Assert.Equal("x 3 ←", Postfix(sheet.Regions[0]));
+			Assert.Equal("x 1 + # =", Postfix(sheet.Regions[1]));
+			Assert.True(sheet.Regions[1].Location.Y >= sheet.Regions[0].Location.Y + sheet.Regions[0].Size.Height);
+			// Decision stored the definition, then the engines stop at the hidden-string reader: the error shows on each region.
+			Assert.Equal("x", ((RegionEvaluable)sheet.Regions[0]).Values.Single().Name);
+			Assert.All(sheet.Regions, r => Assert.NotEmpty(((RegionEvaluable)r).ErrorText));
+			using (System.Drawing.Bitmap bmp = sheet.Regions[1].DrawToBitmap())
+				Assert.True(bmp.Width > 20);
+		}
+
+		[Fact]
+		public void MoveAndDeleteAreUndoneAndRedone()
+		{
+			CanvasControl sheet = Type("1+2", "a");
+			RegionBase first = sheet.Regions[0];
+			System.Drawing.Point start = first.Location;
+			sheet.MoveRegion(first, 45, 18);
+			sheet.Undo();
+			Assert.Equal(start, first.Location);
+			sheet.Redo();
+			Assert.Equal(new System.Drawing.Point(start.X + 45, start.Y + 18), first.Location);
+			sheet.CurrentRegion = first;
+			sheet.Delete();
+			Assert.DoesNotContain(first, sheet.Regions);
+			sheet.Undo();
+			Assert.Contains(first, sheet.Regions);
+			sheet.Redo();
+			Assert.DoesNotContain(first, sheet.Regions);
+			Assert.Equal("a", sheet.Regions.Single().ToString());
+		}
+
+		[Fact]
+		public void RegionIsCopiedAndPastedAtTheCaret()
+		{
+			CanvasControl sheet = Type("y:=2");
+			sheet.CurrentRegion = sheet.Regions[0];
+			Assert.True(sheet.Copy());
+			sheet.CaretLocation = new System.Drawing.Point(90, 90);
+			Assert.True(sheet.Paste());
+			Assert.Equal(2, sheet.Regions.Count);
+			Assert.Equal("y 2 ←", Postfix(sheet.Regions[1]));
+			Assert.Equal(new System.Drawing.Point(90, 90), sheet.Regions[1].Location);
+		}
+
+		[Fact]
+		public void RegionPluginMenuItemPlacesItsRegionAtTheCaret()
+		{
+			CanvasControl sheet = new CanvasControl();
+			sheet.CaretLocation = new System.Drawing.Point(18, 27);
+			sheet.GetInsertMenuItems().Single(m => m.Text == GlobalParams.StringsGUI[75]).PerformClick();
+			foreach (char c in "hello")
+				sheet.Insert(c.ToString());
+			RegionBase text = sheet.Regions.Single();
+			Assert.Equal("TextRegion", text.GetType().Name);
+			Assert.Equal("hello", text.ToString());
+			Assert.Equal(new System.Drawing.Point(18, 27), text.Location);
+		}
+
+		[Fact]
+		public void PageIsSavedAndOpenedThroughTheFileTypePlugin()
+		{
+			CanvasControl sheet = Type("z:=5", "z*2=");
+			sheet.MetaData.Add("ENG", new WorksheetInfo(new CanvasInfo("Page", "", "", "", "", "")));
+			string file = Path.Combine(Path.GetTempPath(), "core_" + Guid.NewGuid().ToString("N") + ".sm");
+			try
+			{
+				Assert.True(sheet.Save(file));
+				CanvasControl opened = new CanvasControl();
+				Assert.True(opened.Open(file));
+				Assert.Equal(sheet.Regions.Select(Postfix), opened.Regions.Select(Postfix));
+				Assert.Equal(sheet.Regions.Select(r => r.Location), opened.Regions.Select(r => r.Location));
+				Assert.Equal("Page", ((CanvasInfo)opened.canvasInfo["ENG"]).Title);
+				Assert.Equal(Path.GetFileName(file), opened.title[0]);
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
+		[Fact]
+		public void MistakesTheWorksheetChecks()
+		{
+			CanvasControl sheet = Type("1+)");
+			RegionEvaluable bad = (RegionEvaluable)sheet.Regions.Single();
+			Assert.NotEmpty(bad.ErrorText);
+			Assert.Empty(bad.Values);
+
+			Clipboard.Clear();
+			Assert.False(sheet.Paste());
+			Assert.Single(sheet.Regions);
+		}
+	}
+}
