@@ -7,8 +7,6 @@ using TalviMex.Math.Numeric;
 using TalviMex.Math.Symbolic;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Engines.Tests
 {
 	static class Setup
@@ -61,6 +59,9 @@ namespace Engines.Tests
 			Assert.Equal("x", store[0].Name);
 			Assert.False(store[0].IsFunction);
 			Assert.Equal("5", string.Join(" ", store[0].Answer.Select(t => t.Text)));
+			// Later expressions see the definitions made before them, functions with their arguments put in.
+			Decision.Preprocessing(Setup.Parse("f(t)←t^2"), ref store);
+			Assert.Equal("5 2 ^ 1 +", string.Join(" ", Decision.Preprocessing(Setup.Parse("f(x)+1"), ref store).Select(t => t.Text)));
 		}
 
 		[Fact]
@@ -85,9 +86,11 @@ namespace Engines.Tests
 		{
 			Setup.Run();
 			string dir = AppDomain.CurrentDomain.BaseDirectory;
-			while (!File.Exists(Path.Combine(dir, "Directory.Build.props")))
+			while (!File.Exists(Path.Combine(dir, "bin", "plugins", "SpecialFunctions.dll")))
 				dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-			GlobalParams.Plugins = PluginsManager.LoadOne(Path.Combine(dir, "bin", "plugins", "SpecialFunctions.dll")).ToList();
+			string file = Path.Combine(dir, "bin", "plugins", "SpecialFunctions.dll");
+			System.Reflection.Assembly.LoadFrom(file).GetTypes(); // a failure here would otherwise wait in a message box
+			GlobalParams.Plugins = PluginsManager.LoadOne(file).ToList();
 			PluginInfo info = Assert.Single(GlobalParams.Plugins);
 			Assert.True(info.Enabled);
 			IPluginMathNumericEvaluation plugin = Assert.IsAssignableFrom<IPluginMathNumericEvaluation>(info.Plugin);
