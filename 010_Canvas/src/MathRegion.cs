@@ -362,17 +362,10 @@ namespace TalviMex.Control
 				SizeF line = g.MeasureString(shown.Length == 0 ? " " : shown, Font);
 				int width = (int)line.Width + 8, height = (int)line.Height + 4;
 				if (!string.IsNullOrEmpty(ErrorText))
-				{
-					SizeF error = g.MeasureString(ErrorText, Font);
-					width = System.Math.Max(width, (int)error.Width + 8);
-					height += (int)error.Height;
-				}
+					height += Font.Height;
 				Size size = new Size(width, height);
 				if (size != Size)
-				{
 					Size = size;
-					Resize();
-				}
 			}
 		}
 
@@ -385,7 +378,7 @@ namespace TalviMex.Control
 			e.Graphics.DrawString(shown, Font, brush[0], x, y);
 			if (Focused)
 			{
-				int cx = x + (int)e.Graphics.MeasureString(text.Substring(0, System.Math.Min(caret, text.Length)), Font).Width - (caret > 0 ? 3 : 0);
+				int cx = x + (int)(e.Graphics.MeasureString(text.Substring(0, System.Math.Min(caret, text.Length)) + ".", Font).Width - e.Graphics.MeasureString(".", Font).Width);
 				CustomLineDrawing(e, pen[0], cx - e.ClipRectangle.X, 2, cx - e.ClipRectangle.X, Size.Height - 2 - (string.IsNullOrEmpty(ErrorText) ? 0 : Font.Height));
 			}
 			if (!string.IsNullOrEmpty(ErrorText))

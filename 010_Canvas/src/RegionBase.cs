@@ -87,7 +87,7 @@ namespace TalviMex.Control
 		public virtual Size Size
 		{
 			get { return size; }
-			set { size = value; }
+			set { size = value; Resize(); }
 		}
 
 		public virtual Size BaseSize

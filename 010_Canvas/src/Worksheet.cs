@@ -333,6 +333,7 @@ namespace TalviMex.Control
 		/// </summary>
 		public void InsertRegion(RegionBase region)
 		{
+			LeaveRegion();
 			AddRegion(region, true);
 			SetCurrent(region);
 			ReCalc();
@@ -400,6 +401,9 @@ namespace TalviMex.Control
 			{
 				region.Focused = true;
 				caret = region.Location;
+				UpdateExtent();
+				if (!new Rectangle(-AutoScrollPosition.X, -AutoScrollPosition.Y, ClientSize.Width, ClientSize.Height).Contains(caret))
+					AutoScrollPosition = new Point(caret.X - GlobalParams.CanvasGridSize, caret.Y - GlobalParams.CanvasGridSize);
 			}
 			Invalidate();
 		}
@@ -568,7 +572,7 @@ namespace TalviMex.Control
 					OpenBook(BookHome);
 					return;
 				case "MBH":
-					OpenBook(string.IsNullOrEmpty(homeFile) ? BookHome : Path.Combine(Path.GetDirectoryName(FileName), homeFile));
+					OpenBook(string.IsNullOrEmpty(homeFile) || string.IsNullOrEmpty(FileName) ? BookHome : Path.Combine(Path.GetDirectoryName(FileName), homeFile));
 					return;
 				case "COPY":
 					Copy();
@@ -591,14 +595,12 @@ namespace TalviMex.Control
 					return;
 				case "\r":
 				case "ENTER":
-					if (current != null)
-						caret = new Point(current.Location.X, GlobalParams.Grider(current.Location.Y + current.Size.Height) + GlobalParams.CanvasGridSize);
-					else
+					if (current == null)
 						caret.Y += GlobalParams.CanvasGridSize * 3;
-					SetCurrent(null);
+					LeaveRegion();
 					return;
 			}
-			if (value == "BACK" && bookPages.Count > 0 && current == null)
+			if (value == "BACK" && bookPages.Count > 0 && (current == null || pageState == WorksheetEditStatus.NotEditable))
 			{
 				string page = bookPages[bookPages.Count - 1];
 				bookPages.RemoveAt(bookPages.Count - 1);
@@ -611,18 +613,15 @@ namespace TalviMex.Control
 				Delete();
 				return;
 			}
-			if (current == null)
+			if (current == null && value.Length > 1 && value.ToUpper() == value && char.IsUpper(value[0]))
 			{
-				if (value.Length > 0 && char.IsUpper(value[0]) && value.ToUpper() == value && value.Length > 1)
-				{
-					MoveCaret(value);
-					return;
-				}
-				if (pageState == WorksheetEditStatus.NotEditable)
-					return;
-				MathRegion math = new MathRegion();
-				InsertRegion(math);
+				MoveCaret(value);
+				return;
 			}
+			if (pageState == WorksheetEditStatus.NotEditable)
+				return;
+			if (current == null)
+				InsertRegion(new MathRegion());
 			if (current.IsEmpty() && value == "BACK")
 			{
 				Delete();
@@ -631,6 +630,16 @@ namespace TalviMex.Control
 			current.OnCommandSend(value);
 			UpdateExtent();
 			ReCalc();
+		}
+
+		/// <summary>
+		/// Leaves the current region, the caret going below it.
+		/// </summary>
+		private void LeaveRegion()
+		{
+			if (current != null)
+				caret = new Point(current.Location.X, GlobalParams.Grider(current.Location.Y + current.Size.Height) + GlobalParams.CanvasGridSize);
+			SetCurrent(null);
 		}
 
 		private void MoveCaret(string command)
@@ -701,7 +710,7 @@ namespace TalviMex.Control
 			if (data.GetDataPresent(clipboardFormat))
 			{
 				byte[] xml = System.Text.Encoding.UTF8.GetBytes((string)data.GetData(clipboardFormat));
-				SetCurrent(null);
+				LeaveRegion();
 				if (Open(new MemoryStream(xml), "clipboard.sm", false, false))
 					return true;
 			}
@@ -854,7 +863,7 @@ namespace TalviMex.Control
 					using (Pen pen = new Pen(GlobalParams.ControlColors[3]))
 						e.Graphics.DrawRectangle(pen, bounds.X - 1, bounds.Y - 1, bounds.Width + 1, bounds.Height + 1);
 			}
-			if (current == null)
+			if (current == null && pageState == WorksheetEditStatus.Editable)
 				using (Pen pen = new Pen(GlobalParams.ControlColors[4]))
 				{
 					int x = caret.X + scroll.X, y = caret.Y + scroll.Y, d = GlobalParams.CanvasGridSize / 2;
