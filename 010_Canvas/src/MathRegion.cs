@@ -188,7 +188,7 @@ namespace TalviMex.Control
 				Term[] input, result;
 				SplitTerms(out input, out result);
 				if (result == null)
-					Decision.NumericCalculation(input, ref store);
+					Decision.Preprocessing(input, ref store);
 				else
 				{
 					if (terms[terms.Length - 1].Text == Operator.SymbolicEqual)

@@ -47,15 +47,17 @@ namespace Core.Tests
 		[Fact]
 		public void TypedMathIsParsedDrawnAndEvaluatedTopToBottom()
 		{
-			CanvasControl sheet = Type("x:=3", "x+1=");
-			Assert.Equal(2, sheet.Regions.Count);
+			CanvasControl sheet = Type("x:=3", "f(t):=t^2", "x+1=");
+			Assert.Equal(3, sheet.Regions.Count);
 			Assert.Equal("x 3 ←", Postfix(sheet.Regions[0]));
-			Assert.Equal("x 1 + # =", Postfix(sheet.Regions[1]));
+			Assert.Equal("x 1 + # =", Postfix(sheet.Regions[2]));
 			Assert.True(sheet.Regions[1].Location.Y >= sheet.Regions[0].Location.Y + sheet.Regions[0].Size.Height);
-			// Decision stored the definition, then the engines stop at the hidden-string reader: the error shows on each region.
+			// Decision stores the definitions; then the engines stop at the hidden-string reader: the error shows on the region asking for a value.
 			Assert.Equal("x", ((RegionEvaluable)sheet.Regions[0]).Values.Single().Name);
-			Assert.All(sheet.Regions, r => Assert.NotEmpty(((RegionEvaluable)r).ErrorText));
-			using (System.Drawing.Bitmap bmp = sheet.Regions[1].DrawToBitmap())
+			Assert.True(((RegionEvaluable)sheet.Regions[1]).Values.Single().IsFunction);
+			Assert.Empty(((RegionEvaluable)sheet.Regions[1]).ErrorText ?? "");
+			Assert.NotEmpty(((RegionEvaluable)sheet.Regions[2]).ErrorText);
+			using (System.Drawing.Bitmap bmp = sheet.Regions[2].DrawToBitmap())
 				Assert.True(bmp.Width > 20);
 		}
 
