@@ -336,6 +336,7 @@ namespace TalviMex.Control
 			LeaveRegion();
 			AddRegion(region, true);
 			SetCurrent(region);
+			Collapse();
 			ReCalc();
 		}
 
@@ -417,28 +418,32 @@ namespace TalviMex.Control
 		}
 
 		/// <summary>
-		/// Hides the regions inside collapsed areas (up to the area's terminator).
+		/// Hides the regions inside collapsed areas (up to the area's terminator), nested areas too.
 		/// </summary>
 		private void Collapse()
 		{
 			bool hidden = false;
+			Stack<bool> outer = new Stack<bool>();
 			foreach (RegionBase region in regions)
 			{
 				if (region is AreaRegion)
 				{
 					AreaRegion area = (AreaRegion)region;
 					if (area.Top && !area.Single)
-						hidden = area.Collapsed;
+					{
+						region.Visible = !hidden;
+						outer.Push(hidden);
+						hidden = hidden || area.Collapsed;
+						continue;
+					}
 					else if (!area.Single)
 					{
 						region.Visible = !hidden;
-						hidden = false;
+						hidden = outer.Count > 0 && outer.Pop();
 						continue;
 					}
-					region.Visible = true;
 				}
-				else
-					region.Visible = !hidden;
+				region.Visible = !hidden;
 			}
 			Invalidate();
 		}

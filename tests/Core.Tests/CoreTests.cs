@@ -132,6 +132,22 @@ namespace Core.Tests
 		}
 
 		[Fact]
+		public void CollapsedAreaHidesItsRegionsAndNestedAreas()
+		{
+			CanvasControl sheet = new CanvasControl();
+			AreaRegion outer = new AreaRegion { Top = true, Collapsed = true };
+			RegionBase[] page = { outer, new AreaRegion { Top = true }, new MathRegion(), new AreaRegion(), new AreaRegion(), new MathRegion() };
+			int y = 10;
+			foreach (RegionBase region in page)
+			{
+				region.Location = new System.Drawing.Point(10, y += 30);
+				sheet.InsertRegion(region);
+			}
+			var visible = typeof(RegionBase).GetField("Visible", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			Assert.Equal(new[] { true, false, false, false, false, true }, page.Select(r => (bool)visible.GetValue(r)).ToArray());
+		}
+
+		[Fact]
 		public void MistakesTheWorksheetChecks()
 		{
 			CanvasControl sheet = Type("1+)");
