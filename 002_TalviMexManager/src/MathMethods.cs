@@ -54,11 +54,11 @@ namespace TalviMex.Manager
                 case "^-1":
                 case "^+1":
                 case "'":
-                case Operators.Exponentiation:
                 case Operators.Factorial:
                 case Operators.UnitOperator:
                     return 11;
                 case "%":
+                case Operators.Exponentiation:
                     return 10;
                 case "!!":
                     return 9;

@@ -114,6 +114,7 @@ namespace Engines.Tests
 			}
 			Assert.Equal("sin(x)+f(a,b)", Setup.Item("sin(x)+f(a,b)").ToString());
 			Assert.Equal("5/2*x", Setup.Item("2.5*x").ToString());
+			Assert.Equal("a*b^2-c/d", Setup.Item("a*b^2-c/d").ToString());
 			Assert.Equal("a b +", string.Join(" ", Setup.Item("a+b").ToTerms().Select(t => t.Text)));
 		}
 
