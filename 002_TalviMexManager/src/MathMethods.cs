@@ -100,6 +100,7 @@ namespace TalviMex.Manager
                     return 2;
                 case ":=":
                 case Operators.Definition:
+                case Operators.DefinitionOld:
                 case ">>":
                 case "<<":
                     return 1;

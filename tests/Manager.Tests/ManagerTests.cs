@@ -30,6 +30,7 @@ namespace Manager.Tests
 			Assert.Equal("a b -[2] c -[2]", Postfix("a-b-c"));
 			Assert.Equal("x -[1] 1 +[2]", Postfix("-x+1"));
 			Assert.Equal("x 3 ←[2]", Postfix("x←3"));
+			Assert.Equal("t f[1] 2 t *[2] :[2]", Postfix("f(t):2*t"));
 			Assert.Equal("a b +[2] c ≤[2]", Postfix("a+b≤c"));
 		}
 
