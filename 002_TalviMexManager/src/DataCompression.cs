@@ -144,10 +144,6 @@ namespace TalviMex.Manager {
 
 			Hashtable lzw_table = new Hashtable();
 
-			int code;
-			for (code = 0; code < 256; code++) { TableHelper.Set(lzw_table, code, code); }
-
-
 			int next_avail_code = 256;
 			int inc = inputStream.ReadByte();
 

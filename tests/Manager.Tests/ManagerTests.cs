@@ -53,7 +53,7 @@ namespace Manager.Tests
 		[Fact]
 		public void TextCompressesAndComesBack()
 		{
-			string text = string.Concat(Enumerable.Repeat("x:=3 y:=x+1 plot(sin(x)) ", 20));
+			string text = string.Concat(Enumerable.Repeat("x:=3\0y:=x+1 plot(sin(x)) ", 20));
 			MemoryStream packed = DataCompression.Compress(new MemoryStream(Encoding.UTF8.GetBytes(text)));
 			Assert.True(packed.Length < text.Length / 2);
 			packed.Position = 0;
