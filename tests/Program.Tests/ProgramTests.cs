@@ -170,6 +170,40 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void FunctionsInsertsAnOperatorAConstantABooleanOperatorAndThePagesFunction()
+		{
+			using (Form1 form = Start())
+			{
+				CanvasControl page = form.Controls.OfType<CanvasControl>().Single();
+				page.Insert("f(x):=x^2");
+				page.Insert("ENTER");
+				foreach (var pick in new[] { Tuple.Create(1, "+"), Tuple.Create(2, "π"), Tuple.Create(4, "≤"), Tuple.Create(7, "f") })
+					Answer(() => Item(form, 1, GlobalParams.StringsGUI[88]).PerformClick(), dialog =>
+					{
+						((VariousList)Field(dialog, "listBox2")).SelectedIndex = pick.Item1;
+						VariousList list = (VariousList)Field(dialog, "listBoxFunctions");
+						list.SelectedIndex = Array.FindIndex(list.Items.ToArray(), item => item.Text == pick.Item2);
+						Press(dialog, 0);
+					});
+				Assert.Equal(new[] { "f(x):=x^2", "+π≤f(" }, page.Regions.Select(r => r.ToString()));
+			}
+		}
+
+		[Fact]
+		public void ATapOnTheBottomBandOfInsertMatrixAddsARow()
+		{
+			using (Form1 form = Start())
+			{
+				Answer(() => Item(form, 1, GlobalParams.StringsGUI[127]).PerformClick(), dialog =>
+				{
+					typeof(Form).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { new MouseEventArgs(MouseButtons.Left, 1, dialog.ClientSize.Width / 2, dialog.ClientSize.Height - 5, 0) });
+					Press(dialog, 0);
+				});
+				Assert.Equal(Function.Mat + "(4" + GlobalParams.ArgumentsSeparator + "3)", form.Controls.OfType<CanvasControl>().Single().Regions[0].ToString());
+			}
+		}
+
+		[Fact]
 		public void SaveNewReopenFromRecentFilesAndPropertiesComeBack()
 		{
 			string file = Path.Combine(Path.GetTempPath(), "program-tests.sm");

@@ -51,7 +51,7 @@ namespace TalviMex.Handheld
 			Add(file.MenuItems, 305, delegate { Close(); });
 
 			menuInsert = Add(mainMenu.MenuItems, 74, null);
-			Add(menuInsert.MenuItems, 88, delegate { Functions dialog = new Functions(); if (Show(dialog) == DialogResult.OK) page.Insert(dialog.GetSelectedFunction); });
+			Add(menuInsert.MenuItems, 88, delegate { Functions dialog = new Functions(); dialog.currentFile = page; if (Show(dialog) == DialogResult.OK) page.Insert(dialog.GetSelectedFunction); });
 			Add(menuInsert.MenuItems, 188, delegate { InsertOperators dialog = new InsertOperators(); if (Show(dialog) == DialogResult.OK) page.Insert(dialog.GetOperator); });
 			Add(menuInsert.MenuItems, 127, delegate { InsertMatrixDialog(); });
 			Add(menuInsert.MenuItems, 249, delegate { InsertUnit dialog = new InsertUnit(); if (Show(dialog) == DialogResult.OK) page.Insert(dialog.GetUnit); });

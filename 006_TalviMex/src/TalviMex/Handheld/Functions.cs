@@ -78,7 +78,7 @@ namespace TalviMex.Handheld
 		
 		public string GetSelectedFunction { get {
 				ListBoxItem item = (ListBoxItem)listBoxFunctions.Items[listBoxFunctions.SelectedIndex];
-				string result = item.Name + "(";
+				string result = item.Name + (item.ChildCount == 0 ? String.Empty : "(");
 				for (int i = 1; i < item.ChildCount; i++) result += GlobalParams.ArgumentsSeparator;
 				return result;
 			} }
@@ -239,7 +239,7 @@ namespace TalviMex.Handheld
 		
 		private void menuItem48_Click(object sender, System.EventArgs e)
 		{
-			if(listBoxFunctions.SelectedIndex > -1) this.DialogResult = DialogResult.OK; else menuItem55_Click(null, null);
+			if(listBoxFunctions.Items.Count > 0 && listBoxFunctions.SelectedIndex > -1) this.DialogResult = DialogResult.OK; else menuItem55_Click(null, null);
 		}
 
 		private void menuItem55_Click(object sender, System.EventArgs e)

@@ -135,7 +135,7 @@ namespace TalviMex.Handheld
             {
                 InsertMatrix_KeyDown(null, new KeyEventArgs(Keys.Up));
             }
-            if (e.Y >= (this.Height - borderSize))
+            if (e.Y >= (this.ClientSize.Height - borderSize))
             {
                 InsertMatrix_KeyDown(null, new KeyEventArgs(Keys.Down));
             }
@@ -168,9 +168,9 @@ namespace TalviMex.Handheld
             e.Graphics.FillPolygon(new SolidBrush(Color.Black), new Point[]{ new Point(centerX - mark, topMargin + step), 
                                                                              new Point(centerX, topMargin + indent), 
                                                                              new Point(centerX + mark, topMargin + step) });
-            e.Graphics.FillPolygon(new SolidBrush(Color.Black), new Point[]{ new Point(centerX - 2 * mark, this.Height - 2 * step), 
-                                                                             new Point(centerX, this.Height - 2 * indent), 
-                                                                             new Point(centerX + 2 * mark, this.Height - 2 * step) });
+            e.Graphics.FillPolygon(new SolidBrush(Color.Black), new Point[]{ new Point(centerX - 2 * mark, this.ClientSize.Height - 2 * step), 
+                                                                             new Point(centerX, this.ClientSize.Height - 2 * indent), 
+                                                                             new Point(centerX + 2 * mark, this.ClientSize.Height - 2 * step) });
             // The preview is rebuilt on every paint, so it always follows the current rows and
             // cols.
             math.Terms = new Term[] { new Term("#", TermType.Operand, 0) };
