@@ -11,6 +11,7 @@ namespace TalviMex.Math
     /// "name ← answer" or "name(variables) ← answer" is put into the store, and its answer is what
     /// gets evaluated. NumericCalculation returns the value as a TNumber (Numeric.Expression.Calculate);
     /// SymbolicCalculation returns the simplified expression as postfix terms (Symbolic.Expression.SimplifyEx).
+    /// Both first hand the functions that low-level plug-ins handle to them.
     /// </summary>
     public static class Decision
     {
@@ -69,12 +70,42 @@ namespace TalviMex.Math
         }
 
         /// <summary>
+        /// Asks the enabled IPluginLowLevelEvaluation plug-ins for each function term, from the root down,
+        /// with its argument terms unevaluated and the store; a handled function and its arguments give
+        /// way to the result terms.
+        /// </summary>
+        private static Term[] LowLevelEvaluation(Term[] value, ref Store store)
+        {
+            List<Term> terms = new List<Term>(value);
+            for (int i = terms.Count - 1; i >= 0; i--)
+                foreach (PluginInfo info in GlobalParams.Plugins)
+                {
+                    IPluginLowLevelEvaluation plugin = info.Plugin as IPluginLowLevelEvaluation;
+                    if (!info.Enabled || plugin == null || terms[i].Type != TermType.Function)
+                        continue;
+                    Term[] result = null;
+                    Term[][] args = TalviMex.Manager.Expression.Split(terms.ToArray(), i);
+                    if (!plugin.ExpressionEvaluation(terms[i], args, ref store, ref result))
+                        continue;
+                    int length = 1;
+                    foreach (Term[] arg in args)
+                        length += arg.Length;
+                    i -= length - 1;
+                    terms.RemoveRange(i, length);
+                    terms.InsertRange(i, result);
+                    store.AddDependence(info.Info);
+                    break;
+                }
+            return terms.ToArray();
+        }
+
+        /// <summary>
         /// Evaluates numerically: takes postfix terms and the store, returns the value (a TMatrix,
         /// TSystem, ... wrapped in the TNumber).
         /// </summary>
         public static TNumber NumericCalculation(Term[] value, ref Store store)
         {
-            Term[] terms = Preprocessing(value, ref store);
+            Term[] terms = Preprocessing(LowLevelEvaluation(value, ref store), ref store);
             store.FractionsTypeNumeric = GlobalParams.FractionsTypeNumeric;
             return TalviMex.Math.Numeric.Expression.Calculate(terms, store);
         }
@@ -85,7 +116,7 @@ namespace TalviMex.Math
         /// </summary>
         public static Term[] SymbolicCalculation(Term[] value, ref Store store)
         {
-            Term[] terms = Preprocessing(value, ref store);
+            Term[] terms = Preprocessing(LowLevelEvaluation(value, ref store), ref store);
             MItem item = TalviMex.Math.Symbolic.Converter.ToMItem(terms);
             return TalviMex.Math.Symbolic.Expression.SimplifyEx(item, store).ToTerms();
         }

@@ -99,6 +99,24 @@ namespace Engines.Tests
 			Term[] terms = Setup.Parse("gamma(5)");
 			Setup.StopsAtHiddenString(() => TalviMex.Math.Numeric.Expression.Calculate(terms, new Store()));
 		}
+
+		[Fact]
+		public void ForReachesTheSpecialFunctionsPluginUnevaluatedAndRunsInTheCallersStore()
+		{
+			Setup.Run();
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(dir, "bin", "plugins", "SpecialFunctions.dll")))
+				dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+			string file = Path.Combine(dir, "bin", "plugins", "SpecialFunctions.dll");
+			System.Reflection.Assembly.LoadFrom(file).GetTypes(); // a failure here would otherwise wait in a message box
+			GlobalParams.Plugins = PluginsManager.LoadOne(file).ToList();
+			Store store = new Store();
+			Decision.Preprocessing(Setup.Parse("s←0"), ref store);
+			Term[] terms = Setup.Parse("for(i,mat(1,2,2,1),s←s+i)");
+			// The loop variable i is defined by the plug-in, not evaluated before it; the value read after is s.
+			Setup.StopsAtHiddenString(() => Decision.NumericCalculation(terms, ref store));
+			Assert.Equal("0 1 + 2 +", string.Join(" ", store[0].Answer.Select(t => t.Text)));
+		}
 	}
 
 	public class WithoutHiddenStrings
