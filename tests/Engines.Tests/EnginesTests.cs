@@ -24,6 +24,17 @@ namespace Engines.Tests
 
 		public static MItem Item(string text) { Run(); return TalviMex.Math.Symbolic.Converter.ToMItem(text); }
 
+		/// <summary>Loads the installed SpecialFunctions plug-in from bin/plugins as the only plug-in.</summary>
+		public static void LoadSpecialFunctions()
+		{
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			while (!File.Exists(Path.Combine(dir, "bin", "plugins", "SpecialFunctions.dll")))
+				dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+			string file = Path.Combine(dir, "bin", "plugins", "SpecialFunctions.dll");
+			System.Reflection.Assembly.LoadFrom(file).GetTypes(); // a failure here would otherwise wait in a message box
+			GlobalParams.Plugins = PluginsManager.LoadOne(file).ToList();
+		}
+
 		/// <summary>The job runs until the hidden-string reader, which finds no resource to read.</summary>
 		public static void StopsAtHiddenString(Action job)
 		{
@@ -84,13 +95,7 @@ namespace Engines.Tests
 		[Fact]
 		public void SpecialFunctionsPluginLoadsFromPluginsFolderAndGammaStopsAtItsArgument()
 		{
-			Setup.Run();
-			string dir = AppDomain.CurrentDomain.BaseDirectory;
-			while (!File.Exists(Path.Combine(dir, "bin", "plugins", "SpecialFunctions.dll")))
-				dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-			string file = Path.Combine(dir, "bin", "plugins", "SpecialFunctions.dll");
-			System.Reflection.Assembly.LoadFrom(file).GetTypes(); // a failure here would otherwise wait in a message box
-			GlobalParams.Plugins = PluginsManager.LoadOne(file).ToList();
+			Setup.LoadSpecialFunctions();
 			PluginInfo info = Assert.Single(GlobalParams.Plugins);
 			Assert.True(info.Enabled);
 			IPluginMathNumericEvaluation plugin = Assert.IsAssignableFrom<IPluginMathNumericEvaluation>(info.Plugin);
@@ -103,13 +108,7 @@ namespace Engines.Tests
 		[Fact]
 		public void ForReachesTheSpecialFunctionsPluginUnevaluatedAndRunsInTheCallersStore()
 		{
-			Setup.Run();
-			string dir = AppDomain.CurrentDomain.BaseDirectory;
-			while (!File.Exists(Path.Combine(dir, "bin", "plugins", "SpecialFunctions.dll")))
-				dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
-			string file = Path.Combine(dir, "bin", "plugins", "SpecialFunctions.dll");
-			System.Reflection.Assembly.LoadFrom(file).GetTypes(); // a failure here would otherwise wait in a message box
-			GlobalParams.Plugins = PluginsManager.LoadOne(file).ToList();
+			Setup.LoadSpecialFunctions();
 			Store store = new Store();
 			Decision.Preprocessing(Setup.Parse("s←0"), ref store);
 			Term[] terms = Setup.Parse("for(i,mat(1,2,2,1),s←s+i)");
