@@ -115,7 +115,8 @@ namespace TalviMex.Control
 		}
 
 		/// <summary>
-		/// Rebuilds the text from Terms after they were set from outside.
+		/// Rebuilds the text from Terms after they were set from outside; the kept text of a region
+		/// that did not parse is parsed again, so that it shows its error.
 		/// </summary>
 		private void Actualize()
 		{
@@ -124,6 +125,11 @@ namespace TalviMex.Control
 			stale = false;
 			if (IsEmptyTerms)
 				text = string.Empty;
+			else if (terms.Length == 1 && terms[0].Type == TermType.Operator && terms[0].ChildCount == 0)
+			{
+				text = terms[0].Text;
+				Parse();
+			}
 			else
 			{
 				Term[] input, result;
@@ -134,7 +140,9 @@ namespace TalviMex.Control
 		}
 
 		/// <summary>
-		/// Parses the text into Terms; an error of parsing is shown on the region.
+		/// Parses the text into Terms; an error of parsing, or a postfix in which a term lacks its
+		/// operands ("x+"), is shown on the region, whose Terms then keep the text as one operator
+		/// without operands, for undo, redo and the file.
 		/// </summary>
 		private void Parse()
 		{
@@ -156,6 +164,10 @@ namespace TalviMex.Control
 			try
 			{
 				Term[] parsed = Converter.ToTerms(input);
+				int depth = 0;
+				foreach (Term term in parsed)
+					if ((depth += 1 - term.ChildCount) < 1)
+						throw new EvaluationException(Errors.CanNotParse);
 				if (equal != null)
 				{
 					Array.Resize(ref parsed, parsed.Length + 2);
@@ -167,6 +179,7 @@ namespace TalviMex.Control
 			catch (Exception e)
 			{
 				unparsed = true;
+				terms = new Term[] { new Term(text, TermType.Operator, 0) };
 				ShowError(e, -1, Term.Empty);
 			}
 		}

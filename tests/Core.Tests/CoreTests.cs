@@ -132,6 +132,28 @@ namespace Core.Tests
 		}
 
 		[Fact]
+		public void UnfinishedExpressionComesBackFromUndoAndTheFileWithItsError()
+		{
+			CanvasControl sheet = Type("1+)", "x+1");
+			sheet.Undo();
+			Assert.Equal("x+", sheet.Regions[1].ToString());
+			Assert.NotEmpty(((RegionEvaluable)sheet.Regions[1]).ErrorText);
+			string file = Path.Combine(Path.GetTempPath(), "core_" + Guid.NewGuid().ToString("N") + ".sm");
+			try
+			{
+				Assert.True(sheet.Save(file));
+				CanvasControl opened = new CanvasControl();
+				Assert.True(opened.Open(file));
+				Assert.Equal(new[] { "1+)", "x+" }, opened.Regions.Select(r => r.ToString()));
+				Assert.All(opened.Regions, r => Assert.NotEmpty(((RegionEvaluable)r).ErrorText));
+			}
+			finally
+			{
+				File.Delete(file);
+			}
+		}
+
+		[Fact]
 		public void CollapsedAreaHidesItsRegionsAndNestedAreas()
 		{
 			CanvasControl sheet = new CanvasControl();
