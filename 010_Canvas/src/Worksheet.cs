@@ -31,6 +31,9 @@ namespace TalviMex.Control
 		private List<string> bookPages = new List<string>();
 		private string homeFile;
 		private string backFile;
+		private Timer rest = new Timer();
+		private Bitmap tooltip;
+		private Point tooltipAt;
 
 		private Dictionary<string, WorksheetInfo> metaData = new Dictionary<string, WorksheetInfo>();
 		/// <summary>
@@ -54,6 +57,8 @@ namespace TalviMex.Control
 			BackColor = GlobalParams.ControlColors[2];
 			AutoScroll = true;
 			AllowDrop = true;
+			rest.Interval = SystemInformation.MouseHoverTime;
+			rest.Tick += new EventHandler(rest_Tick);
 		}
 
 		#region Static members for the plug-ins
@@ -814,6 +819,25 @@ namespace TalviMex.Control
 			Invalidate();
 		}
 
+		/// <summary>
+		/// Runs the enabled button (or enabled child) whose shortcut is the key; false if there is none.
+		/// </summary>
+		private bool RunShortcut(MenuButton[] buttons, Keys key, RegionBase region)
+		{
+			if (buttons != null)
+				foreach (MenuButton button in buttons)
+				{
+					if (button.Enabled && button.ShortcutKey == key)
+					{
+						MenuButtonClick(button, region);
+						return true;
+					}
+					if (button.Enabled && RunShortcut(button.Children, key, region))
+						return true;
+				}
+			return false;
+		}
+
 		private MenuItem ToMenuItem(MenuButton button, RegionBase region)
 		{
 			MenuItem item = new MenuItem(button.Text);
@@ -875,6 +899,8 @@ namespace TalviMex.Control
 					e.Graphics.DrawLine(pen, x - d, y, x + d, y);
 					e.Graphics.DrawLine(pen, x, y - d, x, y + d);
 				}
+			if (tooltip != null)
+				e.Graphics.DrawImage(tooltip, System.Math.Max(0, System.Math.Min(tooltipAt.X, ClientSize.Width - tooltip.Width)), tooltipAt.Y + Cursor.Size.Height);
 		}
 
 		private Point ToPage(Point point)
@@ -924,6 +950,14 @@ namespace TalviMex.Control
 		{
 			base.OnMouseMove(e);
 			Point page = ToPage(e.Location);
+			if (RegionAt(page) != RegionAt(ToPage(tooltipAt)))
+				HideTooltip();
+			if (tooltip == null)
+			{
+				tooltipAt = e.Location;
+				rest.Stop();
+				rest.Start();
+			}
 			RegionBase region = current != null && e.Button != MouseButtons.None ? current : RegionAt(page);
 			if (region == null)
 			{
@@ -958,6 +992,30 @@ namespace TalviMex.Control
 					Cursor = Cursors.Default;
 					break;
 			}
+		}
+
+		/// <summary>
+		/// The mouse rests: a region with a tooltip shows it below the mouse.
+		/// </summary>
+		private void rest_Tick(object sender, EventArgs e)
+		{
+			rest.Stop();
+			IRegionWithTooltip region = RegionAt(ToPage(tooltipAt)) as IRegionWithTooltip;
+			if (region != null && region.TryGetTooltip(out tooltip))
+				Invalidate();
+		}
+
+		protected override void OnMouseLeave(EventArgs e)
+		{
+			base.OnMouseLeave(e);
+			HideTooltip();
+		}
+
+		private void HideTooltip()
+		{
+			rest.Stop();
+			tooltip = null;
+			Invalidate();
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
@@ -1003,6 +1061,14 @@ namespace TalviMex.Control
 			GlobalParams.IsCtrlKeyPressed = e.Control;
 			GlobalParams.IsShiftKeyPressed = e.Shift;
 			GlobalParams.IsAltKeyPressed = e.Alt;
+			HideTooltip();
+			IPluginCustomRegion plugin = current == null ? null : PluginOf(current);
+			if (plugin != null && (RunShortcut(plugin.GetContextMenuItems(current), e.KeyData, current) || RunShortcut(plugin.MenuItems, e.KeyData, null)))
+			{
+				e.Handled = true;
+				e.SuppressKeyPress = true;
+				return;
+			}
 			string command = null;
 			if (e.Control)
 			{
@@ -1103,8 +1169,11 @@ namespace TalviMex.Control
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing)
+			{
+				rest.Dispose();
 				foreach (RegionBase region in regions)
 					region.Dispose();
+			}
 			base.Dispose(disposing);
 		}
 

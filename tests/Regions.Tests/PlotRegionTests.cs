@@ -170,6 +170,26 @@ namespace Regions.Tests
 		}
 
 		[Fact]
+		public void AltRightAndAltLeftStepTheAnimationOfTheCurrentPlot()
+		{
+			using (var sheet = new Sheet())
+			{
+				sheet.Type("v←mat(1,2,3,3,1)");
+				sheet.Insert("ENTER");
+				PlotRegion plot = NewPlot(sheet, 0, "t*x");
+				sheet.MenuButtonClick(Plot.GetContextMenuItems(plot)[2].Children.Single(c => c.Text == "v"), plot);
+				// The engines stop at the hidden strings, so there are no frames to see: the frame index tells the step.
+				var frame = typeof(PlotRegion).GetField("vertexIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+				int before = (int)frame.GetValue(plot);
+				sheet.Key(Keys.Alt | Keys.Right);
+				Assert.Equal(before + 1, (int)frame.GetValue(plot));
+				sheet.Key(Keys.Alt | Keys.Left);
+				Assert.Equal(before, (int)frame.GetValue(plot));
+				Assert.Equal("t*x", plot.ToString());
+			}
+		}
+
+		[Fact]
 		public void ACheckOfTheElementTypeThroughTheBaseClassReachesThePlot()
 		{
 			RegionEvaluable plot = new PlotRegion();

@@ -56,6 +56,11 @@ namespace Regions.Tests
 			else OnMouseWheel(e);
 		}
 
+		public void Key(Keys keys)
+		{
+			OnKeyDown(new KeyEventArgs(keys));
+		}
+
 		public void Click(int x, int y)
 		{
 			Mouse("down", MouseButtons.Left, x, y);
@@ -181,6 +186,51 @@ namespace Regions.Tests
 					Bitmap tooltip;
 					Assert.True(text.TryGetTooltip(out tooltip));
 					Assert.True(tooltip.Width > 50);
+				}
+			}
+			finally
+			{
+				GlobalParams.AvailableLanguages = languages;
+			}
+		}
+
+		[Fact]
+		public void WhereTheMouseRestsOnTheTextTheWorksheetShowsTheTooltipUntilAKeyIsPressed()
+		{
+			string file = Path.Combine(Path.GetTempPath(), "regions-tooltip.sm");
+			string[,] languages = GlobalParams.AvailableLanguages;
+			try
+			{
+				GlobalParams.AvailableLanguages = new string[,] { { "ENG", "English" }, { "DEU", "Deutsch" } };
+				using (var sheet = new Sheet())
+				{
+					NewText(sheet, "Good morning");
+					Assert.True(sheet.Save(file), "save");
+				}
+				File.WriteAllText(file, File.ReadAllText(file).Replace("</text>", "</text><text lang=\"deu\"><p>Guten Morgen</p></text>"));
+				using (var sheet = new Sheet())
+				{
+					Assert.True(sheet.Open(file), "open");
+					RegionBase text = sheet.Regions[0];
+					Point mouse = new Point(text.Location.X + 10, text.Location.Y + 5);
+					// A row of the tooltip's background below the mouse, on the worksheet as it paints itself.
+					Func<bool> shown = delegate
+					{
+						using (Bitmap bmp = new Bitmap(sheet.Width, sheet.Height))
+						{
+							sheet.DrawToBitmap(bmp, new Rectangle(Point.Empty, bmp.Size));
+							return Enumerable.Range(0, bmp.Width).Any(x => bmp.GetPixel(x, mouse.Y + sheet.Cursor.Size.Height + 1).ToArgb() == SystemColors.Info.ToArgb());
+						}
+					};
+					sheet.Mouse("move", MouseButtons.None, mouse.X, mouse.Y);
+					for (int i = 0; i < 60 && !shown(); i++)
+					{
+						Application.DoEvents();
+						System.Threading.Thread.Sleep(50);
+					}
+					Assert.True(shown());
+					sheet.Key(Keys.ShiftKey | Keys.Shift);
+					Assert.False(shown());
 				}
 			}
 			finally
