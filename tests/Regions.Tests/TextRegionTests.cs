@@ -59,6 +59,7 @@ namespace Regions.Tests
 		public void Key(Keys keys)
 		{
 			OnKeyDown(new KeyEventArgs(keys));
+			OnKeyUp(new KeyEventArgs(Keys.None));
 		}
 
 		public void Click(int x, int y)
@@ -222,8 +223,10 @@ namespace Regions.Tests
 							return Enumerable.Range(0, bmp.Width).Any(x => bmp.GetPixel(x, mouse.Y + sheet.Cursor.Size.Height + 1).ToArgb() == SystemColors.Info.ToArgb());
 						}
 					};
+					// The pointer itself rests there, so that the display's own mouse events agree.
+					Cursor.Position = sheet.PointToScreen(mouse);
 					sheet.Mouse("move", MouseButtons.None, mouse.X, mouse.Y);
-					for (int i = 0; i < 60 && !shown(); i++)
+					for (int i = 0; i < 100 && !shown(); i++)
 					{
 						Application.DoEvents();
 						System.Threading.Thread.Sleep(50);
