@@ -2185,7 +2185,7 @@ namespace TalviMex.Control
                     rType = RenderType.Points;
                 }
             }
-            this.scale_x = Convert.ToDouble((reader.GetAttribute("scale_x") ?? "0").Replace(',', GlobalParams.DecimalSymbolSystem).Replace(GlobalParams.DecimalSymbolStandard, GlobalParams.DecimalSymbolSystem));
+            this.scale_x = Convert.ToDouble(reader.GetAttribute("scale_x").Replace(',', GlobalParams.DecimalSymbolSystem).Replace(GlobalParams.DecimalSymbolStandard, GlobalParams.DecimalSymbolSystem));
             if (this.scale_x == 0.0)
             {
                 this.scale_x = 1.0;

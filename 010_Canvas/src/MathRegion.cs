@@ -273,31 +273,6 @@ namespace TalviMex.Control
 			RePainter();
 		}
 
-		public override void OnKeyDown(KeyEventArgs e)
-		{
-			switch (e.KeyCode)
-			{
-				case Keys.Back:
-					OnCommandSend("BACK");
-					break;
-				case Keys.Delete:
-					OnCommandSend("DELETE");
-					break;
-				case Keys.Left:
-					OnCommandSend("LEFT");
-					break;
-				case Keys.Right:
-					OnCommandSend("RIGHT");
-					break;
-				case Keys.Home:
-					OnCommandSend("HOME");
-					break;
-				case Keys.End:
-					OnCommandSend("END");
-					break;
-			}
-		}
-
 		public override void OnMouseDown(MouseEventArgs e)
 		{
 			Actualize();

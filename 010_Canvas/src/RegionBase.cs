@@ -364,16 +364,6 @@ namespace TalviMex.Control
 			RePainter();
 		}
 
-		internal bool CanUndo
-		{
-			get { return UnReDoPoint >= 0; }
-		}
-
-		internal bool CanRedo
-		{
-			get { return UnReDoPoint < UnReDO.Count - 1; }
-		}
-
 		internal void Undo()
 		{
 			UnReDoPoint--;

@@ -178,11 +178,6 @@ namespace TalviMex.Control
 		public Point CaretLocation
 		{
 			get { return caret; }
-			set
-			{
-				caret = value;
-				SetCurrent(null);
-			}
 		}
 
 		#endregion
@@ -373,11 +368,10 @@ namespace TalviMex.Control
 		}
 
 		/// <summary>
-		/// Moves a region by the offset, as one step of undo.
+		/// A region moved by the mouse: its new place is one step of undo.
 		/// </summary>
-		public void MoveRegion(RegionBase region, int dx, int dy)
+		private void MoveRegion(RegionBase region)
 		{
-			region.Location = new Point(System.Math.Max(0, region.Location.X + dx), System.Math.Max(0, region.Location.Y + dy));
 			region.HistoryManager("location");
 			UpdateExtent();
 			ReCalc();
@@ -505,16 +499,6 @@ namespace TalviMex.Control
 			redo.Clear();
 		}
 
-		public bool CanUndo
-		{
-			get { return undo.Count > 0; }
-		}
-
-		public bool CanRedo
-		{
-			get { return redo.Count > 0; }
-		}
-
 		public void Undo()
 		{
 			if (undo.Count == 0)
@@ -594,9 +578,6 @@ namespace TalviMex.Control
 					return;
 				case "REDO":
 					Redo();
-					return;
-				case "CALC":
-					Evaluate();
 					return;
 				case "\r":
 				case "ENTER":
@@ -968,7 +949,7 @@ namespace TalviMex.Control
 			if (moving)
 			{
 				moving = false;
-				MoveRegion(current, 0, 0);
+				MoveRegion(current);
 				return;
 			}
 			current.OnMouseUp(ToRegion(e, current));
@@ -1013,10 +994,6 @@ namespace TalviMex.Control
 					case Keys.V: command = "PASTE"; break;
 					case Keys.Z: command = "UNDO"; break;
 					case Keys.Y: command = "REDO"; break;
-					case Keys.Left: MoveSelected(-GlobalParams.CanvasGridSize, 0); break;
-					case Keys.Right: MoveSelected(GlobalParams.CanvasGridSize, 0); break;
-					case Keys.Up: MoveSelected(0, -GlobalParams.CanvasGridSize); break;
-					case Keys.Down: MoveSelected(0, GlobalParams.CanvasGridSize); break;
 				}
 			}
 			else
@@ -1032,7 +1009,6 @@ namespace TalviMex.Control
 					case Keys.Home: command = "HOME"; break;
 					case Keys.End: command = "END"; break;
 					case Keys.Enter: command = "ENTER"; break;
-					case Keys.F9: command = "CALC"; break;
 					case Keys.Escape:
 						if (current != null)
 							selected = !selected;
@@ -1063,12 +1039,6 @@ namespace TalviMex.Control
 			base.OnKeyPress(e);
 			if (!char.IsControl(e.KeyChar))
 				Insert(e.KeyChar.ToString());
-		}
-
-		private void MoveSelected(int dx, int dy)
-		{
-			if (current != null)
-				MoveRegion(current, dx, dy);
 		}
 
 		protected override void OnDragEnter(DragEventArgs e)

@@ -39,6 +39,15 @@ namespace Core.Tests
 			return sheet;
 		}
 
+		/// <summary>
+		/// The worksheet's own mouse handler ("Down", "Move", "Up") with the left button at a point of the page.
+		/// </summary>
+		static void Mouse(CanvasControl sheet, string what, int x, int y)
+		{
+			typeof(CanvasControl).GetMethod("OnMouse" + what, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.Invoke(sheet, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+		}
+
 		static string Postfix(RegionBase region)
 		{
 			return string.Join(" ", ((RegionEvaluable)region).Terms.Select(t => t.Text));
@@ -67,7 +76,9 @@ namespace Core.Tests
 			CanvasControl sheet = Type("1+2", "a");
 			RegionBase first = sheet.Regions[0];
 			System.Drawing.Point start = first.Location;
-			sheet.MoveRegion(first, 45, 18);
+			Mouse(sheet, "Down", start.X + 2, start.Y + 2);
+			Mouse(sheet, "Move", start.X + 47, start.Y + 20);
+			Mouse(sheet, "Up", start.X + 47, start.Y + 20);
 			sheet.Undo();
 			Assert.Equal(start, first.Location);
 			sheet.Redo();
@@ -88,7 +99,7 @@ namespace Core.Tests
 			CanvasControl sheet = Type("y:=2");
 			sheet.CurrentRegion = sheet.Regions[0];
 			Assert.True(sheet.Copy());
-			sheet.CaretLocation = new System.Drawing.Point(90, 90);
+			Mouse(sheet, "Down", 90, 90);
 			Assert.True(sheet.Paste());
 			Assert.Equal(2, sheet.Regions.Count);
 			Assert.Equal("y 2 ←", Postfix(sheet.Regions[1]));
@@ -99,7 +110,7 @@ namespace Core.Tests
 		public void RegionPluginMenuItemPlacesItsRegionAtTheCaret()
 		{
 			CanvasControl sheet = new CanvasControl();
-			sheet.CaretLocation = new System.Drawing.Point(18, 27);
+			Mouse(sheet, "Down", 18, 27);
 			sheet.GetInsertMenuItems().Single(m => m.Text == GlobalParams.StringsGUI[75]).PerformClick();
 			foreach (char c in "hello")
 				sheet.Insert(c.ToString());

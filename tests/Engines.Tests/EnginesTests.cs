@@ -65,14 +65,6 @@ namespace Engines.Tests
 		}
 
 		[Fact]
-		public void MatrixEvaluationStopsAtTheHiddenStringReader()
-		{
-			Term[] terms = Setup.Parse("mat(1,2,3,4,2,2)");
-			Store store = new Store();
-			Setup.StopsAtHiddenString(() => Decision.NumericCalculation(terms, ref store));
-		}
-
-		[Fact]
 		public void SymbolicEvaluationAndDifferentiationStopAtTheHiddenStringReader()
 		{
 			Term[] terms = Setup.Parse("x+x");

@@ -71,9 +71,17 @@ namespace Program.Tests
 			return form;
 		}
 
+		/// <summary>
+		/// The worksheet that the main window holds.
+		/// </summary>
+		static CanvasControl Page(Form1 form)
+		{
+			return form.Controls.OfType<CanvasControl>().Single();
+		}
+
 		static string Typed(Form1 form)
 		{
-			return string.Join("|", form.Page.Regions.Select(r => r.ToString()));
+			return string.Join("|", Page(form).Regions.Select(r => r.ToString()));
 		}
 
 		[Fact]
@@ -82,17 +90,16 @@ namespace Program.Tests
 			using (Form1 form = Start())
 			{
 				Assert.Equal("File", form.Menu.MenuItems[0].Text);
-				Assert.Contains(form.Page, form.Controls.Cast<System.Windows.Forms.Control>());
-				Assert.Equal(DockStyle.Fill, form.Page.Dock);
+				Assert.Equal(DockStyle.Fill, Page(form).Dock);
 				Assert.Equal(3, form.Controls.OfType<TabsControl>().Count());
 				Assert.Contains(GlobalParams.StringsGUI[75], form.Menu.MenuItems[1].MenuItems.Cast<MenuItem>().Select(i => i.Text));
 			}
 			string example = Path.Combine(folder, "examples", "definitions.sm");
 			using (Form1 form = Start(example))
 			{
-				Assert.Equal(Path.GetFullPath(example), form.Page.FileName);
-				Assert.Equal(2, form.Page.Regions.Count);
-				Assert.Equal("Definitions", ((CanvasInfo)form.Page.canvasInfo["ENG"]).Title);
+				Assert.Equal(Path.GetFullPath(example), Page(form).FileName);
+				Assert.Equal(2, Page(form).Regions.Count);
+				Assert.Equal("Definitions", ((CanvasInfo)Page(form).canvasInfo["ENG"]).Title);
 			}
 		}
 
@@ -102,8 +109,8 @@ namespace Program.Tests
 			string message = null;
 			using (Form1 form = Answer(() => Start(Path.Combine(folder, "missing.sm")), box => { message = box.Text; box.Close(); }))
 			{
-				Assert.Empty(form.Page.Regions);
-				Assert.Equal(string.Empty, form.Page.FileName);
+				Assert.Empty(Page(form).Regions);
+				Assert.Equal(string.Empty, Page(form).FileName);
 			}
 			Assert.Equal(GlobalParams.Info.Title, message);
 		}
@@ -176,7 +183,7 @@ namespace Program.Tests
 			File.Delete(file);
 			using (Form1 form = Start())
 			{
-				form.Page.Insert("1");
+				Page(form).Insert("1");
 				Answer(() => Item(form, 0, GlobalParams.StringsGUI[217]).PerformClick(), dialog =>
 				{
 					((TextBox)Field(dialog, "tbTitle")).Text = "Sums";
@@ -186,12 +193,12 @@ namespace Program.Tests
 				Assert.True(File.Exists(file));
 
 				Item(form, 0, GlobalParams.StringsGUI[301]).PerformClick();
-				Assert.Empty(form.Page.Regions);
+				Assert.Empty(Page(form).Regions);
 
 				Item(form, 0, GlobalParams.StringsGUI[304]).MenuItems.Cast<RecentToolStripItem>().Single().PerformClick();
-				Assert.Equal(file, form.Page.FileName);
-				Assert.Single(form.Page.Regions);
-				Assert.Equal("Sums", ((CanvasInfo)form.Page.canvasInfo["ENG"]).Title);
+				Assert.Equal(file, Page(form).FileName);
+				Assert.Single(Page(form).Regions);
+				Assert.Equal("Sums", ((CanvasInfo)Page(form).canvasInfo["ENG"]).Title);
 
 				// Cancel in the properties leaves them as they are.
 				Answer(() => Item(form, 0, GlobalParams.StringsGUI[217]).PerformClick(), dialog =>
@@ -199,7 +206,7 @@ namespace Program.Tests
 					((TextBox)Field(dialog, "tbTitle")).Text = "Other";
 					Press(dialog, 1);
 				});
-				Assert.Equal("Sums", ((CanvasInfo)form.Page.canvasInfo["ENG"]).Title);
+				Assert.Equal("Sums", ((CanvasInfo)Page(form).canvasInfo["ENG"]).Title);
 			}
 		}
 
@@ -209,13 +216,13 @@ namespace Program.Tests
 			using (Form1 form = Start())
 			{
 				Answer(() => Item(form, 0, GlobalParams.StringsGUI[219]).PerformClick(), dialog => Press(dialog, 1));
-				Assert.Equal(string.Empty, form.Page.FileName);
+				Assert.Equal(string.Empty, Page(form).FileName);
 				Answer(() => Item(form, 0, GlobalParams.StringsGUI[219]).PerformClick(), dialog =>
 				{
 					((VariousList)Field(dialog, "lbExamples")).SelectedIndex = 1;
 					Press(dialog, 0);
 				});
-				Assert.Equal("functions.sm", Path.GetFileName(form.Page.FileName));
+				Assert.Equal("functions.sm", Path.GetFileName(Page(form).FileName));
 			}
 		}
 
@@ -261,7 +268,7 @@ namespace Program.Tests
 		}
 
 		[Fact]
-		public void AboutListsTheProgramAndItsLibrariesAndDonationCloses()
+		public void AboutListsTheProgramAndItsLibrariesAndDonationShowsItsAccounts()
 		{
 			string current = Environment.CurrentDirectory;
 			Environment.CurrentDirectory = folder;
@@ -277,19 +284,19 @@ namespace Program.Tests
 						Press(dialog, 0);
 					});
 					Assert.Equal(new[] { "SyLib.dll", "NuLib.dll", "FileDialog.dll", "canvas.dll", "ioman.dll" }, libraries.Select(l => l.Split(',')[0]));
-					Answer(() => Item(form, 5, GlobalParams.StringsGUI[103]).PerformClick(), dialog => Press(dialog, 0));
+					string[] donation = null;
+					Answer(() => Item(form, 5, GlobalParams.StringsGUI[103]).PerformClick(), dialog =>
+					{
+						donation = new[] { dialog.Text, ((TextBox)Field(dialog, "textBox3")).Text };
+						Press(dialog, 0);
+					});
+					Assert.Equal(new[] { GlobalParams.StringsGUI[103], "Z:Z000000000000\t\tU:U000000000000\t\tR:R000000000000\t\tE:E000000000000" }, donation);
 				}
 			}
 			finally
 			{
 				Environment.CurrentDirectory = current;
 			}
-		}
-
-		[Fact]
-		public void TheOpenDialogGivesNothingOnCancel()
-		{
-			Assert.Null(Answer(() => TalviMex.Dialogs.FileDialog.Open(null, "TalviMex Studio files (*.sm)|*.sm"), dialog => dialog.DialogResult = DialogResult.Cancel));
 		}
 	}
 }

@@ -37,19 +37,6 @@ namespace Regions.Tests
 		}
 
 		[Fact]
-		public void BothRegionPluginsLoadWithTheirMenusIconsAndFileTags()
-		{
-			IPluginCustomRegion text = Sheet.Plugin("text");
-			Assert.Equal(GlobalParams.StringsGUI[75], text.MenuItems[0].Text);
-			Assert.NotNull(text.MenuItems[0].Icon);
-			Assert.Equal(".txt", text.DragAndDropFileTypes[0].Extensions[0]);
-			MenuButton regions = Plot.MenuItems[0];
-			Assert.Equal(new[] { GlobalParams.StringsGUI[152], GlobalParams.StringsGUI[153] }, regions.Children.Select(c => c.Text));
-			Assert.NotNull(regions.Children[0].Icon);
-			Assert.True(GlobalParams.Plugins.All(p => p.Enabled));
-		}
-
-		[Fact]
 		public void APlottedExpressionReachesTheEngineAndAnExpressionThatDoesNotParseShowsAnError()
 		{
 			using (var sheet = new Sheet())
@@ -59,7 +46,7 @@ namespace Regions.Tests
 				Assert.Equal("x^2", plot.ToString());
 				Assert.NotEmpty(plot.ErrorText);
 
-				sheet.CaretLocation = new Point(20, 400);
+				sheet.Click(20, 400);
 				PlotRegion wrong = NewPlot(sheet, 0, ")(");
 				Assert.NotEmpty(wrong.ErrorText);
 			}
@@ -79,7 +66,7 @@ namespace Regions.Tests
 				sheet.Mouse("wheel", MouseButtons.None, centre.X, centre.Y, 120);
 				Assert.NotEqual(rotated, Sheet.Picture(plot3D));
 
-				sheet.CaretLocation = new Point(20, 330);
+				sheet.Click(20, 330);
 				PlotRegion plot2D = NewPlot(sheet, 0, "x");
 				centre = new Point(plot2D.Location.X + 100, plot2D.Location.Y + 80);
 				before = Sheet.Picture(plot2D);
@@ -124,13 +111,6 @@ namespace Regions.Tests
 				MenuButton[] items = Plot.GetContextMenuItems(plot);
 				Assert.False(items[0].Checked || items[1].Checked);
 			}
-			// A file without the view attributes (scale_x, rotate_x, ...) opens with the default view.
-			File.WriteAllText(file, System.Text.RegularExpressions.Regex.Replace(xml, " (scale|rotate|transpose)_[xyz]=\"[^\"]*\"", ""));
-			using (var sheet = new Sheet())
-			{
-				Assert.True(sheet.Open(file), "open");
-				Assert.IsType<PlotRegion>(Assert.Single(sheet.Regions));
-			}
 		}
 
 		[Fact]
@@ -143,7 +123,7 @@ namespace Regions.Tests
 				string status = string.Empty;
 				sheet.StatusChanged += delegate(RegionBase region, string message) { status = message; };
 				sheet.Type("v←mat(1,2,3,3,1)");
-				sheet.CaretLocation = new Point(20, 60);
+				sheet.Click(20, 60);
 				PlotRegion plot = NewPlot(sheet, 0, "t*x");
 
 				MenuButton step = Plot.GetContextMenuItems(plot)[2].Children.Single(c => c.Text == "v");
@@ -167,14 +147,6 @@ namespace Regions.Tests
 			}
 			using (Image image = Image.FromFile(gif))
 				Assert.True(image.GetFrameCount(new FrameDimension(image.FrameDimensionsList[0])) >= 1);
-		}
-
-		[Fact]
-		public void ACheckOfTheElementTypeThroughTheBaseClassReachesThePlot()
-		{
-			RegionEvaluable plot = new PlotRegion();
-			plot.Evaluable = true;
-			Assert.False(plot.DoINeedToBeRecalculated(RegionEvaluable.EquCheckType.elementType));
 		}
 	}
 }

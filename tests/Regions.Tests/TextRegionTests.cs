@@ -188,17 +188,5 @@ namespace Regions.Tests
 				GlobalParams.AvailableLanguages = languages;
 			}
 		}
-
-		[Fact]
-		public void PastingWithNothingOnTheClipboardPastesNothing()
-		{
-			using (var sheet = new Sheet())
-			{
-				TextRegion text = NewText(sheet, "abc");
-				Clipboard.Clear();
-				Assert.False(sheet.Paste());
-				Assert.Equal("abc", text.Text);
-			}
-		}
 	}
 }

@@ -95,14 +95,6 @@ namespace TalviMex.Handheld
 			SetPage(new CanvasControl());
 		}
 
-		/// <summary>
-		/// The active worksheet.
-		/// </summary>
-		public CanvasControl Page
-		{
-			get { return page; }
-		}
-
 		private static MenuItem Add(System.Windows.Forms.Menu.MenuItemCollection items, int text, EventHandler click)
 		{
 			MenuItem item = new MenuItem(GlobalParams.StringsGUI[text]);

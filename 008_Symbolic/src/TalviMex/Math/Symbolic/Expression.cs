@@ -1691,7 +1691,7 @@ namespace TalviMex.Math.Symbolic {
       if (item1.IsDouble()) {
         double res = 1d;
         long i = (long)item1.ToDouble();
-        if (i <= -1d || i != item1.ToDouble()) {
+        if (i <= -1d) {
           throw new EvaluationException(Errors.CannotCalcFactorial);
         }
         for (int j = 2; j <= i; j++) {

@@ -13,8 +13,6 @@ namespace TalviMex.Math.Symbolic
 			{
 				if (c1[1].IsDouble() && c1[1].GetItemWithOptions(true, false).ToDouble() >= 2.0)
 				{
-					if (c1.Negative && c2.Negative)
-						return -Factor(-c1, -c2);
 					MItem first;
 					MItem second;
 					bool isDifference;

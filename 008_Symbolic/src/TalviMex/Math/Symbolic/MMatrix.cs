@@ -459,8 +459,6 @@ namespace TalviMex.Math.Symbolic
             for (int i = 0; i < lRows; i++)
                 cm *= ar[i, i];
             cm /= cl;
-            if (Negative && lRows % 2 != 0)
-                cm = -cm;
             if (asAction == Functions.Det)
                 return null;
 
