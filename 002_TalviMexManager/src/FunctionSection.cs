@@ -42,8 +42,32 @@ namespace TalviMex.Manager
 		/// </summary>
 		Files = 64,
 		/// <summary>
-		/// Sections of the handheld function list (006 Functions)
+		/// Operators (handheld function list)
 		/// </summary>
-		Operators = 128, Constants = 256, Functions = 512, BooleanExpressions = 1024, Vectors = 2048, MatrixAlgebra = 4096, UserDefined = 8192,
+		Operators = 128,
+		/// <summary>
+		/// Constants (handheld function list)
+		/// </summary>
+		Constants = 256,
+		/// <summary>
+		/// Functions (handheld function list)
+		/// </summary>
+		Functions = 512,
+		/// <summary>
+		/// Boolean expressions (handheld function list)
+		/// </summary>
+		BooleanExpressions = 1024,
+		/// <summary>
+		/// Vectors (handheld function list)
+		/// </summary>
+		Vectors = 2048,
+		/// <summary>
+		/// Matrix algebra (handheld function list)
+		/// </summary>
+		MatrixAlgebra = 4096,
+		/// <summary>
+		/// User-defined (handheld function list)
+		/// </summary>
+		UserDefined = 8192,
 	}
 }

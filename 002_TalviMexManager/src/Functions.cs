@@ -399,106 +399,505 @@ namespace TalviMex.Manager
 		/// обратный порядок элементов
 		/// </summary>
 		public const string Reverse = "reverse";
-			// Names of the built-in functions that GlobalParams.BuiltInFunctions registers.
+		/// <summary>
+		/// перевод угла из радиан в градусы
+		/// </summary>
 		public const string AngleToDegree = "angletodegree";
+		/// <summary>
+		/// перевод угла из градусов в радианы
+		/// </summary>
 		public const string AngleToRad = "angletorad";
+		/// <summary>
+		/// арктангенс y/x с учётом четверти
+		/// </summary>
 		public const string Atan2 = "atan2";
+		/// <summary>
+		/// биномиальный коэффициент
+		/// </summary>
 		public const string BinomialCoefficent = "binomialcoefficent";
+		/// <summary>
+		/// кубический корень
+		/// </summary>
 		public const string Cbrt = "cbrt";
+		/// <summary>
+		/// символы Кристоффеля
+		/// </summary>
 		public const string Christoffel = "christoffel";
+		/// <summary>
+		/// циркулянтная матрица вектора
+		/// </summary>
 		public const string Circul = "circul";
+		/// <summary>
+		/// вектор чисел от начального значения до конечного
+		/// </summary>
 		public const string Colon = "colon";
+		/// <summary>
+		/// столбец матрицы
+		/// </summary>
 		public const string Column = "column";
+		/// <summary>
+		/// комплексно сопряжённое число
+		/// </summary>
 		public const string Conj = "conj";
+		/// <summary>
+		/// комплексно сопряжённое число
+		/// </summary>
 		public const string Conjugate = "conjugate";
+		/// <summary>
+		/// свёртка двух векторов (произведение многочленов)
+		/// </summary>
 		public const string Conv = "conv";
+		/// <summary>
+		/// коэффициенты корреляции
+		/// </summary>
 		public const string Corrcoef = "corrcoef";
+		/// <summary>
+		/// ковариация
+		/// </summary>
 		public const string Cov = "cov";
+		/// <summary>
+		/// создание вектора из заданных элементов
+		/// </summary>
 		public const string CreateVector = "createvector";
+		/// <summary>
+		/// критические точки функции
+		/// </summary>
 		public const string Criticalpoints = "criticalpoints";
+		/// <summary>
+		/// векторное произведение двух векторов
+		/// </summary>
 		public const string Cross = "cross";
+		/// <summary>
+		/// эрмитово сопряжение матрицы
+		/// </summary>
 		public const string Ctransp = "ctransp";
+		/// <summary>
+		/// эрмитово сопряжение матрицы
+		/// </summary>
 		public const string Ctranspose = "ctranspose";
+		/// <summary>
+		/// интеграл Доусона
+		/// </summary>
 		public const string Dawson = "dawson";
+		/// <summary>
+		/// значение по умолчанию
+		/// </summary>
 		public const string Default = "default";
+		/// <summary>
+		/// перевод угла из радиан в градусы
+		/// </summary>
 		public const string Deg = "deg";
+		/// <summary>
+		/// определитель матрицы
+		/// </summary>
 		public const string Determinant = "determinant";
+		/// <summary>
+		/// интегральная показательная функция Ei
+		/// </summary>
 		public const string Ei = "ei";
+		/// <summary>
+		/// собственные значения и собственные векторы матрицы
+		/// </summary>
 		public const string Eig = "eig";
+		/// <summary>
+		/// e в степени x минус 1, точно для малых x
+		/// </summary>
 		public const string Expm1 = "expm1";
+		/// <summary>
+		/// единичная матрица заданного размера
+		/// </summary>
 		public const string Eye = "eye";
+		/// <summary>
+		/// факториал числа
+		/// </summary>
 		public const string Fact = "fact";
+		/// <summary>
+		/// факториал числа
+		/// </summary>
 		public const string Factorial = "factorial";
+		/// <summary>
+		/// выражение в виде кода на Фортране
+		/// </summary>
 		public const string Fortran = "fortran";
+		/// <summary>
+		/// построение фрактала
+		/// </summary>
 		public const string Fractal = "fractal";
+		/// <summary>
+		/// гамма-функция
+		/// </summary>
 		public const string GammaFunction = "gammafunction";
+		/// <summary>
+		/// наибольший общий делитель
+		/// </summary>
 		public const string Gcd = "gcd";
+		/// <summary>
+		/// расширенный наибольший общий делитель
+		/// </summary>
 		public const string Gcdex = "gcdex";
+		/// <summary>
+		/// градиент функции
+		/// </summary>
 		public const string Gradient = "gradient";
+		/// <summary>
+		/// матрица Гильберта заданного размера
+		/// </summary>
 		public const string Hilbertmat = "hilbertmat";
+		/// <summary>
+		/// мнимая часть комплексного числа
+		/// </summary>
 		public const string ImaginaryPart = "imaginarypart";
+		/// <summary>
+		/// определённый интеграл
+		/// </summary>
 		public const string Integral = "integral";
+		/// <summary>
+		/// неопределённый интеграл (первообразная)
+		/// </summary>
 		public const string Integrate = "integrate";
+		/// <summary>
+		/// интерполяция между заданными точками
+		/// </summary>
 		public const string Interpolate = "interpolate";
+		/// <summary>
+		/// обратная матрица Гильберта заданного размера
+		/// </summary>
 		public const string Invhilb = "invhilb";
+		/// <summary>
+		/// матрица, обратная матрице Гильберта
+		/// </summary>
 		public const string Invhilbertmat = "invhilbertmat";
+		/// <summary>
+		/// матрица Якоби вектор-функции
+		/// </summary>
 		public const string Jacobi = "jacobi";
+		/// <summary>
+		/// фрактал множество Жюлиа
+		/// </summary>
 		public const string Julia = "julia";
+		/// <summary>
+		/// фрактал снежинка Коха
+		/// </summary>
 		public const string Koch = "koch";
+		/// <summary>
+		/// W-функция Ламберта (произведение-логарифм)
+		/// </summary>
 		public const string Lambertw = "lambertw";
+		/// <summary>
+		/// выражение в виде LaTeX
+		/// </summary>
 		public const string Latex = "latex";
+		/// <summary>
+		/// двоичный логарифм
+		/// </summary>
 		public const string Lb = "lb";
+		/// <summary>
+		/// наименьшее общее кратное
+		/// </summary>
 		public const string Lcm = "lcm";
+		/// <summary>
+		/// вектор равноотстоящих значений
+		/// </summary>
 		public const string Linspace = "linspace";
+		/// <summary>
+		/// натуральный логарифм 1+x, точно для малых x
+		/// </summary>
 		public const string Ln1 = "ln1";
+		/// <summary>
+		/// десятичный логарифм
+		/// </summary>
 		public const string Log10 = "log10";
+		/// <summary>
+		/// двоичный логарифм
+		/// </summary>
 		public const string Log2 = "log2";
+		/// <summary>
+		/// вектор значений, равноотстоящих в логарифмическом масштабе
+		/// </summary>
 		public const string Logspace = "logspace";
+		/// <summary>
+		/// магический квадрат заданного размера
+		/// </summary>
 		public const string Magic = "magic";
+		/// <summary>
+		/// фрактал множество Мандельброта
+		/// </summary>
 		public const string Mandelbrot = "mandelbrot";
+		/// <summary>
+		/// применение функции к каждому элементу
+		/// </summary>
 		public const string Map = "map";
+		/// <summary>
+		/// применение функции к каждой строке матрицы
+		/// </summary>
 		public const string MapRow = "maprow";
+		/// <summary>
+		/// наибольшее из значений
+		/// </summary>
 		public const string Maximum = "maximum";
+		/// <summary>
+		/// среднее значение элементов
+		/// </summary>
 		public const string Mean = "mean";
+		/// <summary>
+		/// наименьшее из значений
+		/// </summary>
 		public const string Minimum = "minimum";
+		/// <summary>
+		/// норма вектора или матрицы
+		/// </summary>
 		public const string Norm = "norm";
+		/// <summary>
+		/// один шаг вычисления
+		/// </summary>
 		public const string OneStep = "onestep";
+		/// <summary>
+		/// построение графика функции
+		/// </summary>
 		public const string Plot = "plot";
+		/// <summary>
+		/// коэффициенты многочлена по его корням
+		/// </summary>
 		public const string Poly = "poly";
+		/// <summary>
+		/// корни производной многочлена
+		/// </summary>
 		public const string Polyderoot = "polyderoot";
+		/// <summary>
+		/// значение многочлена в точке
+		/// </summary>
 		public const string Polyval = "polyval";
+		/// <summary>
+		/// значение многочлена от матрицы
+		/// </summary>
 		public const string Polyvalm = "polyvalm";
+		/// <summary>
+		/// простые числа до заданного числа
+		/// </summary>
 		public const string Primes = "primes";
+		/// <summary>
+		/// произведение элементов или ряда
+		/// </summary>
 		public const string Prod = "prod";
+		/// <summary>
+		/// W-функция Ламберта (произведение-логарифм)
+		/// </summary>
 		public const string ProductLog = "productlog";
+		/// <summary>
+		/// перевод угла из градусов в радианы
+		/// </summary>
 		public const string Rad = "rad";
+		/// <summary>
+		/// действительная часть комплексного числа
+		/// </summary>
 		public const string RealPart = "realpart";
+		/// <summary>
+		/// ступенчатый вид матрицы
+		/// </summary>
 		public const string Ref = "ref";
+		/// <summary>
+		/// корень заданной степени
+		/// </summary>
 		public const string Root = "root";
+		/// <summary>
+		/// корни многочлена по его коэффициентам
+		/// </summary>
 		public const string Roots = "roots";
+		/// <summary>
+		/// поворот матрицы на 90 градусов
+		/// </summary>
 		public const string Rot90 = "rot90";
+		/// <summary>
+		/// приведённый ступенчатый вид матрицы
+		/// </summary>
 		public const string Rref = "rref";
+		/// <summary>
+		/// фрактал треугольник Серпинского
+		/// </summary>
 		public const string Sierpinsky = "sierpinsky";
+		/// <summary>
+		/// часть вектора или матрицы
+		/// </summary>
 		public const string Slice = "slice";
+		/// <summary>
+		/// решение обыкновенного дифференциального уравнения
+		/// </summary>
 		public const string Solveode = "solveode";
+		/// <summary>
+		/// спектр (все собственные значения) матрицы
+		/// </summary>
 		public const string Spec = "spec";
+		/// <summary>
+		/// спектральный радиус матрицы
+		/// </summary>
 		public const string Specrad = "specrad";
+		/// <summary>
+		/// ступенчатая функция
+		/// </summary>
 		public const string Step = "step";
+		/// <summary>
+		/// постоянные Стилтьеса
+		/// </summary>
 		public const string Stieltjes = "stieltjes";
+		/// <summary>
+		/// преобразование значения в строку
+		/// </summary>
 		public const string String = "string";
+		/// <summary>
+		/// сумма элементов или ряда
+		/// </summary>
 		public const string Summation = "summation";
+		/// <summary>
+		/// обмен числа строк и столбцов матрицы
+		/// </summary>
 		public const string Swapsize = "swapsize";
+		/// <summary>
+		/// разложение в ряд Тейлора
+		/// </summary>
 		public const string Taylor = "taylor";
+		/// <summary>
+		/// тестовая функция
+		/// </summary>
 		public const string Test = "test";
+		/// <summary>
+		/// полный дифференциал выражения
+		/// </summary>
 		public const string TotalDifferential = "totaldifferential";
+		/// <summary>
+		/// транспонирование матрицы
+		/// </summary>
 		public const string Transp = "transp";
-		// Names 003 and 008 compare with operator and operand texts.
-		public const string Plus = Operators.Composition, Minus = Operators.Substraction, PlusMinus = Operators.PlusMinus, MinusPlus = Operators.MinusPlus, Not = Operators.BooleanNot;
-		public const string Multiplication = Operators.Multiplication, Mul = Operators.Multiplication, Division = Operators.Division, Div = Operators.Division, Power = Operators.Exponentiation, Pow = Operators.Exponentiation;
-		public const string Equal = Operators.BooleanEqual, NotEqual = Operators.BooleanNotEqual, Greater = Operators.BooleanMore, Less = Operators.BooleanLess;
-		public const string GreaterEq = Operators.BooleanMoreOrEqual, GreaterEqual = Operators.BooleanMoreOrEqual, LessEq = Operators.BooleanLessOrEqual, LessEqual = Operators.BooleanLessOrEqual;
-		public const string And = Operators.BooleanAnd, Or = Operators.BooleanOr, Xor = Operators.BooleanXor, MultiplicationVector = Operators.VectorMultiplication;
-		public const string Empty = Symbols.EmptyOperand, Inf = Symbols.Infinity, Pi = "π", PiValue = "3.14159265358979323846", Eu = "%e", EuValue = "2.71828182845904523536", I = "%i";
-		public const string VMinor = Vminor, FFT = "fft", solvels = "solvels";
+		/// <summary>
+		/// сложение
+		/// </summary>
+		public const string Plus = Operators.Composition;
+		/// <summary>
+		/// вычитание
+		/// </summary>
+		public const string Minus = Operators.Substraction;
+		/// <summary>
+		/// плюс-минус
+		/// </summary>
+		public const string PlusMinus = Operators.PlusMinus;
+		/// <summary>
+		/// минус-плюс
+		/// </summary>
+		public const string MinusPlus = Operators.MinusPlus;
+		/// <summary>
+		/// логическое отрицание
+		/// </summary>
+		public const string Not = Operators.BooleanNot;
+		/// <summary>
+		/// умножение
+		/// </summary>
+		public const string Multiplication = Operators.Multiplication;
+		/// <summary>
+		/// умножение
+		/// </summary>
+		public const string Mul = Operators.Multiplication;
+		/// <summary>
+		/// деление
+		/// </summary>
+		public const string Division = Operators.Division;
+		/// <summary>
+		/// деление
+		/// </summary>
+		public const string Div = Operators.Division;
+		/// <summary>
+		/// возведение в степень
+		/// </summary>
+		public const string Power = Operators.Exponentiation;
+		/// <summary>
+		/// возведение в степень
+		/// </summary>
+		public const string Pow = Operators.Exponentiation;
+		/// <summary>
+		/// равно
+		/// </summary>
+		public const string Equal = Operators.BooleanEqual;
+		/// <summary>
+		/// не равно
+		/// </summary>
+		public const string NotEqual = Operators.BooleanNotEqual;
+		/// <summary>
+		/// больше
+		/// </summary>
+		public const string Greater = Operators.BooleanMore;
+		/// <summary>
+		/// меньше
+		/// </summary>
+		public const string Less = Operators.BooleanLess;
+		/// <summary>
+		/// больше или равно
+		/// </summary>
+		public const string GreaterEq = Operators.BooleanMoreOrEqual;
+		/// <summary>
+		/// больше или равно
+		/// </summary>
+		public const string GreaterEqual = Operators.BooleanMoreOrEqual;
+		/// <summary>
+		/// меньше или равно
+		/// </summary>
+		public const string LessEq = Operators.BooleanLessOrEqual;
+		/// <summary>
+		/// меньше или равно
+		/// </summary>
+		public const string LessEqual = Operators.BooleanLessOrEqual;
+		/// <summary>
+		/// логическое И
+		/// </summary>
+		public const string And = Operators.BooleanAnd;
+		/// <summary>
+		/// логическое ИЛИ
+		/// </summary>
+		public const string Or = Operators.BooleanOr;
+		/// <summary>
+		/// исключающее ИЛИ
+		/// </summary>
+		public const string Xor = Operators.BooleanXor;
+		/// <summary>
+		/// векторное произведение
+		/// </summary>
+		public const string MultiplicationVector = Operators.VectorMultiplication;
+		/// <summary>
+		/// пустой операнд
+		/// </summary>
+		public const string Empty = Symbols.EmptyOperand;
+		/// <summary>
+		/// бесконечность
+		/// </summary>
+		public const string Inf = Symbols.Infinity;
+		/// <summary>
+		/// число пи
+		/// </summary>
+		public const string Pi = "π";
+		/// <summary>
+		/// значение числа пи
+		/// </summary>
+		public const string PiValue = "3.14159265358979323846";
+		/// <summary>
+		/// число e
+		/// </summary>
+		public const string Eu = "%e";
+		/// <summary>
+		/// значение числа e
+		/// </summary>
+		public const string EuValue = "2.71828182845904523536";
+		/// <summary>
+		/// мнимая единица
+		/// </summary>
+		public const string I = "%i";
+		/// <summary>
+		/// Vminor
+		/// </summary>
+		public const string VMinor = Vminor;
+		/// <summary>
+		/// быстрое преобразование Фурье
+		/// </summary>
+		public const string FFT = "fft";
+		/// <summary>
+		/// решение системы линейных уравнений
+		/// </summary>
+		public const string solvels = "solvels";
 	}
 }

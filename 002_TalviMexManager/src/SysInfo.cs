@@ -84,8 +84,14 @@ namespace TalviMex.Manager
 		Single = 3,
 		/// <summary>Standard.</summary>
 		Standart = 4,
-		/// <summary>Names 003 uses: principal value only (Single), first real value (Standart), real values, imaginary values.</summary>
-		both = Single, firstReal = Standart, real = Real, imagi = Imaginary
+		/// <summary>Principal value only (name 003 uses for Single).</summary>
+		both = Single,
+		/// <summary>First real value (name 003 uses for Standart).</summary>
+		firstReal = Standart,
+		/// <summary>Real values (name 003 uses for Real).</summary>
+		real = Real,
+		/// <summary>Imaginary values (name 003 uses for Imaginary).</summary>
+		imagi = Imaginary
 	}
 
 	/// <summary>
@@ -101,12 +107,20 @@ namespace TalviMex.Manager
 		Auto = 2,
 		/// <summary>Undefined mode.</summary>
 		Undefined = 3,
-		/// <summary>Name 004 uses for Decimal (fractions off).</summary>
+		/// <summary>Fractions off (name 004 uses for Decimal).</summary>
 		Off = Decimal,
-		/// <summary>Names 005 uses for Decimal, Fraction and Auto.</summary>
-		NoFractions = Decimal, AlwaysFractions = Fraction, AutoFractions = Auto,
-		/// <summary>Names 003 uses: none for Decimal, SimpleStandard for Auto (a fraction only when short), SimpleSmart for Fraction.</summary>
-		none = Decimal, SimpleStandard = Auto, SimpleSmart = Fraction
+		/// <summary>No fractions (name 005 uses for Decimal).</summary>
+		NoFractions = Decimal,
+		/// <summary>Always fractions (name 005 uses for Fraction).</summary>
+		AlwaysFractions = Fraction,
+		/// <summary>Fractions when exact (name 005 uses for Auto).</summary>
+		AutoFractions = Auto,
+		/// <summary>No fractions (name 003 uses for Decimal).</summary>
+		none = Decimal,
+		/// <summary>A fraction only when short (name 003 uses for Auto).</summary>
+		SimpleStandard = Auto,
+		/// <summary>Always fractions (name 003 uses for Fraction).</summary>
+		SimpleSmart = Fraction
 	}
 
 	/// <summary>
@@ -156,8 +170,14 @@ namespace TalviMex.Manager
 		Files = 64,
 		/// <summary>Common functions.</summary>
 		Common = 128,
-		/// <summary>Names 006's FunctionPickerForm uses: Basic for Common, Matrix for MatricesAndVectors; and its sections Analysis and Statistics.</summary>
-		Basic = Common, Matrix = MatricesAndVectors, Analytic = 256, Statistic = 512,
+		/// <summary>Common functions (name 006's FunctionPickerForm uses for Common).</summary>
+		Basic = Common,
+		/// <summary>Matrix or vector functions (name 006's FunctionPickerForm uses for MatricesAndVectors).</summary>
+		Matrix = MatricesAndVectors,
+		/// <summary>Analysis (a section of 006's FunctionPickerForm).</summary>
+		Analytic = 256,
+		/// <summary>Statistics (a section of 006's FunctionPickerForm).</summary>
+		Statistic = 512,
 	}
 
 	/// <summary>
@@ -177,10 +197,32 @@ namespace TalviMex.Manager
         /// <summary>User-defined.</summary>
         UserDefined = 3,
 
-        /// <summary>Names 008 uses: a number or constant (Numeric, Implicit, Input), a name (Unknow), built by MMath (User).</summary>
-        Numeric = 4, Implicit = Numeric, Input = Numeric, Unknow = Undefined, User = UserDefined,
-        /// <summary>Names 008 uses: built by evaluation, parsed function, preferred first when sorting, matrix.</summary>
-        Calculated = 5, Explicit = 6, Suggested = 7, Other = 8
+        /// <summary>A number or constant (008).</summary>
+        Numeric = 4,
+
+        /// <summary>A number or constant (name 008 uses for Numeric).</summary>
+        Implicit = Numeric,
+
+        /// <summary>A number or constant (name 008 uses for Numeric).</summary>
+        Input = Numeric,
+
+        /// <summary>A name (name 008 uses for Undefined).</summary>
+        Unknow = Undefined,
+
+        /// <summary>Built by MMath (name 008 uses for UserDefined).</summary>
+        User = UserDefined,
+
+        /// <summary>Built by evaluation (008).</summary>
+        Calculated = 5,
+
+        /// <summary>Parsed function (008).</summary>
+        Explicit = 6,
+
+        /// <summary>Preferred first when sorting (008).</summary>
+        Suggested = 7,
+
+        /// <summary>Matrix (008).</summary>
+        Other = 8
     }
 
     /// <summary>
@@ -200,11 +242,36 @@ namespace TalviMex.Manager
         /// <summary>Bracket</summary>
         Bracket = 4,
 
-        /// <summary>Names 004 uses: Variable for Operand, Block for Function (the sys/line/mat terms).</summary>
-        Variable = Operand, Block = Function,
+        /// <summary>Operand (name 004 uses).</summary>
+        Variable = Operand,
 
-        /// <summary>Names 003 and 008 use: A, Number for Operand; MO, Operation, Expression for Operator; MF, FunctionOrVariable, Matrix (mat) for Function.</summary>
-        A = Operand, Number = Operand, MO = Operator, Operation = Operator, Expression = Operator, MF = Function, FunctionOrVariable = Function, Matrix = Function,
+        /// <summary>Function: the sys/line/mat terms (name 004 uses).</summary>
+        Block = Function,
+
+        /// <summary>Operand (name 003 and 008 use).</summary>
+        A = Operand,
+
+        /// <summary>Operand (name 003 and 008 use).</summary>
+        Number = Operand,
+
+        /// <summary>Operator (name 003 and 008 use).</summary>
+        MO = Operator,
+
+        /// <summary>Operator (name 003 and 008 use).</summary>
+        Operation = Operator,
+
+        /// <summary>Operator (name 003 and 008 use).</summary>
+        Expression = Operator,
+
+        /// <summary>Function (name 003 and 008 use).</summary>
+        MF = Function,
+
+        /// <summary>Function (name 003 and 008 use).</summary>
+        FunctionOrVariable = Function,
+
+        /// <summary>Function: mat (name 003 and 008 use).</summary>
+        Matrix = Function,
+
         /// <summary>Name (008).</summary>
         Name = 5
     }
@@ -237,11 +304,20 @@ namespace TalviMex.Manager
         /// <summary>Smartphone platform.</summary>
         Smartphone = 3,
 
-        /// <summary>Names 004 uses: Tablet for PC, Mobile for PPC, WindowsCE for Smartphone.</summary>
-        Tablet = PC, Mobile = PPC, WindowsCE = Smartphone,
+        /// <summary>Desktop PC platform (name 004 uses for PC).</summary>
+        Tablet = PC,
 
-        /// <summary>Names 006 uses: WinCE for WindowsCE; H_HPC, a Handheld PC (wide, low screen).</summary>
-        WinCE = WindowsCE, H_HPC = 4
+        /// <summary>Pocket PC platform (name 004 uses for PPC).</summary>
+        Mobile = PPC,
+
+        /// <summary>Smartphone platform (name 004 uses for Smartphone).</summary>
+        WindowsCE = Smartphone,
+
+        /// <summary>Smartphone platform (name 006 uses for WindowsCE).</summary>
+        WinCE = WindowsCE,
+
+        /// <summary>Handheld PC platform: wide, low screen (006).</summary>
+        H_HPC = 4
     }
 
     /// <summary>Kind of mouse cursor a region asks the worksheet to show.</summary>
@@ -332,9 +408,16 @@ namespace TalviMex.Manager
 		AlertsOccuredOnFileOpen = 30,
 		/// <summary>Resource file was loaded in distorted manner.</summary>
 		FileCanBeOpenedWithErrors = 31,
-		/// <summary>Names 005 uses for the five file-dependency messages above.</summary>
-		DependenceVersionConflict = FileRequiresNewerProgram, PluginVersionConflict = FileRequiresNewerPlugin, DependenceNotFound = FileRequiresForPlugin,
-		DependencesListHeader = AlertsOccuredOnFileOpen, DependencesContinueOpening = FileCanBeOpenedWithErrors,
+		/// <summary>Resource file could not be loaded because it requires newer version of a TalviMex program (name 005 uses).</summary>
+		DependenceVersionConflict = FileRequiresNewerProgram,
+		/// <summary>Resource file could not be loaded because it requires newer version of a TalviMex component (name 005 uses).</summary>
+		PluginVersionConflict = FileRequiresNewerPlugin,
+		/// <summary>Resource file could not be loaded because it requires a specific TalviMex component (name 005 uses).</summary>
+		DependenceNotFound = FileRequiresForPlugin,
+		/// <summary>Resouce file was loaded, but some alert/warning occured (name 005 uses).</summary>
+		DependencesListHeader = AlertsOccuredOnFileOpen,
+		/// <summary>Resource file was loaded in distorted manner (name 005 uses).</summary>
+		DependencesContinueOpening = FileCanBeOpenedWithErrors,
 		/// <summary>TalviMex component could not be loaded.</summary>
 		PluginCannotBeEnabled = 32,
 		/// <summary>TalviMex component could not be loaded because it requires newer version of a TalviMex program.</summary>
@@ -455,29 +538,178 @@ namespace TalviMex.Manager
 		PasswordEntriesDoNotMatch = 90,
 		/// <summary>Error while storing/transmitting file via cloud: wrong password.</summary>
 		PasswordDoesNotMatch = 91,
-
-		/// <summary>Names 003, 007 and 008 use for the errors above.</summary>
-		LNonFull = EmptyElements, UserInputNotHandled = EmptyElements, OneEqual = EmptyOperators, VariableNotDefined = NotDefined,
-		ArgumentMustBeInteger = LimitsMustBeInteger, OutOfVectorRange = LimitsMustBeReal, NoRealRootsFound = NoRealRoots, EqualsOperatorExpected = InequalitiesNotSupported,
-		BadArgument = TypeConversionError, InvalidArgumentType = TypeConversionError, UnsupportedFormat = TypeConversionError, NotZero = ArgumentCanNotBeZero, PowResIsEmpty = NoResult,
-		Undefined = Uncertainty, UndefArg = Uncertainty, UnknownResultDivisionByZero = Uncertainty, InfiniteCplx = Uncertainty, OperationNotSupported = Uncertainty,
-		PositiveIntegerArgumentExpected = ArgumentMustBePositiveInteger, IncorrectInput = ArgumentMustBePositiveInteger, IncorrectArgument = RoundingCoefficientError,
-		LastParameterMustBeVariable = VariableOfIntegrationNotSpecified, FunctionInvalidOperation = RealPartMustBeMoreThanZero,
-		MatrixDimMismatchAdd = DimensionsDifferent, MatrixSizesInequal = DimensionsDifferent, MatrixWrongDimM1onVMinor = DimensionsDifferent, MatrixMustBeBigger = DimensionsDifferent,
-		VectorNeeded = ArgumentMustBeVector, N_VectorNeeded = ArgumentMustBeVector, InvalidDiag = ArgumentMustBeVector, BadArgumentType = ArgumentMustBeVector,
-		Psu = FunctionNotDefined, UndefinedFunction = FunctionNotDefined, Infinity = ResultIsAboveMaxAllowedPositiveNumber, NANFromStringAbbrevated = CanNotParseString,
-		BadArgumentFormat = WrongArguments, IllegalArgument = WrongArguments, InvalidArgument = WrongArguments, Exp2High = WrongArguments, Incorrect_input_1 = ActionCouldNotBePerformedWithText,
-		NoZeroDividing = DivisionByZero, InfCplx1 = DivisionByZero, UndefLn = LogarithmOfZeroIsNotDefined,
-		ArgumentMustBeReal = ArgumentMustBeRealNumber, InvalidRealArgument = ArgumentMustBeRealNumber, MustRealnum = ArgumentMustBeRealNumber, RealNumberNeeded = ArgumentMustBeRealNumber, NotValidNumber = ArgumentMustBeRealNumber,
-		MatrixDimMismatchMul = NumberOfRowsOrColumnsDoNotMatch, MatrixSizesNotCompatible = NumberOfRowsOrColumnsDoNotMatch, HomogeneousMatrixRequired = NumberOfRowsOrColumnsDoNotMatch,
-		MatrixDimMismatchDiv = DivisorMatrixMustBeSquare, OnlyVectorMultiplicationAllowed = CrossProductCanNotBeCalculated, WrongParameters = CrossProductCanNotBeCalculated,
-		CannotEvaluate = CanNotCalculate, FailedToComputeIntegral = CanNotCalculate, CannotDifferentiate = CanNotCalculate, PowNotSup = CanNotCalculate, SinCosTanNonConvergence = CanNotCalculate, CannotPerformArithmeticOperationsOnThisNumber = CanNotCalculate,
-		MatrixIsNotSquare = MatrixMustBeSquare, CannotCalcFactorial = FactorialNotDefined, ArgumentMustBeNonNegativeInteger = FactorialNotDefined, ExpectedToBeLogical = FactorialNotDefined, MatrixIsNotInvertible = MatrixNoninvertible, MatrixIsSingular = MatrixNoninvertible,
-		ArgumentMustBeMatrix = ArgumentMustBeMatrixOrVector, MatrixArgumentNeeded = ArgumentMustBeMatrixOrVector, MatrixNeeded = ArgumentMustBeMatrixOrVector, MatrixRequired = ArgumentMustBeMatrixOrVector,
-		LogBase0 = LogarithmCanNotBeZeroBase, BaseCannotBeZeroInLog = LogarithmCanNotBeZeroBase, LogBase1 = LogarithmCanNotBeOneBase, BaseCannotBeEqualOneInLog = LogarithmCanNotBeOneBase,
-		UnitsMismatch = UnitsDontMatch, EqualStructure = UnitsDontMatch, CannotPerformOperationsWithObjectsOfDifferentUnits_1 = UnitsDontMatch, UnknownMItemError = CanNotParse,
-		WrongDimension = OperationCanNotBePerformedWithUnits, ArgumentDoesNotMatchToExpected = ArgumentDoesNotMatchToExpectedKind, FunctionHaveSoleSolution = ArgumentDoesNotMatchToExpectedKind,
-		BadIndex = NoElementByIndex, IndexOutOfRange = NoElementByIndex, IndexOutsideBounds = NoElementByIndex, MatrixWrongIndex = NoElementByIndex, WrongRowOrCol = NoElementByIndex
+		/// <summary>Error while evaluating: found two operands in sequence in series of terms (name 003 uses).</summary>
+		LNonFull = EmptyElements,
+		/// <summary>Error while evaluating: found two operands in sequence in series of terms (name 008 uses).</summary>
+		UserInputNotHandled = EmptyElements,
+		/// <summary>Error while evaluating: found two operators in sequence in series of terms (name 003 uses).</summary>
+		OneEqual = EmptyOperators,
+		/// <summary>Error while evaluating: function variable is not defined (name 003 uses).</summary>
+		VariableNotDefined = NotDefined,
+		/// <summary>Error while evaluating: limits must be integer (name 007 uses).</summary>
+		ArgumentMustBeInteger = LimitsMustBeInteger,
+		/// <summary>Error while evaluating: limits must be real (name 007 uses).</summary>
+		OutOfVectorRange = LimitsMustBeReal,
+		/// <summary>Solver has found no real roots (name 007 uses).</summary>
+		NoRealRootsFound = NoRealRoots,
+		/// <summary>Error while evaluating: inequalities are not supported (name 007 uses).</summary>
+		EqualsOperatorExpected = InequalitiesNotSupported,
+		/// <summary>Error while evaluating: something can not be converted to something (name 003 uses).</summary>
+		BadArgument = TypeConversionError,
+		/// <summary>Error while evaluating: something can not be converted to something (name 003 uses).</summary>
+		InvalidArgumentType = TypeConversionError,
+		/// <summary>Error while evaluating: something can not be converted to something (name 003 uses).</summary>
+		UnsupportedFormat = TypeConversionError,
+		/// <summary>Error while evaluating: argument must not be zero (name 003 uses).</summary>
+		NotZero = ArgumentCanNotBeZero,
+		/// <summary>Error while evaluating: no result was produced (name 003 uses).</summary>
+		PowResIsEmpty = NoResult,
+		/// <summary>Error while evaluating: uncertainty (name 003 and 008 use).</summary>
+		Undefined = Uncertainty,
+		/// <summary>Error while evaluating: uncertainty (name 003 uses).</summary>
+		UndefArg = Uncertainty,
+		/// <summary>Error while evaluating: uncertainty (name 003 uses).</summary>
+		UnknownResultDivisionByZero = Uncertainty,
+		/// <summary>Error while evaluating: uncertainty (name 003 uses).</summary>
+		InfiniteCplx = Uncertainty,
+		/// <summary>Error while evaluating: uncertainty (name 008 uses).</summary>
+		OperationNotSupported = Uncertainty,
+		/// <summary>Error while evaluating: argument must be a positive integer (name 007 uses).</summary>
+		PositiveIntegerArgumentExpected = ArgumentMustBePositiveInteger,
+		/// <summary>Error while evaluating: argument must be a positive integer (name 003 uses).</summary>
+		IncorrectInput = ArgumentMustBePositiveInteger,
+		/// <summary>Rounding coefficient error (name 003 uses).</summary>
+		IncorrectArgument = RoundingCoefficientError,
+		/// <summary>Variable of integration is not specified (name 007 uses).</summary>
+		LastParameterMustBeVariable = VariableOfIntegrationNotSpecified,
+		/// <summary>Error while evaluating: real part must be more than zero (name 007 uses).</summary>
+		FunctionInvalidOperation = RealPartMustBeMoreThanZero,
+		/// <summary>Error while evaluating: matrice's dimensionals do not fit (name 003 uses).</summary>
+		MatrixDimMismatchAdd = DimensionsDifferent,
+		/// <summary>Error while evaluating: matrice's dimensionals do not fit (name 008 uses).</summary>
+		MatrixSizesInequal = DimensionsDifferent,
+		/// <summary>Error while evaluating: matrice's dimensionals do not fit (name 003 uses).</summary>
+		MatrixWrongDimM1onVMinor = DimensionsDifferent,
+		/// <summary>Error while evaluating: matrice's dimensionals do not fit (name 008 uses).</summary>
+		MatrixMustBeBigger = DimensionsDifferent,
+		/// <summary>Error while evaluating: argument must be a vector (name 003 uses).</summary>
+		VectorNeeded = ArgumentMustBeVector,
+		/// <summary>Error while evaluating: argument must be a vector (name 003 uses).</summary>
+		N_VectorNeeded = ArgumentMustBeVector,
+		/// <summary>Error while evaluating: argument must be a vector (name 008 uses).</summary>
+		InvalidDiag = ArgumentMustBeVector,
+		/// <summary>Error while evaluating: argument must be a vector (name 003 uses).</summary>
+		BadArgumentType = ArgumentMustBeVector,
+		/// <summary>Error while evaluation: functions with specified name was not found (name 003 uses).</summary>
+		Psu = FunctionNotDefined,
+		/// <summary>Error while evaluation: functions with specified name was not found (name 008 uses).</summary>
+		UndefinedFunction = FunctionNotDefined,
+		/// <summary>Error while evaluation: result is greater than allowed positive number (name 008 uses).</summary>
+		Infinity = ResultIsAboveMaxAllowedPositiveNumber,
+		/// <summary>Text to number conversionn is impossible (name 003 uses).</summary>
+		NANFromStringAbbrevated = CanNotParseString,
+		/// <summary>Wrong arguments (name 003 uses).</summary>
+		BadArgumentFormat = WrongArguments,
+		/// <summary>Wrong arguments (name 003 uses).</summary>
+		IllegalArgument = WrongArguments,
+		/// <summary>Wrong arguments (name 003 and 008 use).</summary>
+		InvalidArgument = WrongArguments,
+		/// <summary>Wrong arguments (name 003 uses).</summary>
+		Exp2High = WrongArguments,
+		/// <summary>Action could not be performed with text (name 003 uses).</summary>
+		Incorrect_input_1 = ActionCouldNotBePerformedWithText,
+		/// <summary>Error while evaluating: division by zero (name 008 uses).</summary>
+		NoZeroDividing = DivisionByZero,
+		/// <summary>Error while evaluating: division by zero (name 003 uses).</summary>
+		InfCplx1 = DivisionByZero,
+		/// <summary>Error while evaluating: logarithm of zero is not defined (name 003 uses).</summary>
+		UndefLn = LogarithmOfZeroIsNotDefined,
+		/// <summary>Error while evaluating: argument must be a real number (name 003 uses).</summary>
+		ArgumentMustBeReal = ArgumentMustBeRealNumber,
+		/// <summary>Error while evaluating: argument must be a real number (name 003 uses).</summary>
+		InvalidRealArgument = ArgumentMustBeRealNumber,
+		/// <summary>Error while evaluating: argument must be a real number (name 003 uses).</summary>
+		MustRealnum = ArgumentMustBeRealNumber,
+		/// <summary>Error while evaluating: argument must be a real number (name 003 uses).</summary>
+		RealNumberNeeded = ArgumentMustBeRealNumber,
+		/// <summary>Error while evaluating: argument must be a real number (name 008 uses).</summary>
+		NotValidNumber = ArgumentMustBeRealNumber,
+		/// <summary>Error while evaluating: The number of rows or columns of two matrices does not coincide (name 003 uses).</summary>
+		MatrixDimMismatchMul = NumberOfRowsOrColumnsDoNotMatch,
+		/// <summary>Error while evaluating: The number of rows or columns of two matrices does not coincide (name 008 uses).</summary>
+		MatrixSizesNotCompatible = NumberOfRowsOrColumnsDoNotMatch,
+		/// <summary>Error while evaluating: The number of rows or columns of two matrices does not coincide (name 008 uses).</summary>
+		HomogeneousMatrixRequired = NumberOfRowsOrColumnsDoNotMatch,
+		/// <summary>Error while evaluating: divisor matrix must be square (name 003 uses).</summary>
+		MatrixDimMismatchDiv = DivisorMatrixMustBeSquare,
+		/// <summary>Error while evaluating: cross product can't be calculated (name 008 uses).</summary>
+		OnlyVectorMultiplicationAllowed = CrossProductCanNotBeCalculated,
+		/// <summary>Error while evaluating: cross product can't be calculated (name 003 uses).</summary>
+		WrongParameters = CrossProductCanNotBeCalculated,
+		/// <summary>Error while evaluating: could not calculate (name 003 uses).</summary>
+		CannotEvaluate = CanNotCalculate,
+		/// <summary>Error while evaluating: could not calculate (name 007 uses).</summary>
+		FailedToComputeIntegral = CanNotCalculate,
+		/// <summary>Error while evaluating: could not calculate (name 008 uses).</summary>
+		CannotDifferentiate = CanNotCalculate,
+		/// <summary>Error while evaluating: could not calculate (name 003 uses).</summary>
+		PowNotSup = CanNotCalculate,
+		/// <summary>Error while evaluating: could not calculate (name 003 uses).</summary>
+		SinCosTanNonConvergence = CanNotCalculate,
+		/// <summary>Error while evaluating: could not calculate (name 003 uses).</summary>
+		CannotPerformArithmeticOperationsOnThisNumber = CanNotCalculate,
+		/// <summary>Error while evaluating: matrix must be square (name 008 uses).</summary>
+		MatrixIsNotSquare = MatrixMustBeSquare,
+		/// <summary>Error while evaluating: factorial is not defined (name 008 uses).</summary>
+		CannotCalcFactorial = FactorialNotDefined,
+		/// <summary>Error while evaluating: factorial is not defined (name 003 uses).</summary>
+		ArgumentMustBeNonNegativeInteger = FactorialNotDefined,
+		/// <summary>Error while evaluating: factorial is not defined (name 003 uses).</summary>
+		ExpectedToBeLogical = FactorialNotDefined,
+		/// <summary>Error while evaluating: inverse matrix can't be calculated (name 003 uses).</summary>
+		MatrixIsNotInvertible = MatrixNoninvertible,
+		/// <summary>Error while evaluating: inverse matrix can't be calculated (name 008 uses).</summary>
+		MatrixIsSingular = MatrixNoninvertible,
+		/// <summary>Error while evaluating: must be a matrix or a vector (name 003 uses).</summary>
+		ArgumentMustBeMatrix = ArgumentMustBeMatrixOrVector,
+		/// <summary>Error while evaluating: must be a matrix or a vector (name 003 uses).</summary>
+		MatrixArgumentNeeded = ArgumentMustBeMatrixOrVector,
+		/// <summary>Error while evaluating: must be a matrix or a vector (name 003 uses).</summary>
+		MatrixNeeded = ArgumentMustBeMatrixOrVector,
+		/// <summary>Error while evaluating: must be a matrix or a vector (name 008 uses).</summary>
+		MatrixRequired = ArgumentMustBeMatrixOrVector,
+		/// <summary>Error while evaluating: logarithm can't be calculated for zero base (name 003 uses).</summary>
+		LogBase0 = LogarithmCanNotBeZeroBase,
+		/// <summary>Error while evaluating: logarithm can't be calculated for zero base (name 008 uses).</summary>
+		BaseCannotBeZeroInLog = LogarithmCanNotBeZeroBase,
+		/// <summary>Error while evaluating: logarithm can't be calculated for one base (name 003 uses).</summary>
+		LogBase1 = LogarithmCanNotBeOneBase,
+		/// <summary>Error while evaluating: logarithm can't be calculated for one base (name 008 uses).</summary>
+		BaseCannotBeEqualOneInLog = LogarithmCanNotBeOneBase,
+		/// <summary>Units don't match (name 003 uses).</summary>
+		UnitsMismatch = UnitsDontMatch,
+		/// <summary>Units don't match (name 003 uses).</summary>
+		EqualStructure = UnitsDontMatch,
+		/// <summary>Units don't match (name 003 uses).</summary>
+		CannotPerformOperationsWithObjectsOfDifferentUnits_1 = UnitsDontMatch,
+		/// <summary>Parse or reduction error: something can not be parsed or processed (name 008 uses).</summary>
+		UnknownMItemError = CanNotParse,
+		/// <summary>Syntax error: operations can not be performed with units (name 003 uses).</summary>
+		WrongDimension = OperationCanNotBePerformedWithUnits,
+		/// <summary>Argument does not match to expected kind (name 007 uses).</summary>
+		ArgumentDoesNotMatchToExpected = ArgumentDoesNotMatchToExpectedKind,
+		/// <summary>Argument does not match to expected kind (name 007 uses).</summary>
+		FunctionHaveSoleSolution = ArgumentDoesNotMatchToExpectedKind,
+		/// <summary>File operations: no element exists on speciifed index (name 003 uses).</summary>
+		BadIndex = NoElementByIndex,
+		/// <summary>File operations: no element exists on speciifed index (name 003 uses).</summary>
+		IndexOutOfRange = NoElementByIndex,
+		/// <summary>File operations: no element exists on speciifed index (name 008 uses).</summary>
+		IndexOutsideBounds = NoElementByIndex,
+		/// <summary>File operations: no element exists on speciifed index (name 003 uses).</summary>
+		MatrixWrongIndex = NoElementByIndex,
+		/// <summary>File operations: no element exists on speciifed index (name 008 uses).</summary>
+		WrongRowOrCol = NoElementByIndex
 	}
 
 	/// <summary>

@@ -28,11 +28,124 @@ namespace TalviMex.Math.Symbolic {
             false,
             false);
 
-        // Texts MItem and Expression compare with item texts.
-        public const string Plus = Operators.Composition, Minus = Operators.Substraction, Product = Operators.Multiplication, Denumerator = Operators.Division, Power = Operators.Exponentiation;
-        public const string Derivation = "'", Numerator = Symbols.Infinity, Unity = "1", Undefined = "0", ZeroStr = "0", Perpendicular = Unity + Denumerator;
-        public const string ImaginaryUnit = Functions.I, NegativeImaginaryUnit = Minus + ImaginaryUnit, Pi = Functions.Pi, NaturalLogarithm = Functions.Eu, CommonLogarithm = "10", Log = Functions.Log;
-        public const string OpenParentheses = Brackets.LeftVisible, CloseParentheses = Brackets.RightVisible, OpenInvisibleParameter = Brackets.LeftInvisible, CloseInvisibleParameter = Brackets.RightInvisible;
-        public const string Quote = Symbols.StringChar, UserString = Symbols.EmptyOperand, UndefinedFunctionStr = Operators.EmptyOperator;
+        /// <summary>
+        /// Text of the addition operator
+        /// </summary>
+        public const string Plus = Operators.Composition;
+
+        /// <summary>
+        /// Text of the subtraction operator
+        /// </summary>
+        public const string Minus = Operators.Substraction;
+
+        /// <summary>
+        /// Text of the multiplication operator
+        /// </summary>
+        public const string Product = Operators.Multiplication;
+
+        /// <summary>
+        /// Text of the division operator
+        /// </summary>
+        public const string Denumerator = Operators.Division;
+
+        /// <summary>
+        /// Text of the exponentiation operator
+        /// </summary>
+        public const string Power = Operators.Exponentiation;
+
+        /// <summary>
+        /// Text of the derivative mark
+        /// </summary>
+        public const string Derivation = "'";
+
+        /// <summary>
+        /// Text of infinity
+        /// </summary>
+        public const string Numerator = Symbols.Infinity;
+
+        /// <summary>
+        /// Text of one
+        /// </summary>
+        public const string Unity = "1";
+
+        /// <summary>
+        /// Text of zero that MItem checks for division by zero
+        /// </summary>
+        public const string Undefined = "0";
+
+        /// <summary>
+        /// Text of zero
+        /// </summary>
+        public const string ZeroStr = "0";
+
+        /// <summary>
+        /// Prefix "1/" printed before an inverse item
+        /// </summary>
+        public const string Perpendicular = Unity + Denumerator;
+
+        /// <summary>
+        /// Text of the imaginary unit
+        /// </summary>
+        public const string ImaginaryUnit = Functions.I;
+
+        /// <summary>
+        /// Text of the negative imaginary unit
+        /// </summary>
+        public const string NegativeImaginaryUnit = Minus + ImaginaryUnit;
+
+        /// <summary>
+        /// Text of pi
+        /// </summary>
+        public const string Pi = Functions.Pi;
+
+        /// <summary>
+        /// Text of e, the base of the natural logarithm
+        /// </summary>
+        public const string NaturalLogarithm = Functions.Eu;
+
+        /// <summary>
+        /// Text of 10, the base of the common logarithm
+        /// </summary>
+        public const string CommonLogarithm = "10";
+
+        /// <summary>
+        /// Name of the logarithm function
+        /// </summary>
+        public const string Log = Functions.Log;
+
+        /// <summary>
+        /// Text of the visible opening bracket
+        /// </summary>
+        public const string OpenParentheses = Brackets.LeftVisible;
+
+        /// <summary>
+        /// Text of the visible closing bracket
+        /// </summary>
+        public const string CloseParentheses = Brackets.RightVisible;
+
+        /// <summary>
+        /// Text of the invisible opening bracket
+        /// </summary>
+        public const string OpenInvisibleParameter = Brackets.LeftInvisible;
+
+        /// <summary>
+        /// Text of the invisible closing bracket
+        /// </summary>
+        public const string CloseInvisibleParameter = Brackets.RightInvisible;
+
+        /// <summary>
+        /// Text of the string quote
+        /// </summary>
+        public const string Quote = Symbols.StringChar;
+
+        /// <summary>
+        /// Text of an empty operand
+        /// </summary>
+        public const string UserString = Symbols.EmptyOperand;
+
+        /// <summary>
+        /// Text of an empty operator
+        /// </summary>
+        public const string UndefinedFunctionStr = Operators.EmptyOperator;
     }
 }
