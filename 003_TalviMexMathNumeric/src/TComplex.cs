@@ -144,7 +144,7 @@ namespace TalviMex.Math.Numeric
 			} else if (value is TSystem) {
 				return ((TSystem)this - (TSystem)value).obj;
 			} else {
-				return Sub(value);
+				throw new EvaluationException(Errors.IllegalArgument);
 			}
         }
 
@@ -163,7 +163,7 @@ namespace TalviMex.Math.Numeric
 			} else if (value is TSystem) {
 				return ((TSystem)this * (TSystem)value).obj;
 			} else {
-				return Mul(value);
+				throw new EvaluationException(Errors.IllegalArgument);
 			}
         }
 
@@ -182,7 +182,7 @@ namespace TalviMex.Math.Numeric
 			} else if (value is TSystem) {
 				return ((TSystem)this / (TSystem)value).obj;
 			} else {
-				return Div(value);
+				throw new EvaluationException(Errors.IllegalArgument);
 			}
         }
 
@@ -201,7 +201,7 @@ namespace TalviMex.Math.Numeric
 			} else if (value is TSystem) {
 				return ((TSystem)this).Power((TSystem)value).obj;
 			} else {
-				return Pow(value);
+				throw new EvaluationException(Errors.IllegalArgument);
 			}
         }
 
@@ -309,11 +309,11 @@ namespace TalviMex.Math.Numeric
 
         public TNumber Power(TNumber value)
         {
-            if (value.obj is TComplex || value.obj is TDouble || value.obj is TFraction)
+            if (value.obj is TComplex || value.obj is TDouble || value.obj is TFraction || value.obj is TInfinity)
 			{
 				FireExceptionIfUnits(value.obj);
 				TComplex c = (TComplex)value;
-				if (Re.Kind != InfType.val || Im.Kind != InfType.val) {
+				if (Re.Kind != InfType.val || Im.Kind != InfType.val || c.Re.Kind != InfType.val || c.Im.Kind != InfType.val) {
 					throw new EvaluationException(Errors.InfiniteCplx);
 				}
 				if (Re.num.Value == 0 && Im.num.Value == 0 && c.Re.num.Value < 0) {

@@ -90,7 +90,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this - (TSystem)value).obj;
             else
-                return Sub(value);
+                throw new EvaluationException(Errors.IllegalArgument);
         }
 
         public override BaseEntry Mul(BaseEntry value)
@@ -108,7 +108,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this * (TSystem)value).obj;
             else
-                return Mul(value);
+                throw new EvaluationException(Errors.IllegalArgument);
         }
 
         public override BaseEntry Div(BaseEntry value)
@@ -126,7 +126,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this / (TSystem)value).obj;
             else
-                return Div(value);
+                throw new EvaluationException(Errors.IllegalArgument);
         }
 
         public override BaseEntry Pow(BaseEntry value)
@@ -144,7 +144,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this).Power((TSystem)value).obj;
             else
-                return Pow(value);
+                throw new EvaluationException(Errors.IllegalArgument);
         }
         /// <summary> Sum of two numbers. If the units are not equal, an exception is thrown.</summary>
         /// <param name="c1">First number.</param>

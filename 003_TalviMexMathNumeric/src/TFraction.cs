@@ -118,7 +118,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this - (TSystem)value).obj;
             else
-                return Sub(value);
+                throw new EvaluationException(Errors.IllegalArgument);
         }
 
         public override BaseEntry Mul(BaseEntry value)
@@ -136,7 +136,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this * (TSystem)value).obj;
             else
-                return Mul(value);
+                throw new EvaluationException(Errors.IllegalArgument);
         }
 
         public override BaseEntry Div(BaseEntry value)
@@ -154,7 +154,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this / (TSystem)value).obj;
             else
-                return Div(value);
+                throw new EvaluationException(Errors.IllegalArgument);
         }
 
         public override BaseEntry Pow(BaseEntry value)
@@ -172,7 +172,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this).Power((TSystem)value).obj;
             else
-                return Pow(value);
+                throw new EvaluationException(Errors.IllegalArgument);
         }
 
         public static TNumber operator +(TDouble c1, TFraction c2)

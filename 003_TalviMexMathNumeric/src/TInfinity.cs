@@ -96,7 +96,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return ((TSystem)this - (TSystem)value).obj;
 
-            return this.Sub(value);
+            throw new EvaluationException(Errors.IllegalArgument);
         }
 
         public override BaseEntry Mul(BaseEntry value)
@@ -114,7 +114,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return ((TSystem)this * (TSystem)value).obj;
 
-            return this.Mul(value);
+            throw new EvaluationException(Errors.IllegalArgument);
         }
 
         public override BaseEntry Div(BaseEntry value)
@@ -132,7 +132,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return ((TSystem)this / (TSystem)value).obj;
 
-            return this.Div(value);
+            throw new EvaluationException(Errors.IllegalArgument);
         }
 
         public override BaseEntry Pow(BaseEntry value)
@@ -150,7 +150,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return ((TSystem)this).Power((TSystem)value).obj;
 
-            return this.Pow(value);
+            throw new EvaluationException(Errors.IllegalArgument);
         }
         #endregion
 
@@ -409,17 +409,18 @@ namespace TalviMex.Math.Numeric
                     else if (powInf.Kind == InfType.infNeg) rez = new TNumber((TFraction)(TDouble)0);
                     else if (powInf.Kind == InfType.val)
                         if (powInf.num.Value == 0) rez = 1;
-                        else if (powInf.num.Value > 0) rez = new TNumber(InfType.infNeg);
+                        else if (powInf.num.Value > 0) rez = new TNumber(powInf.num.Value % 2 == 0 ? InfType.infPos : InfType.infNeg);
                         else rez = new TNumber((TFraction)(TDouble)0);
                 }
                 else if (this.Kind == InfType.val)
                 {
                     if (powInf.Kind == InfType.infPos)
                         if (this.num.Value == 0) rez = new TNumber((TFraction)(TDouble)0);
-                        else if (num.Value == 1 && Denominator.Value == 1) throw new EvaluationException(Errors.Undefined);
+                        else if ((num.Value == 1 && Denominator.Value == 1) || ToDouble() <= -1) throw new EvaluationException(Errors.Undefined);
                         else rez = System.Math.Abs(ToDouble()) < 1 ? new TNumber((TFraction)(TDouble)0) : new TNumber(InfType.infPos);
                     else if (powInf.Kind == InfType.infNeg)
                         if (this.num.Value == 0) rez = new TNumber(InfType.infPos);
+                        else if ((num.Value == 1 && Denominator.Value == 1) || (ToDouble() < 0 && ToDouble() >= -1)) throw new EvaluationException(Errors.Undefined);
                         else rez = System.Math.Abs(ToDouble()) < 1 ? new TNumber(InfType.infPos) : new TNumber((TFraction)(TDouble)0);
                     else if (powInf.Kind == InfType.val)
                         rez = new TNumber(new TFraction(num, Denominator)).Power(new TFraction(powInf.num, powInf.Denominator));

@@ -167,7 +167,7 @@ namespace TalviMex.Math.Numeric
 		public override BaseEntry Sub (BaseEntry value)
 		{
 			// Handles scalars and matrices the same way Add does. A TSystem operand first turns
-			// this matrix into a TSystem, and any other kind goes to BaseEntry.Sub, because
+			// this matrix into a TSystem, and any other kind throws IllegalArgument, because
 			// subtraction cannot swap its operands.
 			if(value is TDouble)
 			{
@@ -195,7 +195,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				return Sub (value);
+				throw new EvaluationException (Errors.IllegalArgument);
 			}
 		}
 		
@@ -231,7 +231,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				return Mul (value);
+				throw new EvaluationException (Errors.IllegalArgument);
 			}
 		}
 		
@@ -266,7 +266,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				return Div (value);
+				throw new EvaluationException (Errors.IllegalArgument);
 			}
 		}
 		
@@ -301,7 +301,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				return Pow (value);
+				throw new EvaluationException (Errors.IllegalArgument);
 			}
 		}
 

@@ -103,6 +103,8 @@ namespace TalviMex.Math.Numeric {
                     return (TDouble)c1.obj > (TDouble)c2.obj;
                 if (c2.obj is TFraction)
                     return (TFraction)(TDouble)c1.obj > (TFraction)c2.obj;
+                if (c2.obj is TInfinity)
+                    return (TInfinity)(TDouble)c1.obj > (TInfinity)c2.obj;
             }
             if (c1.obj is TFraction) {
                 if (c2.obj is TDouble)

@@ -86,7 +86,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return (this - (TSystem)value).obj;
 
-            return Sub(value);
+            throw new EvaluationException(Errors.IllegalArgument);
         }
 
         public override BaseEntry Mul(BaseEntry value)
@@ -104,7 +104,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return (this * (TSystem)value).obj;
 
-            return Mul(value);
+            throw new EvaluationException(Errors.IllegalArgument);
         }
 
         public override BaseEntry Div(BaseEntry value)
@@ -122,7 +122,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return (this / (TSystem)value).obj;
 
-            return Div(value);
+            throw new EvaluationException(Errors.IllegalArgument);
         }
 
         public override BaseEntry Pow(BaseEntry value)
@@ -140,7 +140,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return Power((TSystem)value).obj;
 
-            return Pow(value);
+            throw new EvaluationException(Errors.IllegalArgument);
         }
 
         // operatori aritmetici tra sistemi
