@@ -45,7 +45,8 @@ namespace HTMLFileType
                                 else
                                 {                               
                                     string imgname = (startName + "_" + imagesCount++) + ".png";
-                                    enumerator.Current.DrawToBitmap().Save(startPath + imgname, System.Drawing.Imaging.ImageFormat.Png);                                    
+                                    using (Bitmap bmp = enumerator.Current.DrawToBitmap())
+                                        bmp.Save(startPath + imgname, System.Drawing.Imaging.ImageFormat.Png);
                                     sw.WriteLine("<div style=\"" + regionPosition + "\"><img src=\"" + startName +"/"+ imgname + "\" /></div>");
                                 }
                             }

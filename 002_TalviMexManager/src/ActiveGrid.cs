@@ -122,8 +122,8 @@ namespace TalviMex.Manager {
                         this.br = this.blackBrush;
 
                     e.Graphics.FillRectangle(this.br, 
-                        new Rectangle(i, j, i + this.gridNoSize, 
-                            j + this.gridNoSize));
+                        new Rectangle(i, j, this.gridNoSize, 
+                            this.gridNoSize));
                 }
             }
         }

@@ -50,8 +50,10 @@ namespace TalviMex.Manager
         }
         protected override void OnTextChanged(EventArgs e)
         {
-            Graphics g = Graphics.FromImage(new Bitmap(1, 1));
-            int textWidth = (int)g.MeasureString(this.Text, this.Font).Width;
+            int textWidth;
+            using (Bitmap b = new Bitmap(1, 1))
+            using (Graphics g = Graphics.FromImage(b))
+                textWidth = (int)g.MeasureString(this.Text, this.Font).Width;
             this.rightShift = this.Width - 2 - textWidth;
             this.timer.Enabled = this.rightShift < 0;
             this.textShift = 0;
@@ -73,11 +75,14 @@ namespace TalviMex.Manager
         {
             if (this.graphics == null || (this.bitmap == null || this.bitmap.Width != this.Width || this.bitmap.Height != this.Height) && e.ClipRectangle.Width > 0 && e.ClipRectangle.Height > 0)
             {
+                if (this.graphics != null) { this.graphics.Dispose(); }
+                if (this.bitmap != null) { this.bitmap.Dispose(); }
                 this.bitmap = new Bitmap(this.Width, this.Height);
                 this.graphics = Graphics.FromImage(this.bitmap);
             }
             graphics.Clear(this.BackColor);
-            graphics.DrawString(this.Text, this.Font, new SolidBrush(this.ForeColor), textShift, 0);
+            using (SolidBrush brush = new SolidBrush(this.ForeColor))
+                graphics.DrawString(this.Text, this.Font, brush, textShift, 0);
             e.Graphics.DrawImage(this.bitmap, 0, 0);
         }
         protected override void OnHandleDestroyed(EventArgs e)

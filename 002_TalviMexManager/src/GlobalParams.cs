@@ -608,9 +608,9 @@ namespace TalviMex.Manager
                         if (SystemParametersInfo(SPI_GETPLATFORMTYPE, (uint)sb.Capacity, sb, 0) != 0)
                         {
                             if (sb.ToString() == "PocketPC (NET)")
-                                platform = PlatformType.Smartphone;
-                            else
                                 platform = PlatformType.PPC;
+                            else
+                                platform = PlatformType.Smartphone;
                         }
                         else
                         {
@@ -730,8 +730,9 @@ namespace TalviMex.Manager
         {
             Bitmap bmp = null;
             using (Stream stream = assembly.GetManifestResourceStream(resourceName))
+            using (Bitmap image = new Bitmap(stream))
             {
-                bmp = new Bitmap(stream);
+                bmp = new Bitmap(image);
             }
             return bmp;
         }

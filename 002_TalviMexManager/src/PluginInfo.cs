@@ -2,9 +2,9 @@
  * Finds add-in assemblies in the plugins folder and creates one IPlugin for each type implementing
  * the plugin interface. Each instance is wrapped with its assembly metadata and file path in a
  * PluginInfo. After a file is loaded, each plugin's declared dependencies are checked against the
- * program and the other plugins from that same file. The user can then accept a plugin despite
- * warnings or have it disabled. GetPluginsHash sums up the set in GlobalParams.Plugins as one
- * string.
+ * program, the other plugins from that same file and the other plugin files of its folder. The
+ * user can then accept a plugin despite warnings or have it disabled. GetPluginsHash sums up the
+ * set in GlobalParams.Plugins as one string.
  */
 using System;
 using System.IO;
@@ -141,8 +141,8 @@ namespace TalviMex.Manager
                 List<string> alerts = new List<string>();
 
                 // A dependency is either the program itself, matched by public Guid with a version
-                // check, or another plugin; that search covers only plugs, the plugins from this
-                // same file.
+                // check, or another plugin; that search covers plugs, the plugins from this same
+                // file, and then the assemblies of the other plugin files in its folder.
                 foreach (AssemblyInfo req in p.Plugin.Dependences)
                 {
                     if (req.PublicGuid == GlobalParams.Info.PublicGuid)
@@ -167,7 +167,29 @@ namespace TalviMex.Manager
                         }
                     }
 
-                    // No plugin from this file carries the required Guid.
+                    // A plugin's public Guid is its assembly's, so another file of the folder is
+                    // matched by its assembly Guid; a file that is no assembly carries none.
+                    if (!f)
+                        foreach (string other in Directory.GetFiles(Path.GetDirectoryName(Path.GetFullPath(fileName)), GlobalParams.PluginsFilter))
+                        {
+                            try
+                            {
+                                Assembly a = Assembly.LoadFrom(other);
+                                object[] g = a.GetCustomAttributes(typeof(GuidAttribute), false);
+                                if (g.Length > 0 && other != Path.GetFullPath(fileName) && req.PublicGuid == new Guid(((GuidAttribute)g[0]).Value))
+                                {
+                                    f = true;
+
+                                    if (req.Version > a.GetName().Version)
+                                        alerts.Add(string.Format(EvaluationException.GetErrorText(Errors.PluginRequiresNewerPlugin), p.Info.Title, req.Title, req.Version.ToString()));
+
+                                    break;
+                                }
+                            }
+                            catch (BadImageFormatException) { }
+                        }
+
+                    // No plugin from this file or folder carries the required Guid.
                     if (!f)
                         alerts.Add(string.Format(EvaluationException.GetErrorText(Errors.PluginRequiresForPlugin), p.Info.Title, req.Title, req.Version.ToString(), req.PublicGuid.ToString()));
                 }

@@ -79,7 +79,8 @@ namespace TalviMex.Manager
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the same three fields as ==, so equal terms hash alike.
+            return (Text == null ? 0 : Text.GetHashCode()) ^ (int)Type ^ ChildCount;
         }
 
         public override string ToString()

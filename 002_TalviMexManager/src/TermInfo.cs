@@ -221,9 +221,7 @@ namespace TalviMex.Manager
             if (Type == TermType.Function)
             {
                 name += "(";
-                if (ChildCount <= 0)
-                    name += ")";
-                else
+                if (ChildCount > 0)
                 {
                     // Example: two argument texts with ',' as separator build "f(#0**, #1**)";
                     // Remove drops the last separator and space, and args holds the texts numbered

@@ -432,6 +432,8 @@ namespace TalviMex.Manager
 			if (invBits == null || invBits.Width != e.ClipRectangle.Width ||
 				invBits.Height != e.ClipRectangle.Height)
 			{
+				if (invGraph != null) { invGraph.Dispose(); }
+				if (invBits != null) { invBits.Dispose(); }
 				invBits = new Bitmap(e.ClipRectangle.Width, e.ClipRectangle.Height);
 				invGraph = Graphics.FromImage(invBits);
 			}

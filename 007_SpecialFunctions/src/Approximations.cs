@@ -360,6 +360,7 @@ namespace SpecialFunctions
 								}
 								if (Double.IsNaN(x1) || x1 == x2 - 1 / d)
 								{
+									prevNeg = neg;
 									continue;
 								}
 								foundedRoot = true;

@@ -105,6 +105,48 @@ public class ProbePlugin : IPlugin {
 		}
 
 		[Fact]
+		public void PluginNeedingAPluginOfAnotherFileInTheFolderLoadsWithNoWarning()
+		{
+			string root = Path.Combine(Path.GetTempPath(), "mgr" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+			Directory.CreateDirectory(root + GlobalParams.PluginsFolder);
+			foreach (string[] plugin in new[] {
+				new[] { "Base", "1b2c3d4e-0000-4c44-9d44-1a2b3c4d5e6f", "new AssemblyInfo[0]" },
+				new[] { "User", "2b2c3d4e-0000-4c44-9d44-1a2b3c4d5e6f", "new AssemblyInfo[] { new AssemblyInfo(\"Base\", new Version(1, 0), new Guid(\"1b2c3d4e-0000-4c44-9d44-1a2b3c4d5e6f\")) }" } })
+			{
+				CompilerParameters options = new CompilerParameters(new[] { "System.dll", typeof(IPlugin).Assembly.Location }, Path.Combine(root + GlobalParams.PluginsFolder, plugin[0] + ".dll"));
+				string source = Source.Replace("6d1f3a2e-0c55-4c44-9d44-1a2b3c4d5e6f", plugin[1]).Replace("Probe plug-in\")]", plugin[0] + "\")][assembly: System.Reflection.AssemblyVersion(\"1.0\")]")
+					.Replace("new AssemblyInfo[] { GlobalParams.Info }", plugin[2]);
+				Assert.False(new CSharpCodeProvider().CompileAssemblyFromSource(options, source).Errors.HasErrors);
+			}
+
+			// A warning is a modal Yes/No box; a timer of its message loop notes and answers it.
+			bool warned = false;
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+			timer.Interval = 200;
+			timer.Tick += delegate
+			{
+				foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().ToArray())
+					if (form.Modal)
+					{
+						warned = true;
+						form.DialogResult = System.Windows.Forms.DialogResult.No;
+					}
+			};
+			timer.Start();
+			try
+			{
+				var plugins = PluginsManager.Load(root);
+				Assert.Equal(new[] { "Base", "User" }, plugins.Select(p => p.Info.Title).OrderBy(t => t));
+				Assert.False(warned);
+				Assert.All(plugins, p => Assert.True(p.Enabled));
+			}
+			finally
+			{
+				timer.Dispose();
+			}
+		}
+
+		[Fact]
 		public void MissingPluginsFolderGivesNoPlugins()
 		{
 			Assert.Empty(PluginsManager.Load(Path.Combine(Path.GetTempPath(), "none" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar));
