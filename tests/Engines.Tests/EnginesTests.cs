@@ -153,6 +153,9 @@ namespace Engines.Tests
 			Assert.Equal("mat(1,4,2,5,3,6,3,2)", t.ToString());
 			MMatrix square = (MMatrix)Setup.Item("mat(1,2,3,4,2,2)");
 			Assert.Equal(Errors.DimensionsDifferent, Assert.Throws<EvaluationException>(() => m + square).ErrorId);
+			// A 2x3 and a 3x2 matrix have as many elements, but not the same shape.
+			MMatrix tall = (MMatrix)Setup.Item("mat(1,2,3,4,5,6,3,2)");
+			Assert.Equal(Errors.DimensionsDifferent, Assert.Throws<EvaluationException>(() => m + tall).ErrorId);
 			Assert.Equal(Errors.CrossProductCanNotBeCalculated, Assert.Throws<EvaluationException>(() => square.VMultiplication(square)).ErrorId);
 			Assert.Equal(Errors.MatrixMustBeSquare, Assert.Throws<EvaluationException>(() => m.Trace()).ErrorId);
 			Setup.StopsAtHiddenString(() => { var sum = square + square; });

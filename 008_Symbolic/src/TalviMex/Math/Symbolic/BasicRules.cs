@@ -19,6 +19,9 @@ namespace TalviMex.Math.Symbolic {
                         var c = a.Inverse ?
                                 a.GetItemWithOptions(false, true) :
                                 a;
+                        if (b.Negative) {
+                            c = -c;
+                        }
 
                         MItem cc;
                         if (dic.TryGetValue(b.Text, out cc)) {

@@ -111,8 +111,8 @@ namespace TalviMex.Math.Symbolic {
                                 MItem product = k[count];
                                 product.Items =
                                     new MItem[2]{
-                                        factors[w],
-                                        j[u],
+                                        MItem.Create(factors[w]),
+                                        MItem.Create(j[u]),
                                     };
                                 k[count] =
                                     Flatten(k[count]);

@@ -1987,8 +1987,8 @@ namespace TalviMex.Math.Symbolic {
           Result = ((MMatrix)item[0]).VMinor((int)AtomEvaluation(item[1], store).ToDouble(), (int)AtomEvaluation(item[2], store).ToDouble());
         } else {
           Result = MItem.Create(new MItem[] { item[0] }, item.Text, TermType.Function, TermOrigin.Calculated, false, false);
-          Result.Items = MItem.ItemsAddRange(Result.Items, AtomEvaluation(item[1], store).Items);
-          Result.Items = MItem.ItemsAddRange(Result.Items, AtomEvaluation(item[2], store).Items);
+          Result.Items = MItem.ItemsAddRange(Result.Items, new MItem[] { AtomEvaluation(item[1], store) });
+          Result.Items = MItem.ItemsAddRange(Result.Items, new MItem[] { AtomEvaluation(item[2], store) });
         }
       } else if (item.Text == Functions.Minor && item.Items.Length == 3) {
         item[0] = AtomEvaluation(item[0], store);
@@ -1996,8 +1996,8 @@ namespace TalviMex.Math.Symbolic {
           Result = ((MMatrix)item[0]).Minor((int)AtomEvaluation(item[1], store).ToDouble(), (int)AtomEvaluation(item[2], store).ToDouble());
         } else {
           Result = MItem.Create(new MItem[] { item[0] }, item.Text, TermType.Function, TermOrigin.Calculated, false, false);
-          Result.Items = MItem.ItemsAddRange(Result.Items, AtomEvaluation(item[1], store).Items);
-          Result.Items = MItem.ItemsAddRange(Result.Items, AtomEvaluation(item[2], store).Items);
+          Result.Items = MItem.ItemsAddRange(Result.Items, new MItem[] { AtomEvaluation(item[1], store) });
+          Result.Items = MItem.ItemsAddRange(Result.Items, new MItem[] { AtomEvaluation(item[2], store) });
         }
       } else if (item.Text == Functions.Alg && item.Items.Length == 3) {
         item[0] = AtomEvaluation(item[0], store);
@@ -2005,8 +2005,8 @@ namespace TalviMex.Math.Symbolic {
           Result = ((MMatrix)item[0]).Cofactor((int)AtomEvaluation(item[1], store).ToDouble(), (int)AtomEvaluation(item[2], store).ToDouble());
         } else {
           Result = MItem.Create(new MItem[] { item[0] }, item.Text, TermType.Function, TermOrigin.Calculated, false, false);
-          Result.Items = MItem.ItemsAddRange(Result.Items, AtomEvaluation(item[1], store).Items);
-          Result.Items = MItem.ItemsAddRange(Result.Items, AtomEvaluation(item[2], store).Items);
+          Result.Items = MItem.ItemsAddRange(Result.Items, new MItem[] { AtomEvaluation(item[1], store) });
+          Result.Items = MItem.ItemsAddRange(Result.Items, new MItem[] { AtomEvaluation(item[2], store) });
         }
       } else if (item.Text == Functions.Mat && item.Items.Length >= 3) {
         MItem[] items = new MItem[item.Items.Length];

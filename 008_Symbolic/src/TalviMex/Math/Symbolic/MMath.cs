@@ -13,6 +13,8 @@ namespace TalviMex.Math.Symbolic
 			{
 				if (c1[1].IsDouble() && c1[1].GetItemWithOptions(true, false).ToDouble() >= 2.0)
 				{
+					if (c1.Negative && c2.Negative)
+						return -Factor(-c1, -c2);
 					MItem first;
 					MItem second;
 					bool isDifference;
@@ -604,7 +606,6 @@ namespace TalviMex.Math.Symbolic
 							array[0] = denominator[num];
 							numerator.Items = MItem.ItemsAddRange(numerator.Items, array);
 						}
-						numerator.Inverse = item.Inverse;
 						result = numerator;
 					}
 				}

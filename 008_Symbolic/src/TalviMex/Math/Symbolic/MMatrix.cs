@@ -59,7 +59,7 @@ namespace TalviMex.Math.Symbolic
 
         public static MItem operator +(MMatrix c1, MMatrix c2)
         {
-            if (c1.Items.Length == c2.Items.Length)
+            if (c1.Rows == c2.Rows && c1.Cols == c2.Cols)
             {
                 MMatrix mat = new MMatrix(c1.Negative && c2.Negative, false, c1.Rows, c1.Cols);
 
@@ -459,6 +459,8 @@ namespace TalviMex.Math.Symbolic
             for (int i = 0; i < lRows; i++)
                 cm *= ar[i, i];
             cm /= cl;
+            if (Negative && lRows % 2 != 0)
+                cm = -cm;
             if (asAction == Functions.Det)
                 return null;
 
