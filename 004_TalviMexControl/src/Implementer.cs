@@ -401,8 +401,9 @@ namespace TalviMex.Control
                     {
                         this.statusChanged(null, GlobalParams.StringsGUI[76] + e.Message);
                     }
+                    return;
                 }
-                // This final 100% report runs after both the success path and the failure path.
+                // This final 100% report runs after the success path only; the failure path returns above.
                 if (this.statusChanged != null)
                 {
                     this.statusChanged(null, GlobalParams.StringsGUI[76] + ": " + "100" + "%");

@@ -1338,7 +1338,7 @@ namespace TalviMex.Control
                 }
                 else
                 {
-                    result = null;
+                    result[0] = null;
                 }
             }
             catch

@@ -133,6 +133,7 @@ namespace TalviMex.Control
             set
             {
                 color_canvas = value;
+                brush_canvas = new SolidBrush(color_canvas);
             }
         }
 
@@ -249,6 +250,8 @@ namespace TalviMex.Control
 
             rad = (System.Math.PI / 180.0);
             StartPoint2D = new Vertex2D(0, 0);
+            axisX2D = new Vertex2D(0, 0);
+            axisY2D = new Vertex2D(0, 0);
             StartPoint3D = new Vertex3D(0, 0, 0);
             LastPosition = new Point();
             mouseInitial = new Point();

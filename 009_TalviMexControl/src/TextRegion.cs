@@ -69,7 +69,7 @@ namespace TalviMex.Control
 			TextRegion t = new TextRegion();
 			try
             {
-				using (FileStream fs = new FileStream(args, FileMode.Open))
+				using (FileStream fs = new FileStream(args, FileMode.Open, FileAccess.Read))
                 {
                     byte[] fsarr = new byte[fs.Length];
                     UTF8Encoding enc = new UTF8Encoding(true);
@@ -451,7 +451,8 @@ namespace TalviMex.Control
         {
             string local = text.Replace("\r", " \r ");
             int watch_tmp = watch;
-            g = Graphics.FromImage(new Bitmap(1, 1));
+            Bitmap bmp = new Bitmap(1, 1);
+            Graphics g = Graphics.FromImage(bmp);
             Point tmp = new Point(0, 0);
             string[] words = local.Split(' ');
             int my_temp = 0;
@@ -495,6 +496,8 @@ namespace TalviMex.Control
                     my_temp += words[i].Length + 1;
                 }
             }
+            g.Dispose();
+            bmp.Dispose();
             return watch_tmp;
         }
 
@@ -516,11 +519,11 @@ namespace TalviMex.Control
             {
                 if ((this.sl[0] != -1) && (this.sl[1] != -1) && (this.sl[0] != this.sl[1]))
                 {
-                    if (Text.Length > 0 && this.watch > 0)
+                    if (Text.Length > 0)
                     {
-                       int i = ((this.Text.Length >= (this.sl[1] - this.sl[0]) + 1) ? (this.sl[1] - this.sl[0])+1 : (this.sl[1] - this.sl[0]));
-                       this.Text = this.Text.Remove((this.sl[0] - 1) >= 0 ? (this.sl[0] - 1) : 0, i);
-                       this.watch -= i;
+                       int i = (this.sl[1] - this.sl[0]);
+                       this.Text = this.Text.Remove(this.sl[0], i);
+                       this.watch = this.sl[0];
                     }
                 }
                 else if ((value == "\b") || (value == "BACK"))
@@ -714,7 +717,8 @@ namespace TalviMex.Control
 
         public override void PrePainter()
         {
-            Graphics g = Graphics.FromImage(new Bitmap(1, 1));
+            Bitmap bmp = new Bitmap(1, 1);
+            Graphics g = Graphics.FromImage(bmp);
 
             this.words = text.Replace("\r", " \r ").Split(' ');
             this.wor = new Point[this.words.Length];
@@ -726,11 +730,14 @@ namespace TalviMex.Control
                 fs |= FontStyle.Underline;
             if (Italic)
                 fs |= FontStyle.Italic;
+			this.Font.Dispose();
 			this.Font = new Font(string.IsNullOrEmpty(FontName)?"Courier New":FontName, this.FontHeight, fs);
             this.Vert = (int)g.MeasureString("Х", this.Font).Height;
             this.Hor = (int)g.MeasureString(" ", this.Font).Width;
             int tmp = 0, length = 0;
             bool zero = false;
+            foreach (Brush old in this.brush)
+                old.Dispose();
             this.brush = new SolidBrush[] {new SolidBrush(link != "" ? Color.DarkBlue : this.TextColor),new SolidBrush(this.BackColor), new SolidBrush(this.SelectedBackColor), new SolidBrush(this.SelectedTextColor)};
             Point tmp2 = new Point(0, 0);
             for (int i = 0; i < this.words.Length; i++)
@@ -771,6 +778,8 @@ namespace TalviMex.Control
                     tmp = tmp + words[i].Length + 1;
                 }
             }
+            g.Dispose();
+            bmp.Dispose();
             
             this.Size = new Size((length == 0?1:length) + 8, tmp2.Y + Vert + 8);
             base.PrePainter();

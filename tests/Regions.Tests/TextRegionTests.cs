@@ -136,6 +136,30 @@ namespace Regions.Tests
 		}
 
 		[Fact]
+		public void AWordSelectedByTheMouseIsDeletedOrBackspacedAndNothingBesideIt()
+		{
+			using (var sheet = new Sheet())
+			{
+				TextRegion text = NewText(sheet, "Hello big world");
+				// A monospaced font: the edge before character k lies k widths into the region.
+				Func<int, int> edge = k => text.Location.X + k * (text.Size.Width - 8) / 15;
+				int y = text.Location.Y + 8;
+				sheet.Mouse("down", MouseButtons.Left, edge(6), y);
+				sheet.Mouse("move", MouseButtons.Left, edge(9), y);
+				sheet.Mouse("up", MouseButtons.Left, edge(9), y);
+				sheet.Key(Keys.Delete);
+				Assert.Equal("Hello world", text.Text);
+
+				// From the end of the first word back to its start, the caret ending at 0.
+				sheet.Mouse("down", MouseButtons.Left, edge(5), y);
+				sheet.Mouse("move", MouseButtons.Left, edge(0) + 1, y);
+				sheet.Mouse("up", MouseButtons.Left, edge(0) + 1, y);
+				sheet.Key(Keys.Back);
+				Assert.Equal("world", text.Text);
+			}
+		}
+
+		[Fact]
 		public void TypingIsUndoneAndRedone()
 		{
 			using (var sheet = new Sheet())
