@@ -340,9 +340,9 @@ public sealed class WorksheetPropertiesForm : System.Windows.Forms.Form
 		// The name is the title up to its last dot, so "a.b.c" shows as "a.b".
 		this.nameTextBox.Text = ((nameDot == -1) ? this.worksheet.Title : this.worksheet.Title.Substring(0, nameDot));
 		this.locationTextBox.Text = this.worksheet.FileName;
-		if (!string.IsNullOrEmpty(this.locationTextBox.Text))
+		if (System.IO.File.Exists(this.locationTextBox.Text))
 		{
-			// The size is read from disk only when the worksheet has a file path.
+			// The size is read from disk only when the worksheet's file is there.
 			long fileLength = new System.IO.FileInfo(this.locationTextBox.Text).Length;
 			// This shows the formatted size, then the exact byte count between decoded separators.
 			this.sizeTextBox.Text = MathMethods.IntToFileSize((double)fileLength) + StringLookup.GetString(-1722070831) + fileLength.ToString() + StringLookup.GetString(-1722071130);
@@ -483,7 +483,7 @@ public sealed class WorksheetPropertiesForm : System.Windows.Forms.Form
 		int fieldLeft = labelWidth + GlobalParams.ScreenFactorAccept(2);
 		// The description box gets whatever height is left after the other fixed-height rows and
 		// the margins.
-		int descriptionHeight = this.Height - (this.languageComboBox.Height + this.titleTextBox.Height + this.authorTextBox.Height + this.companyTextBox.Height + this.keywordsTextBox.Height + this.nameTextBox.Height + this.typeTextBox.Height + this.sizeTextBox.Height + this.locationTextBox.Height + GlobalParams.ScreenFactorAccept(22));
+		int descriptionHeight = this.Height - (this.languageComboBox.Height + this.titleTextBox.Height + this.authorTextBox.Height + this.translatorTextBox.Height + this.companyTextBox.Height + this.keywordsTextBox.Height + this.nameTextBox.Height + this.typeTextBox.Height + this.sizeTextBox.Height + this.locationTextBox.Height + GlobalParams.ScreenFactorAccept(22));
 		this.languageLabel.Size = new Size(labelWidth, this.languageLabel.Height);
 		this.languageComboBox.Size = new Size(fieldWidth, this.languageComboBox.Height);
 		this.languageLabel.Location = new Point(labelLeft, GlobalParams.ScreenFactorAccept(2));

@@ -211,6 +211,31 @@ namespace Program.Tests
 		}
 
 		[Fact]
+		public void InsertMatrixTooNarrowForThePreviewShowsAPlaceholderWithACellForEachPlace()
+		{
+			using (Form1 form = Start())
+			{
+				Term[] preview = null;
+				Answer(() => Item(form, 1, GlobalParams.StringsGUI[127]).PerformClick(), dialog =>
+				{
+					// A narrow dialog and counts of a hundred leave no room for the real preview.
+					dialog.Width = 120;
+					MethodInfo keyDown = typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic);
+					for (int i = 3; i < 100; i++)
+						foreach (Keys key in new[] { Keys.Down, Keys.Right })
+							keyDown.Invoke(dialog, new object[] { new KeyEventArgs(key) });
+					dialog.Refresh();
+					preview = ((MathControl)Field(dialog, "math")).Terms;
+					Press(dialog, 1);
+				});
+				// The placeholder's terms: its cells, its row count, its column count, and mat.
+				Assert.Equal(Function.Mat, preview[preview.Length - 1].Text);
+				Assert.Contains("…", preview.Select(t => t.Text));
+				Assert.Equal(int.Parse(preview[preview.Length - 3].Text) * int.Parse(preview[preview.Length - 2].Text), preview.Length - 3);
+			}
+		}
+
+		[Fact]
 		public void SaveNewReopenFromRecentFilesAndPropertiesComeBack()
 		{
 			string file = Path.Combine(Path.GetTempPath(), "program-tests.sm");

@@ -101,7 +101,7 @@ namespace TalviMex.Handheld
 		{
 			if (this.bmp != null || this.text != null)
 			{
-				e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(236, 233, 216)), 0, 0, base.Width, base.Height);
+				using (SolidBrush back = new SolidBrush(Color.FromArgb(236, 233, 216))) e.Graphics.FillRectangle(back, 0, 0, base.Width, base.Height);
 				if (base.Enabled)
 				{
 					if (this.bmp == null || this.bmp[this.mass] == null)

@@ -421,7 +421,7 @@ namespace TalviMex.Handheld
             tbName.Text = (i2 == -1 ? currentFile.title[0] : currentFile.title[0].Substring(0, i2));
             // --location--
             tbLocation.Text = currentFile.title[1];
-            if (!string.IsNullOrEmpty(tbLocation.Text))
+            if (File.Exists(tbLocation.Text))
             {
                 // --size--
                 long size = new FileInfo(tbLocation.Text).Length;
@@ -556,7 +556,7 @@ namespace TalviMex.Handheld
             int right = 3 * (this.Width - GlobalParams.ScreenFactorAccept(4)) / 5;
             int y = GlobalParams.ScreenFactorAccept(2);
             int x = left + GlobalParams.ScreenFactorAccept(2);
-            int newHeight = this.Height - (cbLanguage.Height + tbTitle.Height + tbAuthor.Height + tbCompany.Height + tbKeywords.Height + tbName.Height + tbType.Height + tbSize.Height + tbLocation.Height + GlobalParams.ScreenFactorAccept(22));
+            int newHeight = this.Height - (cbLanguage.Height + tbTitle.Height + tbAuthor.Height + tbTranslator.Height + tbCompany.Height + tbKeywords.Height + tbName.Height + tbType.Height + tbSize.Height + tbLocation.Height + GlobalParams.ScreenFactorAccept(22));
             lblChooseLanguage.Size = new Size(left, lblChooseLanguage.Height);
             cbLanguage.Size = new Size(right, cbLanguage.Height);
             lblChooseLanguage.Location = new Point(y, GlobalParams.ScreenFactorAccept(2));

@@ -144,8 +144,8 @@ namespace TalviMex.Handheld
         {
             base.OnPaint(e);
 
-            e.Graphics.DrawString(GlobalParams.StringsGUI[125] + ": " + rows.ToString(), this.Font, new SolidBrush(Color.Black), 2, 2);
-            e.Graphics.DrawString(GlobalParams.StringsGUI[126] + ": " + cols.ToString(), this.Font, new SolidBrush(Color.Black), this.Width / 2, 2);
+            e.Graphics.DrawString(GlobalParams.StringsGUI[125] + ": " + rows.ToString(), this.Font, Brushes.Black, 2, 2);
+            e.Graphics.DrawString(GlobalParams.StringsGUI[126] + ": " + cols.ToString(), this.Font, Brushes.Black, this.Width / 2, 2);
 
             // Midpoint of the area below the label strip: with Height 266 and topMargin 20 it is
             // 143, the same as 20 + (266 - 20) / 2.
@@ -159,16 +159,16 @@ namespace TalviMex.Handheld
             // Left, right, up and down arrows in that order, each a triangle whose tip is nearer
             // the edge; the right and down arrows use twice the offsets and half-widths of the
             // other two.
-            e.Graphics.FillPolygon(new SolidBrush(Color.Black), new Point[]{ new Point(step, centerY - mark), 
+            e.Graphics.FillPolygon(Brushes.Black, new Point[]{ new Point(step, centerY - mark), 
                                                                              new Point(indent, centerY), 
                                                                              new Point(step, centerY + mark) });
-            e.Graphics.FillPolygon(new SolidBrush(Color.Black), new Point[]{ new Point(this.Width - 2 * step, centerY - 2 * mark), 
+            e.Graphics.FillPolygon(Brushes.Black, new Point[]{ new Point(this.Width - 2 * step, centerY - 2 * mark), 
                                                                              new Point(this.Width - 2 * indent, centerY), 
                                                                              new Point(this.Width - 2 * step, centerY + 2 * mark) });
-            e.Graphics.FillPolygon(new SolidBrush(Color.Black), new Point[]{ new Point(centerX - mark, topMargin + step), 
+            e.Graphics.FillPolygon(Brushes.Black, new Point[]{ new Point(centerX - mark, topMargin + step), 
                                                                              new Point(centerX, topMargin + indent), 
                                                                              new Point(centerX + mark, topMargin + step) });
-            e.Graphics.FillPolygon(new SolidBrush(Color.Black), new Point[]{ new Point(centerX - 2 * mark, this.ClientSize.Height - 2 * step), 
+            e.Graphics.FillPolygon(Brushes.Black, new Point[]{ new Point(centerX - 2 * mark, this.ClientSize.Height - 2 * step), 
                                                                              new Point(centerX, this.ClientSize.Height - 2 * indent), 
                                                                              new Point(centerX + 2 * mark, this.ClientSize.Height - 2 * step) });
             // The preview is rebuilt on every paint, so it always follows the current rows and
@@ -182,8 +182,8 @@ namespace TalviMex.Handheld
             if (math.Size.Width > (this.Width - 3 * step) || math.Size.Height > (this.Height - topMargin - 3 * step))
             {
                 string sep = GlobalParams.ArgumentsSeparator.ToString();
-                math.Terms = Converter.ToTerms(Function.Mat + "(#" + sep + "#" + sep + "…" + sep + "#" + sep + "#" + sep + "#" + sep + "#" + sep + "…" +
-                                               sep + "#" + sep + "…" + sep + "…" + sep + "…" + sep + "…" + sep + "…" + sep + "#" + sep + "#" + sep + "…" +
+                math.Terms = Converter.ToTerms(Function.Mat + "(#" + sep + "#" + sep + "…" + sep + "#" + sep + "#" + sep + "#" + sep + "…" +
+                                               sep + "#" + sep + "…" + sep + "…" + sep + "…" + sep + "…" + sep + "#" + sep + "#" + sep + "…" +
                                                sep + "#" + sep + "4" + sep + "4)");
                 // Runs after the terms are replaced, before Size is read again for centring.
                 math.PrePainter();

@@ -199,8 +199,7 @@ namespace TalviMex.Handheld
             if (!GlobalParams.Plugins[lbPluginsList.SelectedIndex].Enabled)
             {
                 GlobalParams.Plugins[lbPluginsList.SelectedIndex].Enabled = true;
-                // Replace removes every occurrence of "* " in the text, not only the leading one.
-                lbPluginsList.Items[lbPluginsList.SelectedIndex].Text = lbPluginsList.Items[lbPluginsList.SelectedIndex].Text.Replace("* ", "");
+                lbPluginsList.Items[lbPluginsList.SelectedIndex].Text = lbPluginsList.Items[lbPluginsList.SelectedIndex].Text.Substring(2);
                 lbPluginsList.Invalidate();
             }
             RefreshControls();

@@ -103,6 +103,8 @@ namespace TalviMex.Handheld
                     GlobalParams.titleC = str2[10] == "a" ? SystemColors.ActiveCaption : Color.FromArgb(Convert.ToInt32(LoadHelp(str2[10], false)));
                     GlobalParams.titleF = str2[11] == "" ? 7 : Convert.ToInt32(LoadHelp(str2[11], false));
                     GlobalParams.titleFC = str2[12] == "a" ? Color.White : Color.FromArgb(Convert.ToInt32(LoadHelp(str2[12], false)));
+                    List<Bitmap> loaded = new List<Bitmap> { GlobalParams.ttlLeft, GlobalParams.ttlCenter, GlobalParams.ttlRight };
+                    if (GlobalParams.toolBt != null) loaded.AddRange(GlobalParams.toolBt);
                     GlobalParams.ttlLeft = str2[13] != "" ? new Bitmap(GlobalParams.ApplicationPath + GlobalParams.pth + "img" + System.IO.Path.DirectorySeparatorChar + LoadHelp(str2[13], true) + ".bmp") : null;
                     GlobalParams.ttlCenter = str2[14] != "" ? new Bitmap(GlobalParams.ApplicationPath + GlobalParams.pth + "img" + System.IO.Path.DirectorySeparatorChar + LoadHelp(str2[14], true) + ".bmp") : null;
                     GlobalParams.ttlRight = str2[15] != "" ? new Bitmap(GlobalParams.ApplicationPath + GlobalParams.pth + "img" + System.IO.Path.DirectorySeparatorChar + LoadHelp(str2[15], true) + ".bmp") : null;
@@ -115,6 +117,7 @@ namespace TalviMex.Handheld
                         GetIcon(img, 13 * (flagHelp ? 2 : 1), 11 * (flagHelp ? 2 : 1), LoadHelp(str2[20], true).Split('|')), 
                         GetIcon(img, 13 * (flagHelp ? 2 : 1), 11 * (flagHelp ? 2 : 1), LoadHelp(str2[21], true).Split('|')) 
                     };
+                    foreach (Bitmap old in loaded) if (old != null) old.Dispose();
                     
                     this.Text = LoadHelp(str2[0], true);
                     ttlW = Convert.ToInt16(str2[1]);
@@ -242,9 +245,10 @@ namespace TalviMex.Handheld
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
+                    using (Font fnt = new Font("Microsoft Sans Serif,Courier New", GlobalParams.titleF, FontStyle.Regular))
+                    using (SolidBrush titleBrush = new SolidBrush(GlobalParams.titleC), textBrush = new SolidBrush(GlobalParams.titleFC))
                     {
-                        Font fnt = new Font("Microsoft Sans Serif,Courier New", GlobalParams.titleF, FontStyle.Regular);
-                        e.Graphics.FillRectangle(new SolidBrush(GlobalParams.titleC), 0, 0, this.Width, GlobalParams.TabPanelTitleHeight);
+                        e.Graphics.FillRectangle(titleBrush, 0, 0, this.Width, GlobalParams.TabPanelTitleHeight);
                         if (GlobalParams.ttlCenter != null)
                             for (int i = 0; i < Width; i++)
                                 e.Graphics.DrawImage(GlobalParams.ttlCenter, i, 0);
@@ -252,7 +256,7 @@ namespace TalviMex.Handheld
                             e.Graphics.DrawImage(GlobalParams.ttlLeft, 0, 0);
                         e.Graphics.DrawRectangle(pen, 0, GlobalParams.TabPanelTitleHeight, Width - 1, Height - 1 - GlobalParams.TabPanelTitleHeight);
                         if (this.Text != string.Empty)
-                            e.Graphics.DrawString(this.Text, fnt, new SolidBrush(GlobalParams.titleFC), 2, 1);
+                            e.Graphics.DrawString(this.Text, fnt, textBrush, 2, 1);
                         if (GlobalParams.ttlRight != null)
                             e.Graphics.DrawImage(GlobalParams.ttlRight, this.Width - GlobalParams.ttlRight.Width, 0);
                         else
@@ -260,7 +264,7 @@ namespace TalviMex.Handheld
                             if (GlobalParams.ttlCenter != null)
                                 for (int i = this.Width - 25; i < Width; i++)
                                     e.Graphics.DrawImage(GlobalParams.ttlCenter, i, 0);
-                            else e.Graphics.FillRectangle(new SolidBrush(GlobalParams.titleC), this.Width - 25, 0, 25, GlobalParams.TabPanelTitleHeight);
+                            else e.Graphics.FillRectangle(titleBrush, this.Width - 25, 0, 25, GlobalParams.TabPanelTitleHeight);
                         }
                         e.Graphics.DrawImage(GlobalParams.toolBt[0], Width - GlobalParams.toolBt[0].Width - 1, 1);
                         if (min)
