@@ -564,8 +564,12 @@ namespace TalviMex.Control
 					Copy();
 					return;
 				case "CUT":
-					if (Copy())
-						Delete();
+					if (!Copy())
+						return;
+					// Selected text is cut by the region itself; otherwise the region is.
+					if (!selected && current.GetSelectionStatus() == RegionSelectionStatus.Text)
+						break;
+					Delete();
 					return;
 				case "PASTE":
 					Paste();

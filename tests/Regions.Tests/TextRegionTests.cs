@@ -132,6 +132,15 @@ namespace Regions.Tests
 				sheet.Insert("HOME");
 				Assert.True(sheet.Paste());
 				Assert.Equal("worldHello world", text.Text);
+
+				// Cut a word dragged over (the edge before character k lies k widths in).
+				sheet.Mouse("down", MouseButtons.Left, text.Location.X + 11 * (text.Size.Width - 8) / 16, y);
+				sheet.Mouse("move", MouseButtons.Left, text.Location.X + text.Size.Width - 4, y);
+				sheet.Mouse("up", MouseButtons.Left, text.Location.X + text.Size.Width - 4, y);
+				sheet.Key(Keys.Control | Keys.X);
+				Assert.Equal("world", Clipboard.GetText());
+				Assert.Equal("worldHello ", text.Text);
+				Assert.Same(text, sheet.CurrentRegion);
 			}
 		}
 
