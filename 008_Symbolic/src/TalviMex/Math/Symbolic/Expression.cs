@@ -875,7 +875,7 @@ namespace TalviMex.Math.Symbolic {
           }
         }
         if (i == -1) {
-          MItem res = new MItem(MathMethods.LongNumberSystem(System.Math.Truncate(v)));
+          MItem res = new MItem(MathMethods.LongNumberSystem(System.Math.Truncate(x.Inverse ? 1d/v : v)));
           if (x.Negative) {
             res.Negative = !res.Negative;
           }
