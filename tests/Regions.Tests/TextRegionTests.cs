@@ -256,11 +256,16 @@ namespace Regions.Tests
 							return Enumerable.Range(0, bmp.Width).Any(x => bmp.GetPixel(x, mouse.Y + sheet.Cursor.Size.Height + 1).ToArgb() == SystemColors.Info.ToArgb());
 						}
 					};
-					// The pointer itself rests there, so that the display's own mouse events agree.
-					Cursor.Position = sheet.PointToScreen(mouse);
-					sheet.Mouse("move", MouseButtons.None, mouse.X, mouse.Y);
 					for (int i = 0; i < 100 && !shown(); i++)
 					{
+						// The pointer itself rests there, so that the display's own mouse events agree; again
+						// each second, in case another test's window came over it in the meantime.
+						if (i % 20 == 0)
+						{
+							sheet.Form.Activate();
+							Cursor.Position = sheet.PointToScreen(mouse);
+							sheet.Mouse("move", MouseButtons.None, mouse.X, mouse.Y);
+						}
 						Application.DoEvents();
 						System.Threading.Thread.Sleep(50);
 					}
