@@ -167,27 +167,14 @@ namespace TalviMex.Manager
                         }
                     }
 
-                    // A plugin's public Guid is its assembly's, so another file of the folder is
-                    // matched by its assembly Guid; a file that is no assembly carries none.
-                    if (!f)
-                        foreach (string other in Directory.GetFiles(Path.GetDirectoryName(Path.GetFullPath(fileName)), GlobalParams.PluginsFilter))
-                        {
-                            try
-                            {
-                                Assembly a = Assembly.LoadFrom(other);
-                                object[] g = a.GetCustomAttributes(typeof(GuidAttribute), false);
-                                if (g.Length > 0 && other != Path.GetFullPath(fileName) && req.PublicGuid == new Guid(((GuidAttribute)g[0]).Value))
-                                {
-                                    f = true;
+                    Assembly other = f ? null : FolderAssembly(fileName, req.PublicGuid);
+                    if (other != null)
+                    {
+                        f = true;
 
-                                    if (req.Version > a.GetName().Version)
-                                        alerts.Add(string.Format(EvaluationException.GetErrorText(Errors.PluginRequiresNewerPlugin), p.Info.Title, req.Title, req.Version.ToString()));
-
-                                    break;
-                                }
-                            }
-                            catch (BadImageFormatException) { }
-                        }
+                        if (req.Version > other.GetName().Version)
+                            alerts.Add(string.Format(EvaluationException.GetErrorText(Errors.PluginRequiresNewerPlugin), p.Info.Title, req.Title, req.Version.ToString()));
+                    }
 
                     // No plugin from this file or folder carries the required Guid.
                     if (!f)
@@ -210,6 +197,28 @@ namespace TalviMex.Manager
             }
 
             return plugs;
+        }
+
+        /// <summary>
+        /// The assembly of another plugin file in fileName's folder whose Guid, a plugin's public
+        /// Guid, is guid; null if none is. A file that is no assembly carries none.
+        /// </summary>
+        internal static Assembly FolderAssembly(string fileName, Guid guid)
+        {
+            string path = Path.GetFullPath(fileName);
+            foreach (string other in Directory.GetFiles(Path.GetDirectoryName(path), GlobalParams.PluginsFilter))
+            {
+                try
+                {
+                    Assembly a = Assembly.LoadFrom(other);
+                    object[] g = a.GetCustomAttributes(typeof(GuidAttribute), false);
+                    if (other != path && g.Length > 0 && guid == new Guid(((GuidAttribute)g[0]).Value))
+                        return a;
+                }
+                catch (BadImageFormatException) { }
+            }
+
+            return null;
         }
 
         public static string GetPluginsHash()

@@ -111,24 +111,16 @@ namespace TalviMex.Manager
                                 }
 
                         // Plugins of the other files of the folder, matched by their assembly Guid.
-                        if (!pl)
-                            foreach (string f in Directory.GetFiles(Path.GetDirectoryName(Path.GetFullPath(fileName)), "*.dll"))
-                                try
-                                {
-                                    Assembly a = Assembly.LoadFrom(f);
-                                    object[] g = a.GetCustomAttributes(typeof(GuidAttribute), false);
-                                    if (g.Length > 0 && f != Path.GetFullPath(fileName) && i.PublicGuid == new Guid(((GuidAttribute)g[0]).Value))
-                                    {
-                                        pl = true;
+                        Assembly other = pl ? null : PluginsManager.FolderAssembly(fileName, i.PublicGuid);
+                        if (other != null)
+                        {
+                            pl = true;
 
-                                        if (i.Version > a.GetName().Version)
-                                            alerts.Add(string.Format(
-                                                EvaluationException.GetErrorText(Errors.PluginRequiresNewerPlugin),
-                                                x.Info.Title, i.Title, i.Version.ToString()));
-
-                                        break;
-                                    }
-                                } catch (BadImageFormatException) { }
+                            if (i.Version > other.GetName().Version)
+                                alerts.Add(string.Format(
+                                    EvaluationException.GetErrorText(Errors.PluginRequiresNewerPlugin),
+                                    x.Info.Title, i.Title, i.Version.ToString()));
+                        }
 
                         if (!pl)
                             alerts.Add(string.Format(
