@@ -607,7 +607,7 @@ namespace TalviMex.Manager
                         const uint SPI_GETPLATFORMTYPE = 257;
                         if (SystemParametersInfo(SPI_GETPLATFORMTYPE, (uint)sb.Capacity, sb, 0) != 0)
                         {
-                            if (sb.ToString() == "PocketPC (NET)")
+                            if (sb.ToString() == "PocketPC")
                                 platform = PlatformType.PPC;
                             else
                                 platform = PlatformType.Smartphone;

@@ -309,6 +309,7 @@ namespace TalviMex.Math.Symbolic {
     /// </summary>
     static MItem funcItemCos0f(MItem x) {
       MItem res = funcItemArccos(x);
+      MItem arccos = res;
       if (x.Type == TermType.Function && x.Items.Length == 1 && x.Text != Functions.Sqrt) {
         if (x.Text == Functions.Cos && !x.Inverse) {
           if (x.Negative) {
@@ -330,7 +331,7 @@ namespace TalviMex.Math.Symbolic {
         } else if (xr - One == Constants.Zero) {
           res = 0d;
         }
-        if (res.Text != Functions.Arccos && x.Negative) {
+        if (!ReferenceEquals(res, arccos) && x.Negative) {
           res = HalfTurn - res;
         }
       }
