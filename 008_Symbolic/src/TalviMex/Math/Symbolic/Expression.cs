@@ -425,6 +425,7 @@ namespace TalviMex.Math.Symbolic {
     /// </summary>
     static MItem funcItemCtg0f(MItem x) {
       MItem res = funcItemArcctg(x);
+      MItem arcctg = res;
       if (x.Type == TermType.Function && x.Items.Length == 1 && x.Text != Functions.Sqrt) {
         if (x.Text == Functions.Ctg && !x.Inverse) {
           if (x.Negative) {
@@ -446,7 +447,7 @@ namespace TalviMex.Math.Symbolic {
         } else if (xr == Constants.Zero) {
           res = HalfTurn / 2d;
         }
-        if (res.Text != Functions.Arcctg && x.Negative) {
+        if (!ReferenceEquals(res, arcctg) && x.Negative) {
           res = HalfTurn - res;
         }
       }
