@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 """Recompute the check value (line 3) of a TalviMex language file and check its sections.
 
-Usage: python3 tools/mlc_check.py [path]   (default: 002_TalviMexManager/config/lang_ENG.mlc)
+Usage: python3 tools/mlc_check.py [path]   (default: TalviMexManager/config/lang_ENG.mlc)
 
 GlobalParams.ParseLanguage (002) accepts a file only if, with V = line 3, d = digit V[10] and
 n = V + d * 10^8:  long(n.ToString() without its first 3 chars) / 10 + fileSizeInBytes == 6543210.
@@ -14,7 +14,7 @@ entries that ParseLanguage would read.  Exit code 1 if a count differs or the ch
 import sys
 
 import os
-DEFAULT = os.path.join(os.path.dirname(os.path.abspath(__file__)), "..", "002_TalviMexManager/config/lang_ENG.mlc")
+DEFAULT = os.path.join(os.path.dirname(os.path.abspath(__file__)), "..", "TalviMexManager/config/lang_ENG.mlc")
 TARGET = 6543210
 NAMES = ["StringsGUI", "StringsFunctionsDescription", "StringsErrors",
          "StringsMathBookContent", "StringsToolTip"]
