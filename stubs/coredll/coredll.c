@@ -5,7 +5,7 @@
  * library lets those calls run under Mono (PriteLor.exe.config maps both names to it with dllmap):
  * GetForegroundWindow returns no window (0), GetWindowRect gives an empty rectangle, and
  * SHFullScreen, SetWindowPos and ShowWindow change nothing and report success.
- * Built by 006_TalviMex/PriteLor.csproj with gcc into the program's folder as libcoredll.so.
+ * Built by PriteLor/PriteLor.csproj with gcc into the program's folder as libcoredll.so.
  */
 #include <stdint.h>
 
