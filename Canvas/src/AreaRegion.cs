@@ -34,7 +34,6 @@ namespace TalviMex.Control
 
 		public override void OnPaint(PaintEventArgs e)
 		{
-			int y = e.ClipRectangle.Y + Size.Height / 2;
 			CustomLineDrawing(e, pen[0], 0, Size.Height / 2, Size.Width, Size.Height / 2);
 			if (Top || Single)
 			{
