@@ -13,7 +13,7 @@ namespace TalviMex.Control
 		public string Label = string.Empty;
 		public bool Collapsed;
 		public bool Single;
-		public new bool Top;
+		public bool Top;
 		public bool Evaluable = true;
 		public string Password = string.Empty;
 
