@@ -23,8 +23,8 @@ namespace TalviMexFileType
                 new Guid("a37cba83-b69c-4c71-9992-55ff666763bd")) };
 
             this.fileTypesHandled = (new FileType[] {
-                new FileType("TalviMex Studio files", new string[] { ".sm" }, FileBehavior.save | FileBehavior.open),
-                new FileType("TalviMex Studio compressed files", new string[] { ".smz" }, FileBehavior.save | FileBehavior.open)});
+                new FileType("TalviMex Studio files", new string[] { ".sm" }, FileBehavior.Save | FileBehavior.Open),
+                new FileType("TalviMex Studio compressed files", new string[] { ".smz" }, FileBehavior.Save | FileBehavior.Open)});
         }
         void IDisposable.Dispose()
         {
@@ -212,13 +212,13 @@ namespace TalviMexFileType
                                         switch (reader.Value)
                                         {
                                             case "decimal":
-                                                parsingContext.FractionType = FractionsType.NoFractions;
+                                                parsingContext.FractionType = FractionsType.Decimal;
                                                 break;
                                             case "fraction":
-                                                parsingContext.FractionType = FractionsType.AlwaysFractions;
+                                                parsingContext.FractionType = FractionsType.Fraction;
                                                 break;
                                             case "auto":
-                                                parsingContext.FractionType = FractionsType.AutoFractions;
+                                                parsingContext.FractionType = FractionsType.Auto;
                                                 break;
                                         }
                                     }
@@ -243,7 +243,7 @@ namespace TalviMexFileType
                                         if (readerguid == GlobalParams.Info.PublicGuid)
                                         {
                                             if (readerversion > GlobalParams.Info.Version)
-                                                dependence.Add(String.Format(EvaluationException.GetErrorText(Errors.DependenceVersionConflict), filename,
+                                                dependence.Add(String.Format(EvaluationException.GetErrorText(Errors.FileRequiresNewerProgram), filename,
                                                                    readername, readerversion.ToString()));
                                             continue;
                                         }
@@ -254,11 +254,11 @@ namespace TalviMexFileType
                                             {
                                                 m = true;
                                                 if (readerversion > currentplugin.Info.Version)
-                                                    dependence.Add(String.Format(EvaluationException.GetErrorText(Errors.PluginVersionConflict), filename, readername, readerversion.ToString()));
+                                                    dependence.Add(String.Format(EvaluationException.GetErrorText(Errors.FileRequiresNewerPlugin), filename, readername, readerversion.ToString()));
                                                 break;
                                             }
                                         if (!m)
-                                            dependence.Add(String.Format(EvaluationException.GetErrorText(Errors.DependenceNotFound), filename, readername, readerversion.ToString(), readerguid.ToString()));
+                                            dependence.Add(String.Format(EvaluationException.GetErrorText(Errors.FileRequiresForPlugin), filename, readername, readerversion.ToString(), readerguid.ToString()));
                                     }
                                 }
                                 else if (reader.NodeType == XmlNodeType.EndElement && reader.Name.ToLower() == "dependences")
@@ -270,12 +270,12 @@ namespace TalviMexFileType
                             // If there are some error we have to show message.
                             if (dependence.Count > 0)
                             {
-                                string msg = String.Format(EvaluationException.GetErrorText(Errors.DependencesListHeader), filename) + "\n";
+                                string msg = String.Format(EvaluationException.GetErrorText(Errors.AlertsOccuredOnFileOpen), filename) + "\n";
 
                                 for (int p = 0; p < dependence.Count; p++)
                                     msg += "\t" + dependence[p] + "\n";
 
-                                msg += String.Format(EvaluationException.GetErrorText(Errors.DependencesContinueOpening), filename);
+                                msg += String.Format(EvaluationException.GetErrorText(Errors.FileCanBeOpenedWithErrors), filename);
                                 if (MessageBox.Show(msg, GlobalParams.Info.Title + " " + GlobalParams.Info.Version.ToString(),
                                     MessageBoxButtons.YesNo, MessageBoxIcon.Question,
                                     MessageBoxDefaultButton.Button2) == DialogResult.No)
@@ -686,8 +686,8 @@ namespace TalviMexFileType
                 writer.WriteElementString("precision", GlobalParams.DecimalPlaces.ToString());
                 writer.WriteElementString("exponentialThreshold", GlobalParams.ExponentialThreshold.ToString());
                 writer.WriteElementString("fractions",
-                    GlobalParams.FractionsTypeNumeric == FractionsType.AutoFractions ? "auto" :
-                    GlobalParams.FractionsTypeNumeric == FractionsType.AlwaysFractions ? "fraction" : "decimal");
+                    GlobalParams.FractionsTypeNumeric == FractionsType.Auto ? "auto" :
+                    GlobalParams.FractionsTypeNumeric == FractionsType.Fraction ? "fraction" : "decimal");
                 writer.WriteEndElement();
 
                 writer.WriteStartElement("dependences");
@@ -842,7 +842,7 @@ namespace TalviMexFileType
                     if (!temp.Evaluable)
                         writer.WriteAttributeString("evaluate", temp.Evaluable.ToString().ToLower());
 
-                    if (temp.ErrorId != Errors.NoErrors)
+                    if (temp.ErrorId != Errors.NoError)
                         writer.WriteAttributeString("error", ((int)temp.ErrorId).ToString());
 
                     item.ToXml(writer, parsingContext);
