@@ -157,7 +157,7 @@ namespace SpecialFunctions
 			{
 				for (int n2 = 0; n2 < sum; n2++)
 				{
-					JMatrix[n1, n2] = TalviMex.Math.Symbolic.Expression.DifferentiateEx(new MItem(((MItem)equations)[n1]), variables[n2], store);
+					JMatrix[n1, n2] = TalviMex.Math.Symbolic.Expression.DifferentiateEx(new MItem(equations[n1]), variables[n2], store);
 				}
 			}
 			return JMatrix;
@@ -484,9 +484,8 @@ namespace SpecialFunctions
 			{
 				throw new EvaluationException(Errors.FunctionInvalidOperation);
 			}
-			TNumber xs = xl;
-			TNumber xxx = (xs.Re() < 12) ? (xs + (12 - xs.Re().Trunc())) : xs;
-			TNumber xe = (double)Math.Log(Math.Pow(2 * Math.PI, 0.5)) + (xxx - 0.5) * xxx.Ln() - xxx + 1 / (12 * xxx);
+			TNumber xxx = (xl.Re() < 12) ? (xl + (12 - xl.Re().Trunc())) : xl;
+			TNumber xe = Math.Log(Math.Pow(2 * Math.PI, 0.5)) + (xxx - 0.5) * xxx.Ln() - xxx + 1 / (12 * xxx);
 			for (; xl.Re() < 12; xl += 1)
 			{
 				xe -= xl.Ln();
