@@ -484,8 +484,8 @@ namespace SpecialFunctions
 			{
 				throw new EvaluationException(Errors.FunctionInvalidOperation);
 			}
-			TNumber xxx = (xl.Re() < 12) ? (xl + (12 - xl.Re().Trunc())) : xl;
-			TNumber xe = Math.Log(Math.Pow(2 * Math.PI, 0.5)) + (xxx - 0.5) * xxx.Ln() - xxx + 1 / (12 * xxx);
+			TNumber shifted = (xl.Re() < 12) ? (xl + (12 - xl.Re().Trunc())) : xl;
+			TNumber xe = Math.Log(Math.Pow(2 * Math.PI, 0.5)) + (shifted - 0.5) * shifted.Ln() - shifted + 1 / (12 * shifted);
 			for (; xl.Re() < 12; xl += 1)
 			{
 				xe -= xl.Ln();
