@@ -46,7 +46,7 @@ namespace TalviMex.Math.Symbolic {
         /// <summary>
         /// Text of the division operator
         /// </summary>
-        public const string Denumerator = Operators.Division;
+        public const string Division = Operators.Division;
 
         /// <summary>
         /// Text of the exponentiation operator
@@ -61,17 +61,12 @@ namespace TalviMex.Math.Symbolic {
         /// <summary>
         /// Text of infinity
         /// </summary>
-        public const string Numerator = Symbols.Infinity;
+        public const string Infinity = Symbols.Infinity;
 
         /// <summary>
         /// Text of one
         /// </summary>
         public const string Unity = "1";
-
-        /// <summary>
-        /// Text of zero that MItem checks for division by zero
-        /// </summary>
-        public const string Undefined = "0";
 
         /// <summary>
         /// Text of zero
@@ -81,7 +76,7 @@ namespace TalviMex.Math.Symbolic {
         /// <summary>
         /// Prefix "1/" printed before an inverse item
         /// </summary>
-        public const string Perpendicular = Unity + Denumerator;
+        public const string Reciprocal = Unity + Division;
 
         /// <summary>
         /// Text of the imaginary unit
@@ -126,12 +121,12 @@ namespace TalviMex.Math.Symbolic {
         /// <summary>
         /// Text of the invisible opening bracket
         /// </summary>
-        public const string OpenInvisibleParameter = Brackets.LeftInvisible;
+        public const string OpenInvisibleBracket = Brackets.LeftInvisible;
 
         /// <summary>
         /// Text of the invisible closing bracket
         /// </summary>
-        public const string CloseInvisibleParameter = Brackets.RightInvisible;
+        public const string CloseInvisibleBracket = Brackets.RightInvisible;
 
         /// <summary>
         /// Text of the string quote
@@ -141,11 +136,11 @@ namespace TalviMex.Math.Symbolic {
         /// <summary>
         /// Text of an empty operand
         /// </summary>
-        public const string UserString = Symbols.EmptyOperand;
+        public const string EmptyOperand = Symbols.EmptyOperand;
 
         /// <summary>
         /// Text of an empty operator
         /// </summary>
-        public const string UndefinedFunctionStr = Operators.EmptyOperator;
+        public const string EmptyOperator = Operators.EmptyOperator;
     }
 }

@@ -2078,13 +2078,13 @@ namespace TalviMex.Math.Symbolic {
       }
       switch (item.Type) {
         case TermType.Number:
-          if (item.Text == Constants.UserString) {
+          if (item.Text == Constants.EmptyOperand) {
             throw new EvaluationException(Errors.UserInputNotHandled);
           }
           Result = item;
           break;
         case TermType.Operation:
-          if (item.Text == Constants.UndefinedFunctionStr) {
+          if (item.Text == Constants.EmptyOperator) {
             throw new EvaluationException(Errors.UndefinedFunction);
           }
           Result = operationItemBody(item, store);

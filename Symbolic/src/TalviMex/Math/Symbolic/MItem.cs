@@ -65,7 +65,7 @@ namespace TalviMex.Math.Symbolic
                 {
                     this.Type = TermType.Operator;
                     this.Origin = TermOrigin.Numeric;
-                    this.Text = Constants.Denumerator;
+                    this.Text = Constants.Division;
                     double num = Convert.ToDouble(text2.Replace(GlobalParams.DecimalSymbolSystem.ToString(), string.Empty));
                     double dem = System.Math.Pow(10, s[1].Length);
                     MMath.FractionReduction(ref num, ref dem);
@@ -163,7 +163,7 @@ namespace TalviMex.Math.Symbolic
                 return (MMatrix)c1 + c2;
             else if (c2 is MMatrix)
                 return c1 + (MMatrix)c2;
-            else if (c1.Text == Constants.Numerator && c2.Text == Constants.Numerator &&
+            else if (c1.Text == Constants.Infinity && c2.Text == Constants.Infinity &&
                         c1.Type == c2.Type && c1.Type == TermType.Variable)
             {
                 if (!c1.Inverse && !c2.Inverse)
@@ -176,17 +176,17 @@ namespace TalviMex.Math.Symbolic
             }
             else
             {
-                if (c1.Text == Constants.Numerator && c1.Type == TermType.Variable)
+                if (c1.Text == Constants.Infinity && c1.Type == TermType.Variable)
                 {
                     if (!c1.Inverse)
-                        return new MItem(new MItem[0], Constants.Numerator, TermType.Variable, TermOrigin.Unknow, c1.Negative, false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, c1.Negative, false);
                     else
                         return Constants.Zero;
                 }
-                else if (c2.Text == Constants.Numerator && c2.Type == TermType.Variable)
+                else if (c2.Text == Constants.Infinity && c2.Type == TermType.Variable)
                 {
                     if (!c2.Inverse)
-                        return new MItem(new MItem[0], Constants.Numerator, TermType.Variable, TermOrigin.Unknow, c2.Negative, false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, c2.Negative, false);
                     else
                         return Constants.Zero;
                 }
@@ -310,7 +310,7 @@ namespace TalviMex.Math.Symbolic
         /// <returns>Result</returns>
         public static MItem operator *(MItem c1, MItem c2)
         {
-            if ((c1.Inverse && c1.Text == Constants.Undefined) || (c2.Inverse && c2.Text == Constants.Undefined))
+            if ((c1.Inverse && c1.Text == Constants.ZeroStr) || (c2.Inverse && c2.Text == Constants.ZeroStr))
                 throw new EvaluationException(Errors.NoZeroDividing);
             else if (c1 is MMatrix && c2 is MMatrix)
                 return (MMatrix)c1 * (MMatrix)c2;
@@ -318,7 +318,7 @@ namespace TalviMex.Math.Symbolic
                 return (MMatrix)c1 * c2;
             else if (c2 is MMatrix)
                 return c1 * (MMatrix)c2;
-            else if (c1.Text == Constants.Numerator && c2.Text == Constants.Numerator &&
+            else if (c1.Text == Constants.Infinity && c2.Text == Constants.Infinity &&
                      c1.Type == c2.Type && c1.Type == TermType.Variable)
             {
                 if (!c1.Inverse && !c2.Inverse)
@@ -330,17 +330,17 @@ namespace TalviMex.Math.Symbolic
             }
             else
             {
-                if (c1.Text == Constants.Numerator && c1.Type == TermType.Variable)
+                if (c1.Text == Constants.Infinity && c1.Type == TermType.Variable)
                 {
                     if (!c1.Inverse)
-                        return new MItem(new MItem[0], Constants.Numerator, TermType.Variable, TermOrigin.Unknow, !(c1.Negative == c2.Negative), false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, !(c1.Negative == c2.Negative), false);
                     else
                         return Constants.Zero;
                 }
-                else if (c2.Text == Constants.Numerator && c2.Type == TermType.Variable)
+                else if (c2.Text == Constants.Infinity && c2.Type == TermType.Variable)
                 {
                     if (!c2.Inverse)
-                        return new MItem(new MItem[0], Constants.Numerator, TermType.Variable, TermOrigin.Unknow, !(c1.Negative == c2.Negative), false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, !(c1.Negative == c2.Negative), false);
                     else
                         return Constants.Zero;
                 }
@@ -475,7 +475,7 @@ namespace TalviMex.Math.Symbolic
         {
             if (c2.GetItemWithOptions(false, true) == Constants.One)
                 return Create(c1);
-            else if (c1.Text == Constants.Undefined)
+            else if (c1.Text == Constants.ZeroStr)
                 return Constants.Zero;
             else if (c1.MathEqual(c2))
                 return Constants.One;
@@ -496,24 +496,24 @@ namespace TalviMex.Math.Symbolic
                 return (MMatrix)c1 ^ c2;
             else if (c1.Text == Constants.Unity && !c1.Negative)
                 return Constants.One;
-            else if (c2.Text == Constants.Numerator && c2.Type == TermType.Variable)
+            else if (c2.Text == Constants.Infinity && c2.Type == TermType.Variable)
                 if (c1 == Constants.Zero)
                 {
                     if(!c2.Inverse)
                         return Constants.Zero;
                     else
-                        return new MItem(Constants.Numerator);
+                        return new MItem(Constants.Infinity);
                 }
                 else if (!c2.Inverse)
                 {
                     if (!c2.Negative)
-                        return new MItem(Constants.Numerator);
+                        return new MItem(Constants.Infinity);
                     else
                         return Constants.Zero;
                 }
                 else
                     return Constants.Zero;
-            else if (c1.Text == Constants.Numerator && c1.Type == TermType.Variable)
+            else if (c1.Text == Constants.Infinity && c1.Type == TermType.Variable)
                 if (c2 == Constants.Zero)
                     throw new EvaluationException(Errors.OperationNotSupported);
                 else if (c2.Negative)
@@ -651,7 +651,7 @@ namespace TalviMex.Math.Symbolic
             if (c1.Inverse != c2.Inverse)
                 return false;
             //special test for undefined
-            if (c1.Text == Constants.Undefined && c2.Text == Constants.Undefined)
+            if (c1.Text == Constants.ZeroStr && c2.Text == Constants.ZeroStr)
                 return true;
             else
             {
@@ -684,7 +684,7 @@ namespace TalviMex.Math.Symbolic
         /// <returns>true or false</returns>
         public bool FactorEqual(MItem value)
         {
-            if (this.Text == Constants.Undefined && value.Text == Constants.Undefined)
+            if (this.Text == Constants.ZeroStr && value.Text == Constants.ZeroStr)
                 return true;
             else
             {
@@ -923,9 +923,9 @@ namespace TalviMex.Math.Symbolic
             if (inverted)
             {
                 if (type == TermType.Operator)
-                    return Constants.Perpendicular + ToString(text, MItemBrackets.Invisible);
+                    return Constants.Reciprocal + ToString(text, MItemBrackets.Invisible);
                 else
-                    return Constants.Perpendicular + text;
+                    return Constants.Reciprocal + text;
             }
             else
                 return text;
@@ -936,7 +936,7 @@ namespace TalviMex.Math.Symbolic
             if (brackets == MItemBrackets.Visible)
                 return Constants.OpenParentheses + text + Constants.CloseParentheses;
             else if (brackets == MItemBrackets.Invisible)
-                return Constants.OpenInvisibleParameter + text + Constants.CloseInvisibleParameter;
+                return Constants.OpenInvisibleBracket + text + Constants.CloseInvisibleBracket;
             else
                 return text;
         }
@@ -1064,8 +1064,8 @@ namespace TalviMex.Math.Symbolic
                         if (denList.Count == 0)
                             result = result + num;
                         else
-                            result = result + num + Constants.Denumerator + den;
-                        if (parentText == Constants.Denumerator || parentText == Constants.Power)
+                            result = result + num + Constants.Division + den;
+                        if (parentText == Constants.Division || parentText == Constants.Power)
                             return ToString(negativeText + result, outerBrackets);
                         else
                             return ToString(negativeText + result, ToString(this, outerBrackets, parentText));
@@ -1102,7 +1102,7 @@ namespace TalviMex.Math.Symbolic
                 case TermType.Bracket:
                     return ToString(negativeText + this.Items[0].ToString(MItemBrackets.None, this.Text, parentInverted), MItemBrackets.Visible);
                 case TermType.Variable:
-                    if (this.Text == Constants.Undefined)
+                    if (this.Text == Constants.ZeroStr)
                         return ToString(this.Text, ToString(this, outerBrackets, parentText));
                     else if (this.Text == Constants.Unity)
                         return ToString(negativeText + this.Text, ToString(this, outerBrackets, parentText));
