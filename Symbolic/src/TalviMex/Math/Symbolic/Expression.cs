@@ -465,7 +465,7 @@ namespace TalviMex.Math.Symbolic {
     /// Specifies Differentiate(lg(&lt;arg&gt;;&lt;var&gt;)
     /// </summary>
     static MItem funcItemDiffNLg(MItem x, MItem variable) {
-      return differentiationItem(x[0], variable)/(x[0]*funcItemLn(new MItem("10")));
+      return differentiationItem(x[0], variable)/(x[0]*funcItemLn(new MItem(Constants.CommonLogarithm)));
     }
 
     /// <summary>
@@ -1751,8 +1751,8 @@ namespace TalviMex.Math.Symbolic {
                 Result = Constants.Zero;
               }
             } else if (item[0].Type == TermType.Number && item[1].Type == TermType.Number &&
-              item[0].Text.StartsWith("\"") && item[0].Text.EndsWith("\"") &&
-              item[1].Text.StartsWith("\"") && item[1].Text.EndsWith("\"")) {
+              item[0].Text.StartsWith(Constants.Quote) && item[0].Text.EndsWith(Constants.Quote) &&
+              item[1].Text.StartsWith(Constants.Quote) && item[1].Text.EndsWith(Constants.Quote)) {
               if (item[0].Text == item[1].Text) {
                 Result = Constants.One;
               } else {
@@ -1772,8 +1772,8 @@ namespace TalviMex.Math.Symbolic {
                 Result = Constants.One;
               }
             } else if (item[0].Type == TermType.Number && item[1].Type == TermType.Number &&
-              item[0].Text.StartsWith("\"") && item[0].Text.EndsWith("\"") &&
-              item[1].Text.StartsWith("\"") && item[1].Text.EndsWith("\"")) {
+              item[0].Text.StartsWith(Constants.Quote) && item[0].Text.EndsWith(Constants.Quote) &&
+              item[1].Text.StartsWith(Constants.Quote) && item[1].Text.EndsWith(Constants.Quote)) {
               if (item[0].Text == item[1].Text) {
                 Result = Constants.Zero;
               } else {

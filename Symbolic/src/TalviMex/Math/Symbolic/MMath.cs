@@ -1,15 +1,12 @@
-// MMath
 using TalviMex.Manager;
-using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 namespace TalviMex.Math.Symbolic
 {
 	internal class MMath
 	{
 		public static MItem Factor(MItem c1, MItem c2)
 		{
-			if (c1.Text == "^" && c2.Text == "^" && c1[1] == c2[1])
+			if (c1.Text == Constants.Power && c2.Text == Constants.Power && c1[1] == c2[1])
 			{
 				if (c1[1].IsDouble() && c1[1].GetItemWithOptions(true, false).ToDouble() >= 2.0)
 				{
@@ -62,7 +59,7 @@ namespace TalviMex.Math.Symbolic
 					{
 						if (power % 2 != 0)
 						{
-							MItem sum = MItem.Create(new MItem[0], "+", TermType.Expression, TermOrigin.User, false, false);
+							MItem sum = MItem.Create(new MItem[0], Constants.Plus, TermType.Expression, TermOrigin.User, false, false);
 							bool negative = isDifference;
 							for (int i = 1; i < power + 1; i++)
 							{
@@ -82,7 +79,7 @@ namespace TalviMex.Math.Symbolic
 							{
 								c1,
 								c2
-							}, "+", TermType.Expression, TermOrigin.User, false, false);
+							}, Constants.Plus, TermType.Expression, TermOrigin.User, false, false);
 					}
 				}
 			}
@@ -91,7 +88,7 @@ namespace TalviMex.Math.Symbolic
 				{
 					c1,
 					c2
-				}, "+", TermType.Expression, TermOrigin.User, false, false);
+				}, Constants.Plus, TermType.Expression, TermOrigin.User, false, false);
 		}
 		private static bool IsNod(MItem a, MItem value, ref MItem nod)
 		{
@@ -102,7 +99,7 @@ namespace TalviMex.Math.Symbolic
 			nod = a.GetItemWithOptions(true, false);
 			for (int i = 1; i < value.Items.Length; i++)
 			{
-				if (value.Items[i].Text == "*")
+				if (value.Items[i].Text == Constants.Product)
 				{
 					bool flag = false;
 					for (int j = 0; j < value.Items[i].Items.Length; j++)
@@ -129,7 +126,7 @@ namespace TalviMex.Math.Symbolic
 		}
 		public static MItem NumberSimplifier(MItem item)
 		{
-			if (item.Type == TermType.Expression && item.Text == "*")
+			if (item.Type == TermType.Expression && item.Text == Constants.Product)
 			{
 				List<MItem> numeratorList = item.GetNumeratorList();
 				List<MItem> denumeratorList = item.GetDenumeratorList();
@@ -194,7 +191,7 @@ namespace TalviMex.Math.Symbolic
 					}
 					else
 					{
-						result = new MItem(factors.ToArray(), "*", TermType.Expression, TermOrigin.User, false, false);
+						result = new MItem(factors.ToArray(), Constants.Product, TermType.Expression, TermOrigin.User, false, false);
 					}
 				}
 				else
@@ -213,7 +210,7 @@ namespace TalviMex.Math.Symbolic
 						{
 							numeratorItem,
 							denominatorItem
-						}, "*", TermType.Expression, TermOrigin.User, false, false);
+						}, Constants.Product, TermType.Expression, TermOrigin.User, false, false);
 					}
 				}
 				if (item.Negative)
@@ -228,7 +225,7 @@ namespace TalviMex.Math.Symbolic
 		{
 			MItem base1;
 			MItem exponent1;
-			if (c1.Text == "^")
+			if (c1.Text == Constants.Power)
 			{
 				base1 = c1[0];
 				exponent1 = c1[1];
@@ -240,7 +237,7 @@ namespace TalviMex.Math.Symbolic
 			}
 			MItem base2;
 			MItem exponent2;
-			if (c2.Text == "^")
+			if (c2.Text == Constants.Power)
 			{
 				base2 = c2[0];
 				exponent2 = c2[1];
@@ -269,7 +266,7 @@ namespace TalviMex.Math.Symbolic
 		}
 		public static MItem Factorization(MItem value)
 		{
-			if (value.Text == "+")
+			if (value.Text == Constants.Plus)
 			{
 				bool[] cancelled = new bool[value.Items.Length];
 				int balance = 0;
@@ -290,7 +287,7 @@ namespace TalviMex.Math.Symbolic
 					}
 					balance += ((!value[i].Negative) ? 1 : -1);
 				}
-				MItem result = MItem.Create(new MItem[0], "+", TermType.Expression, TermOrigin.User, (balance >= 0) ? value.Negative : !value.Negative, value.Inverse);
+				MItem result = MItem.Create(new MItem[0], Constants.Plus, TermType.Expression, TermOrigin.User, (balance >= 0) ? value.Negative : !value.Negative, value.Inverse);
 				int k = 0;
 				int kept = 0;
 				while (k < value.Items.Length)
@@ -318,7 +315,7 @@ namespace TalviMex.Math.Symbolic
 					else
 					{
 						List<MItem> common = new List<MItem>();
-						if (result[0].Text == "*")
+						if (result[0].Text == Constants.Product)
 						{
 							for (int l = 0; l < result[0].Items.Length; l++)
 							{
@@ -332,7 +329,7 @@ namespace TalviMex.Math.Symbolic
 						for (int m = 1; m < result.Items.Length; m++)
 						{
 							List<MItem> next = new List<MItem>();
-							if (result[m].Text == "*")
+							if (result[m].Text == Constants.Product)
 							{
 								for (int n = 0; n < common.Count; n++)
 								{
@@ -374,7 +371,7 @@ namespace TalviMex.Math.Symbolic
 							{
 								for (int v = 0; v < common.Count; v++)
 								{
-									if (result[u].Text == "*")
+									if (result[u].Text == Constants.Product)
 									{
 										for (int w = 0; w < result[u].Items.Length; w++)
 										{
@@ -430,7 +427,7 @@ namespace TalviMex.Math.Symbolic
 		}
 		public static MItem PowerSimp(MItem item)
 		{
-			if (item.Text != "*")
+			if (item.Text != Constants.Product)
 			{
 				return item;
 			}
@@ -442,7 +439,7 @@ namespace TalviMex.Math.Symbolic
 			{
 				if (!item[i].Inverse)
 				{
-					if (item[i].Text == "^")
+					if (item[i].Text == Constants.Power)
 					{
 						if (item[i][0].Inverse)
 						{
@@ -469,7 +466,7 @@ namespace TalviMex.Math.Symbolic
 				}
 				if (item[i].Inverse)
 				{
-					if (item[i].Text == "^")
+					if (item[i].Text == Constants.Power)
 					{
 						if (item[i][0].Inverse)
 						{
@@ -547,8 +544,8 @@ namespace TalviMex.Math.Symbolic
 			}
 			else
 			{
-				numerator = new MItem(new MItem[0], "*", TermType.Expression, TermOrigin.User, false, false);
-				denominator = new MItem(new MItem[0], "*", TermType.Expression, TermOrigin.User, false, false);
+				numerator = new MItem(new MItem[0], Constants.Product, TermType.Expression, TermOrigin.User, false, false);
+				denominator = new MItem(new MItem[0], Constants.Product, TermType.Expression, TermOrigin.User, false, false);
 				for (int n = 0; n < bases.Count; n++)
 				{
 					if (!bases[n].FactorEqual(1.0))

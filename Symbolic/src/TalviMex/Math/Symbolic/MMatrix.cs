@@ -430,11 +430,11 @@ namespace TalviMex.Math.Symbolic
 
             for (int k = 0; k < lRows; k++)
                 for (int i = k + 1; i < lRows; i++)
-                    if (ar2[i, k].ToString() != "0")
-                        if (ar[k, k].ToString() == "0")
+                    if (ar2[i, k].ToString() != Constants.ZeroStr)
+                        if (ar[k, k].ToString() == Constants.ZeroStr)
                         {
                             for (int j = 0; j < lRows - k; j++)
-                                if (ar[lRows - 1 - j, k].ToString() != "0")
+                                if (ar[lRows - 1 - j, k].ToString() != Constants.ZeroStr)
                                 {
                                     for (int il = 0; il < lCols; il++)
                                     {
@@ -466,18 +466,18 @@ namespace TalviMex.Math.Symbolic
 
             if (asAction == Functions.Invert || asAction == Functions.Rank)
             {
-                if (cm.ToString() == "0" && asAction == Functions.Invert)
+                if (cm.ToString() == Constants.ZeroStr && asAction == Functions.Invert)
                     throw new EvaluationException(Errors.MatrixIsSingular);
 
                 for (int k = lRows - 1; k >= 0; k--)
                     for (int i = k - 1; i >= 0; i--)
-                        if (ar2[i, k].ToString() != "0" && ar[k, k].ToString() != "0")
+                        if (ar2[i, k].ToString() != Constants.ZeroStr && ar[k, k].ToString() != Constants.ZeroStr)
                         {
                             mlMatrixMain(ar, ar2, i, k, lCols, lRows, 0);
                         }
 
                 for (int i = lRows - 1; i >= 0; i--)
-                    if (ar[i, i].ToString() != "1" && ar2[i, i].ToString() != "1" && ar2[i, i].ToString() != "0")
+                    if (ar[i, i].ToString() != Constants.Unity && ar2[i, i].ToString() != Constants.Unity && ar2[i, i].ToString() != Constants.ZeroStr)
                         for (int ci = i; ci < lCols; ci++)
                             ar[i, ci] = ar[i, ci] / ar2[i, i];
 
@@ -494,7 +494,7 @@ namespace TalviMex.Math.Symbolic
                     this.cn = 0;
                     for (int i = 0; i < lRows; i++)
                         for (int j = 0; j < lCols; j++)
-                            if (ar[i, j].ToString() != "0")
+                            if (ar[i, j].ToString() != Constants.ZeroStr)
                             {
                                 cn++;
                                 break;
