@@ -90,33 +90,33 @@ namespace TalviMex.Math.Symbolic
 					c2
 				}, Constants.Plus, TermType.Expression, TermOrigin.User, false, false);
 		}
-		private static bool IsNod(MItem a, MItem value, ref MItem nod)
+		private static bool IsCommonDivisor(MItem a, MItem value, ref MItem divisor)
 		{
 			if (a == 0.0)
 			{
 				return false;
 			}
-			nod = a.GetItemWithOptions(true, false);
+			divisor = a.GetItemWithOptions(true, false);
 			for (int i = 1; i < value.Items.Length; i++)
 			{
 				if (value.Items[i].Text == Constants.Product)
 				{
-					bool flag = false;
+					bool found = false;
 					for (int j = 0; j < value.Items[i].Items.Length; j++)
 					{
-						if (value.Items[i].Items[j].GetItemWithOptions(true, false) / nod == Constants.One)
+						if (value.Items[i].Items[j].GetItemWithOptions(true, false) / divisor == Constants.One)
 						{
-							flag = true;
+							found = true;
 						}
 					}
-					if (!flag)
+					if (!found)
 					{
 						return false;
 					}
 				}
 				else
 				{
-					if (value.Items[i].GetItemWithOptions(true, false) / nod != Constants.One)
+					if (value.Items[i].GetItemWithOptions(true, false) / divisor != Constants.One)
 					{
 						return false;
 					}
@@ -132,8 +132,7 @@ namespace TalviMex.Math.Symbolic
 				List<MItem> denumeratorList = item.GetDenumeratorList();
 				double numerator = 1.0;
 				double denominator = 1.0;
-				int index = 0;
-				index = numeratorList.Count - 1;
+				int index = numeratorList.Count - 1;
 				while (index >= 0)
 				{
 					if (numeratorList[index].IsDouble())
@@ -552,18 +551,18 @@ namespace TalviMex.Math.Symbolic
 					{
 						if (!exponents[n].FactorEqual(0.0))
 						{
-							MItem[] array = new MItem[1];
-							array[0] = bases[n] ^ exponents[n];
-							numerator.Items = MItem.ItemsAddRange(numerator.Items, array);
+							MItem[] factor = new MItem[1];
+							factor[0] = bases[n] ^ exponents[n];
+							numerator.Items = MItem.ItemsAddRange(numerator.Items, factor);
 						}
 					}
 					if (!inverseBases[n].FactorEqual(1.0))
 					{
 						if (!inverseExponents[n].FactorEqual(0.0))
 						{
-							MItem[] array = new MItem[1];
-							array[0] = inverseBases[n] ^ inverseExponents[n];
-							denominator.Items = MItem.ItemsAddRange(denominator.Items, array);
+							MItem[] factor = new MItem[1];
+							factor[0] = inverseBases[n] ^ inverseExponents[n];
+							denominator.Items = MItem.ItemsAddRange(denominator.Items, factor);
 						}
 					}
 				}
@@ -596,12 +595,12 @@ namespace TalviMex.Math.Symbolic
 					}
 					else
 					{
-						for (int num = 0; num < denominator.Items.Length; num++)
+						for (int d = 0; d < denominator.Items.Length; d++)
 						{
-							denominator[num].Inverse = true;
-							MItem[] array = new MItem[1];
-							array[0] = denominator[num];
-							numerator.Items = MItem.ItemsAddRange(numerator.Items, array);
+							denominator[d].Inverse = true;
+							MItem[] factor = new MItem[1];
+							factor[0] = denominator[d];
+							numerator.Items = MItem.ItemsAddRange(numerator.Items, factor);
 						}
 						result = numerator;
 					}
@@ -629,21 +628,21 @@ namespace TalviMex.Math.Symbolic
 			}
 			if (den != 1.0 && num != 1.0)
 			{
-				double val = System.Math.Abs(num);
-				double val2 = System.Math.Abs(den);
-				while (val != 0.0 && val2 != 0.0)
+				double a = System.Math.Abs(num);
+				double b = System.Math.Abs(den);
+				while (a != 0.0 && b != 0.0)
 				{
-					if (val > val2)
+					if (a > b)
 					{
-						val %= val2;
+						a %= b;
 					}
 					else
 					{
-						val2 %= val;
+						b %= a;
 					}
 				}
-				num /= val + val2;
-				den /= val + val2;
+				num /= a + b;
+				den /= a + b;
 			}
 		}
 	}
