@@ -59,14 +59,14 @@ namespace TalviMex.Math.Symbolic
             //case if it is numeric
             if (this.Origin == TermOrigin.Numeric && text.IndexOf(GlobalParams.DecimalSymbolSystem) > -1)
             {
-                string text2 = MathMethods.SetSystemSeparator(MathMethods.LongNumber(Convert.ToDouble(text)));
-                string[] s = text2.Split(GlobalParams.DecimalSymbolSystem);
+                string numberText = MathMethods.SetSystemSeparator(MathMethods.LongNumber(Convert.ToDouble(text)));
+                string[] s = numberText.Split(GlobalParams.DecimalSymbolSystem);
                 if (s.Length == 2)
                 {
                     this.Type = TermType.Operator;
                     this.Origin = TermOrigin.Numeric;
                     this.Text = Constants.Division;
-                    double num = Convert.ToDouble(text2.Replace(GlobalParams.DecimalSymbolSystem.ToString(), string.Empty));
+                    double num = Convert.ToDouble(numberText.Replace(GlobalParams.DecimalSymbolSystem.ToString(), string.Empty));
                     double dem = System.Math.Pow(10, s[1].Length);
                     MMath.FractionReduction(ref num, ref dem);
                     MItem[] tempItems = new MItem[2];
@@ -75,7 +75,7 @@ namespace TalviMex.Math.Symbolic
                     this.Items = tempItems;
                 }
                 else
-                    this.Text = text2;
+                    this.Text = numberText;
             }
             else
                 this.Text = text;
@@ -87,10 +87,10 @@ namespace TalviMex.Math.Symbolic
             set { this.items = value; }
         }
 
-        public MItem this[int Index]
+        public MItem this[int index]
         {
-            get { return this.Items[Index]; }
-            set { this.Items[Index] = value; }
+            get { return this.Items[index]; }
+            set { this.Items[index] = value; }
         }
 
         public bool Negative
@@ -208,28 +208,28 @@ namespace TalviMex.Math.Symbolic
                 {
                     List<MItem> nums1 = c1.GetNumeratorList();
                     List<MItem> nums2 = c2.GetNumeratorList();
-                    MItem num1 = (MItem)1;
-                    MItem num2 = (MItem)1;
+                    MItem numerator1 = (MItem)1;
+                    MItem numerator2 = (MItem)1;
                     MItem denum = (MItem)1;
                     for (int j = 0; j < nums1.Count; j++)
-                        num1 *= nums1[j];
+                        numerator1 *= nums1[j];
                     for (int j = 0; j < denums2.Count; j++)
                     {
-						num1 *= denums2[j];
+						numerator1 *= denums2[j];
 						denum *= denums2[j];
                     }
                     for (int j = 0; j < nums2.Count; j++)
-						num2 *= nums2[j];
+						numerator2 *= nums2[j];
                     for (int j = 0; j < denums1.Count; j++)
                     {
-						num2 *= denums1[j];
+						numerator2 *= denums1[j];
 						denum *= denums1[j];
                     }
                     //negative not distributed
-                    num1.Negative = c1.Negative ? !num1.Negative : num1.Negative;
-                    num2.Negative = c2.Negative ? !num2.Negative : num2.Negative;
+                    numerator1.Negative = c1.Negative ? !numerator1.Negative : numerator1.Negative;
+                    numerator2.Negative = c2.Negative ? !numerator2.Negative : numerator2.Negative;
                     //returns (final) numerator / denominator
-                    return (num1 + num2) / denum;
+                    return (numerator1 + numerator2) / denum;
                 }
             }
             MItem result = null;
@@ -479,9 +479,9 @@ namespace TalviMex.Math.Symbolic
                 return Constants.Zero;
             else if (c1.MathEqual(c2))
                 return Constants.One;
-            MItem newitem2 = new MItem(new MItem[0], c2.Text, c2.Type, c2.Origin, c2.Negative, !c2.Inverse);
-            newitem2.Items = c2.Items;
-            return c1 * newitem2;
+            MItem inverted = new MItem(new MItem[0], c2.Text, c2.Type, c2.Origin, c2.Negative, !c2.Inverse);
+            inverted.Items = c2.Items;
+            return c1 * inverted;
         }
 
         /// <summary>
@@ -578,29 +578,29 @@ namespace TalviMex.Math.Symbolic
                     newc1[j] = newc1[j] ^ c2;
                 return newc1;
             }
-            MItem result2 = MItem.Create(new MItem[] { c1, c2 }, Constants.Power, TermType.Operator, TermOrigin.Numeric, false, false);
+            MItem power = MItem.Create(new MItem[] { c1, c2 }, Constants.Power, TermType.Operator, TermOrigin.Numeric, false, false);
             if (c1.Negative && c2.IsDouble())
             {
-                result2[0].Negative = false;
+                power[0].Negative = false;
                 if (c2.ToDouble() % 2 != 0)
-                    result2.Negative = true;
+                    power.Negative = true;
             }
             else
             {
-                if (result2.Text == Constants.Power && result2[1].Type == TermType.Operator && result2[1].Text == Constants.Product)
-                    for (int j = 0; j < result2[1].Items.Length; j++)
-                        if (result2[1][j].Inverse && result2[1][j].Type == TermType.FunctionOrVariable && result2[1][j].Text == Functions.Ln &&
-                            result2[1][j][0].MathEqual(result2[0]))
+                if (power.Text == Constants.Power && power[1].Type == TermType.Operator && power[1].Text == Constants.Product)
+                    for (int j = 0; j < power[1].Items.Length; j++)
+                        if (power[1][j].Inverse && power[1][j].Type == TermType.FunctionOrVariable && power[1][j].Text == Functions.Ln &&
+                            power[1][j][0].MathEqual(power[0]))
                         {
-                            result2[1].Negative = result2[1][j].Negative ? !result2[1].Negative : result2[1].Negative;
-                            result2[1].Items = ItemsRemoveAt(result2[1].Items, j);
-                            if (result2[1].Items.Length >= 2)
-                                result2 = (new MItem(Constants.NaturalLogarithm) ^ result2[1]);
+                            power[1].Negative = power[1][j].Negative ? !power[1].Negative : power[1].Negative;
+                            power[1].Items = ItemsRemoveAt(power[1].Items, j);
+                            if (power[1].Items.Length >= 2)
+                                power = (new MItem(Constants.NaturalLogarithm) ^ power[1]);
                             else
-                                result2 = (new MItem(Constants.NaturalLogarithm) ^ result2[1][0]);
+                                power = (new MItem(Constants.NaturalLogarithm) ^ power[1][0]);
                             break;
                         }
-                for (int logtype = 0; result2.Text == Constants.Power && logtype < 2; logtype++)
+                for (int logtype = 0; power.Text == Constants.Power && logtype < 2; logtype++)
                 {
                     string sign, funcName;
                     if (logtype == 0)
@@ -615,31 +615,31 @@ namespace TalviMex.Math.Symbolic
                         sign = Constants.CommonLogarithm;
                         funcName = Functions.Lg;
                     }
-                    if (!result2[0].Negative && !result2[0].Inverse && result2[0].Type == TermType.Variable && result2[0].Text == sign && !result2[1].Inverse)
-                        if (result2[1].Items.Length == 1 && result2[1].Type == TermType.FunctionOrVariable && result2[1].Text == funcName)
+                    if (!power[0].Negative && !power[0].Inverse && power[0].Type == TermType.Variable && power[0].Text == sign && !power[1].Inverse)
+                        if (power[1].Items.Length == 1 && power[1].Type == TermType.FunctionOrVariable && power[1].Text == funcName)
                         {
-                            bool neg = result2[1].Negative;
-                            result2 = result2[1][0];
+                            bool neg = power[1].Negative;
+                            power = power[1][0];
                             if (neg)
-                                result2.Inverse = !result2.Inverse;
+                                power.Inverse = !power.Inverse;
                         }
-                        else if (result2[1].Type == TermType.Operator && result2[1].Text == Constants.Product)
-                            for (int itemNumber = 0; itemNumber < result2[1].Items.Length; itemNumber++)
-                                if (!result2[1][itemNumber].Inverse && result2[1][itemNumber].Type == TermType.FunctionOrVariable && result2[1][itemNumber].Text == funcName &&
-                                    result2[1][itemNumber].Items.Length == 1)
+                        else if (power[1].Type == TermType.Operator && power[1].Text == Constants.Product)
+                            for (int itemNumber = 0; itemNumber < power[1].Items.Length; itemNumber++)
+                                if (!power[1][itemNumber].Inverse && power[1][itemNumber].Type == TermType.FunctionOrVariable && power[1][itemNumber].Text == funcName &&
+                                    power[1][itemNumber].Items.Length == 1)
                                 {
-                                    MItem newitem = result2[1][itemNumber][0];
-                                    result2[1].Negative = result2[1][itemNumber].Negative ? !result2[1].Negative : result2[1].Negative;
-                                    result2[1].Items = ItemsRemoveAt(result2[1].Items, itemNumber);
-                                    if (result2[1].Items.Length >= 2)
-                                        result2 = (newitem ^ result2[1]);
+                                    MItem newitem = power[1][itemNumber][0];
+                                    power[1].Negative = power[1][itemNumber].Negative ? !power[1].Negative : power[1].Negative;
+                                    power[1].Items = ItemsRemoveAt(power[1].Items, itemNumber);
+                                    if (power[1].Items.Length >= 2)
+                                        power = (newitem ^ power[1]);
                                     else
-                                        result2 = (newitem ^ result2[1][0]);
+                                        power = (newitem ^ power[1][0]);
                                     break;
                                 }
                 }
             }
-            return result2;
+            return power;
         }
 
         public static bool operator ==(MItem c1, MItem c2)
@@ -723,16 +723,16 @@ namespace TalviMex.Math.Symbolic
                 {
                     int[] v1 = new int[this.Items.Length];
                     int[] v2 = new int[this.Items.Length];
-                    int mv2 = v2.Length;
-                    for (int j = 0; j < mv2; j++)
-                        for (int k = 0; k < mv2; k++)
+                    int count = v2.Length;
+                    for (int j = 0; j < count; j++)
+                        for (int k = 0; k < count; k++)
                             if (v1[j] != -1 && v2[k] != -1 /*not yet matched*/ &&
                                  this[j] == value[k])
                             {
                                 v1[j] = -1;
                                 v2[k] = -1;
                             }
-                    for (int j = 0; j < mv2; j++)
+                    for (int j = 0; j < count; j++)
                         //not matched
                         if (v1[j] != -1 || v2[j] != -1)
                             return false;
@@ -941,7 +941,7 @@ namespace TalviMex.Math.Symbolic
                 return text;
         }
 
-        private static MItemBrackets ToString(MItem item, MItemBrackets brackets, string itemInverter)
+        private static MItemBrackets ChooseBrackets(MItem item, MItemBrackets brackets, string parentText)
         {
             if (brackets == MItemBrackets.None)
                 return MItemBrackets.None;
@@ -950,7 +950,7 @@ namespace TalviMex.Math.Symbolic
                     return MItemBrackets.Invisible;
                 else if (item.Type == TermType.Variable || item.Type == TermType.FunctionOrVariable ||
                     (MathMethods.Priority(item.Text) >= 8 && MathMethods.Priority(item.Text) <= 10 &&
-                    itemInverter != Constants.Power))
+                    parentText != Constants.Power))
                     return MItemBrackets.None;
                 else
                     return MItemBrackets.Invisible;
@@ -1068,7 +1068,7 @@ namespace TalviMex.Math.Symbolic
                         if (parentText == Constants.Division || parentText == Constants.Power)
                             return ToString(negativeText + result, outerBrackets);
                         else
-                            return ToString(negativeText + result, ToString(this, outerBrackets, parentText));
+                            return ToString(negativeText + result, ChooseBrackets(this, outerBrackets, parentText));
                     }
                     else if (this.Text == Constants.Derivation)
                     {
@@ -1093,25 +1093,25 @@ namespace TalviMex.Math.Symbolic
                     {
                         throw new EvaluationException(Errors.UnknownMItemError);
                     }
-                    return ToString(negativeText + ToString(result, parentInverted, TermType.Operator), ToString(this, outerBrackets, parentText));
+                    return ToString(negativeText + ToString(result, parentInverted, TermType.Operator), ChooseBrackets(this, outerBrackets, parentText));
                 case TermType.FunctionOrVariable:
                     result += this.Text + Constants.OpenParentheses + this.Items[0].ToString(MItemBrackets.None, this.Text, this.Items[0].Inverse);
                     for (int j = 1; j < this.Items.Length; j++)
                         result += GlobalParams.ArgumentsSeparator.ToString() + this.Items[j].ToString(MItemBrackets.None, this.Text, this.Items[j].Inverse);
-                    return ToString(negativeText + ToString(result, parentInverted, TermType.FunctionOrVariable) + Constants.CloseParentheses, ToString(this, outerBrackets, parentText));
+                    return ToString(negativeText + ToString(result, parentInverted, TermType.FunctionOrVariable) + Constants.CloseParentheses, ChooseBrackets(this, outerBrackets, parentText));
                 case TermType.Bracket:
                     return ToString(negativeText + this.Items[0].ToString(MItemBrackets.None, this.Text, parentInverted), MItemBrackets.Visible);
                 case TermType.Variable:
                     if (this.Text == Constants.ZeroStr)
-                        return ToString(this.Text, ToString(this, outerBrackets, parentText));
+                        return ToString(this.Text, ChooseBrackets(this, outerBrackets, parentText));
                     else if (this.Text == Constants.Unity)
-                        return ToString(negativeText + this.Text, ToString(this, outerBrackets, parentText));
+                        return ToString(negativeText + this.Text, ChooseBrackets(this, outerBrackets, parentText));
                     else
                         return ToString(negativeText +
                                        ToString(this.Text.StartsWith(Constants.Quote) &&
                                                 this.Text.EndsWith(Constants.Quote) ?
                                                 this.Text : this.Text.Replace(GlobalParams.DecimalSymbolSystem, GlobalParams.DecimalSymbol),
-                                                parentInverted, TermType.Variable), ToString(this, outerBrackets, parentText));
+                                                parentInverted, TermType.Variable), ChooseBrackets(this, outerBrackets, parentText));
                 default:
                     throw new EvaluationException(Errors.UnknownMItemError);
             }
