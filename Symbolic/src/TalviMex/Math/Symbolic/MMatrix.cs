@@ -6,10 +6,10 @@ namespace TalviMex.Math.Symbolic
     public class MMatrix : MItem
     {
 
-        // Fileds
-        MItem cl = null;
-        MItem cm = null;
-        int cn = 0;
+        // Fields
+        MItem divisor = null;
+        MItem determinant = null;
+        int rank = 0;
 
         // Constructors
         public MMatrix(MItem value) : base(value) { }
@@ -310,13 +310,13 @@ namespace TalviMex.Math.Symbolic
                 return Transpose().Rank();
             }
             mlMatrixMain(Functions.Rank, 0, 0);
-            return (MItem)cn;
+            return (MItem)rank;
         }
 
         public MItem Determinant()
         {
             this.mlMatrixMain(Functions.Det, 0, 0);
-            return cm;
+            return determinant;
         }
 
         /// <summary>
@@ -330,13 +330,13 @@ namespace TalviMex.Math.Symbolic
         public MItem Minor(int row, int col)
         {
             this.mlMatrixMain(Functions.Minor, row, col);
-            return this.cm;
+            return this.determinant;
         }
 
         public MItem Cofactor(int row, int col)
         {
             this.mlMatrixMain(Functions.Alg, row, col);
-            return this.cm;
+            return this.determinant;
         }
 
         /// <summary>
@@ -346,9 +346,9 @@ namespace TalviMex.Math.Symbolic
         /// </summary>
         private MMatrix mlMatrixMain(string asAction, int lRow, int lCol)
         {
-            cl = Constants.One;
-            cm = Constants.One;
-            cn = 1;
+            divisor = Constants.One;
+            determinant = Constants.One;
+            rank = 1;
 
             if (asAction == Functions.Det || asAction == Functions.Alg || asAction == Functions.Vminor || asAction == Functions.Minor || asAction == Functions.Invert)
             {
@@ -380,7 +380,7 @@ namespace TalviMex.Math.Symbolic
                     throw new EvaluationException(Errors.MatrixMustBeBigger);
 
                 if (asAction == Functions.Alg)
-                    cm = ((lRow + lCol) % 2 == 0) ? Constants.One : -Constants.One;
+                    determinant = ((lRow + lCol) % 2 == 0) ? Constants.One : -Constants.One;
                 int cntrow = 0, cntcol = 0;
                 for (int i = 0; i < lCols + 1; i++)
                 {
@@ -447,33 +447,33 @@ namespace TalviMex.Math.Symbolic
                                         for (int j2 = 0; j2 < lRows; j2++)
                                             ar2[j2, il] = ar[j2, il];
                                     }
-                                    cl *= -Constants.One;
+                                    divisor *= -Constants.One;
                                     break;
                                 }
                         }
                         else
                         {
-                            ar = mlMatrixMain(ar, ar2, i, k, lCols, lRows, k);
+                            ar = mlEliminateRow(ar, ar2, i, k, lCols, lRows, k);
                         }
 
             for (int i = 0; i < lRows; i++)
-                cm *= ar[i, i];
-            cm /= cl;
+                determinant *= ar[i, i];
+            determinant /= divisor;
             if (Negative && lRows % 2 != 0)
-                cm = -cm;
+                determinant = -determinant;
             if (asAction == Functions.Det)
                 return null;
 
             if (asAction == Functions.Invert || asAction == Functions.Rank)
             {
-                if (cm.ToString() == Constants.ZeroStr && asAction == Functions.Invert)
+                if (determinant.ToString() == Constants.ZeroStr && asAction == Functions.Invert)
                     throw new EvaluationException(Errors.MatrixIsSingular);
 
                 for (int k = lRows - 1; k >= 0; k--)
                     for (int i = k - 1; i >= 0; i--)
                         if (ar2[i, k].ToString() != Constants.ZeroStr && ar[k, k].ToString() != Constants.ZeroStr)
                         {
-                            mlMatrixMain(ar, ar2, i, k, lCols, lRows, 0);
+                            mlEliminateRow(ar, ar2, i, k, lCols, lRows, 0);
                         }
 
                 for (int i = lRows - 1; i >= 0; i--)
@@ -491,12 +491,12 @@ namespace TalviMex.Math.Symbolic
                 }
                 else if (asAction == Functions.Rank)
                 {
-                    this.cn = 0;
+                    this.rank = 0;
                     for (int i = 0; i < lRows; i++)
                         for (int j = 0; j < lCols; j++)
                             if (ar[i, j].ToString() != Constants.ZeroStr)
                             {
-                                cn++;
+                                rank++;
                                 break;
                             }
                     return null;
@@ -514,12 +514,12 @@ namespace TalviMex.Math.Symbolic
             return asResult;
         }
 
-        private MMatrix mlMatrixMain(MMatrix ar, MMatrix ar2, int lRow1, int lRow2, int lCol, int lRow, int lFrom)
+        private MMatrix mlEliminateRow(MMatrix ar, MMatrix ar2, int lRow1, int lRow2, int lCol, int lRow, int lFrom)
         {
             for (int i = lFrom; i < lCol; i++)
                 ar[lRow1, i] = ar[lRow2, lRow2] * ar2[lRow1, i] - ar2[lRow1, lRow2] * ar[lRow2, i];
 
-            cl *= ar[lRow2, lRow2];
+            divisor *= ar[lRow2, lRow2];
 
             for (int i = 0; i < lCol; i++)
             {
@@ -787,9 +787,9 @@ namespace TalviMex.Math.Symbolic
             return inv;
         }
 
-        private void mlMatrixMainTrf(ref MMatrix a, int m, int n, ref int[] tau)
+        private void mlMatrixMainTrf(ref MMatrix a, int m, int n, ref int[] pivots)
         {
-            MMatrix ems = new MMatrix(false, false, 0, 0);
+            MMatrix panel = new MMatrix(false, false, 0, 0);
             MItem[] work = new MItem[0];
             int[] d = new int[0];
             //
@@ -814,13 +814,13 @@ namespace TalviMex.Math.Symbolic
             bs = 8;
             if (n <= 1 || System.Math.Min(m, n) <= bs || bs == 1)
             {
-                this.mlMatrixMainTrfUnblocked(ref a, m, n, ref tau);
+                this.mlMatrixMainTrfUnblocked(ref a, m, n, ref pivots);
                 return;
             }
 
-            ems = new MMatrix(false, false, m - 1 + 1, bs - 1 + 1);
+            panel = new MMatrix(false, false, m - 1 + 1, bs - 1 + 1);
             work = new MItem[n - 1 + 1];
-            tau = new int[System.Math.Min(m, n) - 1 + 1];
+            pivots = new int[System.Math.Min(m, n) - 1 + 1];
 
             minmn = System.Math.Min(m, n);
             oldjb = 0;
@@ -839,7 +839,7 @@ namespace TalviMex.Math.Symbolic
                     j = 0;
                     while (j <= jb - 1)
                     {
-                        ems[i2 - oldjb, j] = a[i2, j + k];
+                        panel[i2 - oldjb, j] = a[i2, j + k];
                         j = j + 1;
                     }
                     i2 = i2 + 1;
@@ -848,7 +848,7 @@ namespace TalviMex.Math.Symbolic
                 //
                 // Factorize panel
                 //
-                this.mlMatrixMainTrfUnblocked(ref ems, m - oldjb, jb, ref d);
+                this.mlMatrixMainTrfUnblocked(ref panel, m - oldjb, jb, ref d);
 
                 //
                 // Unload panel from WRKBUF
@@ -861,7 +861,7 @@ namespace TalviMex.Math.Symbolic
                     j = oldjb;
                     while (j <= newjb)
                     {
-                        a[i2, j] = ems[i2 - oldjb, j + k];
+                        a[i2, j] = panel[i2 - oldjb, j + k];
                         j = j + 1;
                     }
                     i2 = i2 + 1;
@@ -873,7 +873,7 @@ namespace TalviMex.Math.Symbolic
                 while (i2 <= jb - 1)
                 {
                     i32 = d[i2];
-                    tau[oldjb + i2] = oldjb + i32;
+                    pivots[oldjb + i2] = oldjb + i32;
                     if (d[i2] != i2)
                     {
                         if (oldjb != 0)
@@ -983,7 +983,7 @@ namespace TalviMex.Math.Symbolic
             }
         }
 
-        private void mlMatrixMainTrfUnblocked(ref MMatrix a, int m, int n, ref int[] tau)
+        private void mlMatrixMainTrfUnblocked(ref MMatrix a, int m, int n, ref int[] pivots)
         {
             //
             // Temporaries
@@ -998,7 +998,7 @@ namespace TalviMex.Math.Symbolic
 
 
 
-            tau = new int[System.Math.Min(m - 1, n - 1) + 1];
+            pivots = new int[System.Math.Min(m - 1, n - 1) + 1];
             work = new MItem[System.Math.Max(m - 1, n - 1) + 1];
 
             if (m == 0 || n == 0)
@@ -1027,7 +1027,7 @@ namespace TalviMex.Math.Symbolic
                             pivotjp = i2;
                     i2 = i2 + 1;
                 }
-                tau[j] = pivotjp;
+                pivots[j] = pivotjp;
                 if (a[pivotjp, j] != Constants.Zero)
                 {
                     //
