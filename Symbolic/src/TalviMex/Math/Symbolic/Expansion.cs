@@ -66,68 +66,68 @@ namespace TalviMex.Math.Symbolic {
 
         private static void GetSummands(
             MItem a,
-            out MItem[] by) {
+            out MItem[] summands) {
             if (a.Type == TermType.Operator &&
                 a.Text == StringLookup.GetString(-996814111) &&
                 !a.Inverse) {
-                by = a.Items;
+                summands = a.Items;
                 if (a.Negative) {
                     for (int index = 0;
-                         index < by.Length;
+                         index < summands.Length;
                          index++) {
-                        by[index].Negative =
-                            !by[index].Negative;
+                        summands[index].Negative =
+                            !summands[index].Negative;
                     }
                 }
             } else {
                 MItem[] single = new MItem[1];
                 single[0] = a;
-                by = single;
+                summands = single;
             }
         }
 
         private static MItem MultiplyOut(MItem a) {
             if (a.Text == StringLookup.GetString(-996814119)) {
-                MItem[] factors;
-                Expansion.GetSummands(a[0], out factors);
+                MItem[] terms;
+                Expansion.GetSummands(a[0], out terms);
                 {
-                    MItem[] j, k;
+                    MItem[] summands, products;
                     int i = 1;
                     for (; i < a.Items.Length; i++) {
-                        Expansion.GetSummands(a[i], out j);
+                        Expansion.GetSummands(a[i], out summands);
                         int u, w;
-                        int count = factors.Length * j.Length;
-                        k = new MItem[count];
-                        for (w = factors.Length - 1; w >= 0; w--) {
-                            for (u = j.Length - 1; u >= 0; u--) {
+                        int count = terms.Length * summands.Length;
+                        products = new MItem[count];
+                        for (w = terms.Length - 1; w >= 0; w--) {
+                            for (u = summands.Length - 1; u >= 0; u--) {
                                 count--;
-                                k[count] = new MItem(
+                                products[count] = new MItem(
                                     new MItem[0],
                                     StringLookup.GetString(-996814119),
                                     TermType.Operator,
                                     TermOrigin.Implicit,
                                     false,
                                     false);
-                                MItem product = k[count];
+                                MItem product = products[count];
                                 product.Items =
                                     new MItem[2]{
-                                        MItem.Create(factors[w]),
-                                        MItem.Create(j[u]),
+                                        MItem.Create(terms[w]),
+                                        MItem.Create(summands[u]),
                                     };
-                                k[count] =
-                                    Flatten(k[count]);
-                                k[count] =
-                                    MMath.NumberSimplifier(k[count]);
-                                k[count] =
-                                    MMath.PowerSimp(k[count]);
+                                products[count] =
+                                    Flatten(products[count]);
+                                products[count] =
+                                    MMath.NumberSimplifier(products[count]);
+                                products[count] =
+                                    MMath.PowerSimp(products[count]);
                             }
                         }
 
-                        factors = k;
+                        terms = products;
                     }
                 }
 
-                if (factors.Length > 1) {
+                if (terms.Length > 1) {
                     a = new MItem(
                         new MItem[0],
                         StringLookup.GetString(-996814111),
@@ -135,18 +135,18 @@ namespace TalviMex.Math.Symbolic {
                         TermOrigin.Implicit,
                         a.Negative,
                         a.Inverse);
-                    a.Items = factors;
+                    a.Items = terms;
                 } else {
                     if (a.Negative) {
-                        factors[0].Negative =
-                            !factors[0].Negative;
+                        terms[0].Negative =
+                            !terms[0].Negative;
                     }
 
                     if (a.Inverse) {
-                        factors[0].Inverse =
-                            !factors[0].Inverse;
+                        terms[0].Inverse =
+                            !terms[0].Inverse;
                     }
-                    a = factors[0];
+                    a = terms[0];
                 }
             }
 
@@ -175,7 +175,7 @@ namespace TalviMex.Math.Symbolic {
         public Converter() {}
 
         public static MItem ToMItem(string value) {
-            return MItemConversion.z(value);
+            return MItemConversion.Parse(value);
         }
 
         public static MItem ToMItem(TalviMex.Manager.Term[] value) {
@@ -230,7 +230,7 @@ namespace TalviMex.Math.Symbolic {
         private sealed class MItemConversion : TalviMex.Manager.Conversion<MItem> {
             public MItemConversion() {}
 
-            internal static MItem z(string value) {
+            internal static MItem Parse(string value) {
                 return new MItemConversion().ToPostfix(ref value).Pop(); // the root
             }
 
