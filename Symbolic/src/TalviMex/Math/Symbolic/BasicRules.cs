@@ -9,43 +9,43 @@ namespace TalviMex.Math.Symbolic {
         public BasicRules() {}
 
         private static bool Match(
-            MItem a,
-            MItem b,
+            MItem item,
+            MItem pattern,
             ref Dictionary<string, MItem> dic) {
-            if (b.Type == TermType.Operand) {
-                if (b.Origin != TermOrigin.Implicit ||
-                    b.Text.StartsWith(StringLookup.GetString(-996813947))) {
-                    if (a.Inverse == b.Inverse) {
-                        var c = a.Inverse ?
-                                a.GetItemWithOptions(false, true) :
-                                a;
-                        if (b.Negative) {
-                            c = -c;
+            if (pattern.Type == TermType.Operand) {
+                if (pattern.Origin != TermOrigin.Implicit ||
+                    pattern.Text.StartsWith(StringLookup.GetString(-996813947))) {
+                    if (item.Inverse == pattern.Inverse) {
+                        var value = item.Inverse ?
+                                item.GetItemWithOptions(false, true) :
+                                item;
+                        if (pattern.Negative) {
+                            value = -value;
                         }
 
-                        MItem cc;
-                        if (dic.TryGetValue(b.Text, out cc)) {
-                            return c == cc;
+                        MItem bound;
+                        if (dic.TryGetValue(pattern.Text, out bound)) {
+                            return value == bound;
                         }
-                        dic.Add(b.Text, c);
+                        dic.Add(pattern.Text, value);
                         return true;
                     }
                 }
             }
 
-            if (a.Type != b.Type ||
-                a.Text != b.Text ||
-                a.Items.Length != b.Items.Length ||
-                a.Inverse != b.Inverse ||
-                a.Negative != b.Negative) {
+            if (item.Type != pattern.Type ||
+                item.Text != pattern.Text ||
+                item.Items.Length != pattern.Items.Length ||
+                item.Inverse != pattern.Inverse ||
+                item.Negative != pattern.Negative) {
                 return false; // main check
             }
 
-            for (int index = a.Items.Length - 1;
+            for (int index = item.Items.Length - 1;
                  index >= 0;
                  index--) {
-                if (!Match(a.Items[index],
-                           b.Items[index],
+                if (!Match(item.Items[index],
+                           pattern.Items[index],
                            ref dic)) {
                     return false;
                 }
@@ -56,49 +56,49 @@ namespace TalviMex.Math.Symbolic {
 
         private static void Substitute(
             Dictionary<string, MItem> dic,
-            ref MItem b) {
-            if (b.Type == TermType.Operand) {
+            ref MItem item) {
+            if (item.Type == TermType.Operand) {
                 foreach (var pair in dic) {
-                    if (b.Text == pair.Key) {
-                        bool negative = b.Negative;
-                        bool inverse = b.Inverse;
-                        b = new MItem(pair.Value);
+                    if (item.Text == pair.Key) {
+                        bool negative = item.Negative;
+                        bool inverse = item.Inverse;
+                        item = new MItem(pair.Value);
                         if (negative) {
-                            b.Negative = !b.Negative;
+                            item.Negative = !item.Negative;
                         }
                         if (inverse) {
-                            b.Inverse = !b.Inverse;
+                            item.Inverse = !item.Inverse;
                         }
                         return;
                     }
                 }
             } else {
-                for (int index = b.Items.Length - 1;
+                for (int index = item.Items.Length - 1;
                      index >= 0;
                      index--) {
-                    Substitute(dic, ref b.Items[index]);
+                    Substitute(dic, ref item.Items[index]);
                 }
             }
         }
 
         private static MItem Apply(
-            MItem a,
-            MItem b,
-            MItem c) {
-            MItem result = a;
+            MItem item,
+            MItem pattern,
+            MItem replacement) {
+            MItem result = item;
 
-            if (a.Type == b.Type &&
-                a.Text == b.Text &&
-                a.Items.Length == b.Items.Length) {
+            if (item.Type == pattern.Type &&
+                item.Text == pattern.Text &&
+                item.Items.Length == pattern.Items.Length) {
 
                 Dictionary<string, MItem> dic = new Dictionary<string, MItem>();
 
                 for (
-                    int index = b.Items.Length - 1;
+                    int index = pattern.Items.Length - 1;
                     index >= 0;
                     index--) {
-                    if (!Match(a.Items[index],
-                               b.Items[index],
+                    if (!Match(item.Items[index],
+                               pattern.Items[index],
                                ref dic)) {
                         dic.Clear();
                         break;
@@ -106,12 +106,12 @@ namespace TalviMex.Math.Symbolic {
                 }
 
                 if (dic.Count > 0) {
-                    result = new MItem(c);
+                    result = new MItem(replacement);
 
-                    if (a.Negative) {
+                    if (item.Negative) {
                         result.Negative = !result.Negative;
                     }
-                    if (a.Inverse) {
+                    if (item.Inverse) {
                         result.Inverse = !result.Inverse;
                     }
 
@@ -123,24 +123,24 @@ namespace TalviMex.Math.Symbolic {
                  index >= 0;
                  index--) {
                 result[index] =
-                    Apply(result[index], b, c);
+                    Apply(result[index], pattern, replacement);
             }
 
             return result;
         }
 
-        private static void AddRule(List<Rule> a,
-                                    string b,
-                                    string c,
+        private static void AddRule(List<Rule> list,
+                                    string patternText,
+                                    string replacementText,
                                     RuleKind type) {
-            b = TalviMex.Manager.Converter.CorrectExpressionString(b,
+            patternText = TalviMex.Manager.Converter.CorrectExpressionString(patternText,
                 GlobalParams.DecimalSymbolStandard,
                 GlobalParams.DecimalSymbol,
                 GlobalParams.ArgumentsSeparatorStandard,
                 GlobalParams.ArgumentsSeparator);
 
             Term[] patternTerms =
-                TalviMex.Manager.Converter.ToTerms(b);
+                TalviMex.Manager.Converter.ToTerms(patternText);
             foreach (Term term in patternTerms) {
                 TermInfo.ChangeTermNamingType(term, Guid.Empty, GlobalParams.NamingType);
             }
@@ -149,14 +149,14 @@ namespace TalviMex.Math.Symbolic {
             pattern = Expansion.Prepare(ref pattern);
             pattern = Expression.Simplify(pattern, new ActionContext());
 
-            c = TalviMex.Manager.Converter.CorrectExpressionString(c,
+            replacementText = TalviMex.Manager.Converter.CorrectExpressionString(replacementText,
                 GlobalParams.DecimalSymbolStandard,
                 GlobalParams.DecimalSymbol,
                 GlobalParams.ArgumentsSeparatorStandard,
                 GlobalParams.ArgumentsSeparator);
 
             Term[] replacementTerms =
-                TalviMex.Manager.Converter.ToTerms(c);
+                TalviMex.Manager.Converter.ToTerms(replacementText);
             foreach (Term term in replacementTerms) {
                 TermInfo.ChangeTermNamingType(term, Guid.Empty, GlobalParams.NamingType);
             }
@@ -165,7 +165,7 @@ namespace TalviMex.Math.Symbolic {
             replacement = Expansion.Prepare(ref replacement);
             replacement = Expression.Simplify(replacement, new ActionContext());
 
-            a.Add(
+            list.Add(
                 new Rule(
                     pattern,
                     replacement,
@@ -174,18 +174,18 @@ namespace TalviMex.Math.Symbolic {
 
         private static IEnumerable<Rule> GetRules() {
             if (rules == null) {
-                List<Rule> a = new List<Rule>();
-                AddRule(a, StringLookup.GetString(-996813939), StringLookup.GetString(-996813925), RuleKind.Both);
-                AddRule(a, StringLookup.GetString(-996813911), StringLookup.GetString(-996813897), RuleKind.Both);
-                AddRule(a, StringLookup.GetString(-996813880), StringLookup.GetString(-996813855), RuleKind.Decompose);
-                AddRule(a, StringLookup.GetString(-996813845), StringLookup.GetString(-996814080), RuleKind.Decompose);
-                AddRule(a, StringLookup.GetString(-996814070), StringLookup.GetString(-996814050), RuleKind.Compose);
-                AddRule(a, StringLookup.GetString(-996814035), StringLookup.GetString(-996814015), RuleKind.Compose);
-                AddRule(a, StringLookup.GetString(-996814004), StringLookup.GetString(-996813984), RuleKind.Compose);
-                AddRule(a, StringLookup.GetString(-996813969), StringLookup.GetString(-996814205), RuleKind.Compose);
-                AddRule(a, StringLookup.GetString(-996814194), StringLookup.GetString(-996814174), RuleKind.Compose);
-                AddRule(a, StringLookup.GetString(-996814166), StringLookup.GetString(-996814174), RuleKind.Compose);
-                rules = a;
+                List<Rule> list = new List<Rule>();
+                AddRule(list, StringLookup.GetString(-996813939), StringLookup.GetString(-996813925), RuleKind.Both);
+                AddRule(list, StringLookup.GetString(-996813911), StringLookup.GetString(-996813897), RuleKind.Both);
+                AddRule(list, StringLookup.GetString(-996813880), StringLookup.GetString(-996813855), RuleKind.Decompose);
+                AddRule(list, StringLookup.GetString(-996813845), StringLookup.GetString(-996814080), RuleKind.Decompose);
+                AddRule(list, StringLookup.GetString(-996814070), StringLookup.GetString(-996814050), RuleKind.Compose);
+                AddRule(list, StringLookup.GetString(-996814035), StringLookup.GetString(-996814015), RuleKind.Compose);
+                AddRule(list, StringLookup.GetString(-996814004), StringLookup.GetString(-996813984), RuleKind.Compose);
+                AddRule(list, StringLookup.GetString(-996813969), StringLookup.GetString(-996814205), RuleKind.Compose);
+                AddRule(list, StringLookup.GetString(-996814194), StringLookup.GetString(-996814174), RuleKind.Compose);
+                AddRule(list, StringLookup.GetString(-996814166), StringLookup.GetString(-996814174), RuleKind.Compose);
+                rules = list;
             }
 
             return rules;
