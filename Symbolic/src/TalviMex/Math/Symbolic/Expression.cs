@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TalviMex.Manager;
-using TalviMex.Math;
 
 namespace TalviMex.Math.Symbolic {
   public class Expression {
@@ -1660,20 +1659,20 @@ namespace TalviMex.Math.Symbolic {
       SortItem(list);
       MItem rItem = null;
       for (int i = 0; i < list.Count; i++) {
-        MItem temp2 = list[i];
+        MItem merged = list[i];
         for (j = i + 1; j < list.Count; ) {
-          temp = temp2 * list[j];
+          temp = merged * list[j];
           if (temp.Text != Functions.Mul) {
-            temp2 = temp;
+            merged = temp;
             list.RemoveAt(j);
           } else {
             j++;
           }
         }
         if ((object)rItem == null) {
-          rItem = temp2;
+          rItem = merged;
         } else {
-          rItem *= temp2;
+          rItem *= merged;
         }
       }
       if (rItem.Text == Functions.Mul) {
@@ -1689,10 +1688,10 @@ namespace TalviMex.Math.Symbolic {
     /// <param name="store"></param>
     /// <returns></returns>
     static MItem factorialItemBody(MItem item, ActionContext store) {
-      MItem item1 = AtomEvaluation(item[0], store);
-      if (item1.IsDouble()) {
+      MItem argument = AtomEvaluation(item[0], store);
+      if (argument.IsDouble()) {
         double res = 1d;
-        long i = (long)item1.ToDouble();
+        long i = (long)argument.ToDouble();
         if (i <= -1d) {
           throw new EvaluationException(Errors.CannotCalcFactorial);
         }
@@ -1700,8 +1699,8 @@ namespace TalviMex.Math.Symbolic {
           res *= j;
         }
         return new MItem(MathMethods.LongNumberSystem(res));
-      } else if (item1.ContainsVariable()) {
-        MItem[] items = new MItem[] { item1 };
+      } else if (argument.ContainsVariable()) {
+        MItem[] items = new MItem[] { argument };
         return new MItem(items, Operators.Factorial, TermType.Operation, TermOrigin.Input, false, false);
       } else {
         throw new EvaluationException(Errors.CannotCalcFactorial);
