@@ -736,7 +736,7 @@ namespace TalviMex.Math.Symbolic {
         Result = funcItemDiffNExp(item, variable);
       } else if (item.Text == Functions.El && item.Items.Length == 2 && item[1].IsDouble() &&
         variable.Text == item.Text && variable.Items.Length == item.Items.Length && variable[1].IsDouble()) {
-        Result = (double)(variable == item.GetItemWithOptions(true, false) ? 1 : 0);
+        Result = variable == item.GetItemWithOptions(true, false) ? 1 : 0;
       } else {
         Result = new MItem(new MItem[] { item, variable }, Functions.Diff, TermType.Function, TermOrigin.Calculated, item.Negative, false);
       }
@@ -763,7 +763,7 @@ namespace TalviMex.Math.Symbolic {
           } else {
             varResult = 1;
           }
-          Result = (double)varResult;
+          Result = varResult;
         } else {
           throw new EvaluationException(Errors.CannotDifferentiate);
         }
@@ -970,7 +970,7 @@ namespace TalviMex.Math.Symbolic {
           n++;
         }
         if (v == 1d) {
-          return (MItem)n;
+          return n;
         }
       }
       return MItem.Create(new MItem[] { x }, Functions.Lg, TermType.Function, TermOrigin.Calculated, false, false);
@@ -1920,13 +1920,13 @@ namespace TalviMex.Math.Symbolic {
         Result = funcItemDiag(AtomEvaluation(item[0], store));
       } else if (item.Text == Functions.Rows && item.Items.Length == 1) {
         if (item[0] is MMatrix) {
-          Result = (double)((MMatrix)item[0]).Rows;
+          Result = ((MMatrix)item[0]).Rows;
         } else {
           Result = funcItemRows(AtomEvaluation(item[0], store));
         }
       } else if (item.Text == Functions.Cols && item.Items.Length == 1) {
         if (item[0] is MMatrix) {
-          Result = (double)((MMatrix)item[0]).Cols;
+          Result = ((MMatrix)item[0]).Cols;
         } else {
           Result = funcItemCols(AtomEvaluation(item[0], store));
         }
@@ -1936,7 +1936,7 @@ namespace TalviMex.Math.Symbolic {
         Result = funcItemCol(AtomEvaluation(item[0], store), AtomEvaluation(item[1], store));
       } else if (item.Text == Functions.Length && item.Items.Length == 1) {
         if (item[0] is MMatrix) {
-          Result = (double)(item[0].Items.Length - 2);
+          Result = item[0].Items.Length - 2;
         } else {
           Result = funcItemLength(AtomEvaluation(item[0], store));
         }

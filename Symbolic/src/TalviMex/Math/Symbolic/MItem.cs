@@ -208,9 +208,9 @@ namespace TalviMex.Math.Symbolic
                 {
                     List<MItem> nums1 = c1.GetNumeratorList();
                     List<MItem> nums2 = c2.GetNumeratorList();
-                    MItem numerator1 = (MItem)1;
-                    MItem numerator2 = (MItem)1;
-                    MItem denum = (MItem)1;
+                    MItem numerator1 = 1;
+                    MItem numerator2 = 1;
+                    MItem denum = 1;
                     for (int j = 0; j < nums1.Count; j++)
                         numerator1 *= nums1[j];
                     for (int j = 0; j < denums2.Count; j++)
@@ -294,7 +294,7 @@ namespace TalviMex.Math.Symbolic
                         else if (c1.Negative && !c2.Negative)
                             itemFunc = c2.Items[0] / c1.Items[0];
                         else
-                            itemFunc = (MItem)1 / (c2.Items[0] * c1.Items[0]);
+                            itemFunc = 1 / (c2.Items[0] * c1.Items[0]);
                         return MItem.Create(new MItem[] { itemFunc }, c1.Text, c1.Type, c1.Origin, false, false);
                     }
                 result = MMath.Factor(c1, c2);
@@ -525,7 +525,7 @@ namespace TalviMex.Math.Symbolic
                 if (c1 == Constants.Zero)
                     throw new EvaluationException(Errors.OperationNotSupported);
                 else
-                    return (MItem)1;
+                    return 1;
             }
             else if(c1== Constants.Zero && !c2.Negative)
                 return Constants.Zero;
@@ -548,9 +548,9 @@ namespace TalviMex.Math.Symbolic
                     if (exponent % 2 == 0)
                     {
                         if (((exponent / 2) % 2) == 0)
-                            return (MItem)1;
+                            return 1;
                         else
-                            return (MItem)(-1);
+                            return -1;
                     }
                     else
                         if ((((exponent + 1) / 2) % 2) == 0)

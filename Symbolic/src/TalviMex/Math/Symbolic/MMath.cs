@@ -404,7 +404,7 @@ namespace TalviMex.Math.Symbolic
 									{
 										if (result[u].GetItemWithOptions(true, false) == common[v])
 										{
-											result[u] = (double)(result[u].Negative ? -1 : 1);
+											result[u] = result[u].Negative ? -1 : 1;
 										}
 										else
 										{

@@ -310,7 +310,7 @@ namespace TalviMex.Math.Symbolic
                 return Transpose().Rank();
             }
             mlMatrixMain(Functions.Rank, 0, 0);
-            return (MItem)rank;
+            return rank;
         }
 
         public MItem Determinant()
