@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TalviMex.Manager;
-using TalviMex.Math;
 
 namespace TalviMex.Math.Symbolic {
   public class Expression {
@@ -465,7 +464,7 @@ namespace TalviMex.Math.Symbolic {
     /// Specifies Differentiate(lg(&lt;arg&gt;;&lt;var&gt;)
     /// </summary>
     static MItem funcItemDiffNLg(MItem x, MItem variable) {
-      return differentiationItem(x[0], variable)/(x[0]*funcItemLn(new MItem("10")));
+      return differentiationItem(x[0], variable)/(x[0]*funcItemLn(new MItem(Constants.CommonLogarithm)));
     }
 
     /// <summary>
@@ -737,7 +736,7 @@ namespace TalviMex.Math.Symbolic {
         Result = funcItemDiffNExp(item, variable);
       } else if (item.Text == Functions.El && item.Items.Length == 2 && item[1].IsDouble() &&
         variable.Text == item.Text && variable.Items.Length == item.Items.Length && variable[1].IsDouble()) {
-        Result = (double)(variable == item.GetItemWithOptions(true, false) ? 1 : 0);
+        Result = variable == item.GetItemWithOptions(true, false) ? 1 : 0;
       } else {
         Result = new MItem(new MItem[] { item, variable }, Functions.Diff, TermType.Function, TermOrigin.Calculated, item.Negative, false);
       }
@@ -764,7 +763,7 @@ namespace TalviMex.Math.Symbolic {
           } else {
             varResult = 1;
           }
-          Result = (double)varResult;
+          Result = varResult;
         } else {
           throw new EvaluationException(Errors.CannotDifferentiate);
         }
@@ -971,7 +970,7 @@ namespace TalviMex.Math.Symbolic {
           n++;
         }
         if (v == 1d) {
-          return (MItem)n;
+          return n;
         }
       }
       return MItem.Create(new MItem[] { x }, Functions.Lg, TermType.Function, TermOrigin.Calculated, false, false);
@@ -1660,20 +1659,20 @@ namespace TalviMex.Math.Symbolic {
       SortItem(list);
       MItem rItem = null;
       for (int i = 0; i < list.Count; i++) {
-        MItem temp2 = list[i];
+        MItem merged = list[i];
         for (j = i + 1; j < list.Count; ) {
-          temp = temp2 * list[j];
+          temp = merged * list[j];
           if (temp.Text != Functions.Mul) {
-            temp2 = temp;
+            merged = temp;
             list.RemoveAt(j);
           } else {
             j++;
           }
         }
         if ((object)rItem == null) {
-          rItem = temp2;
+          rItem = merged;
         } else {
-          rItem *= temp2;
+          rItem *= merged;
         }
       }
       if (rItem.Text == Functions.Mul) {
@@ -1689,10 +1688,10 @@ namespace TalviMex.Math.Symbolic {
     /// <param name="store"></param>
     /// <returns></returns>
     static MItem factorialItemBody(MItem item, ActionContext store) {
-      MItem item1 = AtomEvaluation(item[0], store);
-      if (item1.IsDouble()) {
+      MItem argument = AtomEvaluation(item[0], store);
+      if (argument.IsDouble()) {
         double res = 1d;
-        long i = (long)item1.ToDouble();
+        long i = (long)argument.ToDouble();
         if (i <= -1d) {
           throw new EvaluationException(Errors.CannotCalcFactorial);
         }
@@ -1700,8 +1699,8 @@ namespace TalviMex.Math.Symbolic {
           res *= j;
         }
         return new MItem(MathMethods.LongNumberSystem(res));
-      } else if (item1.ContainsVariable()) {
-        MItem[] items = new MItem[] { item1 };
+      } else if (argument.ContainsVariable()) {
+        MItem[] items = new MItem[] { argument };
         return new MItem(items, Operators.Factorial, TermType.Operation, TermOrigin.Input, false, false);
       } else {
         throw new EvaluationException(Errors.CannotCalcFactorial);
@@ -1751,8 +1750,8 @@ namespace TalviMex.Math.Symbolic {
                 Result = Constants.Zero;
               }
             } else if (item[0].Type == TermType.Number && item[1].Type == TermType.Number &&
-              item[0].Text.StartsWith("\"") && item[0].Text.EndsWith("\"") &&
-              item[1].Text.StartsWith("\"") && item[1].Text.EndsWith("\"")) {
+              item[0].Text.StartsWith(Constants.Quote) && item[0].Text.EndsWith(Constants.Quote) &&
+              item[1].Text.StartsWith(Constants.Quote) && item[1].Text.EndsWith(Constants.Quote)) {
               if (item[0].Text == item[1].Text) {
                 Result = Constants.One;
               } else {
@@ -1772,8 +1771,8 @@ namespace TalviMex.Math.Symbolic {
                 Result = Constants.One;
               }
             } else if (item[0].Type == TermType.Number && item[1].Type == TermType.Number &&
-              item[0].Text.StartsWith("\"") && item[0].Text.EndsWith("\"") &&
-              item[1].Text.StartsWith("\"") && item[1].Text.EndsWith("\"")) {
+              item[0].Text.StartsWith(Constants.Quote) && item[0].Text.EndsWith(Constants.Quote) &&
+              item[1].Text.StartsWith(Constants.Quote) && item[1].Text.EndsWith(Constants.Quote)) {
               if (item[0].Text == item[1].Text) {
                 Result = Constants.Zero;
               } else {
@@ -1921,13 +1920,13 @@ namespace TalviMex.Math.Symbolic {
         Result = funcItemDiag(AtomEvaluation(item[0], store));
       } else if (item.Text == Functions.Rows && item.Items.Length == 1) {
         if (item[0] is MMatrix) {
-          Result = (double)((MMatrix)item[0]).Rows;
+          Result = ((MMatrix)item[0]).Rows;
         } else {
           Result = funcItemRows(AtomEvaluation(item[0], store));
         }
       } else if (item.Text == Functions.Cols && item.Items.Length == 1) {
         if (item[0] is MMatrix) {
-          Result = (double)((MMatrix)item[0]).Cols;
+          Result = ((MMatrix)item[0]).Cols;
         } else {
           Result = funcItemCols(AtomEvaluation(item[0], store));
         }
@@ -1937,7 +1936,7 @@ namespace TalviMex.Math.Symbolic {
         Result = funcItemCol(AtomEvaluation(item[0], store), AtomEvaluation(item[1], store));
       } else if (item.Text == Functions.Length && item.Items.Length == 1) {
         if (item[0] is MMatrix) {
-          Result = (double)(item[0].Items.Length - 2);
+          Result = item[0].Items.Length - 2;
         } else {
           Result = funcItemLength(AtomEvaluation(item[0], store));
         }
@@ -2078,13 +2077,13 @@ namespace TalviMex.Math.Symbolic {
       }
       switch (item.Type) {
         case TermType.Number:
-          if (item.Text == Constants.UserString) {
+          if (item.Text == Constants.EmptyOperand) {
             throw new EvaluationException(Errors.UserInputNotHandled);
           }
           Result = item;
           break;
         case TermType.Operation:
-          if (item.Text == Constants.UndefinedFunctionStr) {
+          if (item.Text == Constants.EmptyOperator) {
             throw new EvaluationException(Errors.UndefinedFunction);
           }
           Result = operationItemBody(item, store);

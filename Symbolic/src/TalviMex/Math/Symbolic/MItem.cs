@@ -59,14 +59,14 @@ namespace TalviMex.Math.Symbolic
             //case if it is numeric
             if (this.Origin == TermOrigin.Numeric && text.IndexOf(GlobalParams.DecimalSymbolSystem) > -1)
             {
-                string text2 = MathMethods.SetSystemSeparator(MathMethods.LongNumber(Convert.ToDouble(text)));
-                string[] s = text2.Split(GlobalParams.DecimalSymbolSystem);
+                string numberText = MathMethods.SetSystemSeparator(MathMethods.LongNumber(Convert.ToDouble(text)));
+                string[] s = numberText.Split(GlobalParams.DecimalSymbolSystem);
                 if (s.Length == 2)
                 {
                     this.Type = TermType.Operator;
                     this.Origin = TermOrigin.Numeric;
-                    this.Text = Constants.Denumerator;
-                    double num = Convert.ToDouble(text2.Replace(GlobalParams.DecimalSymbolSystem.ToString(), string.Empty));
+                    this.Text = Constants.Division;
+                    double num = Convert.ToDouble(numberText.Replace(GlobalParams.DecimalSymbolSystem.ToString(), string.Empty));
                     double dem = System.Math.Pow(10, s[1].Length);
                     MMath.FractionReduction(ref num, ref dem);
                     MItem[] tempItems = new MItem[2];
@@ -75,7 +75,7 @@ namespace TalviMex.Math.Symbolic
                     this.Items = tempItems;
                 }
                 else
-                    this.Text = text2;
+                    this.Text = numberText;
             }
             else
                 this.Text = text;
@@ -87,10 +87,10 @@ namespace TalviMex.Math.Symbolic
             set { this.items = value; }
         }
 
-        public MItem this[int Index]
+        public MItem this[int index]
         {
-            get { return this.Items[Index]; }
-            set { this.Items[Index] = value; }
+            get { return this.Items[index]; }
+            set { this.Items[index] = value; }
         }
 
         public bool Negative
@@ -163,7 +163,7 @@ namespace TalviMex.Math.Symbolic
                 return (MMatrix)c1 + c2;
             else if (c2 is MMatrix)
                 return c1 + (MMatrix)c2;
-            else if (c1.Text == Constants.Numerator && c2.Text == Constants.Numerator &&
+            else if (c1.Text == Constants.Infinity && c2.Text == Constants.Infinity &&
                         c1.Type == c2.Type && c1.Type == TermType.Variable)
             {
                 if (!c1.Inverse && !c2.Inverse)
@@ -176,17 +176,17 @@ namespace TalviMex.Math.Symbolic
             }
             else
             {
-                if (c1.Text == Constants.Numerator && c1.Type == TermType.Variable)
+                if (c1.Text == Constants.Infinity && c1.Type == TermType.Variable)
                 {
                     if (!c1.Inverse)
-                        return new MItem(new MItem[0], Constants.Numerator, TermType.Variable, TermOrigin.Unknow, c1.Negative, false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, c1.Negative, false);
                     else
                         return Constants.Zero;
                 }
-                else if (c2.Text == Constants.Numerator && c2.Type == TermType.Variable)
+                else if (c2.Text == Constants.Infinity && c2.Type == TermType.Variable)
                 {
                     if (!c2.Inverse)
-                        return new MItem(new MItem[0], Constants.Numerator, TermType.Variable, TermOrigin.Unknow, c2.Negative, false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, c2.Negative, false);
                     else
                         return Constants.Zero;
                 }
@@ -208,28 +208,28 @@ namespace TalviMex.Math.Symbolic
                 {
                     List<MItem> nums1 = c1.GetNumeratorList();
                     List<MItem> nums2 = c2.GetNumeratorList();
-                    MItem num1 = (MItem)1;
-                    MItem num2 = (MItem)1;
-                    MItem denum = (MItem)1;
+                    MItem numerator1 = 1;
+                    MItem numerator2 = 1;
+                    MItem denum = 1;
                     for (int j = 0; j < nums1.Count; j++)
-                        num1 *= nums1[j];
+                        numerator1 *= nums1[j];
                     for (int j = 0; j < denums2.Count; j++)
                     {
-						num1 *= denums2[j];
+						numerator1 *= denums2[j];
 						denum *= denums2[j];
                     }
                     for (int j = 0; j < nums2.Count; j++)
-						num2 *= nums2[j];
+						numerator2 *= nums2[j];
                     for (int j = 0; j < denums1.Count; j++)
                     {
-						num2 *= denums1[j];
+						numerator2 *= denums1[j];
 						denum *= denums1[j];
                     }
                     //negative not distributed
-                    num1.Negative = c1.Negative ? !num1.Negative : num1.Negative;
-                    num2.Negative = c2.Negative ? !num2.Negative : num2.Negative;
+                    numerator1.Negative = c1.Negative ? !numerator1.Negative : numerator1.Negative;
+                    numerator2.Negative = c2.Negative ? !numerator2.Negative : numerator2.Negative;
                     //returns (final) numerator / denominator
-                    return (num1 + num2) / denum;
+                    return (numerator1 + numerator2) / denum;
                 }
             }
             MItem result = null;
@@ -294,7 +294,7 @@ namespace TalviMex.Math.Symbolic
                         else if (c1.Negative && !c2.Negative)
                             itemFunc = c2.Items[0] / c1.Items[0];
                         else
-                            itemFunc = (MItem)1 / (c2.Items[0] * c1.Items[0]);
+                            itemFunc = 1 / (c2.Items[0] * c1.Items[0]);
                         return MItem.Create(new MItem[] { itemFunc }, c1.Text, c1.Type, c1.Origin, false, false);
                     }
                 result = MMath.Factor(c1, c2);
@@ -310,7 +310,7 @@ namespace TalviMex.Math.Symbolic
         /// <returns>Result</returns>
         public static MItem operator *(MItem c1, MItem c2)
         {
-            if ((c1.Inverse && c1.Text == Constants.Undefined) || (c2.Inverse && c2.Text == Constants.Undefined))
+            if ((c1.Inverse && c1.Text == Constants.ZeroStr) || (c2.Inverse && c2.Text == Constants.ZeroStr))
                 throw new EvaluationException(Errors.NoZeroDividing);
             else if (c1 is MMatrix && c2 is MMatrix)
                 return (MMatrix)c1 * (MMatrix)c2;
@@ -318,7 +318,7 @@ namespace TalviMex.Math.Symbolic
                 return (MMatrix)c1 * c2;
             else if (c2 is MMatrix)
                 return c1 * (MMatrix)c2;
-            else if (c1.Text == Constants.Numerator && c2.Text == Constants.Numerator &&
+            else if (c1.Text == Constants.Infinity && c2.Text == Constants.Infinity &&
                      c1.Type == c2.Type && c1.Type == TermType.Variable)
             {
                 if (!c1.Inverse && !c2.Inverse)
@@ -330,17 +330,17 @@ namespace TalviMex.Math.Symbolic
             }
             else
             {
-                if (c1.Text == Constants.Numerator && c1.Type == TermType.Variable)
+                if (c1.Text == Constants.Infinity && c1.Type == TermType.Variable)
                 {
                     if (!c1.Inverse)
-                        return new MItem(new MItem[0], Constants.Numerator, TermType.Variable, TermOrigin.Unknow, !(c1.Negative == c2.Negative), false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, !(c1.Negative == c2.Negative), false);
                     else
                         return Constants.Zero;
                 }
-                else if (c2.Text == Constants.Numerator && c2.Type == TermType.Variable)
+                else if (c2.Text == Constants.Infinity && c2.Type == TermType.Variable)
                 {
                     if (!c2.Inverse)
-                        return new MItem(new MItem[0], Constants.Numerator, TermType.Variable, TermOrigin.Unknow, !(c1.Negative == c2.Negative), false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, !(c1.Negative == c2.Negative), false);
                     else
                         return Constants.Zero;
                 }
@@ -475,13 +475,13 @@ namespace TalviMex.Math.Symbolic
         {
             if (c2.GetItemWithOptions(false, true) == Constants.One)
                 return Create(c1);
-            else if (c1.Text == Constants.Undefined)
+            else if (c1.Text == Constants.ZeroStr)
                 return Constants.Zero;
             else if (c1.MathEqual(c2))
                 return Constants.One;
-            MItem newitem2 = new MItem(new MItem[0], c2.Text, c2.Type, c2.Origin, c2.Negative, !c2.Inverse);
-            newitem2.Items = c2.Items;
-            return c1 * newitem2;
+            MItem inverted = new MItem(new MItem[0], c2.Text, c2.Type, c2.Origin, c2.Negative, !c2.Inverse);
+            inverted.Items = c2.Items;
+            return c1 * inverted;
         }
 
         /// <summary>
@@ -496,24 +496,24 @@ namespace TalviMex.Math.Symbolic
                 return (MMatrix)c1 ^ c2;
             else if (c1.Text == Constants.Unity && !c1.Negative)
                 return Constants.One;
-            else if (c2.Text == Constants.Numerator && c2.Type == TermType.Variable)
+            else if (c2.Text == Constants.Infinity && c2.Type == TermType.Variable)
                 if (c1 == Constants.Zero)
                 {
                     if(!c2.Inverse)
                         return Constants.Zero;
                     else
-                        return new MItem(Constants.Numerator);
+                        return new MItem(Constants.Infinity);
                 }
                 else if (!c2.Inverse)
                 {
                     if (!c2.Negative)
-                        return new MItem(Constants.Numerator);
+                        return new MItem(Constants.Infinity);
                     else
                         return Constants.Zero;
                 }
                 else
                     return Constants.Zero;
-            else if (c1.Text == Constants.Numerator && c1.Type == TermType.Variable)
+            else if (c1.Text == Constants.Infinity && c1.Type == TermType.Variable)
                 if (c2 == Constants.Zero)
                     throw new EvaluationException(Errors.OperationNotSupported);
                 else if (c2.Negative)
@@ -525,7 +525,7 @@ namespace TalviMex.Math.Symbolic
                 if (c1 == Constants.Zero)
                     throw new EvaluationException(Errors.OperationNotSupported);
                 else
-                    return (MItem)1;
+                    return 1;
             }
             else if(c1== Constants.Zero && !c2.Negative)
                 return Constants.Zero;
@@ -548,9 +548,9 @@ namespace TalviMex.Math.Symbolic
                     if (exponent % 2 == 0)
                     {
                         if (((exponent / 2) % 2) == 0)
-                            return (MItem)1;
+                            return 1;
                         else
-                            return (MItem)(-1);
+                            return -1;
                     }
                     else
                         if ((((exponent + 1) / 2) % 2) == 0)
@@ -578,29 +578,29 @@ namespace TalviMex.Math.Symbolic
                     newc1[j] = newc1[j] ^ c2;
                 return newc1;
             }
-            MItem result2 = MItem.Create(new MItem[] { c1, c2 }, Constants.Power, TermType.Operator, TermOrigin.Numeric, false, false);
+            MItem power = MItem.Create(new MItem[] { c1, c2 }, Constants.Power, TermType.Operator, TermOrigin.Numeric, false, false);
             if (c1.Negative && c2.IsDouble())
             {
-                result2[0].Negative = false;
+                power[0].Negative = false;
                 if (c2.ToDouble() % 2 != 0)
-                    result2.Negative = true;
+                    power.Negative = true;
             }
             else
             {
-                if (result2.Text == Constants.Power && result2[1].Type == TermType.Operator && result2[1].Text == Constants.Product)
-                    for (int j = 0; j < result2[1].Items.Length; j++)
-                        if (result2[1][j].Inverse && result2[1][j].Type == TermType.FunctionOrVariable && result2[1][j].Text == Functions.Ln &&
-                            result2[1][j][0].MathEqual(result2[0]))
+                if (power.Text == Constants.Power && power[1].Type == TermType.Operator && power[1].Text == Constants.Product)
+                    for (int j = 0; j < power[1].Items.Length; j++)
+                        if (power[1][j].Inverse && power[1][j].Type == TermType.FunctionOrVariable && power[1][j].Text == Functions.Ln &&
+                            power[1][j][0].MathEqual(power[0]))
                         {
-                            result2[1].Negative = result2[1][j].Negative ? !result2[1].Negative : result2[1].Negative;
-                            result2[1].Items = ItemsRemoveAt(result2[1].Items, j);
-                            if (result2[1].Items.Length >= 2)
-                                result2 = (new MItem(Constants.NaturalLogarithm) ^ result2[1]);
+                            power[1].Negative = power[1][j].Negative ? !power[1].Negative : power[1].Negative;
+                            power[1].Items = ItemsRemoveAt(power[1].Items, j);
+                            if (power[1].Items.Length >= 2)
+                                power = (new MItem(Constants.NaturalLogarithm) ^ power[1]);
                             else
-                                result2 = (new MItem(Constants.NaturalLogarithm) ^ result2[1][0]);
+                                power = (new MItem(Constants.NaturalLogarithm) ^ power[1][0]);
                             break;
                         }
-                for (int logtype = 0; result2.Text == Constants.Power && logtype < 2; logtype++)
+                for (int logtype = 0; power.Text == Constants.Power && logtype < 2; logtype++)
                 {
                     string sign, funcName;
                     if (logtype == 0)
@@ -615,31 +615,31 @@ namespace TalviMex.Math.Symbolic
                         sign = Constants.CommonLogarithm;
                         funcName = Functions.Lg;
                     }
-                    if (!result2[0].Negative && !result2[0].Inverse && result2[0].Type == TermType.Variable && result2[0].Text == sign && !result2[1].Inverse)
-                        if (result2[1].Items.Length == 1 && result2[1].Type == TermType.FunctionOrVariable && result2[1].Text == funcName)
+                    if (!power[0].Negative && !power[0].Inverse && power[0].Type == TermType.Variable && power[0].Text == sign && !power[1].Inverse)
+                        if (power[1].Items.Length == 1 && power[1].Type == TermType.FunctionOrVariable && power[1].Text == funcName)
                         {
-                            bool neg = result2[1].Negative;
-                            result2 = result2[1][0];
+                            bool neg = power[1].Negative;
+                            power = power[1][0];
                             if (neg)
-                                result2.Inverse = !result2.Inverse;
+                                power.Inverse = !power.Inverse;
                         }
-                        else if (result2[1].Type == TermType.Operator && result2[1].Text == Constants.Product)
-                            for (int itemNumber = 0; itemNumber < result2[1].Items.Length; itemNumber++)
-                                if (!result2[1][itemNumber].Inverse && result2[1][itemNumber].Type == TermType.FunctionOrVariable && result2[1][itemNumber].Text == funcName &&
-                                    result2[1][itemNumber].Items.Length == 1)
+                        else if (power[1].Type == TermType.Operator && power[1].Text == Constants.Product)
+                            for (int itemNumber = 0; itemNumber < power[1].Items.Length; itemNumber++)
+                                if (!power[1][itemNumber].Inverse && power[1][itemNumber].Type == TermType.FunctionOrVariable && power[1][itemNumber].Text == funcName &&
+                                    power[1][itemNumber].Items.Length == 1)
                                 {
-                                    MItem newitem = result2[1][itemNumber][0];
-                                    result2[1].Negative = result2[1][itemNumber].Negative ? !result2[1].Negative : result2[1].Negative;
-                                    result2[1].Items = ItemsRemoveAt(result2[1].Items, itemNumber);
-                                    if (result2[1].Items.Length >= 2)
-                                        result2 = (newitem ^ result2[1]);
+                                    MItem newitem = power[1][itemNumber][0];
+                                    power[1].Negative = power[1][itemNumber].Negative ? !power[1].Negative : power[1].Negative;
+                                    power[1].Items = ItemsRemoveAt(power[1].Items, itemNumber);
+                                    if (power[1].Items.Length >= 2)
+                                        power = (newitem ^ power[1]);
                                     else
-                                        result2 = (newitem ^ result2[1][0]);
+                                        power = (newitem ^ power[1][0]);
                                     break;
                                 }
                 }
             }
-            return result2;
+            return power;
         }
 
         public static bool operator ==(MItem c1, MItem c2)
@@ -651,7 +651,7 @@ namespace TalviMex.Math.Symbolic
             if (c1.Inverse != c2.Inverse)
                 return false;
             //special test for undefined
-            if (c1.Text == Constants.Undefined && c2.Text == Constants.Undefined)
+            if (c1.Text == Constants.ZeroStr && c2.Text == Constants.ZeroStr)
                 return true;
             else
             {
@@ -684,7 +684,7 @@ namespace TalviMex.Math.Symbolic
         /// <returns>true or false</returns>
         public bool FactorEqual(MItem value)
         {
-            if (this.Text == Constants.Undefined && value.Text == Constants.Undefined)
+            if (this.Text == Constants.ZeroStr && value.Text == Constants.ZeroStr)
                 return true;
             else
             {
@@ -723,16 +723,16 @@ namespace TalviMex.Math.Symbolic
                 {
                     int[] v1 = new int[this.Items.Length];
                     int[] v2 = new int[this.Items.Length];
-                    int mv2 = v2.Length;
-                    for (int j = 0; j < mv2; j++)
-                        for (int k = 0; k < mv2; k++)
+                    int count = v2.Length;
+                    for (int j = 0; j < count; j++)
+                        for (int k = 0; k < count; k++)
                             if (v1[j] != -1 && v2[k] != -1 /*not yet matched*/ &&
                                  this[j] == value[k])
                             {
                                 v1[j] = -1;
                                 v2[k] = -1;
                             }
-                    for (int j = 0; j < mv2; j++)
+                    for (int j = 0; j < count; j++)
                         //not matched
                         if (v1[j] != -1 || v2[j] != -1)
                             return false;
@@ -923,9 +923,9 @@ namespace TalviMex.Math.Symbolic
             if (inverted)
             {
                 if (type == TermType.Operator)
-                    return Constants.Perpendicular + ToString(text, MItemBrackets.Invisible);
+                    return Constants.Reciprocal + ToString(text, MItemBrackets.Invisible);
                 else
-                    return Constants.Perpendicular + text;
+                    return Constants.Reciprocal + text;
             }
             else
                 return text;
@@ -936,12 +936,12 @@ namespace TalviMex.Math.Symbolic
             if (brackets == MItemBrackets.Visible)
                 return Constants.OpenParentheses + text + Constants.CloseParentheses;
             else if (brackets == MItemBrackets.Invisible)
-                return Constants.OpenInvisibleParameter + text + Constants.CloseInvisibleParameter;
+                return Constants.OpenInvisibleBracket + text + Constants.CloseInvisibleBracket;
             else
                 return text;
         }
 
-        private static MItemBrackets ToString(MItem item, MItemBrackets brackets, string itemInverter)
+        private static MItemBrackets ChooseBrackets(MItem item, MItemBrackets brackets, string parentText)
         {
             if (brackets == MItemBrackets.None)
                 return MItemBrackets.None;
@@ -950,7 +950,7 @@ namespace TalviMex.Math.Symbolic
                     return MItemBrackets.Invisible;
                 else if (item.Type == TermType.Variable || item.Type == TermType.FunctionOrVariable ||
                     (MathMethods.Priority(item.Text) >= 8 && MathMethods.Priority(item.Text) <= 10 &&
-                    itemInverter != Constants.Power))
+                    parentText != Constants.Power))
                     return MItemBrackets.None;
                 else
                     return MItemBrackets.Invisible;
@@ -1064,11 +1064,11 @@ namespace TalviMex.Math.Symbolic
                         if (denList.Count == 0)
                             result = result + num;
                         else
-                            result = result + num + Constants.Denumerator + den;
-                        if (parentText == Constants.Denumerator || parentText == Constants.Power)
+                            result = result + num + Constants.Division + den;
+                        if (parentText == Constants.Division || parentText == Constants.Power)
                             return ToString(negativeText + result, outerBrackets);
                         else
-                            return ToString(negativeText + result, ToString(this, outerBrackets, parentText));
+                            return ToString(negativeText + result, ChooseBrackets(this, outerBrackets, parentText));
                     }
                     else if (this.Text == Constants.Derivation)
                     {
@@ -1093,25 +1093,25 @@ namespace TalviMex.Math.Symbolic
                     {
                         throw new EvaluationException(Errors.UnknownMItemError);
                     }
-                    return ToString(negativeText + ToString(result, parentInverted, TermType.Operator), ToString(this, outerBrackets, parentText));
+                    return ToString(negativeText + ToString(result, parentInverted, TermType.Operator), ChooseBrackets(this, outerBrackets, parentText));
                 case TermType.FunctionOrVariable:
                     result += this.Text + Constants.OpenParentheses + this.Items[0].ToString(MItemBrackets.None, this.Text, this.Items[0].Inverse);
                     for (int j = 1; j < this.Items.Length; j++)
                         result += GlobalParams.ArgumentsSeparator.ToString() + this.Items[j].ToString(MItemBrackets.None, this.Text, this.Items[j].Inverse);
-                    return ToString(negativeText + ToString(result, parentInverted, TermType.FunctionOrVariable) + Constants.CloseParentheses, ToString(this, outerBrackets, parentText));
+                    return ToString(negativeText + ToString(result, parentInverted, TermType.FunctionOrVariable) + Constants.CloseParentheses, ChooseBrackets(this, outerBrackets, parentText));
                 case TermType.Bracket:
                     return ToString(negativeText + this.Items[0].ToString(MItemBrackets.None, this.Text, parentInverted), MItemBrackets.Visible);
                 case TermType.Variable:
-                    if (this.Text == Constants.Undefined)
-                        return ToString(this.Text, ToString(this, outerBrackets, parentText));
+                    if (this.Text == Constants.ZeroStr)
+                        return ToString(this.Text, ChooseBrackets(this, outerBrackets, parentText));
                     else if (this.Text == Constants.Unity)
-                        return ToString(negativeText + this.Text, ToString(this, outerBrackets, parentText));
+                        return ToString(negativeText + this.Text, ChooseBrackets(this, outerBrackets, parentText));
                     else
                         return ToString(negativeText +
                                        ToString(this.Text.StartsWith(Constants.Quote) &&
                                                 this.Text.EndsWith(Constants.Quote) ?
                                                 this.Text : this.Text.Replace(GlobalParams.DecimalSymbolSystem, GlobalParams.DecimalSymbol),
-                                                parentInverted, TermType.Variable), ToString(this, outerBrackets, parentText));
+                                                parentInverted, TermType.Variable), ChooseBrackets(this, outerBrackets, parentText));
                 default:
                     throw new EvaluationException(Errors.UnknownMItemError);
             }
