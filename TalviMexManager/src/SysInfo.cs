@@ -84,13 +84,13 @@ namespace TalviMex.Manager
 		Single = 3,
 		/// <summary>Standard.</summary>
 		Standart = 4,
-		/// <summary>Principal value only (name 003 uses for Single).</summary>
+		/// <summary>Principal value only (name Numeric uses for Single).</summary>
 		both = Single,
-		/// <summary>First real value (name 003 uses for Standart).</summary>
+		/// <summary>First real value (name Numeric uses for Standart).</summary>
 		firstReal = Standart,
-		/// <summary>Real values (name 003 uses for Real).</summary>
+		/// <summary>Real values (name Numeric uses for Real).</summary>
 		real = Real,
-		/// <summary>Imaginary values (name 003 uses for Imaginary).</summary>
+		/// <summary>Imaginary values (name Numeric uses for Imaginary).</summary>
 		imagi = Imaginary
 	}
 
@@ -107,19 +107,19 @@ namespace TalviMex.Manager
 		Auto = 2,
 		/// <summary>Undefined mode.</summary>
 		Undefined = 3,
-		/// <summary>Fractions off (name 004 uses for Decimal).</summary>
+		/// <summary>Fractions off (name PlotRegion uses for Decimal).</summary>
 		Off = Decimal,
-		/// <summary>No fractions (name 005 uses for Decimal).</summary>
+		/// <summary>No fractions (name TalviMexFileType uses for Decimal).</summary>
 		NoFractions = Decimal,
-		/// <summary>Always fractions (name 005 uses for Fraction).</summary>
+		/// <summary>Always fractions (name TalviMexFileType uses for Fraction).</summary>
 		AlwaysFractions = Fraction,
-		/// <summary>Fractions when exact (name 005 uses for Auto).</summary>
+		/// <summary>Fractions when exact (name TalviMexFileType uses for Auto).</summary>
 		AutoFractions = Auto,
-		/// <summary>No fractions (name 003 uses for Decimal).</summary>
+		/// <summary>No fractions (name Numeric uses for Decimal).</summary>
 		none = Decimal,
-		/// <summary>A fraction only when short (name 003 uses for Auto).</summary>
+		/// <summary>A fraction only when short (name Numeric uses for Auto).</summary>
 		SimpleStandard = Auto,
-		/// <summary>Always fractions (name 003 uses for Fraction).</summary>
+		/// <summary>Always fractions (name Numeric uses for Fraction).</summary>
 		SimpleSmart = Fraction
 	}
 
@@ -170,13 +170,13 @@ namespace TalviMex.Manager
 		Files = 64,
 		/// <summary>Common functions.</summary>
 		Common = 128,
-		/// <summary>Common functions (name 006's FunctionPickerForm uses for Common).</summary>
+		/// <summary>Common functions (name PriteLor's FunctionPickerForm uses for Common).</summary>
 		Basic = Common,
-		/// <summary>Matrix or vector functions (name 006's FunctionPickerForm uses for MatricesAndVectors).</summary>
+		/// <summary>Matrix or vector functions (name PriteLor's FunctionPickerForm uses for MatricesAndVectors).</summary>
 		Matrix = MatricesAndVectors,
-		/// <summary>Analysis (a section of 006's FunctionPickerForm).</summary>
+		/// <summary>Analysis (a section of PriteLor's FunctionPickerForm).</summary>
 		Analytic = 256,
-		/// <summary>Statistics (a section of 006's FunctionPickerForm).</summary>
+		/// <summary>Statistics (a section of PriteLor's FunctionPickerForm).</summary>
 		Statistic = 512,
 	}
 
@@ -197,31 +197,31 @@ namespace TalviMex.Manager
         /// <summary>User-defined.</summary>
         UserDefined = 3,
 
-        /// <summary>A number or constant (008).</summary>
+        /// <summary>A number or constant (Symbolic).</summary>
         Numeric = 4,
 
-        /// <summary>A number or constant (name 008 uses for Numeric).</summary>
+        /// <summary>A number or constant (name Symbolic uses for Numeric).</summary>
         Implicit = Numeric,
 
-        /// <summary>A number or constant (name 008 uses for Numeric).</summary>
+        /// <summary>A number or constant (name Symbolic uses for Numeric).</summary>
         Input = Numeric,
 
-        /// <summary>A name (name 008 uses for Undefined).</summary>
+        /// <summary>A name (name Symbolic uses for Undefined).</summary>
         Unknow = Undefined,
 
-        /// <summary>Built by MMath (name 008 uses for UserDefined).</summary>
+        /// <summary>Built by MMath (name Symbolic uses for UserDefined).</summary>
         User = UserDefined,
 
-        /// <summary>Built by evaluation (008).</summary>
+        /// <summary>Built by evaluation (Symbolic).</summary>
         Calculated = 5,
 
-        /// <summary>Parsed function (008).</summary>
+        /// <summary>Parsed function (Symbolic).</summary>
         Explicit = 6,
 
-        /// <summary>Preferred first when sorting (008).</summary>
+        /// <summary>Preferred first when sorting (Symbolic).</summary>
         Suggested = 7,
 
-        /// <summary>Matrix (008).</summary>
+        /// <summary>Matrix (Symbolic).</summary>
         Other = 8
     }
 
@@ -242,37 +242,37 @@ namespace TalviMex.Manager
         /// <summary>Bracket</summary>
         Bracket = 4,
 
-        /// <summary>Operand (name 004 uses).</summary>
+        /// <summary>Operand (name PlotRegion uses).</summary>
         Variable = Operand,
 
-        /// <summary>Function: the sys/line/mat terms (name 004 uses).</summary>
+        /// <summary>Function: the sys/line/mat terms (name PlotRegion uses).</summary>
         Block = Function,
 
-        /// <summary>Operand (name 003 and 008 use).</summary>
+        /// <summary>Operand (name Numeric and Symbolic use).</summary>
         A = Operand,
 
-        /// <summary>Operand (name 003 and 008 use).</summary>
+        /// <summary>Operand (name Numeric and Symbolic use).</summary>
         Number = Operand,
 
-        /// <summary>Operator (name 003 and 008 use).</summary>
+        /// <summary>Operator (name Numeric and Symbolic use).</summary>
         MO = Operator,
 
-        /// <summary>Operator (name 003 and 008 use).</summary>
+        /// <summary>Operator (name Numeric and Symbolic use).</summary>
         Operation = Operator,
 
-        /// <summary>Operator (name 003 and 008 use).</summary>
+        /// <summary>Operator (name Numeric and Symbolic use).</summary>
         Expression = Operator,
 
-        /// <summary>Function (name 003 and 008 use).</summary>
+        /// <summary>Function (name Numeric and Symbolic use).</summary>
         MF = Function,
 
-        /// <summary>Function (name 003 and 008 use).</summary>
+        /// <summary>Function (name Numeric and Symbolic use).</summary>
         FunctionOrVariable = Function,
 
-        /// <summary>Function: mat (name 003 and 008 use).</summary>
+        /// <summary>Function: mat (name Numeric and Symbolic use).</summary>
         Matrix = Function,
 
-        /// <summary>Name (008).</summary>
+        /// <summary>Name (Symbolic).</summary>
         Name = 5
     }
     
@@ -304,19 +304,19 @@ namespace TalviMex.Manager
         /// <summary>Smartphone platform.</summary>
         Smartphone = 3,
 
-        /// <summary>Desktop PC platform (name 004 uses for PC).</summary>
+        /// <summary>Desktop PC platform (name PlotRegion uses for PC).</summary>
         Tablet = PC,
 
-        /// <summary>Pocket PC platform (name 004 uses for PPC).</summary>
+        /// <summary>Pocket PC platform (name PlotRegion uses for PPC).</summary>
         Mobile = PPC,
 
-        /// <summary>Smartphone platform (name 004 uses for Smartphone).</summary>
+        /// <summary>Smartphone platform (name PlotRegion uses for Smartphone).</summary>
         WindowsCE = Smartphone,
 
-        /// <summary>Smartphone platform (name 006 uses for WindowsCE).</summary>
+        /// <summary>Smartphone platform (name PriteLor uses for WindowsCE).</summary>
         WinCE = WindowsCE,
 
-        /// <summary>Handheld PC platform: wide, low screen (006).</summary>
+        /// <summary>Handheld PC platform: wide, low screen (PriteLor).</summary>
         H_HPC = 4
     }
 
@@ -340,7 +340,7 @@ namespace TalviMex.Manager
 	{
 		/// <summary>None.</summary>
 		NoError = -1,
-		/// <summary>None (name 005 uses).</summary>
+		/// <summary>None (name TalviMexFileType uses).</summary>
 		NoErrors = NoError,
 		/// <summary>Error while evaluating: found two operands in sequence in series of terms.</summary>
 		EmptyElements = 0,
@@ -394,7 +394,7 @@ namespace TalviMex.Manager
 		DimensionsDifferent = 24 ,
 		/// <summary>Computation aborted by user.</summary>
 		ProcessingInterruptedByUser = 25,
-		/// <summary>Name 004 uses when its evaluation thread is aborted.</summary>
+		/// <summary>Name PlotRegion uses when its evaluation thread is aborted.</summary>
 		CalculationInProgress = ProcessingInterruptedByUser,
 		/// <summary>Error while evaluating: argument must be a vector.</summary>
 		ArgumentMustBeVector = 26 ,
@@ -408,15 +408,15 @@ namespace TalviMex.Manager
 		AlertsOccuredOnFileOpen = 30,
 		/// <summary>Resource file was loaded in distorted manner.</summary>
 		FileCanBeOpenedWithErrors = 31,
-		/// <summary>Resource file could not be loaded because it requires newer version of a TalviMex program (name 005 uses).</summary>
+		/// <summary>Resource file could not be loaded because it requires newer version of a TalviMex program (name TalviMexFileType uses).</summary>
 		DependenceVersionConflict = FileRequiresNewerProgram,
-		/// <summary>Resource file could not be loaded because it requires newer version of a TalviMex component (name 005 uses).</summary>
+		/// <summary>Resource file could not be loaded because it requires newer version of a TalviMex component (name TalviMexFileType uses).</summary>
 		PluginVersionConflict = FileRequiresNewerPlugin,
-		/// <summary>Resource file could not be loaded because it requires a specific TalviMex component (name 005 uses).</summary>
+		/// <summary>Resource file could not be loaded because it requires a specific TalviMex component (name TalviMexFileType uses).</summary>
 		DependenceNotFound = FileRequiresForPlugin,
-		/// <summary>Resouce file was loaded, but some alert/warning occured (name 005 uses).</summary>
+		/// <summary>Resouce file was loaded, but some alert/warning occured (name TalviMexFileType uses).</summary>
 		DependencesListHeader = AlertsOccuredOnFileOpen,
-		/// <summary>Resource file was loaded in distorted manner (name 005 uses).</summary>
+		/// <summary>Resource file was loaded in distorted manner (name TalviMexFileType uses).</summary>
 		DependencesContinueOpening = FileCanBeOpenedWithErrors,
 		/// <summary>TalviMex component could not be loaded.</summary>
 		PluginCannotBeEnabled = 32,
@@ -538,177 +538,177 @@ namespace TalviMex.Manager
 		PasswordEntriesDoNotMatch = 90,
 		/// <summary>Error while storing/transmitting file via cloud: wrong password.</summary>
 		PasswordDoesNotMatch = 91,
-		/// <summary>Error while evaluating: found two operands in sequence in series of terms (name 003 uses).</summary>
+		/// <summary>Error while evaluating: found two operands in sequence in series of terms (name Numeric uses).</summary>
 		LNonFull = EmptyElements,
-		/// <summary>Error while evaluating: found two operands in sequence in series of terms (name 008 uses).</summary>
+		/// <summary>Error while evaluating: found two operands in sequence in series of terms (name Symbolic uses).</summary>
 		UserInputNotHandled = EmptyElements,
-		/// <summary>Error while evaluating: found two operators in sequence in series of terms (name 003 uses).</summary>
+		/// <summary>Error while evaluating: found two operators in sequence in series of terms (name Numeric uses).</summary>
 		OneEqual = EmptyOperators,
-		/// <summary>Error while evaluating: function variable is not defined (name 003 uses).</summary>
+		/// <summary>Error while evaluating: function variable is not defined (name Numeric uses).</summary>
 		VariableNotDefined = NotDefined,
-		/// <summary>Error while evaluating: limits must be integer (name 007 uses).</summary>
+		/// <summary>Error while evaluating: limits must be integer (name SpecialFunctions uses).</summary>
 		ArgumentMustBeInteger = LimitsMustBeInteger,
-		/// <summary>Error while evaluating: limits must be real (name 007 uses).</summary>
+		/// <summary>Error while evaluating: limits must be real (name SpecialFunctions uses).</summary>
 		OutOfVectorRange = LimitsMustBeReal,
-		/// <summary>Solver has found no real roots (name 007 uses).</summary>
+		/// <summary>Solver has found no real roots (name SpecialFunctions uses).</summary>
 		NoRealRootsFound = NoRealRoots,
-		/// <summary>Error while evaluating: inequalities are not supported (name 007 uses).</summary>
+		/// <summary>Error while evaluating: inequalities are not supported (name SpecialFunctions uses).</summary>
 		EqualsOperatorExpected = InequalitiesNotSupported,
-		/// <summary>Error while evaluating: something can not be converted to something (name 003 uses).</summary>
+		/// <summary>Error while evaluating: something can not be converted to something (name Numeric uses).</summary>
 		BadArgument = TypeConversionError,
-		/// <summary>Error while evaluating: something can not be converted to something (name 003 uses).</summary>
+		/// <summary>Error while evaluating: something can not be converted to something (name Numeric uses).</summary>
 		InvalidArgumentType = TypeConversionError,
-		/// <summary>Error while evaluating: something can not be converted to something (name 003 uses).</summary>
+		/// <summary>Error while evaluating: something can not be converted to something (name Numeric uses).</summary>
 		UnsupportedFormat = TypeConversionError,
-		/// <summary>Error while evaluating: argument must not be zero (name 003 uses).</summary>
+		/// <summary>Error while evaluating: argument must not be zero (name Numeric uses).</summary>
 		NotZero = ArgumentCanNotBeZero,
-		/// <summary>Error while evaluating: no result was produced (name 003 uses).</summary>
+		/// <summary>Error while evaluating: no result was produced (name Numeric uses).</summary>
 		PowResIsEmpty = NoResult,
-		/// <summary>Error while evaluating: uncertainty (name 003 and 008 use).</summary>
+		/// <summary>Error while evaluating: uncertainty (name Numeric and Symbolic use).</summary>
 		Undefined = Uncertainty,
-		/// <summary>Error while evaluating: uncertainty (name 003 uses).</summary>
+		/// <summary>Error while evaluating: uncertainty (name Numeric uses).</summary>
 		UndefArg = Uncertainty,
-		/// <summary>Error while evaluating: uncertainty (name 003 uses).</summary>
+		/// <summary>Error while evaluating: uncertainty (name Numeric uses).</summary>
 		UnknownResultDivisionByZero = Uncertainty,
-		/// <summary>Error while evaluating: uncertainty (name 003 uses).</summary>
+		/// <summary>Error while evaluating: uncertainty (name Numeric uses).</summary>
 		InfiniteCplx = Uncertainty,
-		/// <summary>Error while evaluating: uncertainty (name 008 uses).</summary>
+		/// <summary>Error while evaluating: uncertainty (name Symbolic uses).</summary>
 		OperationNotSupported = Uncertainty,
-		/// <summary>Error while evaluating: argument must be a positive integer (name 007 uses).</summary>
+		/// <summary>Error while evaluating: argument must be a positive integer (name SpecialFunctions uses).</summary>
 		PositiveIntegerArgumentExpected = ArgumentMustBePositiveInteger,
-		/// <summary>Error while evaluating: argument must be a positive integer (name 003 uses).</summary>
+		/// <summary>Error while evaluating: argument must be a positive integer (name Numeric uses).</summary>
 		IncorrectInput = ArgumentMustBePositiveInteger,
-		/// <summary>Rounding coefficient error (name 003 uses).</summary>
+		/// <summary>Rounding coefficient error (name Numeric uses).</summary>
 		IncorrectArgument = RoundingCoefficientError,
-		/// <summary>Variable of integration is not specified (name 007 uses).</summary>
+		/// <summary>Variable of integration is not specified (name SpecialFunctions uses).</summary>
 		LastParameterMustBeVariable = VariableOfIntegrationNotSpecified,
-		/// <summary>Error while evaluating: real part must be more than zero (name 007 uses).</summary>
+		/// <summary>Error while evaluating: real part must be more than zero (name SpecialFunctions uses).</summary>
 		FunctionInvalidOperation = RealPartMustBeMoreThanZero,
-		/// <summary>Error while evaluating: matrice's dimensionals do not fit (name 003 uses).</summary>
+		/// <summary>Error while evaluating: matrice's dimensionals do not fit (name Numeric uses).</summary>
 		MatrixDimMismatchAdd = DimensionsDifferent,
-		/// <summary>Error while evaluating: matrice's dimensionals do not fit (name 008 uses).</summary>
+		/// <summary>Error while evaluating: matrice's dimensionals do not fit (name Symbolic uses).</summary>
 		MatrixSizesInequal = DimensionsDifferent,
-		/// <summary>Error while evaluating: matrice's dimensionals do not fit (name 003 uses).</summary>
+		/// <summary>Error while evaluating: matrice's dimensionals do not fit (name Numeric uses).</summary>
 		MatrixWrongDimM1onVMinor = DimensionsDifferent,
-		/// <summary>Error while evaluating: matrice's dimensionals do not fit (name 008 uses).</summary>
+		/// <summary>Error while evaluating: matrice's dimensionals do not fit (name Symbolic uses).</summary>
 		MatrixMustBeBigger = DimensionsDifferent,
-		/// <summary>Error while evaluating: argument must be a vector (name 003 uses).</summary>
+		/// <summary>Error while evaluating: argument must be a vector (name Numeric uses).</summary>
 		VectorNeeded = ArgumentMustBeVector,
-		/// <summary>Error while evaluating: argument must be a vector (name 003 uses).</summary>
+		/// <summary>Error while evaluating: argument must be a vector (name Numeric uses).</summary>
 		N_VectorNeeded = ArgumentMustBeVector,
-		/// <summary>Error while evaluating: argument must be a vector (name 008 uses).</summary>
+		/// <summary>Error while evaluating: argument must be a vector (name Symbolic uses).</summary>
 		InvalidDiag = ArgumentMustBeVector,
-		/// <summary>Error while evaluating: argument must be a vector (name 003 uses).</summary>
+		/// <summary>Error while evaluating: argument must be a vector (name Numeric uses).</summary>
 		BadArgumentType = ArgumentMustBeVector,
-		/// <summary>Error while evaluation: functions with specified name was not found (name 003 uses).</summary>
+		/// <summary>Error while evaluation: functions with specified name was not found (name Numeric uses).</summary>
 		Psu = FunctionNotDefined,
-		/// <summary>Error while evaluation: functions with specified name was not found (name 008 uses).</summary>
+		/// <summary>Error while evaluation: functions with specified name was not found (name Symbolic uses).</summary>
 		UndefinedFunction = FunctionNotDefined,
-		/// <summary>Error while evaluation: result is greater than allowed positive number (name 008 uses).</summary>
+		/// <summary>Error while evaluation: result is greater than allowed positive number (name Symbolic uses).</summary>
 		Infinity = ResultIsAboveMaxAllowedPositiveNumber,
-		/// <summary>Text to number conversionn is impossible (name 003 uses).</summary>
+		/// <summary>Text to number conversionn is impossible (name Numeric uses).</summary>
 		NANFromStringAbbrevated = CanNotParseString,
-		/// <summary>Wrong arguments (name 003 uses).</summary>
+		/// <summary>Wrong arguments (name Numeric uses).</summary>
 		BadArgumentFormat = WrongArguments,
-		/// <summary>Wrong arguments (name 003 uses).</summary>
+		/// <summary>Wrong arguments (name Numeric uses).</summary>
 		IllegalArgument = WrongArguments,
-		/// <summary>Wrong arguments (name 003 and 008 use).</summary>
+		/// <summary>Wrong arguments (name Numeric and Symbolic use).</summary>
 		InvalidArgument = WrongArguments,
-		/// <summary>Wrong arguments (name 003 uses).</summary>
+		/// <summary>Wrong arguments (name Numeric uses).</summary>
 		Exp2High = WrongArguments,
-		/// <summary>Action could not be performed with text (name 003 uses).</summary>
+		/// <summary>Action could not be performed with text (name Numeric uses).</summary>
 		Incorrect_input_1 = ActionCouldNotBePerformedWithText,
-		/// <summary>Error while evaluating: division by zero (name 008 uses).</summary>
+		/// <summary>Error while evaluating: division by zero (name Symbolic uses).</summary>
 		NoZeroDividing = DivisionByZero,
-		/// <summary>Error while evaluating: division by zero (name 003 uses).</summary>
+		/// <summary>Error while evaluating: division by zero (name Numeric uses).</summary>
 		InfCplx1 = DivisionByZero,
-		/// <summary>Error while evaluating: logarithm of zero is not defined (name 003 uses).</summary>
+		/// <summary>Error while evaluating: logarithm of zero is not defined (name Numeric uses).</summary>
 		UndefLn = LogarithmOfZeroIsNotDefined,
-		/// <summary>Error while evaluating: argument must be a real number (name 003 uses).</summary>
+		/// <summary>Error while evaluating: argument must be a real number (name Numeric uses).</summary>
 		ArgumentMustBeReal = ArgumentMustBeRealNumber,
-		/// <summary>Error while evaluating: argument must be a real number (name 003 uses).</summary>
+		/// <summary>Error while evaluating: argument must be a real number (name Numeric uses).</summary>
 		InvalidRealArgument = ArgumentMustBeRealNumber,
-		/// <summary>Error while evaluating: argument must be a real number (name 003 uses).</summary>
+		/// <summary>Error while evaluating: argument must be a real number (name Numeric uses).</summary>
 		MustRealnum = ArgumentMustBeRealNumber,
-		/// <summary>Error while evaluating: argument must be a real number (name 003 uses).</summary>
+		/// <summary>Error while evaluating: argument must be a real number (name Numeric uses).</summary>
 		RealNumberNeeded = ArgumentMustBeRealNumber,
-		/// <summary>Error while evaluating: argument must be a real number (name 008 uses).</summary>
+		/// <summary>Error while evaluating: argument must be a real number (name Symbolic uses).</summary>
 		NotValidNumber = ArgumentMustBeRealNumber,
-		/// <summary>Error while evaluating: The number of rows or columns of two matrices does not coincide (name 003 uses).</summary>
+		/// <summary>Error while evaluating: The number of rows or columns of two matrices does not coincide (name Numeric uses).</summary>
 		MatrixDimMismatchMul = NumberOfRowsOrColumnsDoNotMatch,
-		/// <summary>Error while evaluating: The number of rows or columns of two matrices does not coincide (name 008 uses).</summary>
+		/// <summary>Error while evaluating: The number of rows or columns of two matrices does not coincide (name Symbolic uses).</summary>
 		MatrixSizesNotCompatible = NumberOfRowsOrColumnsDoNotMatch,
-		/// <summary>Error while evaluating: The number of rows or columns of two matrices does not coincide (name 008 uses).</summary>
+		/// <summary>Error while evaluating: The number of rows or columns of two matrices does not coincide (name Symbolic uses).</summary>
 		HomogeneousMatrixRequired = NumberOfRowsOrColumnsDoNotMatch,
-		/// <summary>Error while evaluating: divisor matrix must be square (name 003 uses).</summary>
+		/// <summary>Error while evaluating: divisor matrix must be square (name Numeric uses).</summary>
 		MatrixDimMismatchDiv = DivisorMatrixMustBeSquare,
-		/// <summary>Error while evaluating: cross product can't be calculated (name 008 uses).</summary>
+		/// <summary>Error while evaluating: cross product can't be calculated (name Symbolic uses).</summary>
 		OnlyVectorMultiplicationAllowed = CrossProductCanNotBeCalculated,
-		/// <summary>Error while evaluating: cross product can't be calculated (name 003 uses).</summary>
+		/// <summary>Error while evaluating: cross product can't be calculated (name Numeric uses).</summary>
 		WrongParameters = CrossProductCanNotBeCalculated,
-		/// <summary>Error while evaluating: could not calculate (name 003 uses).</summary>
+		/// <summary>Error while evaluating: could not calculate (name Numeric uses).</summary>
 		CannotEvaluate = CanNotCalculate,
-		/// <summary>Error while evaluating: could not calculate (name 007 uses).</summary>
+		/// <summary>Error while evaluating: could not calculate (name SpecialFunctions uses).</summary>
 		FailedToComputeIntegral = CanNotCalculate,
-		/// <summary>Error while evaluating: could not calculate (name 008 uses).</summary>
+		/// <summary>Error while evaluating: could not calculate (name Symbolic uses).</summary>
 		CannotDifferentiate = CanNotCalculate,
-		/// <summary>Error while evaluating: could not calculate (name 003 uses).</summary>
+		/// <summary>Error while evaluating: could not calculate (name Numeric uses).</summary>
 		PowNotSup = CanNotCalculate,
-		/// <summary>Error while evaluating: could not calculate (name 003 uses).</summary>
+		/// <summary>Error while evaluating: could not calculate (name Numeric uses).</summary>
 		SinCosTanNonConvergence = CanNotCalculate,
-		/// <summary>Error while evaluating: could not calculate (name 003 uses).</summary>
+		/// <summary>Error while evaluating: could not calculate (name Numeric uses).</summary>
 		CannotPerformArithmeticOperationsOnThisNumber = CanNotCalculate,
-		/// <summary>Error while evaluating: matrix must be square (name 008 uses).</summary>
+		/// <summary>Error while evaluating: matrix must be square (name Symbolic uses).</summary>
 		MatrixIsNotSquare = MatrixMustBeSquare,
-		/// <summary>Error while evaluating: factorial is not defined (name 008 uses).</summary>
+		/// <summary>Error while evaluating: factorial is not defined (name Symbolic uses).</summary>
 		CannotCalcFactorial = FactorialNotDefined,
-		/// <summary>Error while evaluating: factorial is not defined (name 003 uses).</summary>
+		/// <summary>Error while evaluating: factorial is not defined (name Numeric uses).</summary>
 		ArgumentMustBeNonNegativeInteger = FactorialNotDefined,
-		/// <summary>Error while evaluating: factorial is not defined (name 003 uses).</summary>
+		/// <summary>Error while evaluating: factorial is not defined (name Numeric uses).</summary>
 		ExpectedToBeLogical = FactorialNotDefined,
-		/// <summary>Error while evaluating: inverse matrix can't be calculated (name 003 uses).</summary>
+		/// <summary>Error while evaluating: inverse matrix can't be calculated (name Numeric uses).</summary>
 		MatrixIsNotInvertible = MatrixNoninvertible,
-		/// <summary>Error while evaluating: inverse matrix can't be calculated (name 008 uses).</summary>
+		/// <summary>Error while evaluating: inverse matrix can't be calculated (name Symbolic uses).</summary>
 		MatrixIsSingular = MatrixNoninvertible,
-		/// <summary>Error while evaluating: must be a matrix or a vector (name 003 uses).</summary>
+		/// <summary>Error while evaluating: must be a matrix or a vector (name Numeric uses).</summary>
 		ArgumentMustBeMatrix = ArgumentMustBeMatrixOrVector,
-		/// <summary>Error while evaluating: must be a matrix or a vector (name 003 uses).</summary>
+		/// <summary>Error while evaluating: must be a matrix or a vector (name Numeric uses).</summary>
 		MatrixArgumentNeeded = ArgumentMustBeMatrixOrVector,
-		/// <summary>Error while evaluating: must be a matrix or a vector (name 003 uses).</summary>
+		/// <summary>Error while evaluating: must be a matrix or a vector (name Numeric uses).</summary>
 		MatrixNeeded = ArgumentMustBeMatrixOrVector,
-		/// <summary>Error while evaluating: must be a matrix or a vector (name 008 uses).</summary>
+		/// <summary>Error while evaluating: must be a matrix or a vector (name Symbolic uses).</summary>
 		MatrixRequired = ArgumentMustBeMatrixOrVector,
-		/// <summary>Error while evaluating: logarithm can't be calculated for zero base (name 003 uses).</summary>
+		/// <summary>Error while evaluating: logarithm can't be calculated for zero base (name Numeric uses).</summary>
 		LogBase0 = LogarithmCanNotBeZeroBase,
-		/// <summary>Error while evaluating: logarithm can't be calculated for zero base (name 008 uses).</summary>
+		/// <summary>Error while evaluating: logarithm can't be calculated for zero base (name Symbolic uses).</summary>
 		BaseCannotBeZeroInLog = LogarithmCanNotBeZeroBase,
-		/// <summary>Error while evaluating: logarithm can't be calculated for one base (name 003 uses).</summary>
+		/// <summary>Error while evaluating: logarithm can't be calculated for one base (name Numeric uses).</summary>
 		LogBase1 = LogarithmCanNotBeOneBase,
-		/// <summary>Error while evaluating: logarithm can't be calculated for one base (name 008 uses).</summary>
+		/// <summary>Error while evaluating: logarithm can't be calculated for one base (name Symbolic uses).</summary>
 		BaseCannotBeEqualOneInLog = LogarithmCanNotBeOneBase,
-		/// <summary>Units don't match (name 003 uses).</summary>
+		/// <summary>Units don't match (name Numeric uses).</summary>
 		UnitsMismatch = UnitsDontMatch,
-		/// <summary>Units don't match (name 003 uses).</summary>
+		/// <summary>Units don't match (name Numeric uses).</summary>
 		EqualStructure = UnitsDontMatch,
-		/// <summary>Units don't match (name 003 uses).</summary>
+		/// <summary>Units don't match (name Numeric uses).</summary>
 		CannotPerformOperationsWithObjectsOfDifferentUnits_1 = UnitsDontMatch,
-		/// <summary>Parse or reduction error: something can not be parsed or processed (name 008 uses).</summary>
+		/// <summary>Parse or reduction error: something can not be parsed or processed (name Symbolic uses).</summary>
 		UnknownMItemError = CanNotParse,
-		/// <summary>Syntax error: operations can not be performed with units (name 003 uses).</summary>
+		/// <summary>Syntax error: operations can not be performed with units (name Numeric uses).</summary>
 		WrongDimension = OperationCanNotBePerformedWithUnits,
-		/// <summary>Argument does not match to expected kind (name 007 uses).</summary>
+		/// <summary>Argument does not match to expected kind (name SpecialFunctions uses).</summary>
 		ArgumentDoesNotMatchToExpected = ArgumentDoesNotMatchToExpectedKind,
-		/// <summary>Argument does not match to expected kind (name 007 uses).</summary>
+		/// <summary>Argument does not match to expected kind (name SpecialFunctions uses).</summary>
 		FunctionHaveSoleSolution = ArgumentDoesNotMatchToExpectedKind,
-		/// <summary>File operations: no element exists on speciifed index (name 003 uses).</summary>
+		/// <summary>File operations: no element exists on speciifed index (name Numeric uses).</summary>
 		BadIndex = NoElementByIndex,
-		/// <summary>File operations: no element exists on speciifed index (name 003 uses).</summary>
+		/// <summary>File operations: no element exists on speciifed index (name Numeric uses).</summary>
 		IndexOutOfRange = NoElementByIndex,
-		/// <summary>File operations: no element exists on speciifed index (name 008 uses).</summary>
+		/// <summary>File operations: no element exists on speciifed index (name Symbolic uses).</summary>
 		IndexOutsideBounds = NoElementByIndex,
-		/// <summary>File operations: no element exists on speciifed index (name 003 uses).</summary>
+		/// <summary>File operations: no element exists on speciifed index (name Numeric uses).</summary>
 		MatrixWrongIndex = NoElementByIndex,
-		/// <summary>File operations: no element exists on speciifed index (name 008 uses).</summary>
+		/// <summary>File operations: no element exists on speciifed index (name Symbolic uses).</summary>
 		WrongRowOrCol = NoElementByIndex
 	}
 
