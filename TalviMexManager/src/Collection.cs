@@ -74,7 +74,7 @@ namespace TalviMex.Manager
             this._Count++;
             if (this._Count > this.items.Length)
             {
-                T[] oldItems = new T[this._Count - 1 + 1];
+                T[] oldItems = new T[this._Count];
                 for (int i = this._Count - 2; i >= 0; i--)
                     oldItems[i] = this.items[i];
                 oldItems[this._Count - 1] = value;
@@ -135,7 +135,7 @@ namespace TalviMex.Manager
             this._Count++;
             if (this._Count > this.items.Length)
             {
-                T[] oldItems = new T[this._Count - 1 + 1];
+                T[] oldItems = new T[this._Count];
                 for (int i = 0; i < index; i++)
                     oldItems[i] = this.items[i];
                 oldItems[index] = item;

@@ -66,8 +66,6 @@ namespace TalviMex.Manager
 			string s = SRes.Null;
 			// Проверяем символы выражения
 			char ch1 = value[0];
-			// Является ли обрабатываемый оператор унарным
-			bool switcher = false;
 			// Был ли предыдущий символ частью операнда
 			bool quoteSwitcher = false;
 			// Является ли текущий символ частью операнда
@@ -125,15 +123,13 @@ namespace TalviMex.Manager
 						else { isUnary = false; }
 					}
 					else { isUnary = true; }
-					// Сохранения в switch состояния (обычный оператор или унарный оператор)
-					switcher = isUnary;
 					// Если это не унарный оператор
-					if (!switcher) {
+					if (!isUnary) {
 						// Записываем в конечный список всю последовательность операторов с приоритетом больше текущего (проталкиваем со стека)
 						while (this.lastPriority >= priority) { this.popOperator(); }
 					}
 					// Заталкиваем обрабатываемый оператор в стек
-					this.operatorStack.Push(this.CreateOperator(ref s, !switcher && s != Functions.Arg ? 2 : 1)); // Если аргумент функции, то только 1 аргумент, unary только 1 аргумент
+					this.operatorStack.Push(this.CreateOperator(ref s, !isUnary && s != Functions.Arg ? 2 : 1)); // Если аргумент функции, то только 1 аргумент, unary только 1 аргумент
 					// Присваиваем приоритет текущего оператора
 					this.lastPriority = MathMethods.Priority(s);
 				}

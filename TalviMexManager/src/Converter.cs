@@ -67,9 +67,7 @@ namespace TalviMex.Manager
 			if (decimalSymbolFrom != decimalSymbolTo || argumentsSeparatorFrom != argumentsSeparatorTo) {
 				StringBuilder sb = new StringBuilder(value.Length);
 				bool quoteIgnore = false;
-				char ch;
-				foreach (char oldCh in value) {
-					ch = oldCh;
+				foreach (char ch in value) {
 					if (ch == '"') { quoteIgnore = !quoteIgnore; }
 					if (!quoteIgnore && ch == decimalSymbolFrom) { sb.Append(decimalSymbolTo); }
 					else if (!quoteIgnore && ch == argumentsSeparatorFrom) { sb.Append(argumentsSeparatorTo); }

@@ -156,12 +156,11 @@ namespace TalviMex.Manager {
 					if (!lzw_table.ContainsKey(lkey)) {
 						PutCode(q);
 
-						if (next_avail_code < 4096) { TableHelper.Set(lzw_table, (q << 8) + inc, next_avail_code++); }
+						if (next_avail_code < 4096) { TableHelper.Set(lzw_table, lkey, next_avail_code++); }
 
 						q = inc;
 					} else {
-						var ikey = (int)lzw_table[lkey];
-						q = ikey;
+						q = (int)lzw_table[lkey];
 					}
 					inc = inputStream.ReadByte();
 				}

@@ -681,9 +681,7 @@ namespace TalviMex.Manager
         /// </summary>
         private static int hexToInt(char hex)
         {
-            string key;
-
-            switch ((key = hex.ToString().ToLower()))
+            switch (hex.ToString().ToLower())
             {
                 case "0": 
                 case "1":
@@ -786,8 +784,7 @@ namespace TalviMex.Manager
 				plugin.Plugin.Dispose();
                 if (Debug)
                 {
-                    AssemblyInfo a = plugin.Info;
-                    AppendToLog(a.ToString() + " disposed", "PluginDispose");
+                    AppendToLog(plugin.Info.ToString() + " disposed", "PluginDispose");
                 }
 			}
 			if (Debug)
@@ -864,7 +861,7 @@ namespace TalviMex.Manager
                 GlobalParams.AvailableLanguages = new string[stack.Count, 2];
                 for (int i = stack.Count - 1; i >= 0; i--)
                 {
-                    var str = Convert.ToString((string)stack.Pop());
+                    var str = (string)stack.Pop();
                     var langs = str.Split('/');
                     GlobalParams.AvailableLanguages[i, 0] = langs[0];
                     GlobalParams.AvailableLanguages[i, 1] = langs[1];
