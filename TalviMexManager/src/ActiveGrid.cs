@@ -19,7 +19,7 @@ namespace TalviMex.Manager {
         /// </summary>
         private Bitmap bmp;
         private Graphics g;
-        private int gridNoSize;
+        private int cellSize;
         private Brush br;
         private Brush greenBrush;
         private Brush blackBrush;
@@ -33,19 +33,19 @@ namespace TalviMex.Manager {
         private Timer timer;
         private string message;
         /// <summary>
-        /// Caption's top-left corner in bitmap coordinates, changed only in steps of gridNoSize.
+        /// Caption's top-left corner in bitmap coordinates, changed only in steps of cellSize.
         /// </summary>
         private Point messagePos = new Point(0, 0);
         private int fontSize;
         /// <summary>
-        /// When true, Y grows each step, and when moveLeft is true, X grows each step.
+        /// When true, Y grows each step, and when moveRight is true, X grows each step.
         /// </summary>
-        private bool moveUp = true;
-        private bool moveLeft = true;
+        private bool moveDown = true;
+        private bool moveRight = true;
 
         public ActiveGrid()
         {
-            this.gridNoSize = 9;
+            this.cellSize = 9;
             this.bmp = new Bitmap(50, 50);
             this.g = Graphics.FromImage(this.bmp);
 
@@ -92,9 +92,9 @@ namespace TalviMex.Manager {
                 this.topPosition = 0;
 
             this.Invalidate(new Rectangle(
-                0, this.topPosition, this.Width, this.gridNoSize));
+                0, this.topPosition, this.Width, this.cellSize));
 
-            this.topPosition += this.gridNoSize;
+            this.topPosition += this.cellSize;
         }
         private void DrawGrid(PaintEventArgs e)
         {
@@ -110,10 +110,10 @@ namespace TalviMex.Manager {
                 this.random = new Random();
             }
             for (int j = e.ClipRectangle.Top; j < e.ClipRectangle.Bottom;
-                j += this.gridNoSize)
+                j += this.cellSize)
             {
                 for (int i = e.ClipRectangle.Left; i < e.ClipRectangle.Right;
-                    i += this.gridNoSize)
+                    i += this.cellSize)
                 {
                     // Each cell independently has an even chance of green or black.
                     if (random.Next(2) == 0)
@@ -122,8 +122,8 @@ namespace TalviMex.Manager {
                         this.br = this.blackBrush;
 
                     e.Graphics.FillRectangle(this.br, 
-                        new Rectangle(i, j, this.gridNoSize, 
-                            this.gridNoSize));
+                        new Rectangle(i, j, this.cellSize, 
+                            this.cellSize));
                 }
             }
         }
@@ -162,30 +162,30 @@ namespace TalviMex.Manager {
                 FontFamily.GenericSansSerif, this.fontSize, FontStyle.Bold);
 
             // Example: width 200, caption width 120, X at 81. Then 81 + 9 + 120 = 210 > 200, so
-            // moveLeft becomes false and X drops to 72.
-            if (topPosition == this.gridNoSize)
+            // moveRight becomes false and X drops to 72.
+            if (topPosition == this.cellSize)
             {
                 SizeF size = this.g.MeasureString(this.message, font);
 
-                if (this.messagePos.X + this.gridNoSize + size.Width > this.Width)
-                    this.moveLeft = false;
-                else if (this.messagePos.X < this.gridNoSize)
-                    this.moveLeft = true;
+                if (this.messagePos.X + this.cellSize + size.Width > this.Width)
+                    this.moveRight = false;
+                else if (this.messagePos.X < this.cellSize)
+                    this.moveRight = true;
 
-                if (this.messagePos.Y + this.gridNoSize + size.Height > this.Height)
-                    this.moveUp = false;
-                else if (this.messagePos.Y < this.gridNoSize)
-                    this.moveUp = true;
+                if (this.messagePos.Y + this.cellSize + size.Height > this.Height)
+                    this.moveDown = false;
+                else if (this.messagePos.Y < this.cellSize)
+                    this.moveDown = true;
 
-                if (this.moveLeft)
-                    this.messagePos.X += this.gridNoSize;
+                if (this.moveRight)
+                    this.messagePos.X += this.cellSize;
                 else
-                    this.messagePos.X -= this.gridNoSize;
+                    this.messagePos.X -= this.cellSize;
 
-                if (this.moveUp)
-                    this.messagePos.Y += this.gridNoSize;
+                if (this.moveDown)
+                    this.messagePos.Y += this.cellSize;
                 else
-                    this.messagePos.Y -= this.gridNoSize;
+                    this.messagePos.Y -= this.cellSize;
             }
             // Four white copies offset by one pixel up, down, left and right form a halo. The
             // black text drawn next sits on top of them.

@@ -67,11 +67,11 @@ namespace TalviMex.Manager
 			// Проверяем символы выражения
 			char ch1 = value[0];
 			// Был ли предыдущий символ частью операнда
-			bool quoteSwitcher = false;
+			bool wasOperand = false;
 			// Является ли текущий символ частью операнда
-			bool oldSwitcher = false;
+			bool isOperand = false;
 			// Проверяем, является ли первый символ частью операнда
-			bool c1 = MathMethods.IsParam(ref ch1);
+			bool nextIsOperand = MathMethods.IsParam(ref ch1);
 			bool quotes = false;
 			int i = 0;
 			// Приоритет предыдущего обработанного элемента
@@ -81,16 +81,16 @@ namespace TalviMex.Manager
 			int len = value.Length;
 			while (i < len) {
 				if (ch1 == '"') { quotes = !quotes; }
-				oldSwitcher = quotes ? true : c1; // был найден операнд, либо строка в кавычках обрабатывается целиком
-				if (!oldSwitcher) { s = ch1.ToString(); }
+				isOperand = quotes ? true : nextIsOperand; // был найден операнд, либо строка в кавычках обрабатывается целиком
+				if (!isOperand) { s = ch1.ToString(); }
 				// Setting next element
 				ch1 = len - 1 > i ? value[i + 1] : ' ';
-				c1 = quotes || MathMethods.IsParam(ref ch1);
-				if (oldSwitcher) {
-					if (oldSwitcher != quoteSwitcher) { start = i; }
-					if (c1) {
+				nextIsOperand = quotes || MathMethods.IsParam(ref ch1);
+				if (isOperand) {
+					if (isOperand != wasOperand) { start = i; }
+					if (nextIsOperand) {
 						i++;
-						quoteSwitcher = oldSwitcher;
+						wasOperand = isOperand;
 						continue;
 					}
 					// Если выражение (операнд) закончился, то приступаем к формированию выходного списка
@@ -148,7 +148,7 @@ namespace TalviMex.Manager
 				oldLevel = priority;
 				prev = s;
 				i++;
-				quoteSwitcher = oldSwitcher;
+				wasOperand = isOperand;
 			}
 			// Проверяем есть ли ошибки в выражении
 			if (quotes) { throw new Exception(); }

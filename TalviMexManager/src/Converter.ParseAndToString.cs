@@ -27,36 +27,36 @@ namespace TalviMex.Manager
 			/// <param name="value">Термы выражения.</param>
 			/// <returns>Строковый вид выражения.</returns>
 			public string ConvertToString(Term[] value) {
-				arr = new Item[value.Length];
+				items = new Item[value.Length];
 				length = 0;
 				foreach (Term term in value) {
 					int count = term.ChildCount;
-					if (count == 0) { arr[length++] = new Item(null, false, term.Text); continue; }
+					if (count == 0) { items[length++] = new Item(null, false, term.Text); continue; }
 					length -= count;
 					string text;
 					if (term.Type == TermType.Bracket) {
-						text = term.Text + arr[length].Operand + (term.Text == GlobalParams.MatrixBegin ? GlobalParams.MatrixEnd : GlobalParams.BracketEnd);
+						text = term.Text + items[length].Operand + (term.Text == GlobalParams.MatrixBegin ? GlobalParams.MatrixEnd : GlobalParams.BracketEnd);
 					}
 					else if (term.Type == TermType.Operator) {
 						bool word = Char.IsLetter(term.Text[0]);
 						string op = word ? " " + term.Text + " " : term.Text;
-						if (count == 1) { text = op + Wrap(arr[length], term.Text, true); }
-						else { text = Wrap(arr[length], term.Text, false) + op + Wrap(arr[length + 1], term.Text, true); }
-						arr[length++] = new Item(term.Text, word, text);
+						if (count == 1) { text = op + Wrap(items[length], term.Text, true); }
+						else { text = Wrap(items[length], term.Text, false) + op + Wrap(items[length + 1], term.Text, true); }
+						items[length++] = new Item(term.Text, word, text);
 						continue;
 					}
 					else {
 						StringBuilder sb = new StringBuilder(term.Text).Append(GlobalParams.BracketBegin);
 						for (int i = 0; i < count; i++) {
 							if (i > 0) { sb.Append(GlobalParams.ArgumentsSeparator); }
-							sb.Append(arr[length + i].Operand);
+							sb.Append(items[length + i].Operand);
 						}
 						text = sb.Append(GlobalParams.BracketEnd).ToString();
 					}
-					arr[length++] = new Item(null, false, text);
+					items[length++] = new Item(null, false, text);
 				}
 				StringBuilder result = new StringBuilder();
-				for (int i = 0; i < length; i++) { result.Append(arr[i].Operand); }
+				for (int i = 0; i < length; i++) { result.Append(items[i].Operand); }
 				return result.ToString();
 			}
 			// Brackets an argument that binds looser than its operator (or as loose, on the right).

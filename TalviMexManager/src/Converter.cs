@@ -119,7 +119,7 @@ namespace TalviMex.Manager
 				/// <summary>
 				/// Является ли первый символ последовательности буквой.
 				/// </summary>
-				public bool SystemId;
+				public bool IsWord;
 				/// <summary>
 				/// Символ оператора из последовательности.
 				/// </summary>
@@ -131,31 +131,31 @@ namespace TalviMex.Manager
 				/// <summary>
 				/// Создание элемента без выбранных параметров со значением <paramref name="value"/>.
 				/// </summary>
-				/// <param name="value">Значение атрибута Oper.</param>
+				/// <param name="value">Значение атрибута Operator.</param>
 				public Item(string value) {
 					Operator = value;
-					SystemId = false;
+					IsWord = false;
 					ChildCount = 0;
 				}
 				/// <summary>
-				/// Создание элемента с значениями по умолчанию и параметрами <paramref name="value"/>, <paramref name="option"/> и <paramref name="valueOP"/>.
+				/// Создание элемента с значениями по умолчанию и параметрами <paramref name="value"/>, <paramref name="isWord"/> и <paramref name="operand"/>.
 				/// </summary>
-				/// <param name="value">Значение для Oper.</param>
-				/// <param name="option">Значение для SystemId.</param>
-				/// <param name="valueOP">Значение для Oper, если есть.</param>
-				public Item(string value, bool option, string valueOP) {
+				/// <param name="value">Значение для Operator.</param>
+				/// <param name="isWord">Значение для IsWord.</param>
+				/// <param name="operand">Значение для Operand.</param>
+				public Item(string value, bool isWord, string operand) {
 					Operator = value;
-					SystemId = option;
-					Operand = valueOP;
+					IsWord = isWord;
+					Operand = operand;
 					ChildCount++;
 				}
 			}
 			/// <summary>
 			/// Массив элементов для ToString.
 			/// </summary>
-			private Item[] arr;
+			private Item[] items;
 			/// <summary>
-			/// Длина массива <see cref="arr"/>.
+			/// Длина массива <see cref="items"/>.
 			/// </summary>
 			private int length;
 

@@ -109,18 +109,18 @@ namespace TalviMex.Manager
                             string company = string.Empty;
                             // Attributes the assembly lacks leave an empty Guid or empty strings
                             // in the metadata.
-                            object[] tmp = assembly.GetCustomAttributes(typeof(GuidAttribute), false);
-                            if (tmp.Length > 0)
-                                guid = new Guid(((GuidAttribute)tmp[0]).Value);
-                            tmp = assembly.GetCustomAttributes(typeof(AssemblyTitleAttribute), false);
-                            if (tmp.Length > 0)
-                                title = ((AssemblyTitleAttribute)tmp[0]).Title;
-                            tmp = assembly.GetCustomAttributes(typeof(AssemblyDescriptionAttribute), false);
-                            if (tmp.Length > 0)
-                                description = ((AssemblyDescriptionAttribute)tmp[0]).Description;
-                            tmp = assembly.GetCustomAttributes(typeof(AssemblyCompanyAttribute), false);
-                            if (tmp.Length > 0)
-                                company = ((AssemblyCompanyAttribute)tmp[0]).Company;
+                            object[] attributes = assembly.GetCustomAttributes(typeof(GuidAttribute), false);
+                            if (attributes.Length > 0)
+                                guid = new Guid(((GuidAttribute)attributes[0]).Value);
+                            attributes = assembly.GetCustomAttributes(typeof(AssemblyTitleAttribute), false);
+                            if (attributes.Length > 0)
+                                title = ((AssemblyTitleAttribute)attributes[0]).Title;
+                            attributes = assembly.GetCustomAttributes(typeof(AssemblyDescriptionAttribute), false);
+                            if (attributes.Length > 0)
+                                description = ((AssemblyDescriptionAttribute)attributes[0]).Description;
+                            attributes = assembly.GetCustomAttributes(typeof(AssemblyCompanyAttribute), false);
+                            if (attributes.Length > 0)
+                                company = ((AssemblyCompanyAttribute)attributes[0]).Company;
 
                             plugs.Add(new PluginInfo(plugin, new AssemblyInfo(title, description, company, assembly.GetName().Version, guid), fileName));
                             break;
@@ -153,12 +153,12 @@ namespace TalviMex.Manager
                         continue;
                     }
 
-                    bool f = false;
+                    bool found = false;
                     foreach (PluginInfo p2 in plugs)
                     {
                         if (p2 != p && req.PublicGuid == p2.Info.PublicGuid)
                         {
-                            f = true;
+                            found = true;
 
                             if (req.Version > p2.Info.Version)
                                 alerts.Add(string.Format(EvaluationException.GetErrorText(Errors.PluginRequiresNewerPlugin), p.Info.Title, req.Title, req.Version.ToString()));
@@ -167,30 +167,30 @@ namespace TalviMex.Manager
                         }
                     }
 
-                    Assembly other = f ? null : FolderAssembly(fileName, req.PublicGuid);
+                    Assembly other = found ? null : FolderAssembly(fileName, req.PublicGuid);
                     if (other != null)
                     {
-                        f = true;
+                        found = true;
 
                         if (req.Version > other.GetName().Version)
                             alerts.Add(string.Format(EvaluationException.GetErrorText(Errors.PluginRequiresNewerPlugin), p.Info.Title, req.Title, req.Version.ToString()));
                     }
 
                     // No plugin from this file or folder carries the required Guid.
-                    if (!f)
+                    if (!found)
                         alerts.Add(string.Format(EvaluationException.GetErrorText(Errors.PluginRequiresForPlugin), p.Info.Title, req.Title, req.Version.ToString(), req.PublicGuid.ToString()));
                 }
 
                 if (alerts.Count > 0)
                 {
-                    string alerttex = string.Format(EvaluationException.GetErrorText(Errors.AlertsOccuredOnPluginOpen), p.Info.Title) + Environment.NewLine;
+                    string alertText = string.Format(EvaluationException.GetErrorText(Errors.AlertsOccuredOnPluginOpen), p.Info.Title) + Environment.NewLine;
                     for (int i = 0; i < alerts.Count; i++)
-                        alerttex += "*** " + alerts[i] + Environment.NewLine;
-                    alerttex += string.Format(EvaluationException.GetErrorText(Errors.PluginCanBeOpenedWithErrors), p.Info.Title);
+                        alertText += "*** " + alerts[i] + Environment.NewLine;
+                    alertText += string.Format(EvaluationException.GetErrorText(Errors.PluginCanBeOpenedWithErrors), p.Info.Title);
 
                     // The default button is No; answering No disables the plugin but keeps it in
                     // the returned list.
-                    if (MessageBox.Show(alerttex, GlobalParams.Info.Title + " " + GlobalParams.Info.Version.ToString(), MessageBoxButtons.YesNo, MessageBoxIcon.Question,
+                    if (MessageBox.Show(alertText, GlobalParams.Info.Title + " " + GlobalParams.Info.Version.ToString(), MessageBoxButtons.YesNo, MessageBoxIcon.Question,
                         MessageBoxDefaultButton.Button2) == DialogResult.No)
                         p.Enabled = false;
                 }

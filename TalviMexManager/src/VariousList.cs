@@ -231,15 +231,15 @@ namespace TalviMex.Manager
 
 			isMouseDown = true;
 
-			int idnd = getMouseIndex(e.Y);
+			int index = getMouseIndex(e.Y);
             
-            if( idnd == SelectedIndex && dblClickTimer.Enabled && DoubleClickOccured != null )
+            if( index == SelectedIndex && dblClickTimer.Enabled && DoubleClickOccured != null )
             {
                 DoubleClickOccured(this, null);
                 return;
             }
 			
-			SelectedIndex = idnd;
+			SelectedIndex = index;
 
             dblClickTimer.Enabled = true;
             
