@@ -22,7 +22,7 @@ namespace TalviMex.Manager
 		/// <summary>
 		/// Счетчик аргументов в функции (если требуется).
 		/// </summary>
-		protected Stack<int> stk;
+		protected Stack<int> argumentCounts;
 		/// <summary>
 		/// Конечный стек преобразованного списка.
 		/// </summary>
@@ -60,7 +60,7 @@ namespace TalviMex.Manager
 			if (value == string.Empty) { value = SRes.Null; }
 			this.lastPriority = 0;
 			// Выделение памяти
-			this.operatorStack = new Stack<T>(); this.stk = new Stack<int>(); this.result = new Stack<T>();
+			this.operatorStack = new Stack<T>(); this.argumentCounts = new Stack<int>(); this.result = new Stack<T>();
 			// "Ссылки" на последние символы для определения унарных операторов
 			string prev = SRes.Null;
 			string s = SRes.Null;
@@ -108,7 +108,7 @@ namespace TalviMex.Manager
 					}
 					else if (s == GlobalParams.ArgumentsSeparator.ToString()) {
 						// То же для аргументов функции, если есть еще аргумент
-						stk.Push(stk.Pop() + 1);
+						argumentCounts.Push(argumentCounts.Pop() + 1);
 						while (this.lastPriority > 0) { this.popOperator(); }
 					}
 				}
@@ -136,7 +136,7 @@ namespace TalviMex.Manager
 				else if (ch1 == GlobalParams.BracketBegin[0] || ch1 == GlobalParams.MatrixBegin[0]) {
 					// Функция: её аргументы заключаются в особые скобяточки
 					ch1 = GlobalParams.MatrixBegin[0];
-					stk.Push(1);
+					argumentCounts.Push(1);
 					while (this.lastPriority >= priority) { this.popOperator(); }
 					this.operatorStack.Push(this.CreateFunction(ref s));
 					this.lastPriority = MathMethods.Priority(s);

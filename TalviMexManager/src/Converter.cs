@@ -100,7 +100,7 @@ namespace TalviMex.Manager
 			protected override Term CreateBracket(ref string value) { return new Term(value, TermType.Bracket, 1); }
 			protected override void PushFromStack(Term last) { if (last.Text != GlobalParams.MatrixBegin) { this.result.Push(last); } }
 			protected override int PushFromStack(Term last, Term prev) {
-				if (last.Type == TermType.Bracket && prev.Type == TermType.Function) { prev.ChildCount = this.stk.Pop(); }
+				if (last.Type == TermType.Bracket && prev.Type == TermType.Function) { prev.ChildCount = this.argumentCounts.Pop(); }
 				return MathMethods.Priority(prev.Text);
 			}
 		}

@@ -300,7 +300,7 @@ namespace TalviMex.Math.Symbolic {
                     b.Type == TermType.Function) {
                     b.Items = MItem.ItemsAddRange(
                         b.Items,
-                        new MItem[this.stk.Pop() -
+                        new MItem[this.argumentCounts.Pop() -
                         b.Items.Length]);
                 }
 
