@@ -625,7 +625,7 @@ namespace TalviMex.Control
 		private void LeaveRegion()
 		{
 			if (current != null)
-				caret = new Point(current.Location.X, GlobalParams.Grider(current.Location.Y + current.Size.Height) + GlobalParams.CanvasGridSize);
+				caret = new Point(current.Location.X, GlobalParams.SnapToGrid(current.Location.Y + current.Size.Height) + GlobalParams.CanvasGridSize);
 			SetCurrent(null);
 		}
 
@@ -902,7 +902,7 @@ namespace TalviMex.Control
 			if (region == null)
 			{
 				SetCurrent(null);
-				caret = new Point(GlobalParams.Grider(page.X), GlobalParams.Grider(page.Y));
+				caret = new Point(GlobalParams.SnapToGrid(page.X), GlobalParams.SnapToGrid(page.Y));
 				return;
 			}
 			if (region != current)

@@ -738,7 +738,7 @@ namespace TalviMex.Manager
         /// <summary>
         /// Modifies value to fit a canvas grid.
         /// </summary>
-        public static int Grider(int value)
+        public static int SnapToGrid(int value)
         {
             return (value / CanvasGridSize * CanvasGridSize);
         }
