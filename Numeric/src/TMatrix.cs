@@ -1707,7 +1707,7 @@ namespace TalviMex.Math.Numeric
 			   fName == Functions.Alg || 
 			   fName == Functions.VMinor || 
 			   fName == Functions.Minor ||
-			   fName == Functions.solvels)
+			   fName == Functions.Solvels)
 			{
 				// Every mode except Rank needs a square matrix.
 				if(unit.GetLength (0) != unit.GetLength (1))
@@ -1718,7 +1718,7 @@ namespace TalviMex.Math.Numeric
 
 			int rows = unit.GetLength (0);
 			int cols = unit.GetLength (1);
-			if(fName == Functions.solvels)
+			if(fName == Functions.Solvels)
 			{
 				// solvels doubles the width to hold the identity beside the matrix.
 				cols = unit.GetLength (1) * 2;
@@ -1866,11 +1866,11 @@ namespace TalviMex.Math.Numeric
 			}
 			
 			am = (TComplex)((TNumber)am / (TNumber)al);
-			if(fName == Functions.solvels || fName == Functions.Rank)
+			if(fName == Functions.Solvels || fName == Functions.Rank)
 			{
 				// A zero determinant makes solvels throw MatrixIsNotInvertible; Rank continues
 				// regardless.
-				if((am.ToString () == Numbers.Zero) && (fName == Functions.solvels))
+				if((am.ToString () == Numbers.Zero) && (fName == Functions.Solvels))
 				{
 					throw new EvaluationException (Errors.MatrixIsNotInvertible);
 				}
@@ -1905,7 +1905,7 @@ namespace TalviMex.Math.Numeric
 					}
 				}
 				
-				if(fName == Functions.solvels)
+				if(fName == Functions.Solvels)
 				{
 					// The right half of the reduced [A | I] is the inverse, and it is copied into
 					// a rows x rows result.

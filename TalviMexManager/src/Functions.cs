@@ -898,6 +898,6 @@ namespace TalviMex.Manager
 		/// <summary>
 		/// решение системы линейных уравнений
 		/// </summary>
-		public const string solvels = "solvels";
+		public const string Solvels = "solvels";
 	}
 }
