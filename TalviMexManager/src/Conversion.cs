@@ -22,7 +22,7 @@ namespace TalviMex.Manager
 		/// <summary>
 		/// Счетчик аргументов в функции (если требуется).
 		/// </summary>
-		protected Stack<int> stk;
+		protected Stack<int> argumentCounts;
 		/// <summary>
 		/// Конечный стек преобразованного списка.
 		/// </summary>
@@ -60,20 +60,18 @@ namespace TalviMex.Manager
 			if (value == string.Empty) { value = SRes.Null; }
 			this.lastPriority = 0;
 			// Выделение памяти
-			this.operatorStack = new Stack<T>(); this.stk = new Stack<int>(); this.result = new Stack<T>();
+			this.operatorStack = new Stack<T>(); this.argumentCounts = new Stack<int>(); this.result = new Stack<T>();
 			// "Ссылки" на последние символы для определения унарных операторов
 			string prev = SRes.Null;
 			string s = SRes.Null;
 			// Проверяем символы выражения
 			char ch1 = value[0];
-			// Является ли обрабатываемый оператор унарным
-			bool switcher = false;
 			// Был ли предыдущий символ частью операнда
-			bool quoteSwitcher = false;
+			bool wasOperand = false;
 			// Является ли текущий символ частью операнда
-			bool oldSwitcher = false;
+			bool isOperand = false;
 			// Проверяем, является ли первый символ частью операнда
-			bool c1 = MathMethods.IsParam(ref ch1);
+			bool nextIsOperand = MathMethods.IsParam(ref ch1);
 			bool quotes = false;
 			int i = 0;
 			// Приоритет предыдущего обработанного элемента
@@ -83,16 +81,16 @@ namespace TalviMex.Manager
 			int len = value.Length;
 			while (i < len) {
 				if (ch1 == '"') { quotes = !quotes; }
-				oldSwitcher = quotes ? true : c1; // был найден операнд, либо строка в кавычках обрабатывается целиком
-				if (!oldSwitcher) { s = ch1.ToString(); }
+				isOperand = quotes ? true : nextIsOperand; // был найден операнд, либо строка в кавычках обрабатывается целиком
+				if (!isOperand) { s = ch1.ToString(); }
 				// Setting next element
 				ch1 = len - 1 > i ? value[i + 1] : ' ';
-				c1 = quotes || MathMethods.IsParam(ref ch1);
-				if (oldSwitcher) {
-					if (oldSwitcher != quoteSwitcher) { start = i; }
-					if (c1) {
+				nextIsOperand = quotes || MathMethods.IsParam(ref ch1);
+				if (isOperand) {
+					if (isOperand != wasOperand) { start = i; }
+					if (nextIsOperand) {
 						i++;
-						quoteSwitcher = oldSwitcher;
+						wasOperand = isOperand;
 						continue;
 					}
 					// Если выражение (операнд) закончился, то приступаем к формированию выходного списка
@@ -110,7 +108,7 @@ namespace TalviMex.Manager
 					}
 					else if (s == GlobalParams.ArgumentsSeparator.ToString()) {
 						// То же для аргументов функции, если есть еще аргумент
-						stk.Push(stk.Pop() + 1);
+						argumentCounts.Push(argumentCounts.Pop() + 1);
 						while (this.lastPriority > 0) { this.popOperator(); }
 					}
 				}
@@ -125,22 +123,20 @@ namespace TalviMex.Manager
 						else { isUnary = false; }
 					}
 					else { isUnary = true; }
-					// Сохранения в switch состояния (обычный оператор или унарный оператор)
-					switcher = isUnary;
 					// Если это не унарный оператор
-					if (!switcher) {
+					if (!isUnary) {
 						// Записываем в конечный список всю последовательность операторов с приоритетом больше текущего (проталкиваем со стека)
 						while (this.lastPriority >= priority) { this.popOperator(); }
 					}
 					// Заталкиваем обрабатываемый оператор в стек
-					this.operatorStack.Push(this.CreateOperator(ref s, !switcher && s != Functions.Arg ? 2 : 1)); // Если аргумент функции, то только 1 аргумент, unary только 1 аргумент
+					this.operatorStack.Push(this.CreateOperator(ref s, !isUnary && s != Functions.Arg ? 2 : 1)); // Если аргумент функции, то только 1 аргумент, unary только 1 аргумент
 					// Присваиваем приоритет текущего оператора
 					this.lastPriority = MathMethods.Priority(s);
 				}
 				else if (ch1 == GlobalParams.BracketBegin[0] || ch1 == GlobalParams.MatrixBegin[0]) {
 					// Функция: её аргументы заключаются в особые скобяточки
 					ch1 = GlobalParams.MatrixBegin[0];
-					stk.Push(1);
+					argumentCounts.Push(1);
 					while (this.lastPriority >= priority) { this.popOperator(); }
 					this.operatorStack.Push(this.CreateFunction(ref s));
 					this.lastPriority = MathMethods.Priority(s);
@@ -152,7 +148,7 @@ namespace TalviMex.Manager
 				oldLevel = priority;
 				prev = s;
 				i++;
-				quoteSwitcher = oldSwitcher;
+				wasOperand = isOperand;
 			}
 			// Проверяем есть ли ошибки в выражении
 			if (quotes) { throw new Exception(); }

@@ -80,7 +80,7 @@ namespace TalviMex.Manager
         /// </summary>
         public static string[] StringsFunctions = new string[] { Functions.Diff, Functions.Graph, Functions.Expand, Functions.Ln, Functions.Sh, Functions.Ch, Functions.Th, Functions.Cth, Functions.Sech, Functions.CosecH, Functions.Arsh, Functions.Arch, Functions.Arth, Functions.Arcth, Functions.Sign, Functions.Arcsin, Functions.Arccos, Functions.Arctg, Functions.Arcctg, Functions.Sin, Functions.Cos, Functions.Tg, Functions.Ctg, Functions.Sec, Functions.Cosec, Functions.Lg, Functions.Log, Functions.Perc, Functions.Sqrt, Functions.Nthroot, Functions.Tr, Functions.Abs, Functions.Det, Functions.Rank, Functions.Invert, Functions.Transpose, Functions.Arg, Functions.Vminor, Functions.Minor, Functions.Alg, Functions.Mat, Functions.Sys, Functions.Arcsec, Functions.Arccosec, Functions.Int, Functions.A2t, Functions.Row, Functions.Col, Functions.El, Functions.Rows, Functions.Cols, Functions.Xy2pol, Functions.Pol2xy, Functions.Sum, Functions.Product, Functions.Re, Functions.Im, Functions.Polyroots, Functions.Exp, Functions.Max, Functions.Min, Functions.Submatrix, Functions.Eigenvals, Functions.Trunc, Functions.Round, Functions.Mod, Functions.Identity, Functions.Length, Functions.If, Functions.Random, Functions.Solve, Functions.For, Functions.Switch, Functions.While, Functions.Line, Functions.Matrix, Functions.Lim, Functions.WFile, Functions.RFile, Functions.DFile, Functions.Range, Functions.Gamma, Functions.Numden, Functions.Stack, Functions.Diag, Functions.Augment, Functions.Eval, Functions.Linterp, Functions.Cinterp, Functions.Ainterp, Functions.NormI, Functions.Norm1, Functions.NormE, Functions.Sort, Functions.RSort, Functions.CSort, Functions.Reverse };
         /// <summary>
-        /// Key panels (006 TabsControl, BmpButton): the sub-folder of ApplicationPath that holds
+        /// Key panels (PriteLor TabsControl, BmpButton): the sub-folder of ApplicationPath that holds
         /// panel/ and img/ (empty, or ending with a separator) and the title bar and key look that
         /// the last loaded panel file sets.
         /// </summary>
@@ -681,9 +681,7 @@ namespace TalviMex.Manager
         /// </summary>
         private static int hexToInt(char hex)
         {
-            string key;
-
-            switch ((key = hex.ToString().ToLower()))
+            switch (hex.ToString().ToLower())
             {
                 case "0": 
                 case "1":
@@ -740,7 +738,7 @@ namespace TalviMex.Manager
         /// <summary>
         /// Modifies value to fit a canvas grid.
         /// </summary>
-        public static int Grider(int value)
+        public static int SnapToGrid(int value)
         {
             return (value / CanvasGridSize * CanvasGridSize);
         }
@@ -786,8 +784,7 @@ namespace TalviMex.Manager
 				plugin.Plugin.Dispose();
                 if (Debug)
                 {
-                    AssemblyInfo a = plugin.Info;
-                    AppendToLog(a.ToString() + " disposed", "PluginDispose");
+                    AppendToLog(plugin.Info.ToString() + " disposed", "PluginDispose");
                 }
 			}
 			if (Debug)
@@ -864,7 +861,7 @@ namespace TalviMex.Manager
                 GlobalParams.AvailableLanguages = new string[stack.Count, 2];
                 for (int i = stack.Count - 1; i >= 0; i--)
                 {
-                    var str = Convert.ToString((string)stack.Pop());
+                    var str = (string)stack.Pop();
                     var langs = str.Split('/');
                     GlobalParams.AvailableLanguages[i, 0] = langs[0];
                     GlobalParams.AvailableLanguages[i, 1] = langs[1];
