@@ -1078,7 +1078,7 @@ namespace TalviMex.Math.Numeric
 			y = (double[]) y.Clone ();
 			
 			// Sort
-			this.buildlinearspline (ref x, ref y, n);
+			this.heapsortpoints (ref x, ref y, n);
 			
 			// Altocate place for the spline
 			intervalscount = 3 + n + (n - 1) * 4;
@@ -1115,7 +1115,7 @@ namespace TalviMex.Math.Numeric
 		{
 			// Sets up one equation per node for the first derivatives as a tridiagonal system: a
 			// below the diagonal, b on it, dt above it and r on the right side. The system is
-			// solved by hpcalgseparatedivision, and buildhermitespline turns the derivatives into
+			// solved by solvetridiagonal, and buildhermitespline turns the derivatives into
 			// coefficients. Boundary type 0 is a parabolic end, type 1 a given first derivative
 			// and type 2 a given second derivative.
 			double[] a = new double[0];
@@ -1144,7 +1144,7 @@ namespace TalviMex.Math.Numeric
 				boundr = 0.0;
 			}
 			// Sort
-			this.buildlinearspline (ref x, ref y, n);
+			this.heapsortpoints (ref x, ref y, n);
 			
 			// Filling A, B, C, D
 			if(boundltype == 0)
@@ -1209,7 +1209,7 @@ namespace TalviMex.Math.Numeric
 			
 			// k receives the node derivatives in sorted node order; the Hermite builder sorts x, y
 			// and k together again, which leaves them as they are once sorted.
-			this.hpcalgseparatedivision (a, b, dt, r, n, ref k);
+			this.solvetridiagonal (a, b, dt, r, n, ref k);
 			buildhermitespline (x, y, k, n, out c);
 		}
 		
@@ -1232,7 +1232,7 @@ namespace TalviMex.Math.Numeric
 			d = (double[]) d.Clone ();
 			
 			// Sort
-			this.buildlinearspline (ref x, ref y, ref d, n);
+			this.heapsortpoints (ref x, ref y, ref d, n);
 			
 			// Fill
 			intervalscount = 3 + n + (n - 1) * 4;
@@ -1280,7 +1280,7 @@ namespace TalviMex.Math.Numeric
 			y = (double[]) y.Clone ();
 			
 			// Prepare
-			this.buildlinearspline (ref x, ref y, n);
+			this.heapsortpoints (ref x, ref y, n);
 			m = new double[n - 2 + 1];
 			d = new double[n - 2 + 1];
 			for(i = 0; i <= n - 2; i++)
@@ -1343,7 +1343,7 @@ namespace TalviMex.Math.Numeric
 		}
 		
 		/// <summary>Сортировка точек по возрастанию абсцисс.</summary>
-		private void buildlinearspline (ref double[] a, ref double[] d, int n)
+		private void heapsortpoints (ref double[] a, ref double[] d, int n)
 		{
 			// Sorts a in ascending order and applies every swap to d as well, so the pairs stay
 			// aligned. Strictly ascending input is left as it is, strictly descending input is
@@ -1484,7 +1484,7 @@ namespace TalviMex.Math.Numeric
 		}
 
 		/// <summary>Сортировка точек по возрастанию абсцисс.</summary>
-		private void buildlinearspline (ref double[] a, ref double[] c, ref double[] d, int m)
+		private void heapsortpoints (ref double[] a, ref double[] c, ref double[] d, int m)
 		{
 			// The same sort as the two-array overload, with both c and d following a's swaps. The
 			// Hermite builder uses it to keep each derivative with its node.
@@ -1628,10 +1628,10 @@ namespace TalviMex.Math.Numeric
 		}
 
 		/// <summary>Прогонка.</summary>
-		private void hpcalgseparatedivision (double[] a, double[] b, double[] c, double[] d, int n, ref double[] Index)
+		private void solvetridiagonal (double[] a, double[] b, double[] c, double[] d, int n, ref double[] x)
 		{
 			// Thomas algorithm for a tridiagonal system with sub-diagonal a, diagonal b,
-			// super-diagonal c and right side d; the solution is written to a new Index array. No
+			// super-diagonal c and right side d; the solution is written to a new x array. No
 			// pivoting is done, so a zero in b along the way divides by zero.
 			int i = 0;
 			double w = 0;
@@ -1643,7 +1643,7 @@ namespace TalviMex.Math.Numeric
 			c = (double[]) c.Clone ();
 			d = (double[]) d.Clone ();
 			
-			Index = new double[n - 1 + 1];
+			x = new double[n - 1 + 1];
 			
 			// Sweep
 			a [0] = 0;
@@ -1660,12 +1660,12 @@ namespace TalviMex.Math.Numeric
 				d [i] = d [i] - w * d [i - 1];
 			}
 			
-			Index [n - 1] = d [n - 1] / b [n - 1];
+			x [n - 1] = d [n - 1] / b [n - 1];
 			
 			// Back substitution from the last row up, using each solved value in the row above.
 			for(i = n - 2; i >= 0; --i)
 			{
-				Index [i] = (d [i] - c [i] * Index [i + 1]) / b [i];
+				x [i] = (d [i] - c [i] * x [i + 1]) / b [i];
 			}
 		}
 
