@@ -4,7 +4,8 @@
  * other operand and route it to a typed operator, widening any scalar to TComplex first; every
  * operator builds a new result array. Determinant, minor, cofactor, rank and the inverse by
  * reduction all share one fraction-free elimination routine, fMatrix. That routine leaves its
- * results in the instance fields al, am and an, so callers read them straight after the call.
+ * results in the instance fields divisor, determinant and nonzeroRows, so callers read them
+ * straight after the call.
  * General inversion goes through an LU factorisation and a triangular inverse on TComplex arrays.
  * Interpolation, polynomial roots and the transform work on plain double arrays, and the spline
  * builders pack their coefficients into one flat array.
@@ -32,17 +33,17 @@ namespace TalviMex.Math.Numeric
 		/// cross-multiplied row step scales a row by, and negated on every row swap. Dividing the
 		/// diagonal product by it undoes those scalings.
 		/// </summary>
-		private TComplex al = 1.0;
+		private TComplex divisor = 1.0;
 		/// <summary>
 		/// Result slot of fMatrix. It starts at 1 (or at the cofactor sign for Alg) and ends as the
-		/// product of the eliminated diagonal divided by al. Determinant, Minor and Alg return it
+		/// product of the eliminated diagonal divided by divisor. Determinant, Minor and Alg return it
 		/// after calling fMatrix.
 		/// </summary>
-		private TComplex am = 1.0;
+		private TComplex determinant = 1.0;
 		/// <summary>
 		/// Count of nonzero rows, written by the Rank mode of fMatrix before it returns that count.
 		/// </summary>
-		private int an = 1;
+		private int nonzeroRows = 1;
 		
 		/// <summary>Constructor.</summary>
 		public TMatrix (TNumber[,] unit)
@@ -1689,19 +1690,19 @@ namespace TalviMex.Math.Numeric
 		
 		/// <summary>
 		/// Elimination routine whose mode is chosen by fName. Det, Minor and Alg compute a
-		/// determinant into am. VMinor returns the matrix with 1-based row m and column n removed.
+		/// determinant into the field determinant. VMinor returns the matrix with 1-based row m and column n removed.
 		/// solvels reduces [A | I] and returns the inverse, and Rank returns a 1x1 matrix holding
 		/// the count of nonzero rows. Rows are combined by fraction-free cross-multiplication, with
-		/// al collecting the factors so that am = diagonal product / al. An element counts as zero
+		/// divisor collecting the factors so that determinant = diagonal product / divisor. An element counts as zero
 		/// when its text equals Numbers.Zero.
 		/// </summary>
 		private TMatrix fMatrix(string fName, int m, int n)
 		{
 			// The accumulators are reset on every call, so values from an earlier call never carry
 			// over.
-			al = 1;
-			am = 1;
-			an = 1;
+			divisor = 1;
+			determinant = 1;
+			nonzeroRows = 1;
 			
 			if(fName == Functions.Det || 
 			   fName == Functions.Alg || 
@@ -1741,9 +1742,9 @@ namespace TalviMex.Math.Numeric
 			{
 				if(fName == Functions.Alg)
 				{
-					// Alg starts am at (-1)^(m+n), which folds the cofactor sign into the
+					// Alg starts determinant at (-1)^(m+n), which folds the cofactor sign into the
 					// determinant; row 1, column 2 gives -1.
-					am = new TComplex (System.Math.Pow (-1, (double)(m + n)), 0);
+					determinant = new TComplex (System.Math.Pow (-1, (double)(m + n)), 0);
 				}
 				_p = 0;
 				_q = 0;
@@ -1820,7 +1821,7 @@ namespace TalviMex.Math.Numeric
 					if(Temp [j__, _i].obj.ToString () != Numbers.Zero)
 					{
 						// Zero pivot: rows are scanned from the bottom up for a nonzero entry in
-						// this column, and that row is swapped with the pivot row. al changes
+						// this column, and that row is swapped with the pivot row. divisor changes
 						// sign, and j__ is decremented so the same target row is handled again
 						// with the new pivot.
 						if(A [_i, _i].obj.ToString () == Numbers.Zero)
@@ -1843,7 +1844,7 @@ namespace TalviMex.Math.Numeric
 											Temp [j, i] = A [j, i];
 										}
 									}
-									al = (TComplex)(al * -1);
+									divisor = (TComplex)(divisor * -1);
 									break;
 								}
 							}
@@ -1851,7 +1852,7 @@ namespace TalviMex.Math.Numeric
 						else
 						{
 							// Worked 2x2 example [[2,1],[4,3]]: row 1 becomes 2·[4,3] - 4·[2,1] =
-							// [0,2] and al becomes 2. The diagonal product 2·2 = 4 divided by al
+							// [0,2] and divisor becomes 2. The diagonal product 2·2 = 4 divided by divisor
 							// gives the determinant 2.
 							A = rcalcMatrix (A, Temp, j__, _i, cols, rows, _i);
 						}
@@ -1859,18 +1860,18 @@ namespace TalviMex.Math.Numeric
 				}
 			}
 			
-			// am multiplies the diagonal into its start value, which is 1 or the cofactor sign.
+			// determinant multiplies the diagonal into its start value, which is 1 or the cofactor sign.
 			for(i = 0; i < rows; ++i)
 			{
-				am = (TComplex)((TNumber)am * A [i, i]);
+				determinant = (TComplex)((TNumber)determinant * A [i, i]);
 			}
 			
-			am = (TComplex)((TNumber)am / (TNumber)al);
+			determinant = (TComplex)((TNumber)determinant / (TNumber)divisor);
 			if(fName == Functions.solvels || fName == Functions.Rank)
 			{
 				// A zero determinant makes solvels throw MatrixIsNotInvertible; Rank continues
 				// regardless.
-				if((am.ToString () == Numbers.Zero) && (fName == Functions.solvels))
+				if((determinant.ToString () == Numbers.Zero) && (fName == Functions.solvels))
 				{
 					throw new EvaluationException (Errors.MatrixIsNotInvertible);
 				}
@@ -1925,25 +1926,25 @@ namespace TalviMex.Math.Numeric
 				{
 					// Rank counts the rows that have at least one nonzero entry after elimination
 					// and returns the count as a 1x1 matrix.
-					an = 0;
+					nonzeroRows = 0;
 					for(_p = 0; _p < rows; ++_p)
 					{
 						for(_q = 0; _q < cols; ++_q)
 						{
 							if(A [_p, _q].obj.ToString () != Numbers.Zero)
 							{
-								an++;
+								nonzeroRows++;
 								break;
 							}
 						}
 					}
-					return new TMatrix ((double)an);
+					return new TMatrix ((double)nonzeroRows);
 				}
 			}
 			else
 			{
 				// Det, Minor and Alg return the eliminated matrix, which their callers ignore in
-				// favour of am.
+				// favour of determinant.
 				ret = A;
 			}
 			return new TMatrix (ret);
@@ -1952,7 +1953,7 @@ namespace TalviMex.Math.Numeric
 		/// <summary>
 		/// Replaces row i, from column j onward, with pivot·row_i - row_i[_i]·pivot_row, using the
 		/// old values held in Temp; this zeroes entry (i, _i) without any division. Because the row
-		/// has been scaled by the pivot, al is multiplied by it. Temp is then resynced with all of
+		/// has been scaled by the pivot, divisor is multiplied by it. Temp is then resynced with all of
 		/// A for the next step.
 		/// </summary>
 		private TNumber[,] rcalcMatrix (TNumber[,] A, TNumber[,] Temp, int i, int _i, int cols, int rows, int j)
@@ -1962,7 +1963,7 @@ namespace TalviMex.Math.Numeric
 				A [i, _j] = A [_i, _i] * Temp [i, _j] - Temp [i, _i] * A [_i, _j];
 			}
 			
-			al = (TComplex)((TNumber)al * A [_i, _i]);
+			divisor = (TComplex)((TNumber)divisor * A [_i, _i]);
 			
 			for(int _p = 0; _p < cols; ++_p)
 			{
@@ -2982,11 +2983,11 @@ namespace TalviMex.Math.Numeric
 		/// <summary>Определитель матрицы.</summary>
 		public TComplex Determinant()
 		{
-			// Called only for its effect on am; a non-square matrix throws MatrixMustBeSquare
+			// Called only for its effect on determinant; a non-square matrix throws MatrixMustBeSquare
 			// inside fMatrix.
 			fMatrix (Functions.Det, 0, 0);
 			
-			return am;
+			return determinant;
 		}
 
 		/// <summary>Максимальный элемент матрицы.</summary>
@@ -3157,9 +3158,9 @@ namespace TalviMex.Math.Numeric
 			{
 				throw new EvaluationException (Errors.MatrixWrongDimM1onVMinor);
 			}
-			// am now holds the determinant of the reduced matrix.
+			// The field determinant now holds that of the reduced matrix.
 			fMatrix (Functions.Minor, row, col);
-			return am;
+			return determinant;
 		}
 
 		/// <summary>Алгебраическое дополнение.</summary>
@@ -3175,9 +3176,9 @@ namespace TalviMex.Math.Numeric
 				throw new EvaluationException (Errors.MatrixWrongDimM1onVMinor);
 			}
 			
-			// fMatrix folds (-1)^(row+col) into am, so the result is the signed cofactor.
+			// fMatrix folds (-1)^(row+col) into determinant, so the result is the signed cofactor.
 			fMatrix (Functions.Alg, row, col);
-			return am;
+			return determinant;
 		}
 
 		/// <summary>Создание диагональной матрицы</summary>
