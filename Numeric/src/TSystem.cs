@@ -505,7 +505,7 @@ namespace TalviMex.Math.Numeric
             return Double.NaN;
         }
 
-        public Term[] MatrixToEI(TMatrix value, int decimalPlaces, int exponentialThreshold, FractionsType fractionType)
+        public Term[] MatrixToTerms(TMatrix value, int decimalPlaces, int exponentialThreshold, FractionsType fractionType)
         {
             if (value.unit.Length == 1)
                 return value.unit[0, 0].obj.ToTerms(decimalPlaces, exponentialThreshold, fractionType);
@@ -516,7 +516,7 @@ namespace TalviMex.Math.Numeric
         public override Term[] ToTerms(int decimalPlaces, int exponentialThreshold, FractionsType fractionType)
         {
             if (matrix.Length == 1)
-                return MatrixToEI((TMatrix)matrix[0], decimalPlaces, exponentialThreshold, fractionType);
+                return MatrixToTerms((TMatrix)matrix[0], decimalPlaces, exponentialThreshold, fractionType);
 
             int matrix_number = 0;
             Stack stack = new Stack();
@@ -524,7 +524,7 @@ namespace TalviMex.Math.Numeric
             {
                 if (GlobalParams.SystemItemsType == SysSettings.None || !IsRepeated(i))
                 {
-                    Term[] E = MatrixToEI((TMatrix)matrix[i], decimalPlaces, exponentialThreshold, fractionType);
+                    Term[] E = MatrixToTerms((TMatrix)matrix[i], decimalPlaces, exponentialThreshold, fractionType);
                     for (int j = 0; j < E.Length; j++)
                         stack.Push(E[j]);
                     ++matrix_number;
