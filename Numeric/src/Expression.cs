@@ -247,27 +247,27 @@ namespace TalviMex.Math.Numeric
 
                         case Functions.GreaterEq:
 
-                            stack[length - 2] = (TNumber)((stack[length - 2] < stack[length - 1]) ? 0 : 1);
+                            stack[length - 2] = ((stack[length - 2] < stack[length - 1]) ? 0 : 1);
                             break;
 
                         case Functions.LessEq:
 
-                            stack[length - 2] = (TNumber)((stack[length - 2] > stack[length - 1]) ? 0 : 1);
+                            stack[length - 2] = ((stack[length - 2] > stack[length - 1]) ? 0 : 1);
                             break;
 
                         case Functions.And:
 
-                            stack[length - 2] = (TNumber)(((stack[length - 2] != 0) && (stack[length - 1] != 0)) ? 1 : 0);
+                            stack[length - 2] = (((stack[length - 2] != 0) && (stack[length - 1] != 0)) ? 1 : 0);
                             break;
 
                         case Functions.Or:
 
-                            stack[length - 2] = (TNumber)(((stack[length - 2] != 0) || (stack[length - 1] != 0)) ? 1 : 0);
+                            stack[length - 2] = (((stack[length - 2] != 0) || (stack[length - 1] != 0)) ? 1 : 0);
                             break;
 
                         case Functions.Xor:
 
-                            stack[length - 2] = (TNumber)((((stack[length - 2] == 0) && (stack[length - 1] != 0)) ||
+                            stack[length - 2] = ((((stack[length - 2] == 0) && (stack[length - 1] != 0)) ||
                                 ((stack[length - 2] != 0) && (stack[length - 1] == 0))) ? 1 : 0);
                             break;
 
@@ -524,7 +524,7 @@ namespace TalviMex.Math.Numeric
                 }
                 else if (term.Text == Functions.Exp)
                 {
-                    stack[length - 1] = (TNumber)new TDouble(System.Math.E).Pow(stack[length - 1].obj);
+                    stack[length - 1] = new TDouble(System.Math.E).Pow(stack[length - 1].obj);
                 }
                 else if (term.Text == Functions.Max)
                 {
@@ -570,7 +570,7 @@ namespace TalviMex.Math.Numeric
             {
                 if (term.Text == Functions.Log)
                 {
-                    stack[length - 2] = stack[length - 2].Log(((TNumber)stack[length - 1]).obj);
+                    stack[length - 2] = stack[length - 2].Log(stack[length - 1].obj);
                 }
                 else if (term.Text == Functions.Perc)
                 {

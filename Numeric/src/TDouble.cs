@@ -330,7 +330,7 @@ namespace TalviMex.Math.Numeric
 
         public TNumber Mod(TDouble value)
         {
-            return (TNumber)(double)(this.Value % value.Value);
+            return (TNumber)(this.Value % value.Value);
         }
         /// <summary> Returns a random integer between zero and the current value. </summary>
         /// <returns> A random <see cref="TDouble"/> value. </returns>

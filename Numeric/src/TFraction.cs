@@ -273,65 +273,65 @@ namespace TalviMex.Math.Numeric
         {
             TFraction mul = new TFraction((TDouble)c1.Value, (TDouble)c2.denominator.Value);
 
-            TFraction res = new TFraction((TDouble)((double)mul.num.Value * c2.num.Value)
-                                         , (TDouble)(double)mul.denominator.Value);
+            TFraction res = new TFraction((TDouble)(mul.num.Value * c2.num.Value)
+                                         , (TDouble)mul.denominator.Value);
 
             res.Units = c1.Units * c2.Units;
 
-            return (TNumber)(BaseEntry)res;
+            return (TNumber)res;
         }
 
         public static TNumber operator *(TFraction c1, TDouble c2)
         {
             TFraction mul = new TFraction((TDouble)c2.Value, (TDouble)c1.denominator.Value);
-            TFraction res = new TFraction((TDouble)(double)(c1.num.Value * mul.num.Value)
-                                         , (TDouble)(double)mul.denominator.Value);
+            TFraction res = new TFraction((TDouble)(c1.num.Value * mul.num.Value)
+                                         , (TDouble)mul.denominator.Value);
             res.Units = c1.Units * c2.Units;
 
-            return (TNumber)(BaseEntry)res;
+            return (TNumber)res;
         }
 
         public static TNumber operator *(TFraction c1, TFraction c2)
         {
-            TFraction mul1 = new TFraction((TDouble)(double)c1.num.Value, (TDouble)(double)c2.denominator.Value);
-            TFraction mul2 = new TFraction((TDouble)(double)c2.num.Value, (TDouble)(double)c1.denominator.Value);
-            TFraction res = new TFraction((TDouble)(double)(mul1.num.Value * mul2.num.Value),
-                                          (double)(mul1.denominator.Value * mul2.denominator.Value));
+            TFraction mul1 = new TFraction((TDouble)c1.num.Value, (TDouble)c2.denominator.Value);
+            TFraction mul2 = new TFraction((TDouble)c2.num.Value, (TDouble)c1.denominator.Value);
+            TFraction res = new TFraction((TDouble)(mul1.num.Value * mul2.num.Value),
+                                          mul1.denominator.Value * mul2.denominator.Value);
             res.Units = c1.Units * c2.Units;
 
-            return (TNumber)(BaseEntry)res;
+            return (TNumber)res;
         }
 
         public static TNumber operator /(TDouble c1, TFraction c2)
         {
             TFraction mul = new TFraction((TDouble)c1.Value, (TDouble)c2.num.Value);
 
-            TFraction res = new TFraction((TDouble)(double)(mul.num.Value * c2.denominator.Value),
-                                                     (TDouble)(double)mul.denominator.Value);
+            TFraction res = new TFraction((TDouble)(mul.num.Value * c2.denominator.Value),
+                                                     (TDouble)mul.denominator.Value);
             res.Units = c1.Units / c2.Units;
 
-            return (TNumber)(BaseEntry)res;
+            return (TNumber)res;
         }
 
         public static TNumber operator /(TFraction c1, TDouble c2)
         {
             TFraction mul = new TFraction((TDouble)c1.num.Value, (TDouble)c2.Value);
-            TFraction res = new TFraction((TDouble)(double)mul.num.Value, (TDouble)(double)(c1.denominator.Value * mul.denominator.Value));
+            TFraction res = new TFraction((TDouble)mul.num.Value, (TDouble)(c1.denominator.Value * mul.denominator.Value));
 
             res.Units = c1.Units / c2.Units;
 
-            return (TNumber)(BaseEntry)res;
+            return (TNumber)res;
         }
 
         public static TNumber operator /(TFraction c1, TFraction c2)
         {
-            TFraction mul1 = new TFraction((TDouble)(double)c1.num.Value, (TDouble)(double)c2.num.Value);
-            TFraction mul2 = new TFraction((TDouble)(double)c2.denominator.Value, (TDouble)(double)c1.denominator.Value);
-            TFraction res = new TFraction((TDouble)(double)(mul1.num.Value * mul2.num.Value),
-                                                                             (double)(mul2.denominator.Value * mul1.denominator.Value));
+            TFraction mul1 = new TFraction((TDouble)c1.num.Value, (TDouble)c2.num.Value);
+            TFraction mul2 = new TFraction((TDouble)c2.denominator.Value, (TDouble)c1.denominator.Value);
+            TFraction res = new TFraction((TDouble)(mul1.num.Value * mul2.num.Value),
+                                                                             mul2.denominator.Value * mul1.denominator.Value);
             res.Units = c1.Units / c2.Units;
 
-            return (TNumber)(BaseEntry)res;
+            return (TNumber)res;
         }
 
         public static bool operator >(TFraction c1, TFraction c2)
@@ -524,7 +524,7 @@ namespace TalviMex.Math.Numeric
                     throw new EvaluationException(Errors.UnsupportedFormat);
             }
             else
-                return new TDouble((double)num.Value / denominator.Value).ToString(decimalPlaces, exponentialThreshold, fractionType) + units;
+                return new TDouble(num.Value / denominator.Value).ToString(decimalPlaces, exponentialThreshold, fractionType) + units;
         }
     }
 }

@@ -670,7 +670,7 @@ namespace TalviMex.Math.Numeric
 				{
 					// Goes through the TNumber product, so the general multiply and its shape
 					// rules apply at every step.
-					d *= (TNumber)(BaseEntry)c;
+					d *= (TNumber)c;
 				}
 				
 				return d;
@@ -1744,7 +1744,7 @@ namespace TalviMex.Math.Numeric
 				{
 					// Alg starts determinant at (-1)^(m+n), which folds the cofactor sign into the
 					// determinant; row 1, column 2 gives -1.
-					determinant = new TComplex (System.Math.Pow (-1, (double)(m + n)), 0);
+					determinant = new TComplex (System.Math.Pow (-1, m + n), 0);
 				}
 				_p = 0;
 				_q = 0;
@@ -2665,7 +2665,7 @@ namespace TalviMex.Math.Numeric
 				while (l >= 2)
 				{
 					s = System.Math.Abs (a[l - 1, l - 1]) + System.Math.Abs (a[l, l]);
-					if((double) s == (double) 0)
+					if(s == 0)
 					{
 						s = anorm;
 					}
@@ -2681,7 +2681,7 @@ namespace TalviMex.Math.Numeric
 				x = a[nn, nn];
 				// A 1x1 block has split off: its diagonal plus the accumulated shift t is a real
 				// root, and the active size shrinks by one.
-				if((double) l == (double) nn)
+				if(l == nn)
 				{
 					
 					//     *     N=1  Found
@@ -2706,12 +2706,12 @@ namespace TalviMex.Math.Numeric
 						q = p * p + w;
 						z = System.Math.Sqrt (System.Math.Abs (q));
 						x = x + t;
-						if((double) q >= (double) (0))
+						if(q >= 0)
 						{
 							
 							// real eigenvalues
 							//
-							if((double) p < (double) (0))
+							if(p < 0)
 							{
 								z = p - System.Math.Abs (z);
 							}
@@ -2721,7 +2721,7 @@ namespace TalviMex.Math.Numeric
 							}
 							wr[nn] = x + z;
 							wr[nn - 1] = wr[nn];
-							if((double) z != (double) 0)
+							if(z != 0)
 							{
 								wr[nn] = x - w / z;
 							}
@@ -2826,14 +2826,14 @@ namespace TalviMex.Math.Numeric
 									r = a[k + 2, k - 1];
 								}
 								x = System.Math.Abs (p) + System.Math.Abs (q) + System.Math.Abs (r);
-								if((double) x != (double) 0)
+								if(x != 0)
 								{
 									p = p / x;
 									q = q / x;
 									r = r / x;
 								}
 							}
-							if((double) p < (double) 0)
+							if(p < 0)
 							{
 								s = -System.Math.Abs (System.Math.Sqrt (p * p + q * q + r * r));
 							}
@@ -2841,7 +2841,7 @@ namespace TalviMex.Math.Numeric
 							{
 								s = System.Math.Abs (System.Math.Sqrt (p * p + q * q + r * r));
 							}
-							if((double) s != (double) 0)
+							if(s != 0)
 							{
 								if(k == m)
 								{
@@ -2915,7 +2915,7 @@ namespace TalviMex.Math.Numeric
 			{
 				for(int j = 0; j < unit.GetLength (0); ++j)
 				{
-					tempMat.unit [i, j] = unit [j, i].obj is TMatrix ? (TNumber)(BaseEntry)((TMatrix)unit [j, i]).Transpose() : unit [j, i];
+					tempMat.unit [i, j] = unit [j, i].obj is TMatrix ? (TNumber)((TMatrix)unit [j, i]).Transpose() : unit [j, i];
 				}
 			}
 			

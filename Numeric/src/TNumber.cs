@@ -62,7 +62,7 @@ namespace TalviMex.Math.Numeric {
 
         #region <Casting>
         public static implicit operator TNumber(double value) {
-            return (TNumber)(BaseEntry)new TDouble(value);
+            return (TNumber)new TDouble(value);
         }
 
         public static implicit operator TNumber(BaseEntry value) {
@@ -416,7 +416,7 @@ namespace TalviMex.Math.Numeric {
                                     re[i] = m1.unit[i, 0].obj.ToDouble();
                                     im[i] = m2.unit[i, 0].obj.ToDouble();
                                 }
-                                return (TNumber)(double)((TMatrix)obj).Linterp(re, im, pnt.ToDouble());
+                                return (TNumber)((TMatrix)obj).Linterp(re, im, pnt.ToDouble());
                             }
             }
             throw new EvaluationException(Errors.VectorNeeded);
@@ -441,7 +441,7 @@ namespace TalviMex.Math.Numeric {
                                     re[i] = m1.unit[i, 0].obj.ToDouble();
                                     im[i] = m2.unit[i, 0].obj.ToDouble();
                                 }
-                                return (TNumber)(double)((TMatrix)obj).Cinterp(re, im, pnt.ToDouble());
+                                return (TNumber)((TMatrix)obj).Cinterp(re, im, pnt.ToDouble());
                             }
             }
             throw new EvaluationException(Errors.VectorNeeded);
@@ -466,7 +466,7 @@ namespace TalviMex.Math.Numeric {
                                     re[i] = m1.unit[i, 0].obj.ToDouble();
                                     im[i] = m2.unit[i, 0].obj.ToDouble();
                                 }
-                                return (TNumber)(double)((TMatrix)obj).Ainterp(re, im, pnt.ToDouble());
+                                return (TNumber)((TMatrix)obj).Ainterp(re, im, pnt.ToDouble());
                             }
             }
             throw new EvaluationException(Errors.VectorNeeded);
@@ -1134,16 +1134,16 @@ namespace TalviMex.Math.Numeric {
             BaseEntry.FireExceptionIfUnits(new BaseEntry[] { obj });
             if (obj is TDouble) {
                 TDouble w = (TDouble)obj;
-                return (TNumber)(double)new TComplex(w, 0).Abs();
+                return (TNumber)new TComplex(w, 0).Abs();
             }
             if (obj is TFraction) {
                 TFraction w = (TFraction)obj;
-                return (TNumber)(double)new TComplex(new TInfinity(w), 0).Abs();
+                return (TNumber)new TComplex(new TInfinity(w), 0).Abs();
             }
 
             if (obj is TComplex) {
                 TComplex w = (TComplex)obj;
-                return (TNumber)(double)w.Abs();
+                return (TNumber)w.Abs();
             }
 
             if (obj is TSystem) {
@@ -1160,16 +1160,16 @@ namespace TalviMex.Math.Numeric {
             BaseEntry.FireExceptionIfUnits(new BaseEntry[] { obj });
             if (obj is TDouble) {
                 TDouble w = (TDouble)obj;
-                return (TNumber)(double)new TComplex(w, 0).Arg();
+                return (TNumber)new TComplex(w, 0).Arg();
             }
             if (obj is TFraction) {
                 TFraction w = (TFraction)obj;
-                return (TNumber)(double)new TComplex(new TInfinity(w), 0).Arg();
+                return (TNumber)new TComplex(new TInfinity(w), 0).Arg();
             }
 
             if (obj is TComplex) {
                 TComplex w = (TComplex)obj;
-                return (TNumber)(double)w.Arg();
+                return (TNumber)w.Arg();
             }
 
             if (obj is TSystem) {
@@ -1186,11 +1186,11 @@ namespace TalviMex.Math.Numeric {
             BaseEntry.FireExceptionIfUnits(new BaseEntry[] { obj });
             if (obj is TDouble) {
                 TDouble w = (TDouble)obj;
-                return (TNumber)(BaseEntry)new TComplex(w, 0).Ln();
+                return (TNumber)new TComplex(w, 0).Ln();
             }
             if (obj is TFraction) {
                 TFraction w = (TFraction)obj;
-                return (TNumber)(BaseEntry)new TComplex(new TInfinity(w), 0).Ln();
+                return (TNumber)new TComplex(new TInfinity(w), 0).Ln();
             }
             if (obj is TInfinity) {
                 TInfinity w = (TInfinity)obj;
@@ -1215,25 +1215,25 @@ namespace TalviMex.Math.Numeric {
             BaseEntry.FireExceptionIfUnits(new BaseEntry[] { obj, Base });
             if (obj is TDouble) {
                 if (Base is TDouble)
-                    return (TNumber)(BaseEntry)((TComplex)(TDouble)obj).Log(((TComplex)(TDouble)Base));
+                    return (TNumber)((TComplex)(TDouble)obj).Log(((TComplex)(TDouble)Base));
                 if (Base is TFraction)
-                    return (TNumber)(BaseEntry)((TComplex)(TDouble)obj).Log(((TComplex)(TFraction)Base));
+                    return (TNumber)((TComplex)(TDouble)obj).Log(((TComplex)(TFraction)Base));
                 if (Base is TInfinity)
                     return ((TInfinity)(TDouble)obj).Log((TInfinity)Base);
                 if (Base is TComplex)
-                    return (TNumber)(BaseEntry)((TComplex)(TDouble)obj).Log((TComplex)Base);
+                    return (TNumber)((TComplex)(TDouble)obj).Log((TComplex)Base);
                 if (Base is TSystem)
                     return ((TSystem)(TDouble)obj).Log((TSystem)Base);
             }
             if (obj is TFraction) {
                 if (Base is TDouble)
-                    return (TNumber)(BaseEntry)new TComplex((TComplex)(TFraction)obj).Log(((TComplex)(TDouble)Base));
+                    return (TNumber)new TComplex((TComplex)(TFraction)obj).Log(((TComplex)(TDouble)Base));
                 if (Base is TFraction)
-                    return (TNumber)(BaseEntry)new TComplex((TComplex)(TFraction)obj).Log(((TComplex)(TFraction)Base));
+                    return (TNumber)new TComplex((TComplex)(TFraction)obj).Log(((TComplex)(TFraction)Base));
                 if (Base is TInfinity)
                     return new TInfinity((TFraction)obj).Log((TInfinity)Base);
                 if (Base is TComplex)
-                    return (TNumber)(BaseEntry)new TComplex((TComplex)(TFraction)obj).Log((TComplex)Base);
+                    return (TNumber)new TComplex((TComplex)(TFraction)obj).Log((TComplex)Base);
                 if (Base is TSystem)
                     return new TSystem((TFraction)obj).Log((TSystem)Base);
             }
@@ -1253,13 +1253,13 @@ namespace TalviMex.Math.Numeric {
 
             if (obj is TComplex) {
                 if (Base is TDouble)
-                    return (TNumber)(BaseEntry)new TComplex((TComplex)obj).Log(((TComplex)(TDouble)Base));
+                    return (TNumber)new TComplex((TComplex)obj).Log(((TComplex)(TDouble)Base));
                 if (Base is TFraction)
-                    return (TNumber)(BaseEntry)new TComplex((TComplex)obj).Log(((TComplex)(TFraction)Base));
+                    return (TNumber)new TComplex((TComplex)obj).Log(((TComplex)(TFraction)Base));
                 if (Base is TInfinity)
-                    return (TNumber)(BaseEntry)new TComplex((TComplex)obj).Log((TComplex)(TInfinity)Base);
+                    return (TNumber)new TComplex((TComplex)obj).Log((TComplex)(TInfinity)Base);
                 if (Base is TComplex)
-                    return (TNumber)(BaseEntry)new TComplex((TComplex)obj).Log((TComplex)Base);
+                    return (TNumber)new TComplex((TComplex)obj).Log((TComplex)Base);
                 if (Base is TSystem)
                     return new TSystem((TComplex)obj).Log((TSystem)Base);
             }
@@ -1327,21 +1327,21 @@ namespace TalviMex.Math.Numeric {
             BaseEntry.FireExceptionIfUnits(new BaseEntry[] { obj });
             if (obj is TDouble) {
                 TDouble w = (TDouble)obj;
-                return (TNumber)(BaseEntry)new TComplex(w, 0).Re;
+                return (TNumber)new TComplex(w, 0).Re;
             }
             if (obj is TFraction) {
                 TFraction w = (TFraction)obj;
-                return (TNumber)(BaseEntry)new TComplex(new TInfinity(w), 0).Re;
+                return (TNumber)new TComplex(new TInfinity(w), 0).Re;
             }
 
             if (obj is TComplex) {
                 TComplex w = (TComplex)obj;
-                return (TNumber)(BaseEntry)w.Re;
+                return (TNumber)w.Re;
             }
 
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                return (TNumber)(BaseEntry)m.Re();
+                return (TNumber)m.Re();
             }
 
             if (obj is TSystem) {
@@ -1357,21 +1357,21 @@ namespace TalviMex.Math.Numeric {
             BaseEntry.FireExceptionIfUnits(new BaseEntry[] { obj });
             if (obj is TDouble) {
                 TDouble w = (TDouble)obj;
-                return (TNumber)(BaseEntry)new TComplex(w, 0).Im;
+                return (TNumber)new TComplex(w, 0).Im;
             }
             if (obj is TFraction) {
                 TFraction w = (TFraction)obj;
-                return (TNumber)(BaseEntry)new TComplex(new TInfinity(w), 0).Im;
+                return (TNumber)new TComplex(new TInfinity(w), 0).Im;
             }
 
             if (obj is TComplex) {
                 TComplex w = (TComplex)obj;
-                return (TNumber)(BaseEntry)w.Im;
+                return (TNumber)w.Im;
             }
 
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                return (TNumber)(BaseEntry)m.Im();
+                return (TNumber)m.Im();
             }
 
             if (obj is TSystem) {
@@ -1387,11 +1387,11 @@ namespace TalviMex.Math.Numeric {
         public TNumber Sign() {
             if (obj is TDouble) {
                 TDouble w = (TDouble)obj;
-                return (TNumber)(BaseEntry)w.Sign();
+                return (TNumber)w.Sign();
             }
             if (obj is TFraction) {
                 TFraction w = (TFraction)obj;
-                return (TNumber)(BaseEntry)new TDouble(w.ToDouble()).Sign();
+                return (TNumber)new TDouble(w.ToDouble()).Sign();
             }
 
             if (obj is TInfinity) {
@@ -1413,7 +1413,7 @@ namespace TalviMex.Math.Numeric {
             BaseEntry.FireExceptionIfUnits(new BaseEntry[] { obj });
             if (obj is TDouble) {
                 TDouble w = (TDouble)obj;
-                return (TNumber)(BaseEntry)w.Identity();
+                return (TNumber)w.Identity();
             }
 
             throw new EvaluationException(Errors.RealNumberNeeded);
@@ -1425,7 +1425,7 @@ namespace TalviMex.Math.Numeric {
             BaseEntry.FireExceptionIfUnits(new BaseEntry[] { obj, value.obj });
             if (obj is TDouble && value.obj is TDouble) {
                 TDouble w = (TDouble)obj;
-                return (TNumber)(BaseEntry)w.Matrix((TDouble)value.obj);
+                return (TNumber)w.Matrix((TDouble)value.obj);
             }
 
             throw new EvaluationException(Errors.RealNumberNeeded);
@@ -1442,7 +1442,7 @@ namespace TalviMex.Math.Numeric {
             
             if (obj is TDouble) {
                 TDouble w = (TDouble)obj;
-                return (TNumber)(BaseEntry)w.Factorial();
+                return (TNumber)w.Factorial();
             }
             if (obj is TInfinity) {
                 TInfinity w = (TInfinity)obj;
@@ -1460,7 +1460,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber Transpose() {
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                return (TNumber)(BaseEntry)m.Transpose();
+                return (TNumber)m.Transpose();
             }
             if (obj is TSystem) {
                 TSystem S = (TSystem)obj;
@@ -1474,7 +1474,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber Trace() {
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                return (TNumber)(BaseEntry)m.Trace();
+                return (TNumber)m.Trace();
             }
             if (obj is TSystem) {
                 TSystem S = (TSystem)obj;
@@ -1488,7 +1488,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber Rank() {
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                return (TNumber)(BaseEntry)m.Rank();
+                return (TNumber)m.Rank();
             }
             if (obj is TSystem) {
                 TSystem S = (TSystem)obj;
@@ -1502,7 +1502,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber Determinant() {
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                return (TNumber)(BaseEntry)m.Determinant();
+                return (TNumber)m.Determinant();
             }
             if (obj is TSystem) {
                 TSystem S = (TSystem)obj;
@@ -1516,7 +1516,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber Row(int value) {
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                return (TNumber)(BaseEntry)m.Row(value);
+                return (TNumber)m.Row(value);
             }
             throw new EvaluationException(Errors.ArgumentMustBeMatrix);
         }
@@ -1526,7 +1526,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber Col(int value) {
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                return (TNumber)(BaseEntry)m.Col(value);
+                return (TNumber)m.Col(value);
             }
             throw new EvaluationException(Errors.ArgumentMustBeMatrix);
         }
@@ -1536,7 +1536,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber Rows() {
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                return (TNumber)(double)m.unit.GetLength(0);
+                return (TNumber)m.unit.GetLength(0);
             }
             throw new EvaluationException(Errors.ArgumentMustBeMatrix);
         }
@@ -1546,7 +1546,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber Cols() {
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                return (TNumber)(double)m.unit.GetLength(1);
+                return (TNumber)m.unit.GetLength(1);
             }
             throw new EvaluationException(Errors.ArgumentMustBeMatrix);
         }
@@ -1556,7 +1556,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber Length() {
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                return (TNumber)(double)m.Length();
+                return (TNumber)m.Length();
             }
             throw new EvaluationException(Errors.ArgumentMustBeMatrix);
         }
@@ -1594,7 +1594,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber VMinor(int row, int col) {
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                return (TNumber)(BaseEntry)m.VMinor(row,col);
+                return (TNumber)m.VMinor(row,col);
             }
             throw new EvaluationException(Errors.ArgumentMustBeMatrix);
         }
@@ -1622,7 +1622,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber Diag() {
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                return (TNumber)(BaseEntry)m.Diag();
+                return (TNumber)m.Diag();
             }
             throw new EvaluationException(Errors.VectorNeeded);
         }
@@ -1632,7 +1632,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber PolyRoots() {
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                return (TNumber)(BaseEntry)m.PolyRoots();
+                return (TNumber)m.PolyRoots();
             }
             throw new EvaluationException(Errors.VectorNeeded);
         }
@@ -1658,11 +1658,11 @@ namespace TalviMex.Math.Numeric {
             }
             if (!(obj is TSystem)) {
                 TMatrix m = new TMatrix(new TNumber[value.Length + 1, 1]);
-                m.unit[0, 0] = (TNumber)(BaseEntry)(TComplex)this;
+                m.unit[0, 0] = (TNumber)(TComplex)this;
                 for (int i = 0; i < value.Length; i++) {
                     if (value[i].obj is TSystem || value[i].obj is TMatrix)
                         throw new EvaluationException(Errors.MatrixNeeded);
-                    m.unit[i + 1, 0] = (TNumber)(BaseEntry)(TComplex)value[i];
+                    m.unit[i + 1, 0] = (TNumber)(TComplex)value[i];
                 }
                 return m;
             }
@@ -1689,11 +1689,11 @@ namespace TalviMex.Math.Numeric {
             }
             if (!(obj is TSystem)) {
                 TMatrix m = new TMatrix(new TNumber[1, value.Length + 1]);
-                m.unit[0, 0] = (TNumber)(BaseEntry)(TComplex)this;
+                m.unit[0, 0] = (TNumber)(TComplex)this;
                 for (int i = 0; i < value.Length; i++) {
                     if (value[i].obj is TSystem || value[i].obj is TMatrix)
                         throw new EvaluationException(Errors.MatrixNeeded);
-                    m.unit[0, i + 1] = (TNumber)(BaseEntry)(TComplex)value[i];
+                    m.unit[0, i + 1] = (TNumber)(TComplex)value[i];
                 }
                 return m;
             }
@@ -1705,7 +1705,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber Submatrix(int startRow, int endRow, int startCol, int endCol) {
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                return (TNumber)(BaseEntry)m.Submatrix(startRow - 1, endRow - 1, startCol - 1, endCol - 1);
+                return (TNumber)m.Submatrix(startRow - 1, endRow - 1, startCol - 1, endCol - 1);
             }
             throw new EvaluationException(Errors.ArgumentMustBeMatrix);
         }
@@ -1736,7 +1736,7 @@ namespace TalviMex.Math.Numeric {
             BaseEntry.FireExceptionIfUnits(new BaseEntry[] { obj });
             if (obj is TDouble) {
                 TDouble w = (TDouble)obj;
-                return (TNumber)(BaseEntry)w.Random();
+                return (TNumber)w.Random();
             }
 
             throw new EvaluationException(Errors.RealNumberNeeded);
@@ -1748,11 +1748,11 @@ namespace TalviMex.Math.Numeric {
             BaseEntry.FireExceptionIfUnits(new BaseEntry[] { obj });
             if (obj is TDouble) {
                 TFraction w = new TFraction((TDouble)obj);
-                return (TNumber)(BaseEntry)w.Trunc();
+                return (TNumber)w.Trunc();
             }
             if (obj is TFraction) {
                 TFraction w = (TFraction)obj;
-                return (TNumber)(BaseEntry)w.Trunc();
+                return (TNumber)w.Trunc();
             }
             throw new EvaluationException(Errors.RealNumberNeeded);
         }
@@ -1764,16 +1764,16 @@ namespace TalviMex.Math.Numeric {
             if (obj is TDouble) {
                 TFraction w = new TFraction((TDouble)obj);
                 if (value.obj is TDouble)
-                    return (TNumber)(BaseEntry)w.Round((TDouble)value.obj);
+                    return (TNumber)w.Round((TDouble)value.obj);
                 if (value.obj is TFraction)
-                    return (TNumber)(BaseEntry)w.Round(new TDouble(new TFraction((TFraction)value.obj).ToDouble()));
+                    return (TNumber)w.Round(new TDouble(new TFraction((TFraction)value.obj).ToDouble()));
             }
             if (obj is TFraction) {
                 TFraction w = (TFraction)obj;
                 if (value.obj is TDouble)
-                    return (TNumber)(BaseEntry)w.Round((TDouble)value.obj);
+                    return (TNumber)w.Round((TDouble)value.obj);
                 if (value.obj is TFraction)
-                    return (TNumber)(BaseEntry)w.Round(new TDouble(new TFraction((TFraction)value.obj).ToDouble()));
+                    return (TNumber)w.Round(new TDouble(new TFraction((TFraction)value.obj).ToDouble()));
             }
             throw new EvaluationException(Errors.RealNumberNeeded);
         }
@@ -1783,20 +1783,20 @@ namespace TalviMex.Math.Numeric {
         public TNumber Numden() {
             TMatrix m = new TMatrix(new TNumber[2, 1]);
             if (obj is TFraction) {
-                m.unit[0, 0] = (TNumber)(BaseEntry)((TFraction)obj).num;
-                m.unit[1, 0] = (TNumber)(BaseEntry)((TFraction)obj).denominator;
+                m.unit[0, 0] = (TNumber)((TFraction)obj).num;
+                m.unit[1, 0] = (TNumber)((TFraction)obj).denominator;
             }
             else if (obj is TDouble) {
-                m.unit[0, 0] = (TNumber)(BaseEntry)(TDouble)obj;
+                m.unit[0, 0] = (TNumber)(TDouble)obj;
                 m.unit[1, 0] = (TNumber)1d;
             }
             else if (obj is TComplex) {
-                m.unit[0, 0] = (TNumber)(BaseEntry)(TComplex)obj;
+                m.unit[0, 0] = (TNumber)(TComplex)obj;
                 m.unit[1, 0] = (TNumber)1d;
             }
             else if (obj is TMatrix || obj is TSystem)
                 throw new EvaluationException(Errors.BadArgumentFormat);
-            return (TNumber)(BaseEntry)m;
+            return (TNumber)m;
         }
         #endregion
     }
