@@ -443,8 +443,7 @@ namespace TalviMex.Math.Numeric
             if (Im.Kind != InfType.val) {
 				throw new EvaluationException(Errors.InfiniteCplx);
 			}
-			TComplex val = this;
-			TComplex ei = (TComplex)Constants.ComplexExpOne.Power(val);
+			TComplex ei = (TComplex)Constants.ComplexExpOne.Power(this);
 			return (ei - (TComplex)((TComplex)1 / ei)) / ((TComplex)2 * new TComplex(0, 1));
         }
 
@@ -453,8 +452,7 @@ namespace TalviMex.Math.Numeric
             if (Im.Kind != InfType.val) {
 				throw new EvaluationException(Errors.InfiniteCplx);
 			}
-			TComplex val = this;
-			TComplex ei = (TComplex)Constants.ComplexExpOne.Power(val);
+			TComplex ei = (TComplex)Constants.ComplexExpOne.Power(this);
 			return (ei + (TComplex)((TComplex)1 / ei)) / (TNumber)2;
         }
 
@@ -463,8 +461,7 @@ namespace TalviMex.Math.Numeric
             if (Im.Kind != InfType.val) {
 				throw new EvaluationException(Errors.InfiniteCplx);
 			}
-			TComplex val = this;
-			TComplex ei = (TComplex)Constants.ComplexExpOne.Power(val);
+			TComplex ei = (TComplex)Constants.ComplexExpOne.Power(this);
 			return (ei * ei - (TNumber)1) / (new TComplex(0, 1) * (TComplex)((TComplex)(ei * ei) + (TComplex)1));
         }
 
@@ -473,8 +470,7 @@ namespace TalviMex.Math.Numeric
             if (Im.Kind != InfType.val) {
 				throw new EvaluationException(Errors.InfiniteCplx);
 			}
-			TComplex val = this;
-			TComplex ei = (TComplex)Constants.ComplexExpOne.Power(val);
+			TComplex ei = (TComplex)Constants.ComplexExpOne.Power(this);
 			return new TComplex(0, 1) * (TComplex)((TNumber)1 + (TNumber)2 / (ei * ei - (TNumber)1));
         }
 
@@ -513,32 +509,28 @@ namespace TalviMex.Math.Numeric
 
         public TNumber SinH()
         {
-            TComplex val = this;
-			BaseEntry temp1 = new TDouble(System.Math.E).Pow(val);
+			BaseEntry temp1 = new TDouble(System.Math.E).Pow(this);
 			BaseEntry temp2 = new TDouble(1).Div(temp1);
 			return (TNumber)temp1.Sub(temp2).Div(new TDouble(2));
         }
 
         public TNumber CosH()
         {
-            TComplex val = this;
-			BaseEntry temp1 = new TDouble(System.Math.E).Pow(val);
+			BaseEntry temp1 = new TDouble(System.Math.E).Pow(this);
 			BaseEntry temp2 = new TDouble(1).Div(temp1);
 			return (TNumber)temp1.Add(temp2).Div(new TDouble(2));
         }
 
         public TNumber TanH()
         {
-            TComplex val = this;
-			BaseEntry temp1 = new TDouble(System.Math.E).Pow(val);
+			BaseEntry temp1 = new TDouble(System.Math.E).Pow(this);
 			BaseEntry temp2 = new TDouble(1).Div(temp1);
 			return (TNumber)temp1.Sub(temp2).Div(temp1.Add(temp2));
         }
 
         public TNumber CotH()
         {
-            TComplex val = this;
-			BaseEntry temp1 = new TDouble(System.Math.E).Pow(val);
+			BaseEntry temp1 = new TDouble(System.Math.E).Pow(this);
 			BaseEntry temp2 = new TDouble(1).Div(temp1);
 			return (TNumber)temp1.Add(temp2).Div(temp1.Sub(temp2));
         }
