@@ -367,7 +367,7 @@ namespace TalviMex.Math.Numeric
             if (number == StringLookup.GetString(1947197172))
                 return number;
 
-            if (System.Math.Abs(n) < exponentialThreshold && n < 0 || System.Math.Abs(n) < exponentialThreshold && n >= 0)
+            if (System.Math.Abs(n) < exponentialThreshold)
                 return MathMethods.SetUserSeparator(MathMethods.LongNumber(System.Math.Round(Value, decimalPlaces))) +
                     units;
 
