@@ -1,5 +1,4 @@
 using System;
-using TalviMex.Math.Symbolic;
 
 namespace TalviMex.Math.Numeric
 {

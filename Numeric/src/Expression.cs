@@ -1,8 +1,6 @@
 using TalviMex.Manager;
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
 
 namespace TalviMex.Math.Numeric
 {

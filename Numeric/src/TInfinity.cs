@@ -1,6 +1,5 @@
 using System;
 using TalviMex.Manager;
-using TalviMex.Math.Numeric;
 
 namespace TalviMex.Math.Numeric
 {

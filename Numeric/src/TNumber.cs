@@ -1,6 +1,5 @@
 namespace TalviMex.Math.Numeric {
     using System;
-    using System.Collections;
     using TalviMex.Manager;
     using TalviMex.Math.Symbolic;
     
