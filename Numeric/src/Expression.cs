@@ -518,7 +518,7 @@ namespace TalviMex.Math.Numeric
                 else if (term.Text == (Functions.Polyroots
                     + ',' + Functions.Empty))
                 {
-                    stack[length - 1] = stack[length - 1].Polyroots2();
+                    stack[length - 1] = stack[length - 1].PolyRootsByRadicals();
                 }
                 else if (term.Text == Functions.Exp)
                 {

@@ -278,8 +278,8 @@ namespace TalviMex.Math.Numeric {
         }
         #endregion
 
-        #region <public TNumber Polyroots2()>
-        public TNumber Polyroots2() {
+        #region <public TNumber PolyRootsByRadicals()>
+        public TNumber PolyRootsByRadicals() {
             BaseEntry.FireExceptionIfUnits(new BaseEntry[1] { obj });
             if (obj is TMatrix)
             {
@@ -294,7 +294,7 @@ namespace TalviMex.Math.Numeric {
                             {
                                 TMatrix res = new TMatrix(new TNumber[m.unit.GetLength(0) - 1, 1]);
                                 for (int i = 0; i < res.unit.GetLength(0); i++) res.unit[i, 0] = m.unit[i + 1, 0];
-                                return ((TNumber)res).Polyroots2();
+                                return ((TNumber)res).PolyRootsByRadicals();
                             }
                             else if (m.unit.GetLength(0) == 2)
                             {
@@ -342,7 +342,7 @@ namespace TalviMex.Math.Numeric {
                                 m1[1, 0] = 4 * g;
                                 m1[2, 0] = 8 * z;
                                 m1[3, 0] = 4 * g * z - h * h;
-                                TMatrix resu = (TMatrix)(((TNumber)new TMatrix(m1)).Polyroots2());
+                                TMatrix resu = (TMatrix)(((TNumber)new TMatrix(m1)).PolyRootsByRadicals());
                                 TComplex zz = null;
                                 TComplex D = (TComplex)(0 - g / 2);
                                 for (int i = 0; i < 3; i++)
@@ -358,13 +358,13 @@ namespace TalviMex.Math.Numeric {
                                 m2[0, 0] = 1;
                                 m2[1, 0] = 0 - M;
                                 m2[2, 0] = h / (2 * M) + (TNumber)zz;
-                                TMatrix r1 = (TMatrix)(v - (((TNumber)new TMatrix(m2)).Polyroots2() + p / 4));
+                                TMatrix r1 = (TMatrix)(v - (((TNumber)new TMatrix(m2)).PolyRootsByRadicals() + p / 4));
                                 TNumber w = (TNumber)0;
                                 TNumber[,] m3 = new TNumber[3, 1];
                                 m3[0, 0] = 1;
                                 m3[1, 0] = (TNumber)M;
                                 m3[2, 0] = (TNumber)zz - h / (2 * M);
-                                TMatrix r2 = (TMatrix)(w - (((TNumber)new TMatrix(m3)).Polyroots2() + p / 4));
+                                TMatrix r2 = (TMatrix)(w - (((TNumber)new TMatrix(m3)).PolyRootsByRadicals() + p / 4));
                                 TNumber[,] res = new TNumber[4, 1];
                                 res[0, 0] = r1.unit[0, 0];
                                 res[1, 0] = r1.unit[1, 0];
