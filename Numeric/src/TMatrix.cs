@@ -756,7 +756,7 @@ namespace TalviMex.Math.Numeric
 				istep = 2 * mmax;
 				// theta = -2π/mmax. wpr = -2·sin²(θ/2) equals cos θ − 1, which keeps the
 				// recurrence accurate for small angles.
-				theta = 6.283185307179586 / (isign * mmax);
+				theta = 2 * System.Math.PI / (isign * mmax);
 				wtemp = System.Math.Sin (0.5 * theta);
 				wpr = -2.0 * wtemp * wtemp;
 				wpi = System.Math.Sin (theta);
