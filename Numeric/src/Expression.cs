@@ -1,8 +1,6 @@
 using TalviMex.Manager;
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
 
 namespace TalviMex.Math.Numeric
 {
@@ -247,27 +245,27 @@ namespace TalviMex.Math.Numeric
 
                         case Functions.GreaterEq:
 
-                            stack[length - 2] = (TNumber)((stack[length - 2] < stack[length - 1]) ? 0 : 1);
+                            stack[length - 2] = ((stack[length - 2] < stack[length - 1]) ? 0 : 1);
                             break;
 
                         case Functions.LessEq:
 
-                            stack[length - 2] = (TNumber)((stack[length - 2] > stack[length - 1]) ? 0 : 1);
+                            stack[length - 2] = ((stack[length - 2] > stack[length - 1]) ? 0 : 1);
                             break;
 
                         case Functions.And:
 
-                            stack[length - 2] = (TNumber)(((stack[length - 2] != 0) && (stack[length - 1] != 0)) ? 1 : 0);
+                            stack[length - 2] = (((stack[length - 2] != 0) && (stack[length - 1] != 0)) ? 1 : 0);
                             break;
 
                         case Functions.Or:
 
-                            stack[length - 2] = (TNumber)(((stack[length - 2] != 0) || (stack[length - 1] != 0)) ? 1 : 0);
+                            stack[length - 2] = (((stack[length - 2] != 0) || (stack[length - 1] != 0)) ? 1 : 0);
                             break;
 
                         case Functions.Xor:
 
-                            stack[length - 2] = (TNumber)((((stack[length - 2] == 0) && (stack[length - 1] != 0)) ||
+                            stack[length - 2] = ((((stack[length - 2] == 0) && (stack[length - 1] != 0)) ||
                                 ((stack[length - 2] != 0) && (stack[length - 1] == 0))) ? 1 : 0);
                             break;
 
@@ -520,11 +518,11 @@ namespace TalviMex.Math.Numeric
                 else if (term.Text == (Functions.Polyroots
                     + ',' + Functions.Empty))
                 {
-                    stack[length - 1] = stack[length - 1].Polyroots2();
+                    stack[length - 1] = stack[length - 1].PolyRootsByRadicals();
                 }
                 else if (term.Text == Functions.Exp)
                 {
-                    stack[length - 1] = (TNumber)new TDouble(System.Math.E).Pow(stack[length - 1].obj);
+                    stack[length - 1] = new TDouble(System.Math.E).Pow(stack[length - 1].obj);
                 }
                 else if (term.Text == Functions.Max)
                 {
@@ -570,7 +568,7 @@ namespace TalviMex.Math.Numeric
             {
                 if (term.Text == Functions.Log)
                 {
-                    stack[length - 2] = stack[length - 2].Log(((TNumber)stack[length - 1]).obj);
+                    stack[length - 2] = stack[length - 2].Log(stack[length - 1].obj);
                 }
                 else if (term.Text == Functions.Perc)
                 {

@@ -330,7 +330,7 @@ namespace TalviMex.Math.Numeric
 
         public TNumber Mod(TDouble value)
         {
-            return (TNumber)(double)(this.Value % value.Value);
+            return (TNumber)(this.Value % value.Value);
         }
         /// <summary> Returns a random integer between zero and the current value. </summary>
         /// <returns> A random <see cref="TDouble"/> value. </returns>
@@ -367,7 +367,7 @@ namespace TalviMex.Math.Numeric
             if (number == StringLookup.GetString(1947197172))
                 return number;
 
-            if (System.Math.Abs(n) < exponentialThreshold && n < 0 || System.Math.Abs(n) < exponentialThreshold && n >= 0)
+            if (System.Math.Abs(n) < exponentialThreshold)
                 return MathMethods.SetUserSeparator(MathMethods.LongNumber(System.Math.Round(Value, decimalPlaces))) +
                     units;
 

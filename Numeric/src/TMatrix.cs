@@ -4,7 +4,8 @@
  * other operand and route it to a typed operator, widening any scalar to TComplex first; every
  * operator builds a new result array. Determinant, minor, cofactor, rank and the inverse by
  * reduction all share one fraction-free elimination routine, fMatrix. That routine leaves its
- * results in the instance fields al, am and an, so callers read them straight after the call.
+ * results in the instance fields divisor, determinant and nonzeroRows, so callers read them
+ * straight after the call.
  * General inversion goes through an LU factorisation and a triangular inverse on TComplex arrays.
  * Interpolation, polynomial roots and the transform work on plain double arrays, and the spline
  * builders pack their coefficients into one flat array.
@@ -32,17 +33,17 @@ namespace TalviMex.Math.Numeric
 		/// cross-multiplied row step scales a row by, and negated on every row swap. Dividing the
 		/// diagonal product by it undoes those scalings.
 		/// </summary>
-		private TComplex al = 1.0;
+		private TComplex divisor = 1.0;
 		/// <summary>
 		/// Result slot of fMatrix. It starts at 1 (or at the cofactor sign for Alg) and ends as the
-		/// product of the eliminated diagonal divided by al. Determinant, Minor and Alg return it
+		/// product of the eliminated diagonal divided by divisor. Determinant, Minor and Alg return it
 		/// after calling fMatrix.
 		/// </summary>
-		private TComplex am = 1.0;
+		private TComplex determinant = 1.0;
 		/// <summary>
 		/// Count of nonzero rows, written by the Rank mode of fMatrix before it returns that count.
 		/// </summary>
-		private int an = 1;
+		private int nonzeroRows = 1;
 		
 		/// <summary>Constructor.</summary>
 		public TMatrix (TNumber[,] unit)
@@ -669,7 +670,7 @@ namespace TalviMex.Math.Numeric
 				{
 					// Goes through the TNumber product, so the general multiply and its shape
 					// rules apply at every step.
-					d *= (TNumber)(BaseEntry)c;
+					d *= (TNumber)c;
 				}
 				
 				return d;
@@ -755,7 +756,7 @@ namespace TalviMex.Math.Numeric
 				istep = 2 * mmax;
 				// theta = -2π/mmax. wpr = -2·sin²(θ/2) equals cos θ − 1, which keeps the
 				// recurrence accurate for small angles.
-				theta = 6.283185307179586 / (isign * mmax);
+				theta = 2 * System.Math.PI / (isign * mmax);
 				wtemp = System.Math.Sin (0.5 * theta);
 				wpr = -2.0 * wtemp * wtemp;
 				wpi = System.Math.Sin (theta);
@@ -1078,7 +1079,7 @@ namespace TalviMex.Math.Numeric
 			y = (double[]) y.Clone ();
 			
 			// Sort
-			this.buildlinearspline (ref x, ref y, n);
+			this.heapsortpoints (ref x, ref y, n);
 			
 			// Altocate place for the spline
 			intervalscount = 3 + n + (n - 1) * 4;
@@ -1115,7 +1116,7 @@ namespace TalviMex.Math.Numeric
 		{
 			// Sets up one equation per node for the first derivatives as a tridiagonal system: a
 			// below the diagonal, b on it, dt above it and r on the right side. The system is
-			// solved by hpcalgseparatedivision, and buildhermitespline turns the derivatives into
+			// solved by solvetridiagonal, and buildhermitespline turns the derivatives into
 			// coefficients. Boundary type 0 is a parabolic end, type 1 a given first derivative
 			// and type 2 a given second derivative.
 			double[] a = new double[0];
@@ -1144,7 +1145,7 @@ namespace TalviMex.Math.Numeric
 				boundr = 0.0;
 			}
 			// Sort
-			this.buildlinearspline (ref x, ref y, n);
+			this.heapsortpoints (ref x, ref y, n);
 			
 			// Filling A, B, C, D
 			if(boundltype == 0)
@@ -1209,7 +1210,7 @@ namespace TalviMex.Math.Numeric
 			
 			// k receives the node derivatives in sorted node order; the Hermite builder sorts x, y
 			// and k together again, which leaves them as they are once sorted.
-			this.hpcalgseparatedivision (a, b, dt, r, n, ref k);
+			this.solvetridiagonal (a, b, dt, r, n, ref k);
 			buildhermitespline (x, y, k, n, out c);
 		}
 		
@@ -1232,7 +1233,7 @@ namespace TalviMex.Math.Numeric
 			d = (double[]) d.Clone ();
 			
 			// Sort
-			this.buildlinearspline (ref x, ref y, ref d, n);
+			this.heapsortpoints (ref x, ref y, ref d, n);
 			
 			// Fill
 			intervalscount = 3 + n + (n - 1) * 4;
@@ -1280,7 +1281,7 @@ namespace TalviMex.Math.Numeric
 			y = (double[]) y.Clone ();
 			
 			// Prepare
-			this.buildlinearspline (ref x, ref y, n);
+			this.heapsortpoints (ref x, ref y, n);
 			m = new double[n - 2 + 1];
 			d = new double[n - 2 + 1];
 			for(i = 0; i <= n - 2; i++)
@@ -1343,7 +1344,7 @@ namespace TalviMex.Math.Numeric
 		}
 		
 		/// <summary>Сортировка точек по возрастанию абсцисс.</summary>
-		private void buildlinearspline (ref double[] a, ref double[] d, int n)
+		private void heapsortpoints (ref double[] a, ref double[] d, int n)
 		{
 			// Sorts a in ascending order and applies every swap to d as well, so the pairs stay
 			// aligned. Strictly ascending input is left as it is, strictly descending input is
@@ -1484,7 +1485,7 @@ namespace TalviMex.Math.Numeric
 		}
 
 		/// <summary>Сортировка точек по возрастанию абсцисс.</summary>
-		private void buildlinearspline (ref double[] a, ref double[] c, ref double[] d, int m)
+		private void heapsortpoints (ref double[] a, ref double[] c, ref double[] d, int m)
 		{
 			// The same sort as the two-array overload, with both c and d following a's swaps. The
 			// Hermite builder uses it to keep each derivative with its node.
@@ -1628,10 +1629,10 @@ namespace TalviMex.Math.Numeric
 		}
 
 		/// <summary>Прогонка.</summary>
-		private void hpcalgseparatedivision (double[] a, double[] b, double[] c, double[] d, int n, ref double[] Index)
+		private void solvetridiagonal (double[] a, double[] b, double[] c, double[] d, int n, ref double[] x)
 		{
 			// Thomas algorithm for a tridiagonal system with sub-diagonal a, diagonal b,
-			// super-diagonal c and right side d; the solution is written to a new Index array. No
+			// super-diagonal c and right side d; the solution is written to a new x array. No
 			// pivoting is done, so a zero in b along the way divides by zero.
 			int i = 0;
 			double w = 0;
@@ -1643,7 +1644,7 @@ namespace TalviMex.Math.Numeric
 			c = (double[]) c.Clone ();
 			d = (double[]) d.Clone ();
 			
-			Index = new double[n - 1 + 1];
+			x = new double[n - 1 + 1];
 			
 			// Sweep
 			a [0] = 0;
@@ -1660,12 +1661,12 @@ namespace TalviMex.Math.Numeric
 				d [i] = d [i] - w * d [i - 1];
 			}
 			
-			Index [n - 1] = d [n - 1] / b [n - 1];
+			x [n - 1] = d [n - 1] / b [n - 1];
 			
 			// Back substitution from the last row up, using each solved value in the row above.
 			for(i = n - 2; i >= 0; --i)
 			{
-				Index [i] = (d [i] - c [i] * Index [i + 1]) / b [i];
+				x [i] = (d [i] - c [i] * x [i + 1]) / b [i];
 			}
 		}
 
@@ -1689,19 +1690,19 @@ namespace TalviMex.Math.Numeric
 		
 		/// <summary>
 		/// Elimination routine whose mode is chosen by fName. Det, Minor and Alg compute a
-		/// determinant into am. VMinor returns the matrix with 1-based row m and column n removed.
+		/// determinant into the field determinant. VMinor returns the matrix with 1-based row m and column n removed.
 		/// solvels reduces [A | I] and returns the inverse, and Rank returns a 1x1 matrix holding
 		/// the count of nonzero rows. Rows are combined by fraction-free cross-multiplication, with
-		/// al collecting the factors so that am = diagonal product / al. An element counts as zero
+		/// divisor collecting the factors so that determinant = diagonal product / divisor. An element counts as zero
 		/// when its text equals Numbers.Zero.
 		/// </summary>
 		private TMatrix fMatrix(string fName, int m, int n)
 		{
 			// The accumulators are reset on every call, so values from an earlier call never carry
 			// over.
-			al = 1;
-			am = 1;
-			an = 1;
+			divisor = 1;
+			determinant = 1;
+			nonzeroRows = 1;
 			
 			if(fName == Functions.Det || 
 			   fName == Functions.Alg || 
@@ -1741,9 +1742,9 @@ namespace TalviMex.Math.Numeric
 			{
 				if(fName == Functions.Alg)
 				{
-					// Alg starts am at (-1)^(m+n), which folds the cofactor sign into the
+					// Alg starts determinant at (-1)^(m+n), which folds the cofactor sign into the
 					// determinant; row 1, column 2 gives -1.
-					am = new TComplex (System.Math.Pow (-1, (double)(m + n)), 0);
+					determinant = new TComplex (System.Math.Pow (-1, m + n), 0);
 				}
 				_p = 0;
 				_q = 0;
@@ -1820,7 +1821,7 @@ namespace TalviMex.Math.Numeric
 					if(Temp [j__, _i].obj.ToString () != Numbers.Zero)
 					{
 						// Zero pivot: rows are scanned from the bottom up for a nonzero entry in
-						// this column, and that row is swapped with the pivot row. al changes
+						// this column, and that row is swapped with the pivot row. divisor changes
 						// sign, and j__ is decremented so the same target row is handled again
 						// with the new pivot.
 						if(A [_i, _i].obj.ToString () == Numbers.Zero)
@@ -1843,7 +1844,7 @@ namespace TalviMex.Math.Numeric
 											Temp [j, i] = A [j, i];
 										}
 									}
-									al = (TComplex)(al * -1);
+									divisor = (TComplex)(divisor * -1);
 									break;
 								}
 							}
@@ -1851,7 +1852,7 @@ namespace TalviMex.Math.Numeric
 						else
 						{
 							// Worked 2x2 example [[2,1],[4,3]]: row 1 becomes 2·[4,3] - 4·[2,1] =
-							// [0,2] and al becomes 2. The diagonal product 2·2 = 4 divided by al
+							// [0,2] and divisor becomes 2. The diagonal product 2·2 = 4 divided by divisor
 							// gives the determinant 2.
 							A = rcalcMatrix (A, Temp, j__, _i, cols, rows, _i);
 						}
@@ -1859,18 +1860,18 @@ namespace TalviMex.Math.Numeric
 				}
 			}
 			
-			// am multiplies the diagonal into its start value, which is 1 or the cofactor sign.
+			// determinant multiplies the diagonal into its start value, which is 1 or the cofactor sign.
 			for(i = 0; i < rows; ++i)
 			{
-				am = (TComplex)((TNumber)am * A [i, i]);
+				determinant = (TComplex)((TNumber)determinant * A [i, i]);
 			}
 			
-			am = (TComplex)((TNumber)am / (TNumber)al);
+			determinant = (TComplex)((TNumber)determinant / (TNumber)divisor);
 			if(fName == Functions.Solvels || fName == Functions.Rank)
 			{
 				// A zero determinant makes solvels throw MatrixIsNotInvertible; Rank continues
 				// regardless.
-				if((am.ToString () == Numbers.Zero) && (fName == Functions.Solvels))
+				if((determinant.ToString () == Numbers.Zero) && (fName == Functions.Solvels))
 				{
 					throw new EvaluationException (Errors.MatrixIsNotInvertible);
 				}
@@ -1925,25 +1926,25 @@ namespace TalviMex.Math.Numeric
 				{
 					// Rank counts the rows that have at least one nonzero entry after elimination
 					// and returns the count as a 1x1 matrix.
-					an = 0;
+					nonzeroRows = 0;
 					for(_p = 0; _p < rows; ++_p)
 					{
 						for(_q = 0; _q < cols; ++_q)
 						{
 							if(A [_p, _q].obj.ToString () != Numbers.Zero)
 							{
-								an++;
+								nonzeroRows++;
 								break;
 							}
 						}
 					}
-					return new TMatrix ((double)an);
+					return new TMatrix ((double)nonzeroRows);
 				}
 			}
 			else
 			{
 				// Det, Minor and Alg return the eliminated matrix, which their callers ignore in
-				// favour of am.
+				// favour of determinant.
 				ret = A;
 			}
 			return new TMatrix (ret);
@@ -1952,7 +1953,7 @@ namespace TalviMex.Math.Numeric
 		/// <summary>
 		/// Replaces row i, from column j onward, with pivot·row_i - row_i[_i]·pivot_row, using the
 		/// old values held in Temp; this zeroes entry (i, _i) without any division. Because the row
-		/// has been scaled by the pivot, al is multiplied by it. Temp is then resynced with all of
+		/// has been scaled by the pivot, divisor is multiplied by it. Temp is then resynced with all of
 		/// A for the next step.
 		/// </summary>
 		private TNumber[,] rcalcMatrix (TNumber[,] A, TNumber[,] Temp, int i, int _i, int cols, int rows, int j)
@@ -1962,7 +1963,7 @@ namespace TalviMex.Math.Numeric
 				A [i, _j] = A [_i, _i] * Temp [i, _j] - Temp [i, _i] * A [_i, _j];
 			}
 			
-			al = (TComplex)((TNumber)al * A [_i, _i]);
+			divisor = (TComplex)((TNumber)divisor * A [_i, _i]);
 			
 			for(int _p = 0; _p < cols; ++_p)
 			{
@@ -2664,7 +2665,7 @@ namespace TalviMex.Math.Numeric
 				while (l >= 2)
 				{
 					s = System.Math.Abs (a[l - 1, l - 1]) + System.Math.Abs (a[l, l]);
-					if((double) s == (double) 0)
+					if(s == 0)
 					{
 						s = anorm;
 					}
@@ -2680,7 +2681,7 @@ namespace TalviMex.Math.Numeric
 				x = a[nn, nn];
 				// A 1x1 block has split off: its diagonal plus the accumulated shift t is a real
 				// root, and the active size shrinks by one.
-				if((double) l == (double) nn)
+				if(l == nn)
 				{
 					
 					//     *     N=1  Found
@@ -2705,12 +2706,12 @@ namespace TalviMex.Math.Numeric
 						q = p * p + w;
 						z = System.Math.Sqrt (System.Math.Abs (q));
 						x = x + t;
-						if((double) q >= (double) (0))
+						if(q >= 0)
 						{
 							
 							// real eigenvalues
 							//
-							if((double) p < (double) (0))
+							if(p < 0)
 							{
 								z = p - System.Math.Abs (z);
 							}
@@ -2720,7 +2721,7 @@ namespace TalviMex.Math.Numeric
 							}
 							wr[nn] = x + z;
 							wr[nn - 1] = wr[nn];
-							if((double) z != (double) 0)
+							if(z != 0)
 							{
 								wr[nn] = x - w / z;
 							}
@@ -2825,14 +2826,14 @@ namespace TalviMex.Math.Numeric
 									r = a[k + 2, k - 1];
 								}
 								x = System.Math.Abs (p) + System.Math.Abs (q) + System.Math.Abs (r);
-								if((double) x != (double) 0)
+								if(x != 0)
 								{
 									p = p / x;
 									q = q / x;
 									r = r / x;
 								}
 							}
-							if((double) p < (double) 0)
+							if(p < 0)
 							{
 								s = -System.Math.Abs (System.Math.Sqrt (p * p + q * q + r * r));
 							}
@@ -2840,7 +2841,7 @@ namespace TalviMex.Math.Numeric
 							{
 								s = System.Math.Abs (System.Math.Sqrt (p * p + q * q + r * r));
 							}
-							if((double) s != (double) 0)
+							if(s != 0)
 							{
 								if(k == m)
 								{
@@ -2914,7 +2915,7 @@ namespace TalviMex.Math.Numeric
 			{
 				for(int j = 0; j < unit.GetLength (0); ++j)
 				{
-					tempMat.unit [i, j] = unit [j, i].obj is TMatrix ? (TNumber)(BaseEntry)((TMatrix)unit [j, i]).Transpose() : unit [j, i];
+					tempMat.unit [i, j] = unit [j, i].obj is TMatrix ? (TNumber)((TMatrix)unit [j, i]).Transpose() : unit [j, i];
 				}
 			}
 			
@@ -2982,11 +2983,11 @@ namespace TalviMex.Math.Numeric
 		/// <summary>Определитель матрицы.</summary>
 		public TComplex Determinant()
 		{
-			// Called only for its effect on am; a non-square matrix throws MatrixMustBeSquare
+			// Called only for its effect on determinant; a non-square matrix throws MatrixMustBeSquare
 			// inside fMatrix.
 			fMatrix (Functions.Det, 0, 0);
 			
-			return am;
+			return determinant;
 		}
 
 		/// <summary>Максимальный элемент матрицы.</summary>
@@ -3157,9 +3158,9 @@ namespace TalviMex.Math.Numeric
 			{
 				throw new EvaluationException (Errors.MatrixWrongDimM1onVMinor);
 			}
-			// am now holds the determinant of the reduced matrix.
+			// The field determinant now holds that of the reduced matrix.
 			fMatrix (Functions.Minor, row, col);
-			return am;
+			return determinant;
 		}
 
 		/// <summary>Алгебраическое дополнение.</summary>
@@ -3175,9 +3176,9 @@ namespace TalviMex.Math.Numeric
 				throw new EvaluationException (Errors.MatrixWrongDimM1onVMinor);
 			}
 			
-			// fMatrix folds (-1)^(row+col) into am, so the result is the signed cofactor.
+			// fMatrix folds (-1)^(row+col) into determinant, so the result is the signed cofactor.
 			fMatrix (Functions.Alg, row, col);
-			return am;
+			return determinant;
 		}
 
 		/// <summary>Создание диагональной матрицы</summary>
