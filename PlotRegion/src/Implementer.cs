@@ -299,7 +299,7 @@ namespace TalviMex.Control
             ((PlotRegion)args.CurrentRegion).DrawAxes = !args.MenuItemChecked; 
         }
 
-        void TalviMex.Manager.IPlugin.Initialize()
+        void IPlugin.Initialize()
         {
 
             // Declares the host application this plug-in depends on, by name, version and
@@ -312,7 +312,7 @@ namespace TalviMex.Control
             MenuButton insert2D = new MenuButton(GlobalParams.StringsGUI[152], Insert2D);
             MenuButton insert3D = new MenuButton(GlobalParams.StringsGUI[153], Insert3D);
             insert2D.Behavior = MenuButtonBehavior.Simple;
-            insert2D.Icon = (Image)GlobalParams.GetImageFromResources(Assembly.GetExecutingAssembly(),
+            insert2D.Icon = GlobalParams.GetImageFromResources(Assembly.GetExecutingAssembly(),
                 "PlotRegion.Resources.oscilloscope.png");
             // Only the 2D item gets an icon and a displayed shortcut text, and no key is bound to
             // it here.
@@ -406,7 +406,7 @@ namespace TalviMex.Control
                 // This final 100% report runs after the success path only; the failure path returns above.
                 if (this.statusChanged != null)
                 {
-                    this.statusChanged(null, GlobalParams.StringsGUI[76] + ": " + "100" + "%");
+                    this.statusChanged(null, GlobalParams.StringsGUI[76] + ": 100%");
                 }
             }
         }

@@ -112,8 +112,7 @@ namespace TalviMex.Control
         {
             get
             {
-                Size size = base.Size;
-                return new Size(size.Width, base.Size.Height - (this.inputDataVisibility ? this.math.Size.Height : 6) + 4);
+                return new Size(base.Size.Width, base.Size.Height - (this.inputDataVisibility ? this.math.Size.Height : 6) + 4);
             }
         }
 
@@ -1096,7 +1095,7 @@ namespace TalviMex.Control
                 {
                     for (int i = matrix.unit.GetLength(0) - 1; i >= 0; i--)
                     {
-                        result[0][i] = new Vertex2D((matrix.unit[i, 0].obj.ToDouble() - startX) / dx - (double)Width, (matrix.unit[i, 1].obj.ToDouble() - startY) / dy - (double)Height);
+                        result[0][i] = new Vertex2D((matrix.unit[i, 0].obj.ToDouble() - startX) / dx - Width, (matrix.unit[i, 1].obj.ToDouble() - startY) / dy - Height);
                     }
                 } else if (matrix.unit.GetLength(1) >= 3)
                 {
@@ -1104,7 +1103,7 @@ namespace TalviMex.Control
                     {
                         if (matrix.unit[i, 2].obj is TDouble && ((TDouble)matrix.unit[i, 2].obj).isText)
                         {
-                            Vertex2DText vertex2DText = new Vertex2DText((matrix.unit[i, 0].obj.ToDouble() - startX) / dx - (double)Width, (matrix.unit[i, 1].obj.ToDouble() - startY) / dy - (double)Height, ((TDouble)matrix.unit[i, 2].obj).Text);
+                            Vertex2DText vertex2DText = new Vertex2DText((matrix.unit[i, 0].obj.ToDouble() - startX) / dx - Width, (matrix.unit[i, 1].obj.ToDouble() - startY) / dy - Height, ((TDouble)matrix.unit[i, 2].obj).Text);
                             if (matrix.unit.GetLength(1) >= 4)
                             {
                                 vertex2DText.FontHeight = (float)matrix.unit[i, 3].obj.ToDouble();
@@ -1212,9 +1211,9 @@ namespace TalviMex.Control
                         {
                             currentY = ((TSystem)value.obj).matrix[j].obj.ToDouble();
                         }
-                        xs[j] = (currentX - startX) / dx - (double)Width;
-                        ys[j] = (currentY - startY) / dy - (double)Height;
-                        if (i != 0 && System.Math.Abs(ys[j] - previousYs[j]) > (double)Height)
+                        xs[j] = (currentX - startX) / dx - Width;
+                        ys[j] = (currentY - startY) / dy - Height;
+                        if (i != 0 && System.Math.Abs(ys[j] - previousYs[j]) > Height)
                         {
                             ys[j] = double.NaN;
                         }
@@ -1244,23 +1243,22 @@ namespace TalviMex.Control
         private Vertex2D[][] FunctionLoader2D(Store store)
         {
             this.recalcRequired = false;
-            Size size = this.ren.Size;
-            int width = size.Width;
+            int width = this.ren.Size.Width;
             int height = this.ren.Size.Height;
-            double minX = -(double)width / this.ren.limits_y / 2.0;
-            double maxX = (double)width / this.ren.limits_y / 2.0;
-            double minY = -(double)height / this.ren.limits_x / 2.0;
-            double maxY = (double)height / this.ren.limits_x / 2.0;
-            double initialStepX = (maxX - minX) / (double)width;
-            double initialStepY = (maxY - minY) / (double)height;
-            minX -= (double)this.ren.transpose_x * initialStepX;
-            maxX -= (double)this.ren.transpose_x * initialStepX;
-            minY -= (double)this.ren.transpose_y * initialStepY;
-            maxY -= (double)this.ren.transpose_y * initialStepY;
-            double stepX = (maxX - minX) / (double)width;
-            double stepY = (maxY - minY) / (double)height;
-            this.ren.limits_x = (double)height / (maxY - minY);
-            this.ren.limits_y = (double)width / (maxX - minX);
+            double minX = -width / this.ren.limits_y / 2.0;
+            double maxX = width / this.ren.limits_y / 2.0;
+            double minY = -height / this.ren.limits_x / 2.0;
+            double maxY = height / this.ren.limits_x / 2.0;
+            double initialStepX = (maxX - minX) / width;
+            double initialStepY = (maxY - minY) / height;
+            minX -= this.ren.transpose_x * initialStepX;
+            maxX -= this.ren.transpose_x * initialStepX;
+            minY -= this.ren.transpose_y * initialStepY;
+            maxY -= this.ren.transpose_y * initialStepY;
+            double stepX = (maxX - minX) / width;
+            double stepY = (maxY - minY) / height;
+            this.ren.limits_x = height / (maxY - minY);
+            this.ren.limits_y = width / (maxX - minX);
             this.ErrorText = "";
             Term[] terms = new Term[this.math.Terms.Length];
             for (int i = this.math.Terms.Length - 1; i >= 0; i--)
@@ -1327,13 +1325,13 @@ namespace TalviMex.Control
                 {
                     for (int i = matrix.unit.GetLength(0) - 1; i >= 0; i--)
                     {
-                        result[0][i, 0] = new Vertex3D(matrix.unit[i, 0].obj.ToDouble() * (double)this.Large, matrix.unit[i, 1].obj.ToDouble() * (double)this.Large, matrix.unit[i, 2].obj.ToDouble() * (double)this.Large);
+                        result[0][i, 0] = new Vertex3D(matrix.unit[i, 0].obj.ToDouble() * this.Large, matrix.unit[i, 1].obj.ToDouble() * this.Large, matrix.unit[i, 2].obj.ToDouble() * this.Large);
                     }
                 } else if (matrix.unit.GetLength(1) == 2)
                 {
                     for (int i = matrix.unit.GetLength(0) - 1; i >= 0; i--)
                     {
-                        result[0][i, 0] = new Vertex3D(matrix.unit[i, 0].obj.ToDouble() * (double)this.Large, matrix.unit[i, 1].obj.ToDouble() * (double)this.Large, 0.0);
+                        result[0][i, 0] = new Vertex3D(matrix.unit[i, 0].obj.ToDouble() * this.Large, matrix.unit[i, 1].obj.ToDouble() * this.Large, 0.0);
                     }
                 }
                 else
@@ -1405,13 +1403,13 @@ namespace TalviMex.Control
             Vertex3D[][,] result = new Vertex3D[count][,];
             for (int i = count - 1; i >= 0; i--)
             {
-                result[i] = new Vertex3D[(int)((double)this.Accuracy.X * 2.0 / step) + 1, (int)((double)this.Accuracy.Y * 2.0 / step) + 1];
+                result[i] = new Vertex3D[(int)(this.Accuracy.X * 2.0 / step) + 1, (int)(this.Accuracy.Y * 2.0 / step) + 1];
             }
-            double currentX = (double)(-(double)this.Accuracy.X);
-            for (int i = 0; (double)i <= (double)this.Accuracy.X * 2.0 / step; i++)
+            double currentX = -this.Accuracy.X;
+            for (int i = 0; i <= this.Accuracy.X * 2.0 / step; i++)
             {
-                double currentY = (double)(-(double)this.Accuracy.Y);
-                for (int j = 0; (double)j <= (double)this.Accuracy.Y * 2.0 / step; j++)
+                double currentY = -this.Accuracy.Y;
+                for (int j = 0; j <= this.Accuracy.Y * 2.0 / step; j++)
                 {
                     double currentZ = double.NaN;
                     for (int k = xIndexes.Length - 1; k >= 0; k--)
@@ -1441,7 +1439,7 @@ namespace TalviMex.Control
                             }
                             else
                             {
-                                result[k][i, j] = new Vertex3D(currentX * (double)this.Large, currentY * (double)this.Large, currentZ * (double)this.Large);
+                                result[k][i, j] = new Vertex3D(currentX * this.Large, currentY * this.Large, currentZ * this.Large);
                             }
                         }
                     }
@@ -1565,27 +1563,26 @@ namespace TalviMex.Control
                 this.ren.cnx = this.ren.Size.Width / 2;
                 this.ren.cny = this.ren.Size.Height / 2;
                 this.ren.dist = 50 * this.Large;
-                this.ren.axisX3D = new Vertex3D((double)((this.Accuracy.X + 1) * this.Large), 0.0, 0.0);
-                this.ren.axisY3D = new Vertex3D(0.0, (double)((this.Accuracy.Y + 1) * this.Large), 0.0);
-                this.ren.axisZ3D = new Vertex3D(0.0, 0.0, (double)((this.Accuracy.X + 1) * this.Large));
-                this.ren.ortX3D = new Vertex3D((double)this.Large, 0.0, 0.0);
-                this.ren.ortY3D = new Vertex3D(0.0, (double)this.Large, 0.0);
-                this.ren.ortZ3D = new Vertex3D(0.0, 0.0, (double)this.Large);
+                this.ren.axisX3D = new Vertex3D((this.Accuracy.X + 1) * this.Large, 0.0, 0.0);
+                this.ren.axisY3D = new Vertex3D(0.0, (this.Accuracy.Y + 1) * this.Large, 0.0);
+                this.ren.axisZ3D = new Vertex3D(0.0, 0.0, (this.Accuracy.X + 1) * this.Large);
+                this.ren.ortX3D = new Vertex3D(this.Large, 0.0, 0.0);
+                this.ren.ortY3D = new Vertex3D(0.0, this.Large, 0.0);
+                this.ren.ortZ3D = new Vertex3D(0.0, 0.0, this.Large);
                 this.ren.StartPoint3D = new Vertex3D(0.0, 0.0, 0.0);
                 return;
             }
             double ratio;
             if (this.PType == PlotType.Plot2D)
             {
-                Size size = this.ren.Size;
-                ratio = (double)size.Width / (double)this.ren.Size.Height / 1.66;
+                ratio = (double)this.ren.Size.Width / this.ren.Size.Height / 1.66;
                 this.ren.limits_x = 10.0 * ratio;
                 this.ren.limits_y = 10.0 * ratio;
                 this.ren.cnx = this.ren.Size.Width;
                 this.ren.cny = 0;
                 this.ren.axisX2D = new Vertex2D(0.0, 0.0);
                 this.ren.axisY2D = new Vertex2D(0.0, 0.0);
-                this.ren.StartPoint2D = new Vertex2D((double)(-this.ren.Size.Width / 2), (double)(-this.ren.Size.Height / 2));
+                this.ren.StartPoint2D = new Vertex2D(-this.ren.Size.Width / 2, -this.ren.Size.Height / 2);
             }
         }
 
@@ -1680,18 +1677,15 @@ namespace TalviMex.Control
                     Size newSize = default(Size);
                     if (this.sizeDirection == PlotRegion.SizeChangeDirection.Both)
                     {
-                        Size currentSize = this.Size;
-                        newSize = new Size(currentSize.Width + (e.X - this.sizeStart.X), this.Size.Height + (e.Y - this.sizeStart.Y));
+                        newSize = new Size(this.Size.Width + (e.X - this.sizeStart.X), this.Size.Height + (e.Y - this.sizeStart.Y));
                     }
                     else if (this.sizeDirection == PlotRegion.SizeChangeDirection.Vertical)
                     {
-                        Size currentSize = this.Size;
-                        newSize = new Size(currentSize.Width, this.Size.Height + (e.Y - this.sizeStart.Y));
+                        newSize = new Size(this.Size.Width, this.Size.Height + (e.Y - this.sizeStart.Y));
                     }
                     else if (this.sizeDirection == PlotRegion.SizeChangeDirection.Horizontal)
                     {
-                        Size currentSize = this.Size;
-                        newSize = new Size(currentSize.Width + (e.X - this.sizeStart.X), this.Size.Height);
+                        newSize = new Size(this.Size.Width + (e.X - this.sizeStart.X), this.Size.Height);
                     }
                     this.Size = new Size((newSize.Width >= 50) ? newSize.Width : 50, (newSize.Height >= 50) ? newSize.Height : 50);
                     this.sizeStart = new Point(e.X, e.Y);
@@ -2150,8 +2144,7 @@ namespace TalviMex.Control
             string repeatValue = reader.GetAttribute("repeat");
             if (string.IsNullOrEmpty(repeatValue))
             {
-                int currentRepeat = this.Repeat;
-                repeatValue = currentRepeat.ToString();
+                repeatValue = this.Repeat.ToString();
             }
             PlotType pType = PlotType.Plot2D;
             RenderType rType = RenderType.Points;
