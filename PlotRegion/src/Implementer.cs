@@ -165,11 +165,10 @@ namespace TalviMex.Control
                 ((PlotRegion)region).Repeat = 0;
             });
 
-            // OR-ing these flags gives 1|2|4|32 = 39, which is the code of Keys.Right, so this
-            // shortcut is Alt+Right. The next line gives 1|4|32 = 37, Keys.Left, so that shortcut
-            // is Alt+Left.
-            nextStepChange.ShortcutKey = Keys.LButton | Keys.RButton | Keys.MButton | Keys.Space | Keys.Alt;
-            oldStepChange.ShortcutKey = Keys.LButton | Keys.MButton | Keys.Space | Keys.Alt;
+            // Alt+Right shows the next frame and Alt+Left the previous one, as PlotRegion.OnKeyDown
+            // does while the region has the focus.
+            nextStepChange.ShortcutKey = Keys.Right | Keys.Alt;
+            oldStepChange.ShortcutKey = Keys.Left | Keys.Alt;
             animaTypeByDefault.Checked = ((PlotRegion)region).Repeat == -1;
             animaTypeForward.Checked = ((PlotRegion)region).Repeat == 1;
             animaTypeReverse.Checked = ((PlotRegion)region).Repeat == 0;

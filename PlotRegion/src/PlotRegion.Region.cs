@@ -1109,7 +1109,7 @@ namespace TalviMex.Control
                                 vertex2DText.FontHeight = (float)matrix.unit[i, 3].obj.ToDouble();
                                 if (vertex2DText.FontHeight < 1f)
                                 {
-                                    vertex2DText.FontHeight = -3.40282347E+38f;
+                                    vertex2DText.FontHeight = float.MinValue;
                                 }
                             }
                             if (matrix.unit.GetLength(1) >= 5)
