@@ -1041,26 +1041,17 @@ namespace TalviMex.Control
                 }
                 else if (value.StartsWith("PLOT1"))
                 {
-                    this.ren.RType = (RenderType)Convert.ToInt32(value.Split(new char[]
-					{
-						'|'
-					})[1]);
+                    this.ren.RType = (RenderType)Convert.ToInt32(value.Split('|')[1]);
                     this.ren.Refresh();
                 }
                 else if (value.StartsWith("PLOT2"))
                 {
-                    this.ren.METype = (MouseEventType)Convert.ToInt32(value.Split(new char[]
-					{
-						'|'
-					})[1]);
+                    this.ren.METype = (MouseEventType)Convert.ToInt32(value.Split('|')[1]);
                     this.ren.Refresh();
                 }
                 else if (value.StartsWith("PLOT3"))
                 {
-                    int type = Convert.ToInt32(value.Split(new char[]
-					{
-						'|'
-					})[1]);
+                    int type = Convert.ToInt32(value.Split('|')[1]);
                     this.ren.PType = (PlotType)type;
                     this.math.InDate = false;
                     this.math_CalculateMe(CalculateType.Local, this, true);
