@@ -61,7 +61,7 @@ namespace TalviMex.Control
             // The cast assumes the menu was opened on a PlotRegion; any other region type throws
             // InvalidCastException here.
             var plotRegion = (PlotRegion)args.CurrentRegion;
-            var gif = new GifCreater();
+            var gif = new GifCreator();
             gif.fileName = args.DialogPath;
             gif.repeat = plotRegion.Repeat;
             // A Repeat of -1 (the mode the first play-mode menu item sets) or no recorded frames
@@ -110,7 +110,7 @@ namespace TalviMex.Control
             }
             // The handler is subscribed before the thread starts so no progress report is missed.
             // It is invoked on the worker thread.
-            gif.OnStatusChanged += plotRegion.gifCreater_onStatusChanged;
+            gif.OnStatusChanged += plotRegion.gifCreator_onStatusChanged;
             gif.frameRate = plotRegion.frameRate;
             var t = new Thread(new ThreadStart(gif.Create));
             // A background thread does not keep the process alive if the application exits during
@@ -126,8 +126,8 @@ namespace TalviMex.Control
             // the region's values at that moment.
             var changeGrid = new MenuButton(GlobalParams.StringsGUI[156], ChangeGrid);
             var changeAxes = new MenuButton(GlobalParams.StringsGUI[530], ChangeAxes);
-            var changeScript = new MenuButton(GlobalParams.StringsGUI[525]);
-            var changeFrameRate = new MenuButton(GlobalParams.StringsGUI[526]);
+            var animateByVariable = new MenuButton(GlobalParams.StringsGUI[525]);
+            var animation = new MenuButton(GlobalParams.StringsGUI[526]);
             var separator = new MenuButton("-");
             var exportToGif = new MenuButton(GlobalParams.StringsGUI[76] + "...", ExportToGif);
             changeGrid.Checked = ((PlotRegion)region).DrawGrid;
@@ -141,7 +141,7 @@ namespace TalviMex.Control
                 var setFrameRate = new MenuButton(str, delegate(MenuButtonArgs args) { ((PlotRegion)region).frameRate = Convert.ToInt32(args.MenuItemText); });
                 if (item == ((PlotRegion)region).frameRate) setFrameRate.Checked = true;
                 if (((PlotRegion)region).Repeat == -1) setFrameRate.Enabled = false;
-                changeFrameRate.AppendChild(setFrameRate);
+                animation.AppendChild(setFrameRate);
             }
 
             var nextStepChange = new MenuButton(GlobalParams.StringsGUI[534], delegate(MenuButtonArgs args){
@@ -152,15 +152,15 @@ namespace TalviMex.Control
             });
             // Each play-mode item calls SubscribeAnimator before setting Repeat to -1, 1 or 0, and
             // the check marks below compare against those same values.
-            var animaTypeByDefault = new MenuButton(GlobalParams.StringsGUI[533], delegate(MenuButtonArgs args){
+            var animaTypeStopped = new MenuButton(GlobalParams.StringsGUI[533], delegate(MenuButtonArgs args){
                  ((PlotRegion)region).SubscribeAnimator();
                 ((PlotRegion)region).Repeat = -1;
             });
-            var animaTypeForward = new MenuButton(GlobalParams.StringsGUI[531], delegate(MenuButtonArgs args){
+            var animaTypePlayOnce = new MenuButton(GlobalParams.StringsGUI[531], delegate(MenuButtonArgs args){
                 ((PlotRegion)region).SubscribeAnimator();
                 ((PlotRegion)region).Repeat = 1;
             });
-            var animaTypeReverse= new MenuButton(GlobalParams.StringsGUI[532], delegate(MenuButtonArgs args){
+            var animaTypeLoop= new MenuButton(GlobalParams.StringsGUI[532], delegate(MenuButtonArgs args){
                 ((PlotRegion)region).SubscribeAnimator();
                 ((PlotRegion)region).Repeat = 0;
             });
@@ -169,20 +169,20 @@ namespace TalviMex.Control
             // does while the region has the focus.
             nextStepChange.ShortcutKey = Keys.Right | Keys.Alt;
             oldStepChange.ShortcutKey = Keys.Left | Keys.Alt;
-            animaTypeByDefault.Checked = ((PlotRegion)region).Repeat == -1;
-            animaTypeForward.Checked = ((PlotRegion)region).Repeat == 1;
-            animaTypeReverse.Checked = ((PlotRegion)region).Repeat == 0;
-            changeFrameRate.AppendChild(new MenuButton("-"));
-            changeFrameRate.AppendChild(nextStepChange);
-            changeFrameRate.AppendChild(oldStepChange);
-            changeFrameRate.AppendChild(new MenuButton("-"));
-            changeFrameRate.AppendChild(animaTypeByDefault);
-            changeFrameRate.AppendChild(animaTypeForward);
-            changeFrameRate.AppendChild(animaTypeReverse);
+            animaTypeStopped.Checked = ((PlotRegion)region).Repeat == -1;
+            animaTypePlayOnce.Checked = ((PlotRegion)region).Repeat == 1;
+            animaTypeLoop.Checked = ((PlotRegion)region).Repeat == 0;
+            animation.AppendChild(new MenuButton("-"));
+            animation.AppendChild(nextStepChange);
+            animation.AppendChild(oldStepChange);
+            animation.AppendChild(new MenuButton("-"));
+            animation.AppendChild(animaTypeStopped);
+            animation.AppendChild(animaTypePlayOnce);
+            animation.AppendChild(animaTypeLoop);
 
             // The whole animation submenu is disabled while no step is selected, whether
             // currentStep is null or empty.
-            if (String.IsNullOrEmpty(((PlotRegion)region).currentStep)) changeFrameRate.Enabled = false;
+            if (String.IsNullOrEmpty(((PlotRegion)region).currentStep)) animation.Enabled = false;
 
 
             // When no steps are listed, a null currentStep gets an item that requests evaluation,
@@ -191,7 +191,7 @@ namespace TalviMex.Control
             {
                 if (((PlotRegion)region).currentStep == null)
                 {
-                    changeScript.AppendChild(GlobalParams.StringsGUI[527], delegate(MenuButtonArgs args)
+                    animateByVariable.AppendChild(GlobalParams.StringsGUI[527], delegate(MenuButtonArgs args)
                     {
                         ((RegionEvaluable)region).RequestForEvaluation(CalculateType.Run, (RegionEvaluable)region, true);
                     });
@@ -200,19 +200,19 @@ namespace TalviMex.Control
                 {
                     MenuButton emptyText = new MenuButton(GlobalParams.StringsGUI[528]);
                     emptyText.Enabled = false;
-                    changeScript.AppendChild(emptyText);
+                    animateByVariable.AppendChild(emptyText);
                 }
             }
             else if (!String.IsNullOrEmpty(((PlotRegion)region).currentStep))
             {
                 // When steps exist and one is selected, this item clears the selection and
                 // re-evaluates, and a separator follows it.
-                changeScript.AppendChild(new MenuButton(GlobalParams.StringsGUI[90], delegate(MenuButtonArgs args)
+                animateByVariable.AppendChild(new MenuButton(GlobalParams.StringsGUI[90], delegate(MenuButtonArgs args)
                 {
                     ((PlotRegion)region).currentStep = string.Empty;
                     ((RegionEvaluable)region).RequestForEvaluation(CalculateType.Run, (RegionEvaluable)region, true);                    
                 }));
-                changeScript.AppendChild(new MenuButton("-"));
+                animateByVariable.AppendChild(new MenuButton("-"));
             }
 
             foreach (string item in ((PlotRegion)region).possibleSteps)
@@ -226,7 +226,7 @@ namespace TalviMex.Control
                     ((RegionEvaluable)region).RequestForEvaluation(CalculateType.Run, (RegionEvaluable)region, true);
                 });                
                 if (item == ((PlotRegion)region).currentStep) btn.Checked = true;
-                changeScript.AppendChild(btn);
+                animateByVariable.AppendChild(btn);
           }
 
             // The order in this array sets the order of the items on screen.
@@ -234,8 +234,8 @@ namespace TalviMex.Control
             {
                 changeGrid,
                 changeAxes,
-                changeScript,
-                changeFrameRate,
+                animateByVariable,
+                animation,
                 separator,
                 exportToGif
                 
@@ -348,7 +348,7 @@ namespace TalviMex.Control
         /// Holds the frames and settings that ExportToGif fills in, then encodes them when Create
         /// runs on the worker thread.
         /// </summary>
-        class GifCreater
+        class GifCreator
         {
             public Image[] images;
             public float frameRate;

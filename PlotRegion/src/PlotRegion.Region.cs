@@ -514,7 +514,7 @@ namespace TalviMex.Control
             this.realSteps++;
         }
 
-        public void gifCreater_onStatusChanged(RegionBase region, string message)
+        public void gifCreator_onStatusChanged(RegionBase region, string message)
         {
             base.StatusChanged(message);
         }
@@ -1158,7 +1158,7 @@ namespace TalviMex.Control
             }
             catch (Exception pe)
             {
-                if (this.PlotEsception(pe, newIMG, false))
+                if (this.PlotException(pe, newIMG, false))
                 {
                     return null;
                 }
@@ -1221,7 +1221,7 @@ namespace TalviMex.Control
                 }
                 catch (Exception pe2)
                 {
-                    if (this.PlotEsception(pe2, newIMG, false))
+                    if (this.PlotException(pe2, newIMG, false))
                     {
                         return null;
                     }
@@ -1376,7 +1376,7 @@ namespace TalviMex.Control
             }
             catch (Exception pe)
             {
-                if (this.PlotEsception(pe, newIMG, true))
+                if (this.PlotException(pe, newIMG, true))
                 {
                     return null;
                 }
@@ -1436,7 +1436,7 @@ namespace TalviMex.Control
                     }
                     catch (Exception pe2)
                     {
-                        if (this.PlotEsception(pe2, newIMG, true))
+                        if (this.PlotException(pe2, newIMG, true))
                         {
                             return null;
                         }
@@ -1499,7 +1499,7 @@ namespace TalviMex.Control
             return vertexes.ToArray();
         }
 
-        private bool PlotEsception(Exception e, Term[] newIMG, bool is3D)
+        private bool PlotException(Exception e, Term[] newIMG, bool is3D)
         {
             if (e.InnerException != null)
             {
