@@ -104,7 +104,7 @@ namespace TalviMex.Control
 
             _buttonText.Behavior = MenuButtonBehavior.AlwaysEnabled;
 
-            _buttonText.Icon = (Image)GlobalParams.GetImageFromResources(Assembly.GetExecutingAssembly(),
+            _buttonText.Icon = GlobalParams.GetImageFromResources(Assembly.GetExecutingAssembly(),
                 "TextRegion.Resources.text.png");
 
             _buttonText.Index = 0;
@@ -1023,7 +1023,7 @@ namespace TalviMex.Control
             return GlobalParams.IsCtrlKeyPressed || GlobalParams.IsShiftKeyPressed;
         }
 
-        public override TalviMex.Manager.CursorType GetCursorType(MouseEventArgs e)
+        public override CursorType GetCursorType(MouseEventArgs e)
         {
             return CursorType.Insertion;
         }
