@@ -64,12 +64,12 @@ namespace TalviMex.Control
             args.CurrentRegion = t;
         }
 		
-		private RegionBase InsertTextFromFile(String args)
+		private RegionBase InsertTextFromFile(String fileName)
 		{
 			TextRegion t = new TextRegion();
 			try
             {
-				using (FileStream fs = new FileStream(args, FileMode.Open, FileAccess.Read))
+				using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                 {
                     byte[] fsarr = new byte[fs.Length];
                     UTF8Encoding enc = new UTF8Encoding(true);
@@ -136,7 +136,7 @@ namespace TalviMex.Control
             int MaxName = 0;
             int MaxText = 0;
             int MaxHeight = 0;
-            string k_CurrentLanguage;
+            string translation;
             List<LangsResult> lsres = new List<LangsResult>();
             Font fNormal = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular);
             Font fBold = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Bold);
@@ -145,11 +145,11 @@ namespace TalviMex.Control
             {
                 if ((CurrentLanguage != GlobalParams.AvailableLanguages[i, 0]) && ContainsTranslationValue(GlobalParams.AvailableLanguages[i, 0]))
                 {
-                    k_CurrentLanguage = GetTranslationValue(GlobalParams.AvailableLanguages[i, 0]).ToString();
+                    translation = GetTranslationValue(GlobalParams.AvailableLanguages[i, 0]).ToString();
                     lsres.Add(new LangsResult(GlobalParams.AvailableLanguages[i, 1] + ": ",
-                        k_CurrentLanguage.Replace('\r', '\n'),
+                        translation.Replace('\r', '\n'),
                         g.MeasureString(GlobalParams.AvailableLanguages[i, 1] + ": ", fBold),
-                        g.MeasureString(k_CurrentLanguage.Replace('\r', '\n'), fNormal)));
+                        g.MeasureString(translation.Replace('\r', '\n'), fNormal)));
                     if (MaxName < lsres[lsres.Count - 1].NameSize.Width)
                         MaxName = lsres[lsres.Count - 1].NameSize.Width;
 
