@@ -367,9 +367,9 @@ namespace TalviMex.Control
             lim = (int)(_limits_x * inc);
             if (lim == 0) lim = this.Size.Height;
 
-            double _x = ((double)_ortX3D.Z / _dist) + 1;
-            double _y = ((double)_ortY3D.Z / _dist) + 1;
-            double _z = ((double)_ortZ3D.Z / _dist) + 1;
+            double _x = (_ortX3D.Z / _dist) + 1;
+            double _y = (_ortY3D.Z / _dist) + 1;
+            double _z = (_ortZ3D.Z / _dist) + 1;
 
             double _ox = -_StartPoint3D.rx + _ortX3D.X / _x + _cnx;
             double _oy = -_StartPoint3D.rx + _ortY3D.X / _y + _cnx;
@@ -382,7 +382,7 @@ namespace TalviMex.Control
 
             for (long iter1 = lim; iter1 <= length; iter1 += lim)
             {
-                double cur_iter_pos = (double)iter1 * (double)inc / (double)lim;
+                double cur_iter_pos = (double)iter1 * inc / lim;
                 e.Graphics.FillEllipse(brush_axis, e.ClipRectangle.X + Convert.ToInt32(_ox * cur_iter_pos + _StartPoint3D.rx), e.ClipRectangle.Y + Convert.ToInt32(_px * cur_iter_pos + _StartPoint3D.ry), 2, 2);
                 e.Graphics.DrawString(cur_iter_pos.ToString(), font_temp, brush_temp, e.ClipRectangle.X + Convert.ToInt32(_ox * cur_iter_pos + _StartPoint3D.rx), e.ClipRectangle.Y + Convert.ToInt32(_px * cur_iter_pos + _StartPoint3D.ry));
 
