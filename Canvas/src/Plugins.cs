@@ -145,9 +145,7 @@ namespace TalviMex.Control
 	public enum FileBehavior
 	{
 		Open = 1,
-		Save = 2,
-		open = Open,
-		save = Save
+		Save = 2
 	}
 
 	public class FileType

@@ -109,12 +109,6 @@ namespace TalviMex.Manager
 		Undefined = 3,
 		/// <summary>Fractions off (name PlotRegion uses for Decimal).</summary>
 		Off = Decimal,
-		/// <summary>No fractions (name TalviMexFileType uses for Decimal).</summary>
-		NoFractions = Decimal,
-		/// <summary>Always fractions (name TalviMexFileType uses for Fraction).</summary>
-		AlwaysFractions = Fraction,
-		/// <summary>Fractions when exact (name TalviMexFileType uses for Auto).</summary>
-		AutoFractions = Auto,
 		/// <summary>No fractions (name Numeric uses for Decimal).</summary>
 		none = Decimal,
 		/// <summary>A fraction only when short (name Numeric uses for Auto).</summary>
@@ -340,8 +334,6 @@ namespace TalviMex.Manager
 	{
 		/// <summary>None.</summary>
 		NoError = -1,
-		/// <summary>None (name TalviMexFileType uses).</summary>
-		NoErrors = NoError,
 		/// <summary>Error while evaluating: found two operands in sequence in series of terms.</summary>
 		EmptyElements = 0,
 		/// <summary>Error while evaluating: found two operators in sequence in series of terms.</summary>
@@ -408,16 +400,6 @@ namespace TalviMex.Manager
 		AlertsOccuredOnFileOpen = 30,
 		/// <summary>Resource file was loaded in distorted manner.</summary>
 		FileCanBeOpenedWithErrors = 31,
-		/// <summary>Resource file could not be loaded because it requires newer version of a TalviMex program (name TalviMexFileType uses).</summary>
-		DependenceVersionConflict = FileRequiresNewerProgram,
-		/// <summary>Resource file could not be loaded because it requires newer version of a TalviMex component (name TalviMexFileType uses).</summary>
-		PluginVersionConflict = FileRequiresNewerPlugin,
-		/// <summary>Resource file could not be loaded because it requires a specific TalviMex component (name TalviMexFileType uses).</summary>
-		DependenceNotFound = FileRequiresForPlugin,
-		/// <summary>Resouce file was loaded, but some alert/warning occured (name TalviMexFileType uses).</summary>
-		DependencesListHeader = AlertsOccuredOnFileOpen,
-		/// <summary>Resource file was loaded in distorted manner (name TalviMexFileType uses).</summary>
-		DependencesContinueOpening = FileCanBeOpenedWithErrors,
 		/// <summary>TalviMex component could not be loaded.</summary>
 		PluginCannotBeEnabled = 32,
 		/// <summary>TalviMex component could not be loaded because it requires newer version of a TalviMex program.</summary>
