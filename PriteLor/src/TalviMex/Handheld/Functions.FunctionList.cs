@@ -1,5 +1,5 @@
 /*
- * The other half of the function picker: choosing a section fills the function list, sorted by
+ * The function list of the function picker: choosing a section fills the function list, sorted by
  * name, with the built-in functions and those that the enabled plug-ins handle, the Manager's
  * operators and boolean operators, its constants and the page's user-defined functions. Each item
  * keeps its help text (a function's signature and description) and its argument count, 0 for an
