@@ -1,5 +1,5 @@
 /*
- * The designer part of AboutForm, which the first commit lacks. It only builds and places the
+ * The designer part of AboutForm. It only builds and places the
  * controls: a caption over a text box, and the two menu items; it sets no texts (the body sets
  * them) and wires no handlers (the body has none).
  */

@@ -1,5 +1,5 @@
 /*
- * The designer part of InfoForm, which the first commit lacks. It only builds and places the
+ * The designer part of InfoForm. It only builds and places the
  * controls, in the layout of its twin TalviMex.Handheld.About; it sets no texts (the body sets
  * them) and wires no handlers (the body has none).
  */

@@ -1,5 +1,5 @@
 /*
- * The designer part of ListSeparatorForm, which the first commit lacks. It only builds and places
+ * The designer part of ListSeparatorForm. It only builds and places
  * the controls, in the layout of its twin TalviMex.Handheld.Donation; it sets no texts (the body
  * sets them) and wires no handlers (the body has none).
  */
