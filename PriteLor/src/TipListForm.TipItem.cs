@@ -5,18 +5,18 @@ public sealed partial class TipListForm
 	private sealed partial class TipItem
 	{
 		/// <summary>The text the entry inserts.</summary>
-		public string rf()
+		public string GetValue()
 		{
 			return value;
 		}
 
 		/// <summary>The entry's description.</summary>
-		public string rg()
+		public string GetDescription()
 		{
 			return description;
 		}
 
-		public TipCategory vp()
+		public TipCategory GetCategory()
 		{
 			return category;
 		}

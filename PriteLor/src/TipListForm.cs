@@ -68,7 +68,7 @@ public sealed partial class TipListForm : Form
 
 	public string GetSelectedValue()
 	{
-		return ((TipItem)VariousRecent.Items[VariousRecent.SelectedIndex]).rf();
+		return ((TipItem)VariousRecent.Items[VariousRecent.SelectedIndex]).GetValue();
 	}
 
 	private void Menu_Choose_Click(object sender, EventArgs e)
@@ -89,8 +89,8 @@ public sealed partial class TipListForm : Form
 	private void VariousRecent_SelectedIndexChanged(object sender, EventArgs e)
 	{
 		TipItem item = (TipItem)VariousRecent.Items[VariousRecent.SelectedIndex];
-		string text = item.rg() + StringLookup.GetString(-1722069066);
-		switch (item.vp())
+		string text = item.GetDescription() + StringLookup.GetString(-1722069066);
+		switch (item.GetCategory())
 		{
 			case TipCategory.Constant:
 				text += GlobalParams.StringsToolTip[126];
