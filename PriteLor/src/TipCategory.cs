@@ -2,12 +2,12 @@ namespace TalviMex.Controls
 {
 	/// <summary>
 	/// Kind of an entry of TipListForm; it picks the entry's description suffix
-	/// (StringsToolTip 126 for Constant, 127 for Operator, 128 for Function).
+	/// (StringsToolTip 126 for Unary, 127 for Binary, 128 for Both).
 	/// </summary>
 	public enum TipCategory : byte
 	{
-		Function,
-		Constant,
-		Operator
+		Both,
+		Unary,
+		Binary
 	}
 }

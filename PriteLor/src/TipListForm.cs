@@ -35,28 +35,28 @@ public sealed partial class TipListForm : Form
 		Menu_Exit.Text = GlobalParams.StringsGUI[90];
 
 		VariousRecent.Items.Clear();
-		AddTip(53, StringLookup.GetString(-1722066358), 129, TipCategory.Operator);
-		AddTip(58, StringLookup.GetString(-1722065475), 130, TipCategory.Operator);
-		AddTip(61, StringLookup.GetString(-1722072828), 131, TipCategory.Operator);
-		AddTip(62, StringLookup.GetString(-1722065500), 132, TipCategory.Operator);
-		AddTip(60, StringLookup.GetString(-1722065492), 133, TipCategory.Operator);
-		AddTip(54, StringLookup.GetString(-1722065516), 134, TipCategory.Operator);
-		AddTip(55, StringLookup.GetString(-1722065508), 135, TipCategory.Operator);
-		AddTip(56, StringLookup.GetString(-1722065532), 136, TipCategory.Operator);
-		AddTip(57, StringLookup.GetString(-1722065521), 137, TipCategory.Operator);
-		AddTip(59, StringLookup.GetString(-1722065418), 138, TipCategory.Constant);
-		AddTip(37, StringLookup.GetString(-1722072804), 139, TipCategory.Operator);
-		AddTip(40, StringLookup.GetString(-1722065410), 140, TipCategory.Operator);
-		AddTip(36, StringLookup.GetString(-1722065439), 141, TipCategory.Operator);
-		AddTip(31, StringLookup.GetString(-1722065432), 142, TipCategory.Function);
-		AddTip(32, StringLookup.GetString(-1722069793), 143, TipCategory.Function);
-		AddTip(33, StringLookup.GetString(-1722072065), 144, TipCategory.Operator);
-		AddTip(35, StringLookup.GetString(-1722065456), 145, TipCategory.Operator);
-		AddTip(44, StringLookup.GetString(-1722065448), 146, TipCategory.Operator);
-		AddTip(30, StringLookup.GetString(-1722065472), 147, TipCategory.Function);
-		AddTip(29, StringLookup.GetString(-1722065464), 148, TipCategory.Function);
-		AddTip(34, StringLookup.GetString(-1722065616), 149, TipCategory.Operator);
-		AddTip(52, StringLookup.GetString(-1722065605), 150, TipCategory.Constant);
+		AddTip(53, StringLookup.GetString(-1722066358), 129, TipCategory.Binary);
+		AddTip(58, StringLookup.GetString(-1722065475), 130, TipCategory.Binary);
+		AddTip(61, StringLookup.GetString(-1722072828), 131, TipCategory.Binary);
+		AddTip(62, StringLookup.GetString(-1722065500), 132, TipCategory.Binary);
+		AddTip(60, StringLookup.GetString(-1722065492), 133, TipCategory.Binary);
+		AddTip(54, StringLookup.GetString(-1722065516), 134, TipCategory.Binary);
+		AddTip(55, StringLookup.GetString(-1722065508), 135, TipCategory.Binary);
+		AddTip(56, StringLookup.GetString(-1722065532), 136, TipCategory.Binary);
+		AddTip(57, StringLookup.GetString(-1722065521), 137, TipCategory.Binary);
+		AddTip(59, StringLookup.GetString(-1722065418), 138, TipCategory.Unary);
+		AddTip(37, StringLookup.GetString(-1722072804), 139, TipCategory.Binary);
+		AddTip(40, StringLookup.GetString(-1722065410), 140, TipCategory.Binary);
+		AddTip(36, StringLookup.GetString(-1722065439), 141, TipCategory.Binary);
+		AddTip(31, StringLookup.GetString(-1722065432), 142, TipCategory.Both);
+		AddTip(32, StringLookup.GetString(-1722069793), 143, TipCategory.Both);
+		AddTip(33, StringLookup.GetString(-1722072065), 144, TipCategory.Binary);
+		AddTip(35, StringLookup.GetString(-1722065456), 145, TipCategory.Binary);
+		AddTip(44, StringLookup.GetString(-1722065448), 146, TipCategory.Binary);
+		AddTip(30, StringLookup.GetString(-1722065472), 147, TipCategory.Both);
+		AddTip(29, StringLookup.GetString(-1722065464), 148, TipCategory.Both);
+		AddTip(34, StringLookup.GetString(-1722065616), 149, TipCategory.Binary);
+		AddTip(52, StringLookup.GetString(-1722065605), 150, TipCategory.Unary);
 	}
 
 	private void AddTip(int titleIndex, string value, int descriptionIndex, TipCategory category)
@@ -92,13 +92,13 @@ public sealed partial class TipListForm : Form
 		string text = item.GetDescription() + StringLookup.GetString(-1722069066);
 		switch (item.GetCategory())
 		{
-			case TipCategory.Constant:
+			case TipCategory.Unary:
 				text += GlobalParams.StringsToolTip[126];
 				break;
-			case TipCategory.Operator:
+			case TipCategory.Binary:
 				text += GlobalParams.StringsToolTip[127];
 				break;
-			case TipCategory.Function:
+			case TipCategory.Both:
 				text += GlobalParams.StringsToolTip[128];
 				break;
 		}
