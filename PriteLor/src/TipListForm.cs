@@ -9,8 +9,8 @@ public sealed partial class TipListForm : Form
 {
 	private IContainer components;
 	private MainMenu mainMenu;
-	private Label LabelGetStarted;
-	private VariousList VariousRecent;
+	private Label LabelTitle;
+	private VariousList ListOperators;
 	private MenuItem Menu_Choose;
 	private MenuItem Menu_Exit;
 	private TextBox LabelDescription;
@@ -18,23 +18,23 @@ public sealed partial class TipListForm : Form
 	public TipListForm()
 	{
 		InitializeComponent();
-		VariousRecent.ItemHeight = GlobalParams.ScreenFactorAccept(17);
+		ListOperators.ItemHeight = GlobalParams.ScreenFactorAccept(17);
 	}
 
 	private void TipListForm_Load(object sender, EventArgs e)
 	{
 		FillItems();
-		VariousRecent.SelectedIndex = 0;
+		ListOperators.SelectedIndex = 0;
 	}
 
 	private void FillItems()
 	{
 		Text = GlobalParams.StringsGUI[74] + StringLookup.GetString(-1722069861) + GlobalParams.StringsGUI[188];
-		LabelGetStarted.Text = GlobalParams.StringsGUI[188];
+		LabelTitle.Text = GlobalParams.StringsGUI[188];
 		Menu_Choose.Text = GlobalParams.StringsGUI[89];
 		Menu_Exit.Text = GlobalParams.StringsGUI[90];
 
-		VariousRecent.Items.Clear();
+		ListOperators.Items.Clear();
 		AddTip(53, StringLookup.GetString(-1722066358), 129, TipCategory.Binary);
 		AddTip(58, StringLookup.GetString(-1722065475), 130, TipCategory.Binary);
 		AddTip(61, StringLookup.GetString(-1722072828), 131, TipCategory.Binary);
@@ -63,17 +63,17 @@ public sealed partial class TipListForm : Form
 	{
 		string title = GlobalParams.StringsToolTip[titleIndex];
 		string description = GlobalParams.StringsToolTip[descriptionIndex];
-		VariousRecent.Items.Add(new TipItem(title, value, description, category));
+		ListOperators.Items.Add(new TipItem(title, value, description, category));
 	}
 
 	public string GetSelectedValue()
 	{
-		return ((TipItem)VariousRecent.Items[VariousRecent.SelectedIndex]).GetValue();
+		return ((TipItem)ListOperators.Items[ListOperators.SelectedIndex]).GetValue();
 	}
 
 	private void Menu_Choose_Click(object sender, EventArgs e)
 	{
-		if (VariousRecent.SelectedIndex > -1)
+		if (ListOperators.SelectedIndex > -1)
 		{
 			DialogResult = DialogResult.OK;
 			return;
@@ -86,9 +86,9 @@ public sealed partial class TipListForm : Form
 		DialogResult = DialogResult.Cancel;
 	}
 
-	private void VariousRecent_SelectedIndexChanged(object sender, EventArgs e)
+	private void ListOperators_SelectedIndexChanged(object sender, EventArgs e)
 	{
-		TipItem item = (TipItem)VariousRecent.Items[VariousRecent.SelectedIndex];
+		TipItem item = (TipItem)ListOperators.Items[ListOperators.SelectedIndex];
 		string text = item.GetDescription() + StringLookup.GetString(-1722069066);
 		switch (item.GetCategory())
 		{
@@ -107,18 +107,18 @@ public sealed partial class TipListForm : Form
 
 	private void TipListForm_Resize(object sender, EventArgs e)
 	{
-		LabelGetStarted.Location = new Point(GlobalParams.ScreenFactorAccept(2), GlobalParams.ScreenFactorAccept(2));
-		LabelGetStarted.Size = new Size(Width - GlobalParams.ScreenFactorAccept(4), LabelGetStarted.Height);
+		LabelTitle.Location = new Point(GlobalParams.ScreenFactorAccept(2), GlobalParams.ScreenFactorAccept(2));
+		LabelTitle.Size = new Size(Width - GlobalParams.ScreenFactorAccept(4), LabelTitle.Height);
 
-		VariousRecent.Location = new Point(LabelGetStarted.Left, LabelGetStarted.Bottom + GlobalParams.ScreenFactorAccept(2));
-		VariousRecent.Size = new Size(LabelGetStarted.Width,
-			((GlobalParams.Platform == PlatformType.PPC) ? 4 : 6) * VariousRecent.ItemHeight);
+		ListOperators.Location = new Point(LabelTitle.Left, LabelTitle.Bottom + GlobalParams.ScreenFactorAccept(2));
+		ListOperators.Size = new Size(LabelTitle.Width,
+			((GlobalParams.Platform == PlatformType.PPC) ? 4 : 6) * ListOperators.ItemHeight);
 
-		LabelDescription.Location = new Point(LabelGetStarted.Left, VariousRecent.Bottom + GlobalParams.ScreenFactorAccept(2));
-		LabelDescription.Size = new Size(Width - GlobalParams.ScreenFactorAccept(4), Height - VariousRecent.Bottom - GlobalParams.ScreenFactorAccept(4));
+		LabelDescription.Location = new Point(LabelTitle.Left, ListOperators.Bottom + GlobalParams.ScreenFactorAccept(2));
+		LabelDescription.Size = new Size(Width - GlobalParams.ScreenFactorAccept(4), Height - ListOperators.Bottom - GlobalParams.ScreenFactorAccept(4));
 	}
 
-	private void VariousRecent_KeyDown(object sender, KeyEventArgs e)
+	private void ListOperators_KeyDown(object sender, KeyEventArgs e)
 	{
 		if (e.KeyCode == System.Windows.Forms.Keys.Left || e.KeyCode == System.Windows.Forms.Keys.Right)
 		{
@@ -138,7 +138,7 @@ public sealed partial class TipListForm : Form
 	{
 		if (e.KeyCode == System.Windows.Forms.Keys.Left || e.KeyCode == System.Windows.Forms.Keys.Right)
 		{
-			VariousRecent.Focus();
+			ListOperators.Focus();
 		}
 	}
 
@@ -156,9 +156,9 @@ public sealed partial class TipListForm : Form
 		mainMenu = new MainMenu();
 		Menu_Choose = new MenuItem();
 		Menu_Exit = new MenuItem();
-		LabelGetStarted = new Label();
+		LabelTitle = new Label();
 		LabelDescription = new TextBox();
-		VariousRecent = new VariousList();
+		ListOperators = new VariousList();
 		SuspendLayout();
 
 		mainMenu.MenuItems.Add(Menu_Choose);
@@ -170,9 +170,9 @@ public sealed partial class TipListForm : Form
 		Menu_Exit.Text = StringLookup.GetString(-1722065640);
 		Menu_Exit.Click += new EventHandler(Menu_Exit_Click);
 
-		LabelGetStarted.Location = new Point(3, 1);
-		LabelGetStarted.Name = StringLookup.GetString(-1722070607);
-		LabelGetStarted.Size = new Size(233, 17);
+		LabelTitle.Location = new Point(3, 1);
+		LabelTitle.Name = StringLookup.GetString(-1722070607);
+		LabelTitle.Size = new Size(233, 17);
 
 		LabelDescription.Location = new Point(4, 133);
 		LabelDescription.Multiline = true;
@@ -183,23 +183,23 @@ public sealed partial class TipListForm : Form
 		LabelDescription.TabIndex = 2;
 		LabelDescription.KeyDown += new KeyEventHandler(LabelDescription_KeyDown);
 
-		VariousRecent.ItemHeight = 20;
-		VariousRecent.Location = new Point(3, 21);
-		VariousRecent.Name = StringLookup.GetString(-1722065547);
-		VariousRecent.SelectedIndex = 0;
-		VariousRecent.Size = new Size(233, 100);
-		VariousRecent.TabIndex = 1;
-		VariousRecent.Text = StringLookup.GetString(-1722066071);
-		VariousRecent.KeyDown += new KeyEventHandler(VariousRecent_KeyDown);
-		VariousRecent.SelectedIndexChanged += new EventHandler(VariousRecent_SelectedIndexChanged);
+		ListOperators.ItemHeight = 20;
+		ListOperators.Location = new Point(3, 21);
+		ListOperators.Name = StringLookup.GetString(-1722065547);
+		ListOperators.SelectedIndex = 0;
+		ListOperators.Size = new Size(233, 100);
+		ListOperators.TabIndex = 1;
+		ListOperators.Text = StringLookup.GetString(-1722066071);
+		ListOperators.KeyDown += new KeyEventHandler(ListOperators_KeyDown);
+		ListOperators.SelectedIndexChanged += new EventHandler(ListOperators_SelectedIndexChanged);
 
 		AutoScaleDimensions = new SizeF(96F, 96F);
 		AutoScaleMode = AutoScaleMode.Dpi;
 		AutoScroll = true;
 		ClientSize = new Size(240, 268);
 		Controls.Add(LabelDescription);
-		Controls.Add(VariousRecent);
-		Controls.Add(LabelGetStarted);
+		Controls.Add(ListOperators);
+		Controls.Add(LabelTitle);
 		Menu = mainMenu;
 		Name = StringLookup.GetString(-1722065566);
 		Text = StringLookup.GetString(-1722065566);
