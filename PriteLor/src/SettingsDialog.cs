@@ -82,10 +82,10 @@ public sealed partial class SettingsDialog : Form
 	//Events
 	private void Form_Load(object sender, EventArgs e)
 	{
-		comboBox1.SelectedItem = (Object)GlobalParams.DecimalPlaces.ToString();
-		integralAccuracyComboBox.SelectedItem = (Object)GlobalParams.IntegralAccuracy.ToString();
-		solveFromComboBox.SelectedItem = (Object)GlobalParams.SolveFromPoint.ToString();
-		solveToComboBox.SelectedItem = (Object)GlobalParams.SolveToPoint.ToString();
+		comboBox1.SelectedItem = GlobalParams.DecimalPlaces.ToString();
+		integralAccuracyComboBox.SelectedItem = GlobalParams.IntegralAccuracy.ToString();
+		solveFromComboBox.SelectedItem = GlobalParams.SolveFromPoint.ToString();
+		solveToComboBox.SelectedItem = GlobalParams.SolveToPoint.ToString();
 		ansTypeComboBox.SelectedIndex = (Int32)GlobalParams.ansType_ISO;
 		fractionsTypeComboBox.SelectedIndex = (Int32)GlobalParams.FractionsTypeNumeric;
 		systemItemsTypeComboBox.SelectedIndex = (Int32)GlobalParams.SystemItemsType;

@@ -43,7 +43,7 @@ public sealed class StateButton : PictureBox
 	/// <param name="fontSize">Розмір тексту на кнопці</param>
 	public StateButton(int width, int height, int fontSize)
 	{
-		this.font = new Font(StringLookup.GetString(-1722071149), (float)fontSize, FontStyle.Regular);
+		this.font = new Font(StringLookup.GetString(-1722071149), fontSize, FontStyle.Regular);
 		this.Size = new SDrw::Size(width, height);
 	}
 

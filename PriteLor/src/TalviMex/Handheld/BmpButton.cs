@@ -17,14 +17,12 @@ namespace TalviMex.Handheld
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				BmpButton bmpButton = this;
-				this.insertHandler = (EventHandler)Delegate.Combine(bmpButton.insertHandler, value);
+				this.insertHandler = (EventHandler)Delegate.Combine(this.insertHandler, value);
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				BmpButton bmpButton = this;
-				this.insertHandler = (EventHandler)Delegate.Remove(bmpButton.insertHandler, value);
+				this.insertHandler = (EventHandler)Delegate.Remove(this.insertHandler, value);
 			}
 		}
 
@@ -93,7 +91,7 @@ namespace TalviMex.Handheld
 
 		public BmpButton(int width, int height, int FontSize)
 		{
-			this.font = new Font("Microsoft Sans Serif,Courier New", (float)FontSize, FontStyle.Regular);
+			this.font = new Font("Microsoft Sans Serif,Courier New", FontSize, FontStyle.Regular);
 			base.Size = new Size(width, height);
 		}
 
@@ -106,7 +104,7 @@ namespace TalviMex.Handheld
 				{
 					if (this.bmp == null || this.bmp[this.mass] == null)
 					{
-						e.Graphics.DrawString(this.text[this.mass], this.font, this.brush, (float)(base.Width / 2) - e.Graphics.MeasureString(this.text[this.mass], this.font).Width / 2f + (float)this.px, (float)(base.Height / 2) - e.Graphics.MeasureString(this.text[this.mass], this.font).Height / 2f + (float)this.py - 1f);
+						e.Graphics.DrawString(this.text[this.mass], this.font, this.brush, base.Width / 2 - e.Graphics.MeasureString(this.text[this.mass], this.font).Width / 2f + this.px, base.Height / 2 - e.Graphics.MeasureString(this.text[this.mass], this.font).Height / 2f + this.py - 1f);
 					}
 					else
 					{
@@ -131,8 +129,7 @@ namespace TalviMex.Handheld
 							Size tipSize = TabsControl.er.RealSize();
 							int x = 0;
 							int y = 0;
-							Size size = Parent.Parent.ClientSize;
-							if (size.Width - base.Parent.Left < tipSize.Width)
+							if (Parent.Parent.ClientSize.Width - base.Parent.Left < tipSize.Width)
 							{
 								x = base.Parent.Parent.ClientSize.Width - tipSize.Width;
 							}
@@ -140,8 +137,7 @@ namespace TalviMex.Handheld
 							{
 								x = base.Parent.Left;
 							}
-							Point location = Parent.Location;
-							if (location.Y - tipSize.Height >= 0)
+							if (Parent.Location.Y - tipSize.Height >= 0)
 							{
 								y = Parent.Location.Y - tipSize.Height;
 							}

@@ -193,7 +193,7 @@ namespace TalviMex.Handheld
         private void Examples_Resize(object sender, EventArgs e)
         {
             int stuffHeight = this.Height - (lblAvailableExamples.Height + lbTitle.Height + lblDescription.Height + lblAuthorCompany.Height + tbAuthorCompany.Height + GlobalParams.ScreenFactorAccept(16));
-            int lbExamplesHeight = (int)((stuffHeight / 2) / lbExamples.ItemHeight) * lbExamples.ItemHeight;
+            int lbExamplesHeight = (stuffHeight / 2) / lbExamples.ItemHeight * lbExamples.ItemHeight;
             lbExamplesHeight = (lbExamplesHeight >= lbExamples.ItemHeight) ? lbExamplesHeight : lbExamples.ItemHeight;
 
             // Each control is sized first and then placed below the Bottom of the one above with a

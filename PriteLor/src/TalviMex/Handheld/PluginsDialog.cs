@@ -263,7 +263,7 @@ namespace TalviMex.Handheld
         /// </summary>
         private void PluginsDialog_Resize(object sender, System.EventArgs e)
         {
-            int fullHeight = (int)this.Height - (int)(this.lblPluginsList.Height + this.lbTitle.Height + this.lblDescription.Height + this.lblAuthor.Height + this.tbAuthor.Height) - GlobalParams.ScreenFactorAccept(16);
+            int fullHeight = this.Height - (this.lblPluginsList.Height + this.lbTitle.Height + this.lblDescription.Height + this.lblAuthor.Height + this.tbAuthor.Height) - GlobalParams.ScreenFactorAccept(16);
             int listHeight = (int)((double)fullHeight / 2 / this.lbPluginsList.ItemHeight) * this.lbPluginsList.ItemHeight;
             listHeight = (listHeight >= this.lbPluginsList.ItemHeight) ? listHeight : this.lbPluginsList.ItemHeight;
 

@@ -122,7 +122,7 @@ namespace TalviMex.Handheld
                     this.Text = LoadHelp(str2[0], true);
                     ttlW = Convert.ToInt16(str2[1]);
                     ttlH = Convert.ToInt16(str2[2]);
-                    pnt = new Point[] { new Point((int)Convert.ToInt16(str2[3]), (int)Convert.ToInt16(str2[4])), new Point((int)Convert.ToInt16(str2[5]), (int)Convert.ToInt16(str2[6])), new Point((int)Convert.ToInt16(str2[7]), (int)Convert.ToInt16(str2[8])) };
+                    pnt = new Point[] { new Point(Convert.ToInt16(str2[3]), Convert.ToInt16(str2[4])), new Point(Convert.ToInt16(str2[5]), Convert.ToInt16(str2[6])), new Point(Convert.ToInt16(str2[7]), Convert.ToInt16(str2[8])) };
                     if ((bt == null) || (bt.Length < 1))
                     {
                         bt = new BmpButton[str1.Length - 1];
@@ -154,7 +154,7 @@ namespace TalviMex.Handheld
                             {
                                 bt[c].ToolTip = new string[] { str2[21] == "" ? "" : LoadHelp(str2[21], true), str2[22] == "" ? "" : LoadHelp(str2[22], true), str2[23] == "" ? "" : LoadHelp(str2[23], true), str2[24] == "" ? "" : LoadHelp(str2[24], true), str2[25] == "" ? "" : LoadHelp(str2[25], true), };
                             }
-                            bt[c].Location = new Point((int)Convert.ToInt16(LoadHelp(str2[3], false)), Convert.ToInt16(LoadHelp(str2[4], false)) + GlobalParams.TabPanelTitleHeight - f);
+                            bt[c].Location = new Point(Convert.ToInt16(LoadHelp(str2[3], false)), Convert.ToInt16(LoadHelp(str2[4], false)) + GlobalParams.TabPanelTitleHeight - f);
                             if (!Controls.Contains(bt[c]))
                             {
                                 bt[c].InsertHandler += new EventHandler(TabsControl_InsertHandler);
