@@ -77,17 +77,17 @@ namespace TalviMex.Handheld
 
 		private Font font;
 
-		private int px = 0;
+		private int offsetX = 0;
 
-		private int py = 0;
+		private int offsetY = 0;
 
-		private int mass = 0;
+		private int stateIndex = 0;
 
-		private int status = -1;
+		private int lastZone = -1;
 
-		private bool IsClick;
+		private bool pressed;
 
-		private System.Windows.Forms.Control lastcontrol;
+		private System.Windows.Forms.Control pressedControl;
 
 		public BmpButton(int width, int height, int FontSize)
 		{
@@ -102,30 +102,30 @@ namespace TalviMex.Handheld
 				using (SolidBrush back = new SolidBrush(Color.FromArgb(236, 233, 216))) e.Graphics.FillRectangle(back, 0, 0, base.Width, base.Height);
 				if (base.Enabled)
 				{
-					if (this.bmp == null || this.bmp[this.mass] == null)
+					if (this.bmp == null || this.bmp[this.stateIndex] == null)
 					{
-						e.Graphics.DrawString(this.text[this.mass], this.font, this.brush, base.Width / 2 - e.Graphics.MeasureString(this.text[this.mass], this.font).Width / 2f + this.px, base.Height / 2 - e.Graphics.MeasureString(this.text[this.mass], this.font).Height / 2f + this.py - 1f);
+						e.Graphics.DrawString(this.text[this.stateIndex], this.font, this.brush, base.Width / 2 - e.Graphics.MeasureString(this.text[this.stateIndex], this.font).Width / 2f + this.offsetX, base.Height / 2 - e.Graphics.MeasureString(this.text[this.stateIndex], this.font).Height / 2f + this.offsetY - 1f);
 					}
 					else
 					{
-						e.Graphics.DrawImage(this.bmp[this.mass], this.px, this.py);
+						e.Graphics.DrawImage(this.bmp[this.stateIndex], this.offsetX, this.offsetY);
 					}
-					if (!this.IsClick)
+					if (!this.pressed)
 					{
-						if (this.lastcontrol == this)
+						if (this.pressedControl == this)
 						{
 							TabsControl.timerErrorHide.Enabled = false;
 							TabsControl.timerErrorHide.Enabled = true;
 							TabsControl.timerErrorShow.Enabled = false;
-							this.lastcontrol = null;
+							this.pressedControl = null;
 						}
 					}
 					else
 					{
 						TabsControl.timerErrorHide.Enabled = false;
-						if (this.tooltip != null && this.mass < this.tooltip.Length && this.tooltip[this.mass] != null && this.tooltip[this.mass] != "")
+						if (this.tooltip != null && this.stateIndex < this.tooltip.Length && this.tooltip[this.stateIndex] != null && this.tooltip[this.stateIndex] != "")
 						{
-							TabsControl.er.Text = this.tooltip[this.mass];
+							TabsControl.er.Text = this.tooltip[this.stateIndex];
 							Size tipSize = TabsControl.er.RealSize();
 							int x = 0;
 							int y = 0;
@@ -157,7 +157,7 @@ namespace TalviMex.Handheld
 				Pen pen2 = new Pen(GlobalParams.buttonL);
 				if (this.text[1] != "")
 				{
-					e.Graphics.DrawLine(pen2, 1 + this.px, 1 + this.py, base.Width - 2 + this.px, 1 + this.py);
+					e.Graphics.DrawLine(pen2, 1 + this.offsetX, 1 + this.offsetY, base.Width - 2 + this.offsetX, 1 + this.offsetY);
 				}
 				if (this.text[2] != "")
 				{
@@ -165,13 +165,13 @@ namespace TalviMex.Handheld
 				}
 				if (this.text[3] != "")
 				{
-					e.Graphics.DrawLine(pen2, 1 + this.px, 1 + this.py, 1 + this.px, base.Height - 2 + this.py);
+					e.Graphics.DrawLine(pen2, 1 + this.offsetX, 1 + this.offsetY, 1 + this.offsetX, base.Height - 2 + this.offsetY);
 				}
 				if (this.text[4] != "")
 				{
 					e.Graphics.DrawLine(pen2, base.Width - 2, 1, base.Width - 2, base.Height - 2);
 				}
-				e.Graphics.DrawRectangle(new Pen(Color.Black), this.px, this.py, base.Width - 1, base.Height - 1);
+				e.Graphics.DrawRectangle(new Pen(Color.Black), this.offsetX, this.offsetY, base.Width - 1, base.Height - 1);
 				e.Graphics.DrawRectangle(new Pen(Color.Black), 0, 0, base.Width - 1, base.Height - 1);
 			}
 			base.OnPaint(e);
@@ -180,9 +180,9 @@ namespace TalviMex.Handheld
 		protected override void OnEnabledChanged(EventArgs e)
 		{
 			base.OnEnabledChanged(e);
-			this.px = 0;
-			this.py = 0;
-			this.mass = 0;
+			this.offsetX = 0;
+			this.offsetY = 0;
+			this.stateIndex = 0;
 			this.Invalidate();
 		}
 
@@ -190,11 +190,11 @@ namespace TalviMex.Handheld
 		{
 			if (e.Button == MouseButtons.Left)
 			{
-				this.IsClick = true;
-				this.lastcontrol = this;
-				this.px = 1;
-				this.py = 1;
-				this.mass = 0;
+				this.pressed = true;
+				this.pressedControl = this;
+				this.offsetX = 1;
+				this.offsetY = 1;
+				this.stateIndex = 0;
 				this.Invalidate();
 			}
 			base.OnMouseDown(e);
@@ -202,63 +202,63 @@ namespace TalviMex.Handheld
 
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
-			if (e.Button == MouseButtons.Left && this.IsClick)
+			if (e.Button == MouseButtons.Left && this.pressed)
 			{
-				int num;
+				int zone;
 				if (e.X >= 0 && e.X <= base.Width && e.Y >= 0 && e.Y <= base.Height)
 				{
-					num = 0;
-					this.px = 1;
-					this.py = 1;
-					this.mass = 0;
+					zone = 0;
+					this.offsetX = 1;
+					this.offsetY = 1;
+					this.stateIndex = 0;
 				}
 				else if (e.X >= 0 && e.X <= base.Width && e.Y < 0 && this.text[1] != "")
 				{
-					num = 1;
-					this.px = 1;
-					this.py = 1;
-					this.mass = 1;
+					zone = 1;
+					this.offsetX = 1;
+					this.offsetY = 1;
+					this.stateIndex = 1;
 				}
 				else if (e.X >= 0 && e.X <= base.Width && e.Y > base.Height && this.text[2] != "")
 				{
-					num = 2;
-					this.px = 1;
-					this.py = 1;
-					this.mass = 2;
+					zone = 2;
+					this.offsetX = 1;
+					this.offsetY = 1;
+					this.stateIndex = 2;
 				}
 				else if (e.X < 0 && e.Y >= 0 && e.Y <= base.Height && this.text[3] != "")
 				{
-					num = 3;
-					this.px = 1;
-					this.py = 1;
-					this.mass = 3;
+					zone = 3;
+					this.offsetX = 1;
+					this.offsetY = 1;
+					this.stateIndex = 3;
 				}
 				else if (e.X > base.Width && e.Y >= 0 && e.Y <= base.Height && this.text[4] != "")
 				{
-					num = 4;
-					this.px = 1;
-					this.py = 1;
-					this.mass = 4;
+					zone = 4;
+					this.offsetX = 1;
+					this.offsetY = 1;
+					this.stateIndex = 4;
 				}
 				else
 				{
-					num = 5;
-					this.px = 0;
-					this.py = 0;
-					this.mass = 0;
+					zone = 5;
+					this.offsetX = 0;
+					this.offsetY = 0;
+					this.stateIndex = 0;
 				}
-				if (this.status != num)
+				if (this.lastZone != zone)
 				{
 					this.Invalidate();
 				}
-				this.status = num;
+				this.lastZone = zone;
 			}
 			base.OnMouseMove(e);
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e)
 		{
-			if (e.Button == MouseButtons.Left && this.IsClick)
+			if (e.Button == MouseButtons.Left && this.pressed)
 			{
 				if (this.insertHandler != null)
 				{
@@ -290,10 +290,10 @@ namespace TalviMex.Handheld
 						this.insertHandler(this, new InsertArgs(this.text[4] + (this.IsFunction[4] ? "(" : "")));
 					}
 				}
-				this.px = 0;
-				this.py = 0;
-				this.mass = 0;
-				this.IsClick = false;
+				this.offsetX = 0;
+				this.offsetY = 0;
+				this.stateIndex = 0;
+				this.pressed = false;
 				this.Invalidate();
 			}
 			base.OnMouseUp(e);
