@@ -5,8 +5,8 @@ using System.Windows.Forms;
 public sealed partial class ListSeparatorForm : Form {
     private System.ComponentModel.IContainer components;
     private Label lblDescription;
-    private TextBox txtExample;
-    private ComboBox cmbSeparator;
+    private TextBox txtAccount;
+    private ComboBox cmbPaymentMethod;
     private Label lblTitle;
     private MainMenu mainMenu1;
     private MenuItem comm1;
@@ -16,10 +16,10 @@ public sealed partial class ListSeparatorForm : Form {
         InitializeComponent();
         this.lblTitle.Text = GlobalParams.StringsGUI[121];
         this.lblDescription.Text = GlobalParams.StringsGUI[122].Replace(StringLookup.GetString(-1722070748), StringLookup.GetString(-1722070737));
-        this.cmbSeparator.Items.Clear();
-        this.cmbSeparator.Items.Add(StringLookup.GetString(-1722070761));
-        this.cmbSeparator.Items.Add(StringLookup.GetString(-1722070780));
-        this.cmbSeparator.SelectedIndex = 0;
+        this.cmbPaymentMethod.Items.Clear();
+        this.cmbPaymentMethod.Items.Add(StringLookup.GetString(-1722070761));
+        this.cmbPaymentMethod.Items.Add(StringLookup.GetString(-1722070780));
+        this.cmbPaymentMethod.SelectedIndex = 0;
         this.comm1.Text = GlobalParams.StringsGUI[6];
         this.Text = GlobalParams.StringsGUI[103];
     }
