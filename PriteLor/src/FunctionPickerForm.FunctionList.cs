@@ -13,7 +13,7 @@ public sealed partial class FunctionPickerForm
 	private void lstIndex_SelectedIndexChanged(object sender, EventArgs e)
 	{
 		if (lstIndex.SelectedIndex == -1) return;
-		FunctionSections section = GetFSection(lstIndex.SelectedIndex);
+		FunctionSections section = GetFunctionSection(lstIndex.SelectedIndex);
 		List<TermInfo> terms = new List<TermInfo>(GlobalParams.BuiltInFunctions);
 		foreach (PluginInfo pi in GlobalParams.Plugins)
 			if (pi.Enabled && pi.Plugin is IPluginHandleEvaluation)
@@ -21,7 +21,7 @@ public sealed partial class FunctionPickerForm
 		List<FunctionItem> items = new List<FunctionItem>();
 		foreach (TermInfo info in terms)
 		{
-			FunctionSections kind = info.Section & GetFSection(0);
+			FunctionSections kind = info.Section & GetFunctionSection(0);
 			if (info.Type == TermType.Function && ((kind == 0 ? FunctionSections.Basic : kind) & section) != 0)
 				items.Add(new FunctionItem(info.Text, info.ToString().Substring(info.Text.Length).Replace("\n", "\r\n"), info.ChildCount, 0));
 		}

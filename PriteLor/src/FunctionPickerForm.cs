@@ -123,11 +123,11 @@ public sealed partial class FunctionPickerForm : Form {
     public string BuildSignature()
     {
         FunctionPickerForm.FunctionItem f = (FunctionPickerForm.FunctionItem)lstContent.Items[lstContent.SelectedIndex];
-        string tmp = f.ItemName + StringLookup.GetString(-1722070417);
+        string signature = f.ItemName + StringLookup.GetString(-1722070417);
         for (int i = 1; i < f.ArgumentCount; i++) {
-            tmp += GlobalParams.ArgumentsSeparator;
+            signature += GlobalParams.ArgumentsSeparator;
         }
-        return tmp;
+        return signature;
     }
     
     private void FunctionPickerForm_Load(object sender, EventArgs e)
@@ -155,7 +155,7 @@ public sealed partial class FunctionPickerForm : Form {
         Text = GlobalParams.StringsGUI[74] + StringLookup.GetString(-1722069861) + GlobalParams.StringsGUI[88];
     }
     #region Functions
-    private FunctionSections GetFSection(int i)
+    private FunctionSections GetFunctionSection(int i)
     {
         switch (i) {
             case 1:
