@@ -417,8 +417,8 @@ namespace TalviMex.Handheld
             }
             // File Attributes
             // --name--
-            int i2 = currentFile.title[0].LastIndexOf('.');
-            tbName.Text = (i2 == -1 ? currentFile.title[0] : currentFile.title[0].Substring(0, i2));
+            int nameDot = currentFile.title[0].LastIndexOf('.');
+            tbName.Text = (nameDot == -1 ? currentFile.title[0] : currentFile.title[0].Substring(0, nameDot));
             // --location--
             tbLocation.Text = currentFile.title[1];
             if (File.Exists(tbLocation.Text))
@@ -428,14 +428,14 @@ namespace TalviMex.Handheld
                 tbSize.Text = MathMethods.IntToFileSize(size) + " (" + size + "B)";
             }
             //--type--
-            int i3 = currentFile.title[0].LastIndexOf('.');
-            if (i3 == -1)
+            int extensionDot = currentFile.title[0].LastIndexOf('.');
+            if (extensionDot == -1)
             {
                 tbType.Text = "";
                 return;
             }
-            string vTmp = currentFile.title[0].ToLower().Substring(i3);
-            tbType.Text = DataFiles.GetFileTypeDescriptionByExtension(vTmp) + " (*" + vTmp + ")";
+            string extension = currentFile.title[0].ToLower().Substring(extensionDot);
+            tbType.Text = DataFiles.GetFileTypeDescriptionByExtension(extension) + " (*" + extension + ")";
         }
 
 
@@ -552,55 +552,55 @@ namespace TalviMex.Handheld
         /// </summary>
         private void FileProperties_Resize(object sender, EventArgs e)
         {
-            int left = 2 * (this.Width - GlobalParams.ScreenFactorAccept(4)) / 5;
-            int right = 3 * (this.Width - GlobalParams.ScreenFactorAccept(4)) / 5;
-            int y = GlobalParams.ScreenFactorAccept(2);
-            int x = left + GlobalParams.ScreenFactorAccept(2);
-            int newHeight = this.Height - (cbLanguage.Height + tbTitle.Height + tbAuthor.Height + tbTranslator.Height + tbCompany.Height + tbKeywords.Height + tbName.Height + tbType.Height + tbSize.Height + tbLocation.Height + GlobalParams.ScreenFactorAccept(22));
-            lblChooseLanguage.Size = new Size(left, lblChooseLanguage.Height);
-            cbLanguage.Size = new Size(right, cbLanguage.Height);
-            lblChooseLanguage.Location = new Point(y, GlobalParams.ScreenFactorAccept(2));
-            cbLanguage.Location = new Point(x, GlobalParams.ScreenFactorAccept(2));
-            lblTitle.Size = new Size(left, lblTitle.Height);
-            tbTitle.Size = new Size(right, tbTitle.Height);
-            lblTitle.Location = new Point(y, cbLanguage.Bottom + GlobalParams.ScreenFactorAccept(2));
-            tbTitle.Location = new Point(x, cbLanguage.Bottom + GlobalParams.ScreenFactorAccept(2));
-            lblAuthor.Size = new Size(left, lblAuthor.Height);
-            tbAuthor.Size = new Size(right, tbAuthor.Height);
-            lblAuthor.Location = new Point(y, tbTitle.Bottom + GlobalParams.ScreenFactorAccept(2));
-            tbAuthor.Location = new Point(x, tbTitle.Bottom + GlobalParams.ScreenFactorAccept(2));
-            lblTranslator.Size = new Size(left, lblTranslator.Height);
-            tbTranslator.Size = new Size(right, tbTranslator.Height);
-            lblTranslator.Location = new Point(y, tbAuthor.Bottom + GlobalParams.ScreenFactorAccept(2));
-            tbTranslator.Location = new Point(x, tbAuthor.Bottom + GlobalParams.ScreenFactorAccept(2));
-            lblDescription.Size = new Size(left, lblDescription.Height);
-            tbDescription.Size = new Size(right, newHeight >= tbTranslator.Height ? newHeight : tbTranslator.Height);
-            lblDescription.Location = new Point(y, tbTranslator.Bottom + GlobalParams.ScreenFactorAccept(2));
-            tbDescription.Location = new Point(x, tbTranslator.Bottom + GlobalParams.ScreenFactorAccept(2));
-            lblCompany.Size = new Size(left, lblCompany.Height);
-            tbCompany.Size = new Size(right, tbCompany.Height);
-            lblCompany.Location = new Point(y, tbDescription.Bottom + GlobalParams.ScreenFactorAccept(2));
-            tbCompany.Location = new Point(x, tbDescription.Bottom + GlobalParams.ScreenFactorAccept(2));
-            lblKeywords.Size = new Size(left, lblKeywords.Height);
-            tbKeywords.Size = new Size(right, tbKeywords.Height);
-            lblKeywords.Location = new Point(y, tbCompany.Bottom + GlobalParams.ScreenFactorAccept(2));
-            tbKeywords.Location = new Point(x, tbCompany.Bottom + GlobalParams.ScreenFactorAccept(2));
-            lblName.Size = new Size(left, lblName.Height);
-            tbName.Size = new Size(right, tbName.Height);
-            lblName.Location = new Point(y, tbKeywords.Bottom + GlobalParams.ScreenFactorAccept(2));
-            tbName.Location = new Point(x, tbKeywords.Bottom + GlobalParams.ScreenFactorAccept(2));
-            lblType.Size = new Size(left, lblType.Height);
-            tbType.Size = new Size(right, tbType.Height);
-            lblType.Location = new Point(y, tbName.Bottom + GlobalParams.ScreenFactorAccept(2));
-            tbType.Location = new Point(x, tbName.Bottom + GlobalParams.ScreenFactorAccept(2));
-            lblSize.Size = new Size(left, lblSize.Height);
-            tbSize.Size = new Size(right, tbSize.Height);
-            lblSize.Location = new Point(y, tbType.Bottom + GlobalParams.ScreenFactorAccept(2));
-            tbSize.Location = new Point(x, tbType.Bottom + GlobalParams.ScreenFactorAccept(2));
-            lblLocation.Size = new Size(left, lblLocation.Height);
-            tbLocation.Size = new Size(right, tbLocation.Height);
-            lblLocation.Location = new Point(y, tbSize.Bottom + GlobalParams.ScreenFactorAccept(2));
-            tbLocation.Location = new Point(x, tbSize.Bottom + GlobalParams.ScreenFactorAccept(2));
+            int labelWidth = 2 * (this.Width - GlobalParams.ScreenFactorAccept(4)) / 5;
+            int fieldWidth = 3 * (this.Width - GlobalParams.ScreenFactorAccept(4)) / 5;
+            int labelLeft = GlobalParams.ScreenFactorAccept(2);
+            int fieldLeft = labelWidth + GlobalParams.ScreenFactorAccept(2);
+            int descriptionHeight = this.Height - (cbLanguage.Height + tbTitle.Height + tbAuthor.Height + tbTranslator.Height + tbCompany.Height + tbKeywords.Height + tbName.Height + tbType.Height + tbSize.Height + tbLocation.Height + GlobalParams.ScreenFactorAccept(22));
+            lblChooseLanguage.Size = new Size(labelWidth, lblChooseLanguage.Height);
+            cbLanguage.Size = new Size(fieldWidth, cbLanguage.Height);
+            lblChooseLanguage.Location = new Point(labelLeft, GlobalParams.ScreenFactorAccept(2));
+            cbLanguage.Location = new Point(fieldLeft, GlobalParams.ScreenFactorAccept(2));
+            lblTitle.Size = new Size(labelWidth, lblTitle.Height);
+            tbTitle.Size = new Size(fieldWidth, tbTitle.Height);
+            lblTitle.Location = new Point(labelLeft, cbLanguage.Bottom + GlobalParams.ScreenFactorAccept(2));
+            tbTitle.Location = new Point(fieldLeft, cbLanguage.Bottom + GlobalParams.ScreenFactorAccept(2));
+            lblAuthor.Size = new Size(labelWidth, lblAuthor.Height);
+            tbAuthor.Size = new Size(fieldWidth, tbAuthor.Height);
+            lblAuthor.Location = new Point(labelLeft, tbTitle.Bottom + GlobalParams.ScreenFactorAccept(2));
+            tbAuthor.Location = new Point(fieldLeft, tbTitle.Bottom + GlobalParams.ScreenFactorAccept(2));
+            lblTranslator.Size = new Size(labelWidth, lblTranslator.Height);
+            tbTranslator.Size = new Size(fieldWidth, tbTranslator.Height);
+            lblTranslator.Location = new Point(labelLeft, tbAuthor.Bottom + GlobalParams.ScreenFactorAccept(2));
+            tbTranslator.Location = new Point(fieldLeft, tbAuthor.Bottom + GlobalParams.ScreenFactorAccept(2));
+            lblDescription.Size = new Size(labelWidth, lblDescription.Height);
+            tbDescription.Size = new Size(fieldWidth, descriptionHeight >= tbTranslator.Height ? descriptionHeight : tbTranslator.Height);
+            lblDescription.Location = new Point(labelLeft, tbTranslator.Bottom + GlobalParams.ScreenFactorAccept(2));
+            tbDescription.Location = new Point(fieldLeft, tbTranslator.Bottom + GlobalParams.ScreenFactorAccept(2));
+            lblCompany.Size = new Size(labelWidth, lblCompany.Height);
+            tbCompany.Size = new Size(fieldWidth, tbCompany.Height);
+            lblCompany.Location = new Point(labelLeft, tbDescription.Bottom + GlobalParams.ScreenFactorAccept(2));
+            tbCompany.Location = new Point(fieldLeft, tbDescription.Bottom + GlobalParams.ScreenFactorAccept(2));
+            lblKeywords.Size = new Size(labelWidth, lblKeywords.Height);
+            tbKeywords.Size = new Size(fieldWidth, tbKeywords.Height);
+            lblKeywords.Location = new Point(labelLeft, tbCompany.Bottom + GlobalParams.ScreenFactorAccept(2));
+            tbKeywords.Location = new Point(fieldLeft, tbCompany.Bottom + GlobalParams.ScreenFactorAccept(2));
+            lblName.Size = new Size(labelWidth, lblName.Height);
+            tbName.Size = new Size(fieldWidth, tbName.Height);
+            lblName.Location = new Point(labelLeft, tbKeywords.Bottom + GlobalParams.ScreenFactorAccept(2));
+            tbName.Location = new Point(fieldLeft, tbKeywords.Bottom + GlobalParams.ScreenFactorAccept(2));
+            lblType.Size = new Size(labelWidth, lblType.Height);
+            tbType.Size = new Size(fieldWidth, tbType.Height);
+            lblType.Location = new Point(labelLeft, tbName.Bottom + GlobalParams.ScreenFactorAccept(2));
+            tbType.Location = new Point(fieldLeft, tbName.Bottom + GlobalParams.ScreenFactorAccept(2));
+            lblSize.Size = new Size(labelWidth, lblSize.Height);
+            tbSize.Size = new Size(fieldWidth, tbSize.Height);
+            lblSize.Location = new Point(labelLeft, tbType.Bottom + GlobalParams.ScreenFactorAccept(2));
+            tbSize.Location = new Point(fieldLeft, tbType.Bottom + GlobalParams.ScreenFactorAccept(2));
+            lblLocation.Size = new Size(labelWidth, lblLocation.Height);
+            tbLocation.Size = new Size(fieldWidth, tbLocation.Height);
+            lblLocation.Location = new Point(labelLeft, tbSize.Bottom + GlobalParams.ScreenFactorAccept(2));
+            tbLocation.Location = new Point(fieldLeft, tbSize.Bottom + GlobalParams.ScreenFactorAccept(2));
         }
     }
 }
