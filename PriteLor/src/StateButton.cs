@@ -3,8 +3,6 @@ using System;
 using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using SDrw = System.Drawing;
-using SWin = System.Windows.Forms;
 using TabsControl = TalviMex.Handheld.TabsControl;
 
 /// <summary>
@@ -27,8 +25,8 @@ public sealed class StateButton : PictureBox
 	/// </summary>
 	public Boolean[] appendSuffix = new Boolean[] { false, false, false, false, false };
 
-	private Brush brush = new SDrw::SolidBrush(SDrw::Color.Black);
-	private Pen pen = new SDrw::Pen(SDrw::Color.Black);
+	private Brush brush = new SolidBrush(Color.Black);
+	private Pen pen = new Pen(Color.Black);
 
 	private Boolean pressed;
 
@@ -44,7 +42,7 @@ public sealed class StateButton : PictureBox
 	public StateButton(int width, int height, int fontSize)
 	{
 		this.font = new Font(StringLookup.GetString(-1722071149), fontSize, FontStyle.Regular);
-		this.Size = new SDrw::Size(width, height);
+		this.Size = new Size(width, height);
 	}
 
 	/// <summary>
@@ -107,13 +105,13 @@ public sealed class StateButton : PictureBox
 		Invalidate();
 	}
 
-	protected override void OnPaint(SWin::PaintEventArgs e)
+	protected override void OnPaint(PaintEventArgs e)
 	{
 		if (images != null || labels != null)
 		{
 			// Відрисуём поверхню кнопки
-			e.Graphics.FillRectangle(new SDrw::SolidBrush(
-				SDrw::Color.FromArgb(236, 233, 216)), 0, 0, this.Width, this.Height);
+			e.Graphics.FillRectangle(new SolidBrush(
+				Color.FromArgb(236, 233, 216)), 0, 0, this.Width, this.Height);
 
 			if (this.Enabled)
 			{
@@ -156,7 +154,7 @@ public sealed class StateButton : PictureBox
 							{
 								y = this.Parent.Bottom;
 							}
-							TabsControl.er.Location = new SDrw::Point(x, y);
+							TabsControl.er.Location = new Point(x, y);
 							TabsControl.timerErrorShow.Enabled = true;
 						}
 						else if (this.Parent.Parent.Controls.Contains(TabsControl.er))
@@ -179,7 +177,7 @@ public sealed class StateButton : PictureBox
 			}
 
 			// Малюєм межі
-			SDrw::Pen pn = new SDrw::Pen(GlobalParams.buttonL);
+			Pen pn = new Pen(GlobalParams.buttonL);
 			if (labels[1] != String.Empty)
 			{
 				e.Graphics.DrawLine(pn, 1 + offsetX, 1 + offsetY,
@@ -203,10 +201,10 @@ public sealed class StateButton : PictureBox
 
 			// Малюєм рамку навколо кнопки
 			e.Graphics.DrawRectangle(
-				new SDrw::Pen(SDrw::Color.Black),
+				new Pen(Color.Black),
 				0 + offsetX, 0 + offsetY, this.Width - 1, this.Height - 1);
 			e.Graphics.DrawRectangle(
-				new SDrw::Pen(SDrw::Color.Black),
+				new Pen(Color.Black),
 				0, 0, this.Width - 1, this.Height - 1);
 
 		}
@@ -238,7 +236,7 @@ public sealed class StateButton : PictureBox
 		base.OnMouseDown(e);
 	}
 
-	protected override void OnMouseMove(SWin::MouseEventArgs e)
+	protected override void OnMouseMove(MouseEventArgs e)
 	{
 		if (e.Button == MouseButtons.Left && pressed)
 		{
