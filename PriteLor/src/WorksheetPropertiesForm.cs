@@ -345,7 +345,7 @@ public sealed class WorksheetPropertiesForm : System.Windows.Forms.Form
 			// The size is read from disk only when the worksheet's file is there.
 			long fileLength = new System.IO.FileInfo(this.locationTextBox.Text).Length;
 			// This shows the formatted size, then the exact byte count between decoded separators.
-			this.sizeTextBox.Text = MathMethods.IntToFileSize((double)fileLength) + StringLookup.GetString(-1722070831) + fileLength.ToString() + StringLookup.GetString(-1722071130);
+			this.sizeTextBox.Text = MathMethods.IntToFileSize(fileLength) + StringLookup.GetString(-1722070831) + fileLength.ToString() + StringLookup.GetString(-1722071130);
 		}
 		int extensionDot = this.worksheet.Title.LastIndexOf('.');
 		// A title with no dot leaves the type blank; the early return is safe because nothing
