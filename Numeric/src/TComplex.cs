@@ -367,9 +367,9 @@ namespace TalviMex.Math.Numeric
 					MItem iUnit = TalviMex.Math.Symbolic.Converter.ToMItem(c.ToTerms());
 					s.matrix[i].obj.Units = Units ^ Expansion.Prepare(ref iUnit);
 
-					if (GlobalParams.ansType_ISO == AnswerType.both)
+					if (GlobalParams.ansType_ISO == AnswerType.Single)
 						return ((TMatrix)s.matrix[0]).unit[0, 0];
-					if (GlobalParams.ansType_ISO == AnswerType.firstReal) {
+					if (GlobalParams.ansType_ISO == AnswerType.Standart) {
 						if (((TComplex)((TMatrix)s.matrix[i]).unit[0, 0]).Im.ToDouble() == 0) {
 							TInfinity itemp = ((TComplex)((TMatrix)s.matrix[i]).unit[0, 0]).Re;
 							itemp.Units = ((TMatrix)s.matrix[i]).unit[0, 0].obj.Units;
@@ -381,7 +381,7 @@ namespace TalviMex.Math.Numeric
 				}
 
 				Stack<TInfinity> st = new Stack<TInfinity>();
-				if (GlobalParams.ansType_ISO == AnswerType.real) {
+				if (GlobalParams.ansType_ISO == AnswerType.Real) {
 					for (int i = 0; i < s.matrix.Length; i++) {
 						if (((TComplex)((TMatrix)s.matrix[i]).unit[0, 0]).Im.ToDouble() == 0) {
 							TInfinity temp = ((TComplex)((TMatrix)s.matrix[i]).unit[0, 0]).Re;
@@ -393,7 +393,7 @@ namespace TalviMex.Math.Numeric
 					for (int i = s.matrix.Length - 1; i >= 0; i--) {
 						s.matrix[i] = st.Pop();
 					}
-				} else if (GlobalParams.ansType_ISO == AnswerType.imagi) {
+				} else if (GlobalParams.ansType_ISO == AnswerType.Imaginary) {
 					for (int i = 0; i < s.matrix.Length; i++) {
 						if (((TComplex)((TMatrix)s.matrix[i]).unit[0, 0]).Im.ToDouble() != 0) {
 							TInfinity temp = ((TComplex)((TMatrix)s.matrix[i]).unit[0, 0]).Im;

@@ -83,15 +83,7 @@ namespace TalviMex.Manager
 		/// <summary>Single.</summary>
 		Single = 3,
 		/// <summary>Standard.</summary>
-		Standart = 4,
-		/// <summary>Principal value only (name Numeric uses for Single).</summary>
-		both = Single,
-		/// <summary>First real value (name Numeric uses for Standart).</summary>
-		firstReal = Standart,
-		/// <summary>Real values (name Numeric uses for Real).</summary>
-		real = Real,
-		/// <summary>Imaginary values (name Numeric uses for Imaginary).</summary>
-		imagi = Imaginary
+		Standart = 4
 	}
 
 	/// <summary>
