@@ -856,7 +856,7 @@ namespace TalviMex.Math.Numeric
                                     GlobalParams.DecimalSymbol, GlobalParams.DecimalSymbolStandard),
                                         System.Globalization.CultureInfo.InvariantCulture);
 
-                                if (store.FractionsTypeNumeric != FractionsType.none)
+                                if (store.FractionsTypeNumeric != FractionsType.Decimal)
                                 {
                                     var tfrac = new TFraction();
 

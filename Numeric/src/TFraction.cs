@@ -480,7 +480,7 @@ namespace TalviMex.Math.Numeric
                 return num.ToString(decimalPlaces, exponentialThreshold, fractionType) + units;
             bool reducedFraction = false;
             bool notReducedFraction = false;
-            if (fractionType == FractionsType.SimpleStandard)
+            if (fractionType == FractionsType.Auto)
             {
                 if (num.Value.ToString().Length < decimalPlaces && denominator.Value.ToString().Length < decimalPlaces)
                     notReducedFraction = true;
@@ -497,10 +497,10 @@ namespace TalviMex.Math.Numeric
                 StringLookup.GetString(1947197098) + num.ToString(decimalPlaces, exponentialThreshold, fractionType).TrimStart('-') +
                      StringLookup.GetString(1947197090) + denominator.ToString(decimalPlaces, exponentialThreshold, fractionType) + StringLookup.GetString(1947197144) + units;
             }
-            if (fractionType == FractionsType.SimpleSmart || reducedFraction)
+            if (fractionType == FractionsType.Fraction || reducedFraction)
             {
                 TNumber nap = null;
-                if (fractionType == FractionsType.SimpleSmart)
+                if (fractionType == FractionsType.Fraction)
                     nap = new TNumber(this);
                 else nap = new TNumber((TInfinity)System.Math.Round(ToDouble(), decimalPlaces));
                 if (nap.obj is TFraction)

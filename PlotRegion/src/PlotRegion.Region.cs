@@ -1959,7 +1959,7 @@ namespace TalviMex.Control
             }
             this.Reset(true);
             this.realSteps = 0;
-            store.FractionsTypeNumeric = FractionsType.Off;
+            store.FractionsTypeNumeric = FractionsType.Decimal;
             if (this.PType == PlotType.Plot3D)
             {
                 if (this.prefs)

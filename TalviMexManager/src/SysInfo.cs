@@ -98,15 +98,7 @@ namespace TalviMex.Manager
 		/// <summary>Auto mode do fractions only if has no float part.</summary>
 		Auto = 2,
 		/// <summary>Undefined mode.</summary>
-		Undefined = 3,
-		/// <summary>Fractions off (name PlotRegion uses for Decimal).</summary>
-		Off = Decimal,
-		/// <summary>No fractions (name Numeric uses for Decimal).</summary>
-		none = Decimal,
-		/// <summary>A fraction only when short (name Numeric uses for Auto).</summary>
-		SimpleStandard = Auto,
-		/// <summary>Always fractions (name Numeric uses for Fraction).</summary>
-		SimpleSmart = Fraction
+		Undefined = 3
 	}
 
 	/// <summary>
