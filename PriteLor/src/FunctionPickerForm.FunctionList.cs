@@ -22,7 +22,7 @@ public sealed partial class FunctionPickerForm
 		foreach (TermInfo info in terms)
 		{
 			FunctionSections kind = info.Section & GetFunctionSection(0);
-			if (info.Type == TermType.Function && ((kind == 0 ? FunctionSections.Basic : kind) & section) != 0)
+			if (info.Type == TermType.Function && ((kind == 0 ? FunctionSections.Common : kind) & section) != 0)
 				items.Add(new FunctionItem(info.Text, info.ToString().Substring(info.Text.Length).Replace("\n", "\r\n"), info.ChildCount, 0));
 		}
 		items.Sort();

@@ -159,7 +159,7 @@ public sealed partial class FunctionPickerForm : Form {
     {
         switch (i) {
             case 1:
-                return FunctionSections.Basic;
+                return FunctionSections.Common;
             case 2:
                 return FunctionSections.Trigonometric;
             case 3:
@@ -169,11 +169,11 @@ public sealed partial class FunctionPickerForm : Form {
             case 5:
                 return FunctionSections.Programming;
             case 6:
-                return FunctionSections.Matrix;
+                return FunctionSections.MatricesAndVectors;
             case 7:
                 return FunctionSections.Statistic;
             default:
-                return FunctionSections.Basic | FunctionSections.Trigonometric | FunctionSections.Hyperbolic | FunctionSections.Analytic | FunctionSections.Programming | FunctionSections.Matrix | FunctionSections.Statistic;
+                return FunctionSections.Common | FunctionSections.Trigonometric | FunctionSections.Hyperbolic | FunctionSections.Analytic | FunctionSections.Programming | FunctionSections.MatricesAndVectors | FunctionSections.Statistic;
         }
     }
     #endregion

@@ -148,10 +148,6 @@ namespace TalviMex.Manager
 		Files = 64,
 		/// <summary>Common functions.</summary>
 		Common = 128,
-		/// <summary>Common functions (name PriteLor's FunctionPickerForm uses for Common).</summary>
-		Basic = Common,
-		/// <summary>Matrix or vector functions (name PriteLor's FunctionPickerForm uses for MatricesAndVectors).</summary>
-		Matrix = MatricesAndVectors,
 		/// <summary>Analysis (a section of PriteLor's FunctionPickerForm).</summary>
 		Analytic = 256,
 		/// <summary>Statistics (a section of PriteLor's FunctionPickerForm).</summary>
