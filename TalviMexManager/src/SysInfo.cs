@@ -174,18 +174,6 @@ namespace TalviMex.Manager
         /// <summary>A number or constant (Symbolic).</summary>
         Numeric = 4,
 
-        /// <summary>A number or constant (name Symbolic uses for Numeric).</summary>
-        Implicit = Numeric,
-
-        /// <summary>A number or constant (name Symbolic uses for Numeric).</summary>
-        Input = Numeric,
-
-        /// <summary>A name (name Symbolic uses for Undefined).</summary>
-        Unknow = Undefined,
-
-        /// <summary>Built by MMath (name Symbolic uses for UserDefined).</summary>
-        User = UserDefined,
-
         /// <summary>Built by evaluation (Symbolic).</summary>
         Calculated = 5,
 

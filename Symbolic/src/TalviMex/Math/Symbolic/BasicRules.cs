@@ -13,7 +13,7 @@ namespace TalviMex.Math.Symbolic {
             MItem pattern,
             ref Dictionary<string, MItem> dic) {
             if (pattern.Type == TermType.Operand) {
-                if (pattern.Origin != TermOrigin.Implicit ||
+                if (pattern.Origin != TermOrigin.Numeric ||
                     pattern.Text.StartsWith(StringLookup.GetString(-996813947))) {
                     if (item.Inverse == pattern.Inverse) {
                         var value = item.Inverse ?

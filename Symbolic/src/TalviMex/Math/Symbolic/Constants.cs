@@ -8,7 +8,7 @@ namespace TalviMex.Math.Symbolic {
             new MItem[0],
             StringLookup.GetString(-996814103),
             TermType.Operand,
-            TermOrigin.Implicit,
+            TermOrigin.Numeric,
             false,
             false);
 
@@ -16,7 +16,7 @@ namespace TalviMex.Math.Symbolic {
             new MItem[0],
             StringLookup.GetString(-996814174),
             TermType.Operand,
-            TermOrigin.Implicit,
+            TermOrigin.Numeric,
             false,
             false);
 
@@ -24,7 +24,7 @@ namespace TalviMex.Math.Symbolic {
             new MItem[0],
             StringLookup.GetString(-996814243),
             TermType.Operand,
-            TermOrigin.Implicit,
+            TermOrigin.Numeric,
             false,
             false);
 

@@ -105,7 +105,7 @@ namespace TalviMex.Math.Symbolic {
                                     new MItem[0],
                                     StringLookup.GetString(-996814119),
                                     TermType.Operator,
-                                    TermOrigin.Implicit,
+                                    TermOrigin.Numeric,
                                     false,
                                     false);
                                 MItem product = products[count];
@@ -132,7 +132,7 @@ namespace TalviMex.Math.Symbolic {
                         new MItem[0],
                         StringLookup.GetString(-996814111),
                         TermType.Operator,
-                        TermOrigin.Implicit,
+                        TermOrigin.Numeric,
                         a.Negative,
                         a.Inverse);
                     a.Items = terms;
@@ -199,7 +199,7 @@ namespace TalviMex.Math.Symbolic {
                                 items,
                                 value[i].Text,
                                 TermType.Operator,
-                                TermOrigin.Implicit,
+                                TermOrigin.Numeric,
                                 false,
                                 false // operator
                             ));
@@ -246,7 +246,7 @@ namespace TalviMex.Math.Symbolic {
                     new MItem[a],
                     s,
                     TermType.Operator,
-                    TermOrigin.Implicit,
+                    TermOrigin.Numeric,
                     false,
                     false); // operator
             }
@@ -268,7 +268,7 @@ namespace TalviMex.Math.Symbolic {
                     new MItem[1],
                     s,
                     TermType.Bracket,
-                    TermOrigin.Implicit,
+                    TermOrigin.Numeric,
                     false,
                     false); // bracket
             }

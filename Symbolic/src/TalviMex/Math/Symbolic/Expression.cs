@@ -229,7 +229,7 @@ namespace TalviMex.Math.Symbolic {
     static MItem Half {
       get {
         if (half == null) {
-          half = new MItem(new MItem[] { }, "2", TermType.Number, TermOrigin.Input, false, true);
+          half = new MItem(new MItem[] { }, "2", TermType.Number, TermOrigin.Numeric, false, true);
         }
         return half;
       }
@@ -802,14 +802,14 @@ namespace TalviMex.Math.Symbolic {
       if (x.IsDouble()) {
         return new MItem(System.Math.Abs(x.ToDouble()).ToString());
       }
-      if (x.Inverse && x.Origin == TermOrigin.Input) {
+      if (x.Inverse && x.Origin == TermOrigin.Numeric) {
         return x.GetItemWithOptions(true, false);
       }
       if (x.Type == TermType.Operation && x.Text == Functions.Mul) {
         double v = 1d;
         int i;
         for (i = x.Items.Length-1; i >= 0; i--) {
-          if (x[i].Type != TermType.Number || x[i].Origin != TermOrigin.Input) {
+          if (x[i].Type != TermType.Number || x[i].Origin != TermOrigin.Numeric) {
             break;
           }
           if (x[i].Inverse) {
@@ -859,14 +859,14 @@ namespace TalviMex.Math.Symbolic {
         return new MItem(System.Math.Truncate(x.ToDouble()).ToString());
       }
       
-      if (x.Inverse && x.Origin == TermOrigin.Input) {
-        return new MItem(new MItem[] { }, MathMethods.LongNumberSystem(System.Math.Truncate(1d/Convert.ToDouble(x.Text))), TermType.Number, TermOrigin.Input, x.Negative, false);
+      if (x.Inverse && x.Origin == TermOrigin.Numeric) {
+        return new MItem(new MItem[] { }, MathMethods.LongNumberSystem(System.Math.Truncate(1d/Convert.ToDouble(x.Text))), TermType.Number, TermOrigin.Numeric, x.Negative, false);
       }
       if (x.Type == TermType.Operation && x.Text == Functions.Mul) {
         double v = 1d;
         int i;
         for (i = x.Items.Length-1; i >= 0; i--) {
-          if (x[i].Type != TermType.Number || x[i].Origin != TermOrigin.Input) {
+          if (x[i].Type != TermType.Number || x[i].Origin != TermOrigin.Numeric) {
             break;
           }
           if (x[i].Inverse) {
@@ -1701,7 +1701,7 @@ namespace TalviMex.Math.Symbolic {
         return new MItem(MathMethods.LongNumberSystem(res));
       } else if (argument.ContainsVariable()) {
         MItem[] items = new MItem[] { argument };
-        return new MItem(items, Operators.Factorial, TermType.Operation, TermOrigin.Input, false, false);
+        return new MItem(items, Operators.Factorial, TermType.Operation, TermOrigin.Numeric, false, false);
       } else {
         throw new EvaluationException(Errors.CannotCalcFactorial);
       }

@@ -55,7 +55,7 @@ namespace TalviMex.Math.Symbolic
             if (Char.IsDigit(text[0]) || text[0] == GlobalParams.DecimalSymbolSystem)
                 this.Origin = TermOrigin.Numeric;
             else
-                this.Origin = TermOrigin.Unknow;
+                this.Origin = TermOrigin.Undefined;
             //case if it is numeric
             if (this.Origin == TermOrigin.Numeric && text.IndexOf(GlobalParams.DecimalSymbolSystem) > -1)
             {
@@ -179,14 +179,14 @@ namespace TalviMex.Math.Symbolic
                 if (c1.Text == Constants.Infinity && c1.Type == TermType.Variable)
                 {
                     if (!c1.Inverse)
-                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, c1.Negative, false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Undefined, c1.Negative, false);
                     else
                         return Constants.Zero;
                 }
                 else if (c2.Text == Constants.Infinity && c2.Type == TermType.Variable)
                 {
                     if (!c2.Inverse)
-                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, c2.Negative, false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Undefined, c2.Negative, false);
                     else
                         return Constants.Zero;
                 }
@@ -333,14 +333,14 @@ namespace TalviMex.Math.Symbolic
                 if (c1.Text == Constants.Infinity && c1.Type == TermType.Variable)
                 {
                     if (!c1.Inverse)
-                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, !(c1.Negative == c2.Negative), false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Undefined, !(c1.Negative == c2.Negative), false);
                     else
                         return Constants.Zero;
                 }
                 else if (c2.Text == Constants.Infinity && c2.Type == TermType.Variable)
                 {
                     if (!c2.Inverse)
-                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, !(c1.Negative == c2.Negative), false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Undefined, !(c1.Negative == c2.Negative), false);
                     else
                         return Constants.Zero;
                 }
