@@ -785,7 +785,7 @@ namespace TalviMex.Math.Numeric
                 {
                     #region A term
 
-                    case TermType.A:
+                    case TermType.Operand:
 
                         bool term_minus = (value[count].Text[0] == Functions.Minus[0]);
 
@@ -879,7 +879,7 @@ namespace TalviMex.Math.Numeric
 
                     #region Math operator
 
-                    case TermType.MO:
+                    case TermType.Operator:
 
                         PerformOperator(value[count], ref count, ref stack, ref length);
 
@@ -889,7 +889,7 @@ namespace TalviMex.Math.Numeric
 
                     #region Math function
 
-                    case TermType.MF:
+                    case TermType.Function:
 
                         PerformFunction(value[count], ref count, ref stack, ref length);
 

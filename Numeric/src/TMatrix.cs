@@ -3373,8 +3373,8 @@ namespace TalviMex.Math.Numeric
 			// Three terms follow the elements: the row count, the column count and the Mat
 			// function term. Its argument count, unit.Length + 2, covers each element plus the two
 			// sizes, so a 2x2 matrix gives 6.
-			result [result.Length - 3] = new Term (unit.GetLength (0).ToString (), TermType.Number, 0);
-			result [result.Length - 2] = new Term (unit.GetLength (1).ToString (), TermType.Number, 0);
+			result [result.Length - 3] = new Term (unit.GetLength (0).ToString (), TermType.Operand, 0);
+			result [result.Length - 2] = new Term (unit.GetLength (1).ToString (), TermType.Operand, 0);
 			result [result.Length - 1] = new Term (Functions.Mat, TermType.Function, unit.Length + 2);
 
 			return result;

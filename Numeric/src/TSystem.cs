@@ -534,8 +534,8 @@ namespace TalviMex.Math.Numeric
             Term[] l = new Term[stack.Count + 3];
             for (int i = stack.Count - 1; i >= 0; i--)
                 l[i] = (Term)stack.Pop();
-            l[l.Length - 3] = new Term(matrix_number.ToString(), TermType.Number, 0);
-            l[l.Length - 2] = new Term(Help.csv, TermType.Number, 0);
+            l[l.Length - 3] = new Term(matrix_number.ToString(), TermType.Operand, 0);
+            l[l.Length - 2] = new Term(Help.csv, TermType.Operand, 0);
             l[l.Length - 1] = new Term(Functions.Sys, TermType.Function, matrix_number + 2);
             return l;
         }

@@ -1137,7 +1137,7 @@ namespace TalviMex.Control
             Stack positions = new Stack();
             for (int i = newIMG.Length - 1; i >= 0; i--)
             {
-                if (newIMG[i].Type == TermType.Variable && newIMG[i].Text == "x")
+                if (newIMG[i].Type == TermType.Operand && newIMG[i].Text == "x")
                 {
                     positions.Push(i);
                 }
@@ -1162,7 +1162,7 @@ namespace TalviMex.Control
                 {
                     return null;
                 }
-                if (newIMG[newIMG.Length - 1].Type == TermType.Block && newIMG[newIMG.Length - 1].Text == Functions.Sys)
+                if (newIMG[newIMG.Length - 1].Type == TermType.Function && newIMG[newIMG.Length - 1].Text == Functions.Sys)
                 {
                     count = newIMG[newIMG.Length - 1].ChildCount - 2;
                 } 
@@ -1269,7 +1269,7 @@ namespace TalviMex.Control
             }
             int partCount = 0;
             Term[][] parts = null;
-            if ((terms[terms.Length - 1].Text == Functions.Sys || terms[terms.Length - 1].Text == Functions.Line) && terms[terms.Length - 1].Type == TermType.Block)
+            if ((terms[terms.Length - 1].Text == Functions.Sys || terms[terms.Length - 1].Text == Functions.Line) && terms[terms.Length - 1].Type == TermType.Function)
             {
                 parts = TalviMex.Manager.Expression.Split(terms, terms.Length - 1);
                 partCount = parts.Length - 2;
@@ -1292,7 +1292,7 @@ namespace TalviMex.Control
                 catch
                 {
                 }
-                if (parts[j][parts[j].Length - 1].Text == Functions.Mat && parts[j][parts[j].Length - 1].Type == TermType.Block)
+                if (parts[j][parts[j].Length - 1].Text == Functions.Mat && parts[j][parts[j].Length - 1].Type == TermType.Function)
                 {
                     vertexes.AddRange(this.Calculate2DPointsMat(parts[j], store, width, height, stepX, stepY, minX, minY));
                 }
@@ -1343,7 +1343,7 @@ namespace TalviMex.Control
             Stack yPositions = new Stack();
             for (int i = newIMG.Length - 1; i >= 0; i--)
             {
-                if (newIMG[i].Type == TermType.Variable)
+                if (newIMG[i].Type == TermType.Operand)
                 {
                     if (newIMG[i].Text == "x")
                     {
@@ -1380,7 +1380,7 @@ namespace TalviMex.Control
                 {
                     return null;
                 }
-                if (newIMG[newIMG.Length - 1].Type == TermType.Block && newIMG[newIMG.Length - 1].Text == Functions.Sys)
+                if (newIMG[newIMG.Length - 1].Type == TermType.Function && newIMG[newIMG.Length - 1].Text == Functions.Sys)
                 {
                     count = newIMG[newIMG.Length - 1].ChildCount - 2;
                 } else if (newIMG[newIMG.Length - 1].Type == TermType.Operator)
@@ -1470,7 +1470,7 @@ namespace TalviMex.Control
             }
             int partCount = 0;
             Term[][] parts = null;
-            if ((terms[terms.Length - 1].Text == Functions.Sys || terms[terms.Length - 1].Text == Functions.Line) && terms[terms.Length - 1].Type == TermType.Block)
+            if ((terms[terms.Length - 1].Text == Functions.Sys || terms[terms.Length - 1].Text == Functions.Line) && terms[terms.Length - 1].Type == TermType.Function)
             {
                 parts = TalviMex.Manager.Expression.Split(terms, terms.Length - 1);
                 partCount = parts.Length - 2;
@@ -1486,7 +1486,7 @@ namespace TalviMex.Control
             List<Vertex3D[,]> vertexes = new List<Vertex3D[,]>();
             for (int i = 0; i < partCount; i++)
             {
-                if (parts[i][parts[i].Length - 1].Text == Functions.Mat && parts[i][parts[i].Length - 1].Type == TermType.Block)
+                if (parts[i][parts[i].Length - 1].Text == Functions.Mat && parts[i][parts[i].Length - 1].Type == TermType.Function)
                 {
                     vertexes.AddRange(this.Calculate3DPointsMat(parts[i], store));
                 }
@@ -1511,7 +1511,7 @@ namespace TalviMex.Control
                     base.ShowError(e, -1, Term.Empty);
                     return true;
                 }
-                if ((newIMG[position].Text != "x" && (!is3D || newIMG[position].Text != "y")) || newIMG[position].Type != TermType.Variable)
+                if ((newIMG[position].Text != "x" && (!is3D || newIMG[position].Text != "y")) || newIMG[position].Type != TermType.Operand)
                 {
                     base.ShowError(e, position, newIMG[position]);
                     return true;
@@ -1926,7 +1926,7 @@ namespace TalviMex.Control
             this.possibleSteps.Clear();
             for (int i = 0; i < store.Count; i++)
             {
-                if (store[i].Answer != null && store[i].Answer.Length > 2 && store[i].Answer[store[i].Answer.Length - 2].Text == "1" && store[i].Answer[store[i].Answer.Length - 1].Text == Functions.Mat && store[i].Answer[store[i].Answer.Length - 1].Type == TermType.Block)
+                if (store[i].Answer != null && store[i].Answer.Length > 2 && store[i].Answer[store[i].Answer.Length - 2].Text == "1" && store[i].Answer[store[i].Answer.Length - 1].Text == Functions.Mat && store[i].Answer[store[i].Answer.Length - 1].Type == TermType.Function)
                 {
                     this.possibleSteps.Add(store[i].Name);
                 }
@@ -1946,16 +1946,16 @@ namespace TalviMex.Control
             }
             if (this.PType == PlotType.Plot2D)
             {
-                store.AddTerminator(new Term("x", TermType.Variable, 0));
+                store.AddTerminator(new Term("x", TermType.Operand, 0));
             }
             else
             {
-                store.AddTerminator(new Term("x", TermType.Variable, 0));
-                store.AddTerminator(new Term("y", TermType.Variable, 0));
+                store.AddTerminator(new Term("x", TermType.Operand, 0));
+                store.AddTerminator(new Term("y", TermType.Operand, 0));
             }
             if (!string.IsNullOrEmpty(this.currentStep))
             {
-                store.AddTerminator(new Term("t", TermType.Variable, 0));
+                store.AddTerminator(new Term("t", TermType.Operand, 0));
             }
             this.Reset(true);
             this.realSteps = 0;
@@ -1976,10 +1976,10 @@ namespace TalviMex.Control
                 try
                 {
                     int stepIndex;
-                    if (store.Contains(new Term(this.currentStep, TermType.Variable, 0), out stepIndex))
+                    if (store.Contains(new Term(this.currentStep, TermType.Operand, 0), out stepIndex))
                     {
                         Definition stepDefinition = store[stepIndex];
-                        if (stepDefinition.Answer.Length > 2 && stepDefinition.Answer[stepDefinition.Answer.Length - 2].Text == "1" && stepDefinition.Answer[stepDefinition.Answer.Length - 1].Text == Functions.Mat && stepDefinition.Answer[stepDefinition.Answer.Length - 1].Type == TermType.Block)
+                        if (stepDefinition.Answer.Length > 2 && stepDefinition.Answer[stepDefinition.Answer.Length - 2].Text == "1" && stepDefinition.Answer[stepDefinition.Answer.Length - 1].Text == Functions.Mat && stepDefinition.Answer[stepDefinition.Answer.Length - 1].Type == TermType.Function)
                         {
                             Term[][] stepValues = TalviMex.Manager.Expression.Split(stepDefinition.Answer, stepDefinition.Answer.Length - 1);
                             Vertex3D[][][,] frames = new Vertex3D[stepValues.Length - 2][][,];
@@ -2022,10 +2022,10 @@ namespace TalviMex.Control
                 try
                 {
                     int stepIndex;
-                    if (store.Contains(new Term(this.currentStep, TermType.Variable, 0), out stepIndex))
+                    if (store.Contains(new Term(this.currentStep, TermType.Operand, 0), out stepIndex))
                     {
                         Definition stepDefinition = store[stepIndex];
-                        if (stepDefinition.Answer.Length > 2 && stepDefinition.Answer[stepDefinition.Answer.Length - 2].Text == "1" && stepDefinition.Answer[stepDefinition.Answer.Length - 1].Text == Functions.Mat && stepDefinition.Answer[stepDefinition.Answer.Length - 1].Type == TermType.Block)
+                        if (stepDefinition.Answer.Length > 2 && stepDefinition.Answer[stepDefinition.Answer.Length - 2].Text == "1" && stepDefinition.Answer[stepDefinition.Answer.Length - 1].Text == Functions.Mat && stepDefinition.Answer[stepDefinition.Answer.Length - 1].Type == TermType.Function)
                         {
                             Term[][] stepValues = TalviMex.Manager.Expression.Split(stepDefinition.Answer, stepDefinition.Answer.Length - 1);
                             Vertex2D[][][] frames = new Vertex2D[stepValues.Length - 2][][];

@@ -204,36 +204,6 @@ namespace TalviMex.Manager
         /// <summary>Bracket</summary>
         Bracket = 4,
 
-        /// <summary>Operand (name PlotRegion uses).</summary>
-        Variable = Operand,
-
-        /// <summary>Function: the sys/line/mat terms (name PlotRegion uses).</summary>
-        Block = Function,
-
-        /// <summary>Operand (name Numeric and Symbolic use).</summary>
-        A = Operand,
-
-        /// <summary>Operand (name Numeric and Symbolic use).</summary>
-        Number = Operand,
-
-        /// <summary>Operator (name Numeric and Symbolic use).</summary>
-        MO = Operator,
-
-        /// <summary>Operator (name Numeric and Symbolic use).</summary>
-        Operation = Operator,
-
-        /// <summary>Operator (name Numeric and Symbolic use).</summary>
-        Expression = Operator,
-
-        /// <summary>Function (name Numeric and Symbolic use).</summary>
-        MF = Function,
-
-        /// <summary>Function (name Numeric and Symbolic use).</summary>
-        FunctionOrVariable = Function,
-
-        /// <summary>Function: mat (name Numeric and Symbolic use).</summary>
-        Matrix = Function,
-
         /// <summary>Name (Symbolic).</summary>
         Name = 5
     }

@@ -19,7 +19,7 @@ namespace TalviMex.Math.Symbolic {
     /// </summary>
     static MItem rootItem(MItem a, MItem b) {
       b.Inverse = !b.Inverse;
-      return MItem.Create(new MItem[] { a, b }, Functions.Pow, TermType.Operation, TermOrigin.Calculated, false, false);
+      return MItem.Create(new MItem[] { a, b }, Functions.Pow, TermType.Operator, TermOrigin.Calculated, false, false);
     }
 
     /// <summary>
@@ -229,7 +229,7 @@ namespace TalviMex.Math.Symbolic {
     static MItem Half {
       get {
         if (half == null) {
-          half = new MItem(new MItem[] { }, "2", TermType.Number, TermOrigin.Numeric, false, true);
+          half = new MItem(new MItem[] { }, "2", TermType.Operand, TermOrigin.Numeric, false, true);
         }
         return half;
       }
@@ -283,7 +283,7 @@ namespace TalviMex.Math.Symbolic {
             res.Negative = !res.Negative;
           }
         }
-      } else if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
+      } else if (x.Type == TermType.Operand || (x.Type == TermType.Operator && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
         MItem xr = x.GetItemWithOptions(true, false);
         if (xr == Constants.Zero) {
           res = 0d;
@@ -317,7 +317,7 @@ namespace TalviMex.Math.Symbolic {
             res = x[0];
           }
         }
-      } else if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
+      } else if (x.Type == TermType.Operand || (x.Type == TermType.Operator && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
         MItem xr = x.GetItemWithOptions(true, false);
         if (xr == Constants.Zero) {
           res = HalfTurn / 2d;
@@ -342,7 +342,7 @@ namespace TalviMex.Math.Symbolic {
     /// </summary>
     static MItem funcItemSec0f(MItem x, ActionContext store) {
       MItem res = funcItemArcsec(x);
-      if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
+      if (x.Type == TermType.Operand || (x.Type == TermType.Operator && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
         MItem xr = x.GetItemWithOptions(true, false);
         if (xr.ToString() == "90") {
           res = HalfTurn / 2d;
@@ -367,7 +367,7 @@ namespace TalviMex.Math.Symbolic {
     /// </summary>
     static MItem funcItemCosec0f(MItem x, ActionContext store) {
       MItem res = funcItemArccosec(x);
-      if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
+      if (x.Type == TermType.Operand || (x.Type == TermType.Operator && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
         MItem xr = x.GetItemWithOptions(true, false);
         if (xr.ToString() == "90") {
           res = 0d;
@@ -399,7 +399,7 @@ namespace TalviMex.Math.Symbolic {
             res.Negative = !res.Negative;
           }
         }
-      } else if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
+      } else if (x.Type == TermType.Operand || (x.Type == TermType.Operator && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
         MItem xr = x.GetItemWithOptions(true, false);
         if (xr == Constants.Zero) {
           res = 0d;
@@ -433,7 +433,7 @@ namespace TalviMex.Math.Symbolic {
             res = x[0];
           }
         }
-      } else if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
+      } else if (x.Type == TermType.Operand || (x.Type == TermType.Operator && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
         MItem xr = x.GetItemWithOptions(true, false);
         if (xr.Text == "90") {
           res = 0d;
@@ -752,13 +752,13 @@ namespace TalviMex.Math.Symbolic {
         MItem o = item.GetItemWithOptions(false, true);
         Result = -differentiationItem(o, variable)/(o ^ 2d);
       } else {
-        if (item.Type == TermType.Operation) {
+        if (item.Type == TermType.Operator) {
           Result = funcItemDiffNSys(item, variable);
         } else if (item.Type == TermType.Function) {
           Result = funcItemDiff(item, variable);
-        } else if (item.Type == TermType.Number) {
+        } else if (item.Type == TermType.Operand) {
           int varResult;
-          if (variable.Type != TermType.Number || !(variable.Text == item.Text)) {
+          if (variable.Type != TermType.Operand || !(variable.Text == item.Text)) {
             varResult = 0;
           } else {
             varResult = 1;
@@ -805,11 +805,11 @@ namespace TalviMex.Math.Symbolic {
       if (x.Inverse && x.Origin == TermOrigin.Numeric) {
         return x.GetItemWithOptions(true, false);
       }
-      if (x.Type == TermType.Operation && x.Text == Functions.Mul) {
+      if (x.Type == TermType.Operator && x.Text == Functions.Mul) {
         double v = 1d;
         int i;
         for (i = x.Items.Length-1; i >= 0; i--) {
-          if (x[i].Type != TermType.Number || x[i].Origin != TermOrigin.Numeric) {
+          if (x[i].Type != TermType.Operand || x[i].Origin != TermOrigin.Numeric) {
             break;
           }
           if (x[i].Inverse) {
@@ -860,13 +860,13 @@ namespace TalviMex.Math.Symbolic {
       }
       
       if (x.Inverse && x.Origin == TermOrigin.Numeric) {
-        return new MItem(new MItem[] { }, MathMethods.LongNumberSystem(System.Math.Truncate(1d/Convert.ToDouble(x.Text))), TermType.Number, TermOrigin.Numeric, x.Negative, false);
+        return new MItem(new MItem[] { }, MathMethods.LongNumberSystem(System.Math.Truncate(1d/Convert.ToDouble(x.Text))), TermType.Operand, TermOrigin.Numeric, x.Negative, false);
       }
-      if (x.Type == TermType.Operation && x.Text == Functions.Mul) {
+      if (x.Type == TermType.Operator && x.Text == Functions.Mul) {
         double v = 1d;
         int i;
         for (i = x.Items.Length-1; i >= 0; i--) {
-          if (x[i].Type != TermType.Number || x[i].Origin != TermOrigin.Numeric) {
+          if (x[i].Type != TermType.Operand || x[i].Origin != TermOrigin.Numeric) {
             break;
           }
           if (x[i].Inverse) {
@@ -921,7 +921,7 @@ namespace TalviMex.Math.Symbolic {
       if (x == 1d) {
         return Constants.Zero;
       }
-      if (x.Type == TermType.Number && x.Text == Constants.NaturalLogarithm) {
+      if (x.Type == TermType.Operand && x.Text == Constants.NaturalLogarithm) {
         return 1d;
       }
       return MItem.Create(new MItem[] { x }, Functions.Ln, TermType.Function, TermOrigin.Calculated, false, false);
@@ -1494,7 +1494,7 @@ namespace TalviMex.Math.Symbolic {
       } else if (numerator.Count == 1) {
         num = numerator[0];
       } else {
-        num = new MItem(numerator.ToArray(), Functions.Mul, TermType.Operation, TermOrigin.Calculated, false, false);
+        num = new MItem(numerator.ToArray(), Functions.Mul, TermType.Operator, TermOrigin.Calculated, false, false);
       }
       MItem den;
       if (denumerator.Count == 0) {
@@ -1502,7 +1502,7 @@ namespace TalviMex.Math.Symbolic {
       } else if (denumerator.Count == 1) {
         den = denumerator[0];
       } else {
-        den = new MItem(denumerator.ToArray(), Functions.Mul, TermType.Operation, TermOrigin.Calculated, false, false);
+        den = new MItem(denumerator.ToArray(), Functions.Mul, TermType.Operator, TermOrigin.Calculated, false, false);
       }
       if (x.Negative) {
         num.Negative = !num.Negative;
@@ -1517,7 +1517,7 @@ namespace TalviMex.Math.Symbolic {
     /// <param name="y"></param>
     /// <returns></returns>
     static bool isNeedSwitch(MItem x, MItem y) {
-      if (x.Type == y.Type && x.Type == TermType.Number) {
+      if (x.Type == y.Type && x.Type == TermType.Operand) {
         if (x.Origin == TermOrigin.Suggested && y.Origin != TermOrigin.Suggested) {
           return true;
         }
@@ -1701,7 +1701,7 @@ namespace TalviMex.Math.Symbolic {
         return new MItem(MathMethods.LongNumberSystem(res));
       } else if (argument.ContainsVariable()) {
         MItem[] items = new MItem[] { argument };
-        return new MItem(items, Operators.Factorial, TermType.Operation, TermOrigin.Numeric, false, false);
+        return new MItem(items, Operators.Factorial, TermType.Operator, TermOrigin.Numeric, false, false);
       } else {
         throw new EvaluationException(Errors.CannotCalcFactorial);
       }
@@ -1724,7 +1724,7 @@ namespace TalviMex.Math.Symbolic {
             break;
           case Functions.Pow:
             Result = AtomEvaluation(item[0], store) ^ AtomEvaluation(item[1], store);
-            if (Result.Type != TermType.Operation || Result.Text != Functions.Pow) {
+            if (Result.Type != TermType.Operator || Result.Text != Functions.Pow) {
               Result = AtomEvaluation(Result, store);
             }
             break;
@@ -1749,7 +1749,7 @@ namespace TalviMex.Math.Symbolic {
               } else {
                 Result = Constants.Zero;
               }
-            } else if (item[0].Type == TermType.Number && item[1].Type == TermType.Number &&
+            } else if (item[0].Type == TermType.Operand && item[1].Type == TermType.Operand &&
               item[0].Text.StartsWith(Constants.Quote) && item[0].Text.EndsWith(Constants.Quote) &&
               item[1].Text.StartsWith(Constants.Quote) && item[1].Text.EndsWith(Constants.Quote)) {
               if (item[0].Text == item[1].Text) {
@@ -1770,7 +1770,7 @@ namespace TalviMex.Math.Symbolic {
               }else {
                 Result = Constants.One;
               }
-            } else if (item[0].Type == TermType.Number && item[1].Type == TermType.Number &&
+            } else if (item[0].Type == TermType.Operand && item[1].Type == TermType.Operand &&
               item[0].Text.StartsWith(Constants.Quote) && item[0].Text.EndsWith(Constants.Quote) &&
               item[1].Text.StartsWith(Constants.Quote) && item[1].Text.EndsWith(Constants.Quote)) {
               if (item[0].Text == item[1].Text) {
@@ -2076,13 +2076,13 @@ namespace TalviMex.Math.Symbolic {
         return Result;
       }
       switch (item.Type) {
-        case TermType.Number:
+        case TermType.Operand:
           if (item.Text == Constants.EmptyOperand) {
             throw new EvaluationException(Errors.UserInputNotHandled);
           }
           Result = item;
           break;
-        case TermType.Operation:
+        case TermType.Operator:
           if (item.Text == Constants.EmptyOperator) {
             throw new EvaluationException(Errors.UndefinedFunction);
           }

@@ -43,7 +43,7 @@ namespace TalviMex.Math.Symbolic
         public MItem(string text)
         {
             this.Items = new MItem[0];
-            this.Type = TermType.Variable;
+            this.Type = TermType.Operand;
             if (text[0] == '-')
             {
                 this.Negative = true;
@@ -164,7 +164,7 @@ namespace TalviMex.Math.Symbolic
             else if (c2 is MMatrix)
                 return c1 + (MMatrix)c2;
             else if (c1.Text == Constants.Infinity && c2.Text == Constants.Infinity &&
-                        c1.Type == c2.Type && c1.Type == TermType.Variable)
+                        c1.Type == c2.Type && c1.Type == TermType.Operand)
             {
                 if (!c1.Inverse && !c2.Inverse)
                 {
@@ -176,17 +176,17 @@ namespace TalviMex.Math.Symbolic
             }
             else
             {
-                if (c1.Text == Constants.Infinity && c1.Type == TermType.Variable)
+                if (c1.Text == Constants.Infinity && c1.Type == TermType.Operand)
                 {
                     if (!c1.Inverse)
-                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Undefined, c1.Negative, false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Operand, TermOrigin.Undefined, c1.Negative, false);
                     else
                         return Constants.Zero;
                 }
-                else if (c2.Text == Constants.Infinity && c2.Type == TermType.Variable)
+                else if (c2.Text == Constants.Infinity && c2.Type == TermType.Operand)
                 {
                     if (!c2.Inverse)
-                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Undefined, c2.Negative, false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Operand, TermOrigin.Undefined, c2.Negative, false);
                     else
                         return Constants.Zero;
                 }
@@ -283,7 +283,7 @@ namespace TalviMex.Math.Symbolic
             else
             {
                 //sums of natural or common logarithms are merged into one logarithm
-                if (!c1.Inverse && !c2.Inverse && c1.Text == c2.Text && c1.Items.Length == 1 && c2.Items.Length == 1 && c1.Type == TermType.FunctionOrVariable && c2.Type == TermType.FunctionOrVariable)
+                if (!c1.Inverse && !c2.Inverse && c1.Text == c2.Text && c1.Items.Length == 1 && c2.Items.Length == 1 && c1.Type == TermType.Function && c2.Type == TermType.Function)
                     if (c1.Text == Functions.Lg || c1.Text == Functions.Ln)
                     {
                         MItem itemFunc;
@@ -319,7 +319,7 @@ namespace TalviMex.Math.Symbolic
             else if (c2 is MMatrix)
                 return c1 * (MMatrix)c2;
             else if (c1.Text == Constants.Infinity && c2.Text == Constants.Infinity &&
-                     c1.Type == c2.Type && c1.Type == TermType.Variable)
+                     c1.Type == c2.Type && c1.Type == TermType.Operand)
             {
                 if (!c1.Inverse && !c2.Inverse)
                     return new MItem(c1.Items, c1.Text, c1.Type, c1.Origin, !(c1.Negative == c2.Negative), false);
@@ -330,17 +330,17 @@ namespace TalviMex.Math.Symbolic
             }
             else
             {
-                if (c1.Text == Constants.Infinity && c1.Type == TermType.Variable)
+                if (c1.Text == Constants.Infinity && c1.Type == TermType.Operand)
                 {
                     if (!c1.Inverse)
-                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Undefined, !(c1.Negative == c2.Negative), false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Operand, TermOrigin.Undefined, !(c1.Negative == c2.Negative), false);
                     else
                         return Constants.Zero;
                 }
-                else if (c2.Text == Constants.Infinity && c2.Type == TermType.Variable)
+                else if (c2.Text == Constants.Infinity && c2.Type == TermType.Operand)
                 {
                     if (!c2.Inverse)
-                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Undefined, !(c1.Negative == c2.Negative), false);
+                        return new MItem(new MItem[0], Constants.Infinity, TermType.Operand, TermOrigin.Undefined, !(c1.Negative == c2.Negative), false);
                     else
                         return Constants.Zero;
                 }
@@ -496,7 +496,7 @@ namespace TalviMex.Math.Symbolic
                 return (MMatrix)c1 ^ c2;
             else if (c1.Text == Constants.Unity && !c1.Negative)
                 return Constants.One;
-            else if (c2.Text == Constants.Infinity && c2.Type == TermType.Variable)
+            else if (c2.Text == Constants.Infinity && c2.Type == TermType.Operand)
                 if (c1 == Constants.Zero)
                 {
                     if(!c2.Inverse)
@@ -513,7 +513,7 @@ namespace TalviMex.Math.Symbolic
                 }
                 else
                     return Constants.Zero;
-            else if (c1.Text == Constants.Infinity && c1.Type == TermType.Variable)
+            else if (c1.Text == Constants.Infinity && c1.Type == TermType.Operand)
                 if (c2 == Constants.Zero)
                     throw new EvaluationException(Errors.OperationNotSupported);
                 else if (c2.Negative)
@@ -541,7 +541,7 @@ namespace TalviMex.Math.Symbolic
                 result.Inverse = !result.Inverse;
                 return result;
             }
-            else if (c1.Type == TermType.Variable && !c1.Negative && c1.Text == Constants.ImaginaryUnit && c2.IsDouble())
+            else if (c1.Type == TermType.Operand && !c1.Negative && c1.Text == Constants.ImaginaryUnit && c2.IsDouble())
             {
                 double exponent = c2.ToDouble();
                 if (exponent == (int)exponent)
@@ -589,7 +589,7 @@ namespace TalviMex.Math.Symbolic
             {
                 if (power.Text == Constants.Power && power[1].Type == TermType.Operator && power[1].Text == Constants.Product)
                     for (int j = 0; j < power[1].Items.Length; j++)
-                        if (power[1][j].Inverse && power[1][j].Type == TermType.FunctionOrVariable && power[1][j].Text == Functions.Ln &&
+                        if (power[1][j].Inverse && power[1][j].Type == TermType.Function && power[1][j].Text == Functions.Ln &&
                             power[1][j][0].MathEqual(power[0]))
                         {
                             power[1].Negative = power[1][j].Negative ? !power[1].Negative : power[1].Negative;
@@ -615,8 +615,8 @@ namespace TalviMex.Math.Symbolic
                         sign = Constants.CommonLogarithm;
                         funcName = Functions.Lg;
                     }
-                    if (!power[0].Negative && !power[0].Inverse && power[0].Type == TermType.Variable && power[0].Text == sign && !power[1].Inverse)
-                        if (power[1].Items.Length == 1 && power[1].Type == TermType.FunctionOrVariable && power[1].Text == funcName)
+                    if (!power[0].Negative && !power[0].Inverse && power[0].Type == TermType.Operand && power[0].Text == sign && !power[1].Inverse)
+                        if (power[1].Items.Length == 1 && power[1].Type == TermType.Function && power[1].Text == funcName)
                         {
                             bool neg = power[1].Negative;
                             power = power[1][0];
@@ -625,7 +625,7 @@ namespace TalviMex.Math.Symbolic
                         }
                         else if (power[1].Type == TermType.Operator && power[1].Text == Constants.Product)
                             for (int itemNumber = 0; itemNumber < power[1].Items.Length; itemNumber++)
-                                if (!power[1][itemNumber].Inverse && power[1][itemNumber].Type == TermType.FunctionOrVariable && power[1][itemNumber].Text == funcName &&
+                                if (!power[1][itemNumber].Inverse && power[1][itemNumber].Type == TermType.Function && power[1][itemNumber].Text == funcName &&
                                     power[1][itemNumber].Items.Length == 1)
                                 {
                                     MItem newitem = power[1][itemNumber][0];
@@ -758,7 +758,7 @@ namespace TalviMex.Math.Symbolic
 
         public static MItem Create(MItem[] items, string text, TermType type, TermOrigin origin, bool negative, bool inverse)
         {
-            if (type == TermType.FunctionOrVariable && text == Functions.Mat && items.Length > 2)
+            if (type == TermType.Function && text == Functions.Mat && items.Length > 2)
                 return new MMatrix(items, negative, inverse);
             return new MItem(items, text, type, origin, negative, inverse);
         }
@@ -846,7 +846,7 @@ namespace TalviMex.Math.Symbolic
         /// <param name="variables">list for filling</param>
         public void GetVariablesList(ref List<MItem> variables)
         {
-            if (this.Type == TermType.Variable && this.Origin != TermOrigin.Numeric)
+            if (this.Type == TermType.Operand && this.Origin != TermOrigin.Numeric)
                 variables.Add(this);
             for (int j = this.Items.Length - 1; j >= 0; j--)
                 this.Items[j].GetVariablesList(ref variables);
@@ -870,7 +870,7 @@ namespace TalviMex.Math.Symbolic
         /// </summary>
         public bool IsDouble()
         {
-            return this.Type == TermType.Variable && !this.Inverse && this.Origin == TermOrigin.Numeric;
+            return this.Type == TermType.Operand && !this.Inverse && this.Origin == TermOrigin.Numeric;
         }
         
         /// <summary>
@@ -885,7 +885,7 @@ namespace TalviMex.Math.Symbolic
 
         public bool ContainsVariable()
         {
-            if (this.Type == TermType.Variable && this.Origin != TermOrigin.Numeric)
+            if (this.Type == TermType.Operand && this.Origin != TermOrigin.Numeric)
                 return true;
             for (int j = this.Items.Length - 1; j >= 0; j--)
                 if (this.Items[j].ContainsVariable())
@@ -895,7 +895,7 @@ namespace TalviMex.Math.Symbolic
 
         public bool ContainsVariable(List<MItem> variables)
         {
-            if (this.Type == TermType.Variable && this.Origin != TermOrigin.Numeric)
+            if (this.Type == TermType.Operand && this.Origin != TermOrigin.Numeric)
                 for (int j = variables.Count - 1; j >= 0; j--)
                     if (this.Type == variables[j].Type && this.Origin == variables[j].Origin &&
                         this.Text == variables[j].Text)
@@ -948,7 +948,7 @@ namespace TalviMex.Math.Symbolic
             else if (brackets == MItemBrackets.Invisible)
                 if (item.Negative || item.Inverse)
                     return MItemBrackets.Invisible;
-                else if (item.Type == TermType.Variable || item.Type == TermType.FunctionOrVariable ||
+                else if (item.Type == TermType.Operand || item.Type == TermType.Function ||
                     (MathMethods.Priority(item.Text) >= 8 && MathMethods.Priority(item.Text) <= 10 &&
                     parentText != Constants.Power))
                     return MItemBrackets.None;
@@ -957,7 +957,7 @@ namespace TalviMex.Math.Symbolic
             else if (brackets == MItemBrackets.Visible)
                 if (item.Negative || item.Inverse)
                     return MItemBrackets.Visible;
-                else if (item.Type == TermType.Variable || item.Type == TermType.FunctionOrVariable ||
+                else if (item.Type == TermType.Operand || item.Type == TermType.Function ||
                     (MathMethods.Priority(item.Text) >= 8 && MathMethods.Priority(item.Text) <= 10))
                     return MItemBrackets.None;
                 else
@@ -1094,14 +1094,14 @@ namespace TalviMex.Math.Symbolic
                         throw new EvaluationException(Errors.UnknownMItemError);
                     }
                     return ToString(negativeText + ToString(result, parentInverted, TermType.Operator), ChooseBrackets(this, outerBrackets, parentText));
-                case TermType.FunctionOrVariable:
+                case TermType.Function:
                     result += this.Text + Constants.OpenParentheses + this.Items[0].ToString(MItemBrackets.None, this.Text, this.Items[0].Inverse);
                     for (int j = 1; j < this.Items.Length; j++)
                         result += GlobalParams.ArgumentsSeparator.ToString() + this.Items[j].ToString(MItemBrackets.None, this.Text, this.Items[j].Inverse);
-                    return ToString(negativeText + ToString(result, parentInverted, TermType.FunctionOrVariable) + Constants.CloseParentheses, ChooseBrackets(this, outerBrackets, parentText));
+                    return ToString(negativeText + ToString(result, parentInverted, TermType.Function) + Constants.CloseParentheses, ChooseBrackets(this, outerBrackets, parentText));
                 case TermType.Bracket:
                     return ToString(negativeText + this.Items[0].ToString(MItemBrackets.None, this.Text, parentInverted), MItemBrackets.Visible);
-                case TermType.Variable:
+                case TermType.Operand:
                     if (this.Text == Constants.ZeroStr)
                         return ToString(this.Text, ChooseBrackets(this, outerBrackets, parentText));
                     else if (this.Text == Constants.Unity)
@@ -1111,7 +1111,7 @@ namespace TalviMex.Math.Symbolic
                                        ToString(this.Text.StartsWith(Constants.Quote) &&
                                                 this.Text.EndsWith(Constants.Quote) ?
                                                 this.Text : this.Text.Replace(GlobalParams.DecimalSymbolSystem, GlobalParams.DecimalSymbol),
-                                                parentInverted, TermType.Variable), ChooseBrackets(this, outerBrackets, parentText));
+                                                parentInverted, TermType.Operand), ChooseBrackets(this, outerBrackets, parentText));
                 default:
                     throw new EvaluationException(Errors.UnknownMItemError);
             }

@@ -59,7 +59,7 @@ namespace TalviMex.Math.Symbolic
 					{
 						if (power % 2 != 0)
 						{
-							MItem sum = MItem.Create(new MItem[0], Constants.Plus, TermType.Expression, TermOrigin.UserDefined, false, false);
+							MItem sum = MItem.Create(new MItem[0], Constants.Plus, TermType.Operator, TermOrigin.UserDefined, false, false);
 							bool negative = isDifference;
 							for (int i = 1; i < power + 1; i++)
 							{
@@ -79,7 +79,7 @@ namespace TalviMex.Math.Symbolic
 							{
 								c1,
 								c2
-							}, Constants.Plus, TermType.Expression, TermOrigin.UserDefined, false, false);
+							}, Constants.Plus, TermType.Operator, TermOrigin.UserDefined, false, false);
 					}
 				}
 			}
@@ -88,7 +88,7 @@ namespace TalviMex.Math.Symbolic
 				{
 					c1,
 					c2
-				}, Constants.Plus, TermType.Expression, TermOrigin.UserDefined, false, false);
+				}, Constants.Plus, TermType.Operator, TermOrigin.UserDefined, false, false);
 		}
 		private static bool IsCommonDivisor(MItem a, MItem value, ref MItem divisor)
 		{
@@ -126,7 +126,7 @@ namespace TalviMex.Math.Symbolic
 		}
 		public static MItem NumberSimplifier(MItem item)
 		{
-			if (item.Type == TermType.Expression && item.Text == Constants.Product)
+			if (item.Type == TermType.Operator && item.Text == Constants.Product)
 			{
 				List<MItem> numeratorList = item.GetNumeratorList();
 				List<MItem> denumeratorList = item.GetDenumeratorList();
@@ -190,7 +190,7 @@ namespace TalviMex.Math.Symbolic
 					}
 					else
 					{
-						result = new MItem(factors.ToArray(), Constants.Product, TermType.Expression, TermOrigin.UserDefined, false, false);
+						result = new MItem(factors.ToArray(), Constants.Product, TermType.Operator, TermOrigin.UserDefined, false, false);
 					}
 				}
 				else
@@ -209,7 +209,7 @@ namespace TalviMex.Math.Symbolic
 						{
 							numeratorItem,
 							denominatorItem
-						}, Constants.Product, TermType.Expression, TermOrigin.UserDefined, false, false);
+						}, Constants.Product, TermType.Operator, TermOrigin.UserDefined, false, false);
 					}
 				}
 				if (item.Negative)
@@ -286,7 +286,7 @@ namespace TalviMex.Math.Symbolic
 					}
 					balance += ((!value[i].Negative) ? 1 : -1);
 				}
-				MItem result = MItem.Create(new MItem[0], Constants.Plus, TermType.Expression, TermOrigin.UserDefined, (balance >= 0) ? value.Negative : !value.Negative, value.Inverse);
+				MItem result = MItem.Create(new MItem[0], Constants.Plus, TermType.Operator, TermOrigin.UserDefined, (balance >= 0) ? value.Negative : !value.Negative, value.Inverse);
 				int k = 0;
 				int kept = 0;
 				while (k < value.Items.Length)
@@ -543,8 +543,8 @@ namespace TalviMex.Math.Symbolic
 			}
 			else
 			{
-				numerator = new MItem(new MItem[0], Constants.Product, TermType.Expression, TermOrigin.UserDefined, false, false);
-				denominator = new MItem(new MItem[0], Constants.Product, TermType.Expression, TermOrigin.UserDefined, false, false);
+				numerator = new MItem(new MItem[0], Constants.Product, TermType.Operator, TermOrigin.UserDefined, false, false);
+				denominator = new MItem(new MItem[0], Constants.Product, TermType.Operator, TermOrigin.UserDefined, false, false);
 				for (int n = 0; n < bases.Count; n++)
 				{
 					if (!bases[n].FactorEqual(1.0))

@@ -22,7 +22,7 @@ namespace TalviMex.Math.Symbolic
         }
 
         public MMatrix(MItem[] items, bool negative, bool inverse)
-            : base(items, Functions.Mat, TermType.Matrix, TermOrigin.Other, negative, inverse)
+            : base(items, Functions.Mat, TermType.Function, TermOrigin.Other, negative, inverse)
         { }
 
         // Properties
