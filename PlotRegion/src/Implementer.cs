@@ -255,7 +255,7 @@ namespace TalviMex.Control
             // example 220 / 1.5 = 146.67, truncated to 146, and both sides are then scaled by
             // ScreenFactorAccept.
             int defaultSize = 350;
-            if (GlobalParams.Platform != PlatformType.Tablet)
+            if (GlobalParams.Platform != PlatformType.PC)
                 defaultSize = 220;
             
             region.Size = new Size(GlobalParams.ScreenFactorAccept(defaultSize), GlobalParams.ScreenFactorAccept((int)(defaultSize / 1.5)));
@@ -273,7 +273,7 @@ namespace TalviMex.Control
             PlotRegion region = new PlotRegion();
 
             int defaultSize = 350;
-            if (GlobalParams.Platform != PlatformType.Tablet)
+            if (GlobalParams.Platform != PlatformType.PC)
                 defaultSize = 220;
             
             region.Size = new Size(GlobalParams.ScreenFactorAccept(defaultSize),GlobalParams.ScreenFactorAccept((int)(defaultSize / 1.5)));            

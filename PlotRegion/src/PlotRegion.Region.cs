@@ -1338,7 +1338,7 @@ namespace TalviMex.Control
 
         private Vertex3D[][,] Calculate3DPoints(Term[] newIMG, Store store)
         {
-            double step = (GlobalParams.Platform == PlatformType.Mobile) ? 0.5 : 1.0;
+            double step = (GlobalParams.Platform == PlatformType.PPC) ? 0.5 : 1.0;
             Stack xPositions = new Stack();
             Stack yPositions = new Stack();
             for (int i = newIMG.Length - 1; i >= 0; i--)
@@ -1813,7 +1813,7 @@ namespace TalviMex.Control
             this.ren.OnPaint(new PaintEventArgs(e.Graphics, rectangle));
 			e.Graphics.Clip = clip;
             e.Graphics.DrawRectangle(this.PEN, e.ClipRectangle.X, e.ClipRectangle.Y, this.ren.Size.Width + 1, this.ren.Size.Height + 1);
-            if (this.Focused && GlobalParams.Platform != PlatformType.WindowsCE)
+            if (this.Focused && GlobalParams.Platform != PlatformType.Smartphone)
             {
                 e.Graphics.FillRectangle(base.brush[0], e.ClipRectangle.X + this.ren.Location.X + this.ren.Size.Width - GlobalParams.ScreenFactorAccept(5), e.ClipRectangle.Y + this.ren.Location.Y + this.ren.Size.Height - GlobalParams.ScreenFactorAccept(5), GlobalParams.ScreenFactorAccept(6), GlobalParams.ScreenFactorAccept(6));
                 e.Graphics.FillRectangle(base.brush[0], e.ClipRectangle.X + this.ren.Location.X + this.ren.Size.Width - GlobalParams.ScreenFactorAccept(5), e.ClipRectangle.Y + this.ren.Location.Y + this.ren.Size.Height / 2 - GlobalParams.ScreenFactorAccept(3), GlobalParams.ScreenFactorAccept(6), GlobalParams.ScreenFactorAccept(6));

@@ -236,18 +236,6 @@ namespace TalviMex.Manager
         /// <summary>Smartphone platform.</summary>
         Smartphone = 3,
 
-        /// <summary>Desktop PC platform (name PlotRegion uses for PC).</summary>
-        Tablet = PC,
-
-        /// <summary>Pocket PC platform (name PlotRegion uses for PPC).</summary>
-        Mobile = PPC,
-
-        /// <summary>Smartphone platform (name PlotRegion uses for Smartphone).</summary>
-        WindowsCE = Smartphone,
-
-        /// <summary>Smartphone platform (name PriteLor uses for WindowsCE).</summary>
-        WinCE = WindowsCE,
-
         /// <summary>Handheld PC platform: wide, low screen (PriteLor).</summary>
         H_HPC = 4
     }

@@ -253,7 +253,7 @@ namespace TalviMex
 				lblDimention.Location = new System.Drawing.Point(GlobalParams.ScreenFactorAccept(2), GlobalParams.ScreenFactorAccept(2));
 				lblDimention.Size = new System.Drawing.Size(this.Width - GlobalParams.ScreenFactorAccept(4), lblDimention.Height);
 				lbDimentions.Location = new System.Drawing.Point(lblDimention.Left, lblDimention.Bottom + GlobalParams.ScreenFactorAccept(2));
-				lbDimentions.Size = new System.Drawing.Size(lblDimention.Width, ((GlobalParams.Platform == PlatformType.WinCE) ? 2 : 3) * lbDimentions.ItemHeight );
+				lbDimentions.Size = new System.Drawing.Size(lblDimention.Width, ((GlobalParams.Platform == PlatformType.Smartphone) ? 2 : 3) * lbDimentions.ItemHeight );
 				lblUnit.Location = new System.Drawing.Point(lblDimention.Left, lbDimentions.Bottom + GlobalParams.ScreenFactorAccept(2));
 				lblUnit.Size = new System.Drawing.Size(this.Width - GlobalParams.ScreenFactorAccept(4), lblUnit.Height);
 				lbUnits.Location = new System.Drawing.Point(lblUnit.Left, lblUnit.Bottom + GlobalParams.ScreenFactorAccept(2));
