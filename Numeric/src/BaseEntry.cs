@@ -51,7 +51,7 @@ namespace TalviMex.Math.Numeric
 			for (int i=args.Length-1; i>=0; i--)
 			{
 				if (!args[i].Units.MathEqual(TalviMex.Math.Symbolic.Constants.One))
-					throw new EvaluationException(Errors.WrongDimension);
+					throw new EvaluationException(Errors.OperationCanNotBePerformedWithUnits);
 			}
 		}
 		#endregion

@@ -21,13 +21,13 @@ namespace TalviMex.Math.Numeric
         static TNumber ThrowException_Expression(Term term, int count)
         {
             if (term.Text == Functions.Empty)
-                throw new EvaluationException(Errors.LNonFull, new Exception(count.ToString()));
+                throw new EvaluationException(Errors.EmptyElements, new Exception(count.ToString()));
 
             var args = Functions.Empty;
             for (int i = 1; i < term.ChildCount; i++)
                 args += GlobalParams.ArgumentsSeparator + Functions.Empty;
-            throw new EvaluationException(Errors.Psu, new Exception(count.ToString()),
-                term.Text + GlobalParams.BracketBegin + args + GlobalParams.BracketEnd + " " + EvaluationException.GetErrorText(Errors.Psu));
+            throw new EvaluationException(Errors.FunctionNotDefined, new Exception(count.ToString()),
+                term.Text + GlobalParams.BracketBegin + args + GlobalParams.BracketEnd + " " + EvaluationException.GetErrorText(Errors.FunctionNotDefined));
         }
 
         static void PerformOperator(Term term, ref int count, ref TNumber[] stack, ref int length)
@@ -281,7 +281,7 @@ namespace TalviMex.Math.Numeric
 
                         case Functions.Equal + Functions.Equal:
 
-                            throw new EvaluationException(Errors.OneEqual, new Exception(count.ToString()));
+                            throw new EvaluationException(Errors.EmptyOperators, new Exception(count.ToString()));
 
                         default:
 
@@ -819,7 +819,7 @@ namespace TalviMex.Math.Numeric
                             else if (!MathMethods.IsNumber(obj_value))
                             {
                                 if (obj_value == Functions.Empty)
-                                    throw new EvaluationException(Errors.LNonFull, new Exception(count.ToString()));
+                                    throw new EvaluationException(Errors.EmptyElements, new Exception(count.ToString()));
 
                                 if (obj_value.Length >= 2)
                                 {

@@ -29,7 +29,7 @@ namespace TalviMex.Math.Numeric
 			} else if (im == 0) {
 				Units = new MItem(re.Units);
 			} else if (!re.Units.MathEqual(im.Units)) {
-				throw new EvaluationException(Errors.UnitsMismatch);
+				throw new EvaluationException(Errors.UnitsDontMatch);
 			} else {
 				Units = new MItem(re.Units);
 			}
@@ -44,7 +44,7 @@ namespace TalviMex.Math.Numeric
 			} else if (im.num.Value == 0) {
 				Units = new MItem(re.Units);
 			} else if (!re.Units.MathEqual(im.Units)) {
-				throw new EvaluationException(Errors.UnitsMismatch);
+				throw new EvaluationException(Errors.UnitsDontMatch);
 			} else {
 				Units = new MItem(re.Units);
 			}
@@ -61,7 +61,7 @@ namespace TalviMex.Math.Numeric
 			} else if (im == 0) {
 				Units = new MItem(re.Units);
 			} else if (!re.Units.MathEqual(im.Units)) {
-				throw new EvaluationException(Errors.UnitsMismatch);
+				throw new EvaluationException(Errors.UnitsDontMatch);
 			} else {
 				Units = new MItem(re.Units);
 			}
@@ -110,7 +110,7 @@ namespace TalviMex.Math.Numeric
 			} else if (value.obj is TComplex) {
 				return (TComplex)value.obj;
 			} else {
-				throw new EvaluationException(Errors.InvalidArgumentType);
+				throw new EvaluationException(Errors.TypeConversionError);
 			}
         }
 
@@ -144,7 +144,7 @@ namespace TalviMex.Math.Numeric
 			} else if (value is TSystem) {
 				return ((TSystem)this - (TSystem)value).obj;
 			} else {
-				throw new EvaluationException(Errors.IllegalArgument);
+				throw new EvaluationException(Errors.WrongArguments);
 			}
         }
 
@@ -163,7 +163,7 @@ namespace TalviMex.Math.Numeric
 			} else if (value is TSystem) {
 				return ((TSystem)this * (TSystem)value).obj;
 			} else {
-				throw new EvaluationException(Errors.IllegalArgument);
+				throw new EvaluationException(Errors.WrongArguments);
 			}
         }
 
@@ -182,7 +182,7 @@ namespace TalviMex.Math.Numeric
 			} else if (value is TSystem) {
 				return ((TSystem)this / (TSystem)value).obj;
 			} else {
-				throw new EvaluationException(Errors.IllegalArgument);
+				throw new EvaluationException(Errors.WrongArguments);
 			}
         }
 
@@ -201,7 +201,7 @@ namespace TalviMex.Math.Numeric
 			} else if (value is TSystem) {
 				return ((TSystem)this).Power((TSystem)value).obj;
 			} else {
-				throw new EvaluationException(Errors.IllegalArgument);
+				throw new EvaluationException(Errors.WrongArguments);
 			}
         }
 
@@ -217,7 +217,7 @@ namespace TalviMex.Math.Numeric
 				units = c1.Units;
 			} else {
 				if (!c1.Units.MathEqual(c2.Units)) {
-					throw new EvaluationException(Errors.UnitsMismatch);
+					throw new EvaluationException(Errors.UnitsDontMatch);
 				}
 				units = c1.Units;
 			}
@@ -238,7 +238,7 @@ namespace TalviMex.Math.Numeric
 				units = c1.Units;
 			} else {
 				if (!c1.Units.MathEqual(c2.Units)) {
-					throw new EvaluationException(Errors.UnitsMismatch);
+					throw new EvaluationException(Errors.UnitsDontMatch);
 				}
 				units = c1.Units;
 			}
@@ -314,10 +314,10 @@ namespace TalviMex.Math.Numeric
 				FireExceptionIfUnits(value.obj);
 				TComplex c = (TComplex)value;
 				if (Re.Kind != InfType.val || Im.Kind != InfType.val || c.Re.Kind != InfType.val || c.Im.Kind != InfType.val) {
-					throw new EvaluationException(Errors.InfiniteCplx);
+					throw new EvaluationException(Errors.Uncertainty);
 				}
 				if (Re.num.Value == 0 && Im.num.Value == 0 && c.Re.num.Value < 0) {
-					throw new EvaluationException(Errors.InfCplx1);
+					throw new EvaluationException(Errors.DivisionByZero);
 				}
 				if (Re.num.Value == 0 && Im.num.Value == 0) {
 					if (c.Re.num.Value != 0 || c.Im.num.Value != 0) {
@@ -407,11 +407,11 @@ namespace TalviMex.Math.Numeric
 					}
 				}
 				if (s.matrix.Length == 0) {
-					throw new EvaluationException(Errors.PowResIsEmpty);
+					throw new EvaluationException(Errors.NoResult);
 				}
 				return s;
             }
-            throw new EvaluationException(Errors.PowNotSup);
+            throw new EvaluationException(Errors.CanNotCalculate);
         }
 
         public TNumber xy2pol()
@@ -424,7 +424,7 @@ namespace TalviMex.Math.Numeric
         public TNumber xy2pol(TComplex value)
         {
             if (Im.num.Value != 0 || value.Im.num.Value != 0) {
-				throw new EvaluationException(Errors.MustRealnum);
+				throw new EvaluationException(Errors.ArgumentMustBeRealNumber);
 			}
 			TComplex temp = new TComplex(Re, value.Re);
 			return new TSystem(new TNumber[] { temp.Abs(), temp.Arg() });
@@ -433,7 +433,7 @@ namespace TalviMex.Math.Numeric
         public TNumber pol2xy(TComplex value)
         {
             if (Im.num.Value != 0 || value.Im.num.Value != 0) {
-				throw new EvaluationException(Errors.MustRealnum);
+				throw new EvaluationException(Errors.ArgumentMustBeRealNumber);
 			}
 			return new TSystem(new TNumber[] { (TNumber)this * value.Cos(), (TNumber)this * value.Sin() });
         }
@@ -441,7 +441,7 @@ namespace TalviMex.Math.Numeric
         public TNumber Sin()
         {
             if (Im.Kind != InfType.val) {
-				throw new EvaluationException(Errors.InfiniteCplx);
+				throw new EvaluationException(Errors.Uncertainty);
 			}
 			TComplex ei = (TComplex)Constants.ComplexExpOne.Power(this);
 			return (ei - (TComplex)((TComplex)1 / ei)) / ((TComplex)2 * new TComplex(0, 1));
@@ -450,7 +450,7 @@ namespace TalviMex.Math.Numeric
         public TNumber Cos()
         {
             if (Im.Kind != InfType.val) {
-				throw new EvaluationException(Errors.InfiniteCplx);
+				throw new EvaluationException(Errors.Uncertainty);
 			}
 			TComplex ei = (TComplex)Constants.ComplexExpOne.Power(this);
 			return (ei + (TComplex)((TComplex)1 / ei)) / (TNumber)2;
@@ -459,7 +459,7 @@ namespace TalviMex.Math.Numeric
         public TNumber Tan()
         {
             if (Im.Kind != InfType.val) {
-				throw new EvaluationException(Errors.InfiniteCplx);
+				throw new EvaluationException(Errors.Uncertainty);
 			}
 			TComplex ei = (TComplex)Constants.ComplexExpOne.Power(this);
 			return (ei * ei - (TNumber)1) / (new TComplex(0, 1) * (TComplex)((TComplex)(ei * ei) + (TComplex)1));
@@ -468,7 +468,7 @@ namespace TalviMex.Math.Numeric
         public TNumber Cot()
         {
             if (Im.Kind != InfType.val) {
-				throw new EvaluationException(Errors.InfiniteCplx);
+				throw new EvaluationException(Errors.Uncertainty);
 			}
 			TComplex ei = (TComplex)Constants.ComplexExpOne.Power(this);
 			return new TComplex(0, 1) * (TComplex)((TNumber)1 + (TNumber)2 / (ei * ei - (TNumber)1));
@@ -572,7 +572,7 @@ namespace TalviMex.Math.Numeric
         public double Arg()
         {
             if (Re.num.Value == 0 && Im.num.Value == 0) {
-				throw new EvaluationException(Errors.UndefArg);
+				throw new EvaluationException(Errors.Uncertainty);
 			}
 			double arg = 0;
 			if (Re.num.Value == 0) {
@@ -592,10 +592,10 @@ namespace TalviMex.Math.Numeric
         public TComplex Ln()
         {
             if (this == 0) {
-				throw new EvaluationException(Errors.UndefLn);
+				throw new EvaluationException(Errors.LogarithmOfZeroIsNotDefined);
 			}
 			if (Im.Kind != InfType.val) {
-				throw new EvaluationException(Errors.InfiniteCplx);
+				throw new EvaluationException(Errors.Uncertainty);
 			}
 			if (Re.Kind != InfType.val) {
 				return (TComplex)Re.Ln();
@@ -606,13 +606,13 @@ namespace TalviMex.Math.Numeric
         public TComplex Log(TComplex Base)
         {
             if (this == 0) {
-				throw new EvaluationException(Errors.UndefLn);
+				throw new EvaluationException(Errors.LogarithmOfZeroIsNotDefined);
 			}
 			if (Base == 0) {
-				throw new EvaluationException(Errors.LogBase0);
+				throw new EvaluationException(Errors.LogarithmCanNotBeZeroBase);
 			}
 			if (Base == 1) {
-				throw new EvaluationException(Errors.LogBase1);
+				throw new EvaluationException(Errors.LogarithmCanNotBeOneBase);
 			}
 			return (TComplex)(TNumber)Ln().Div(Base.Ln());
         }

@@ -31,7 +31,7 @@ namespace TalviMex.Math.Numeric
         public TDouble(double D)
         {
             if (double.IsNaN(D) || double.IsInfinity(D))
-                throw new EvaluationException(Errors.CannotPerformArithmeticOperationsOnThisNumber);
+                throw new EvaluationException(Errors.CanNotCalculate);
             this.Value = D;
         }
         /// <summary> Initializes <see cref="TDouble"/> instance which is equivalent to the current object. </summary>
@@ -45,7 +45,7 @@ namespace TalviMex.Math.Numeric
                 return;
             }
             if (double.IsNaN(D.d) || double.IsInfinity(D.d))
-                throw new EvaluationException(Errors.CannotPerformArithmeticOperationsOnThisNumber);
+                throw new EvaluationException(Errors.CanNotCalculate);
             this.Value = D.d;
             if (D.d != 0)
                 Units = D.Units;
@@ -56,7 +56,7 @@ namespace TalviMex.Math.Numeric
             get
             {
                 if (isText)
-                    throw new EvaluationException(Errors.Incorrect_input_1);
+                    throw new EvaluationException(Errors.ActionCouldNotBePerformedWithText);
                 return this.d;
             }
             set { this.d = value; }
@@ -90,7 +90,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this - (TSystem)value).obj;
             else
-                throw new EvaluationException(Errors.IllegalArgument);
+                throw new EvaluationException(Errors.WrongArguments);
         }
 
         public override BaseEntry Mul(BaseEntry value)
@@ -108,7 +108,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this * (TSystem)value).obj;
             else
-                throw new EvaluationException(Errors.IllegalArgument);
+                throw new EvaluationException(Errors.WrongArguments);
         }
 
         public override BaseEntry Div(BaseEntry value)
@@ -126,7 +126,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this / (TSystem)value).obj;
             else
-                throw new EvaluationException(Errors.IllegalArgument);
+                throw new EvaluationException(Errors.WrongArguments);
         }
 
         public override BaseEntry Pow(BaseEntry value)
@@ -144,7 +144,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this).Power((TSystem)value).obj;
             else
-                throw new EvaluationException(Errors.IllegalArgument);
+                throw new EvaluationException(Errors.WrongArguments);
         }
         /// <summary> Sum of two numbers. If the units are not equal, an exception is thrown.</summary>
         /// <param name="c1">First number.</param>
@@ -158,7 +158,7 @@ namespace TalviMex.Math.Numeric
             else if (c2.Value == 0)
                 un = c1.Units;
             else if (!c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.CannotPerformOperationsWithObjectsOfDifferentUnits_1);
+                throw new EvaluationException(Errors.UnitsDontMatch);
             else un = c1.Units;
             TDouble rest = new TDouble(c1.Value + c2.Value);
             if (rest.d != 0)
@@ -177,7 +177,7 @@ namespace TalviMex.Math.Numeric
             else if (c2.Value == 0)
                 un = c1.Units;
             else if (!c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.CannotPerformOperationsWithObjectsOfDifferentUnits_1);
+                throw new EvaluationException(Errors.UnitsDontMatch);
             else un = c1.Units;
             TDouble rest = new TDouble(c1.Value - c2.Value);
             if (rest.d != 0)
@@ -209,14 +209,14 @@ namespace TalviMex.Math.Numeric
         public static bool operator >(TDouble c1, TDouble c2)
         {
             if (c1.Value != 0 && c2.Value != 0 && !c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.CannotPerformOperationsWithObjectsOfDifferentUnits_1);
+                throw new EvaluationException(Errors.UnitsDontMatch);
             return c1.Value > c2.Value;
         }
 
         public static bool operator <(TDouble c1, TDouble c2)
         {
             if (c1.Value != 0 && c2.Value != 0 && !c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.CannotPerformOperationsWithObjectsOfDifferentUnits_1);
+                throw new EvaluationException(Errors.UnitsDontMatch);
             return c1.Value < c2.Value;
         }
         /// <summary> Determines whether two specified objects are equal. </summary>
@@ -263,9 +263,9 @@ namespace TalviMex.Math.Numeric
             if (this.Value == 0)
             {
                 if (value.Value < 0)
-                    throw new EvaluationException(Errors.NotZero);
+                    throw new EvaluationException(Errors.ArgumentCanNotBeZero);
                 else if (value.Value == 0)
-                    throw new EvaluationException(Errors.UnknownResultDivisionByZero);
+                    throw new EvaluationException(Errors.Uncertainty);
             }
 
             TDouble rest = new TDouble(System.Math.Pow(this.Value, value.Value));
@@ -287,7 +287,7 @@ namespace TalviMex.Math.Numeric
         public TMatrix Identity()
         {
             if (System.Math.Round(this.Value, 0) != this.Value)
-                throw new EvaluationException(Errors.IncorrectInput);
+                throw new EvaluationException(Errors.ArgumentMustBePositiveInteger);
             TMatrix c = new TMatrix(new TNumber[(int)this.Value, (int)this.Value]);
             for (int i = 0; i < this.Value; i++)
             {
@@ -305,9 +305,9 @@ namespace TalviMex.Math.Numeric
         public TMatrix Matrix(TDouble value)
         {
             if (System.Math.Round(this.Value, 0) != this.Value)
-                throw new EvaluationException(Errors.IncorrectInput);
+                throw new EvaluationException(Errors.ArgumentMustBePositiveInteger);
             if (System.Math.Round(value.Value, 0) != value.Value)
-                throw new EvaluationException(Errors.IncorrectInput);
+                throw new EvaluationException(Errors.ArgumentMustBePositiveInteger);
             TMatrix c = new TMatrix(new TNumber[(int)this.Value, (int)value.Value]);
             for (int i = 0; i < value.Value; i++)
             {
@@ -321,7 +321,7 @@ namespace TalviMex.Math.Numeric
         public TDouble Factorial()
         {
             if (System.Math.Round(this.Value) != this.Value || this.Value < 0)
-                throw new EvaluationException(Errors.ArgumentMustBeNonNegativeInteger);
+                throw new EvaluationException(Errors.FactorialNotDefined);
             double i = 1;
             for (double j = 1; j <= this.Value; j++)
                 i *= j;

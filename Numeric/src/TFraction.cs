@@ -20,7 +20,7 @@ namespace TalviMex.Math.Numeric
         public TFraction(TDouble num, TDouble den)
         {
             if (den.Value == 0)
-                throw new EvaluationException(Errors.NotZero);
+                throw new EvaluationException(Errors.ArgumentCanNotBeZero);
             this.num = new TDouble(num.Value);
             if (num.Value == 0)
             {
@@ -118,7 +118,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this - (TSystem)value).obj;
             else
-                throw new EvaluationException(Errors.IllegalArgument);
+                throw new EvaluationException(Errors.WrongArguments);
         }
 
         public override BaseEntry Mul(BaseEntry value)
@@ -136,7 +136,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this * (TSystem)value).obj;
             else
-                throw new EvaluationException(Errors.IllegalArgument);
+                throw new EvaluationException(Errors.WrongArguments);
         }
 
         public override BaseEntry Div(BaseEntry value)
@@ -154,7 +154,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this / (TSystem)value).obj;
             else
-                throw new EvaluationException(Errors.IllegalArgument);
+                throw new EvaluationException(Errors.WrongArguments);
         }
 
         public override BaseEntry Pow(BaseEntry value)
@@ -172,7 +172,7 @@ namespace TalviMex.Math.Numeric
             else if (value is TSystem)
                 return ((TSystem)this).Power((TSystem)value).obj;
             else
-                throw new EvaluationException(Errors.IllegalArgument);
+                throw new EvaluationException(Errors.WrongArguments);
         }
 
         public static TNumber operator +(TDouble c1, TFraction c2)
@@ -183,7 +183,7 @@ namespace TalviMex.Math.Numeric
             else if (c2.num.Value == 0)
                 un = c1.Units;
             else if (!c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.CannotPerformOperationsWithObjectsOfDifferentUnits_1);
+                throw new EvaluationException(Errors.UnitsDontMatch);
             else un = c1.Units;
 
             TNumber rest = new TNumber(c1.Value * c2.denominator.Value + c2.num.Value, c2.denominator.Value);
@@ -199,7 +199,7 @@ namespace TalviMex.Math.Numeric
             else if (c2.Value == 0)
                 un = c1.Units;
             else if (!c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.CannotPerformOperationsWithObjectsOfDifferentUnits_1);
+                throw new EvaluationException(Errors.UnitsDontMatch);
             else un = c1.Units;
             TNumber rest = new TNumber(c1.num.Value + c2.Value * c1.denominator.Value, c1.denominator.Value);
             rest.obj.Units = new MItem(un);
@@ -214,7 +214,7 @@ namespace TalviMex.Math.Numeric
             else if (c2.num.Value == 0)
                 un = c1.Units;
             else if (!c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.CannotPerformOperationsWithObjectsOfDifferentUnits_1);
+                throw new EvaluationException(Errors.UnitsDontMatch);
             else un = c1.Units;
 
             TNumber rest = new TNumber(c1.num.Value * c2.denominator.Value + c2.num.Value * c1.denominator.Value, c1.denominator.Value * c2.denominator.Value);
@@ -230,7 +230,7 @@ namespace TalviMex.Math.Numeric
             else if (c2.num.Value == 0)
                 un = c1.Units;
             else if (!c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.CannotPerformOperationsWithObjectsOfDifferentUnits_1);
+                throw new EvaluationException(Errors.UnitsDontMatch);
             else un = c1.Units;
             TNumber rest = new TNumber(c1.Value * c2.denominator.Value - c2.num.Value, c2.denominator.Value);
             rest.obj.Units = new MItem(un);
@@ -245,7 +245,7 @@ namespace TalviMex.Math.Numeric
             else if (c2.Value == 0)
                 un = c1.Units;
             else if (!c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.CannotPerformOperationsWithObjectsOfDifferentUnits_1);
+                throw new EvaluationException(Errors.UnitsDontMatch);
             else un = c1.Units;
             TNumber rest = new TNumber(c1.num.Value - c2.Value * c1.denominator.Value, c1.denominator.Value);
             rest.obj.Units = new MItem(un);
@@ -260,7 +260,7 @@ namespace TalviMex.Math.Numeric
             else if (c2.num.Value == 0)
                 un = c1.Units;
             else if (!c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.CannotPerformOperationsWithObjectsOfDifferentUnits_1);
+                throw new EvaluationException(Errors.UnitsDontMatch);
             else un = c1.Units;
             double rest = c1.num.Value * c2.denominator.Value - c2.num.Value * c1.denominator.Value;
             TNumber num = new TNumber(rest, c1.denominator.Value * c2.denominator.Value);
@@ -337,14 +337,14 @@ namespace TalviMex.Math.Numeric
         public static bool operator >(TFraction c1, TFraction c2)
         {
             if (c1.num.Value != 0 && c2.num.Value != 0 && !c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.CannotPerformOperationsWithObjectsOfDifferentUnits_1);
+                throw new EvaluationException(Errors.UnitsDontMatch);
             return c1.ToDouble() > c2.ToDouble();
         }
 
         public static bool operator <(TFraction c1, TFraction c2)
         {
             if (c1.num.Value != 0 && c2.num.Value != 0 && !c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.CannotPerformOperationsWithObjectsOfDifferentUnits_1);
+                throw new EvaluationException(Errors.UnitsDontMatch);
             return c1.ToDouble() < c2.ToDouble();
         }
 
@@ -368,7 +368,7 @@ namespace TalviMex.Math.Numeric
         {
             double th = this.ToDouble();
             if (System.Math.Abs(th) > 1E18)
-                throw new EvaluationException(Errors.SinCosTanNonConvergence);
+                throw new EvaluationException(Errors.CanNotCalculate);
             if (System.Math.Abs(th) == System.Math.PI)
                 return (TNumber)0;
             return (TNumber)System.Math.Sin(th);
@@ -380,7 +380,7 @@ namespace TalviMex.Math.Numeric
         {
             double th = this.ToDouble();
             if (System.Math.Abs(th) > 1E18)
-                throw new EvaluationException(Errors.SinCosTanNonConvergence);
+                throw new EvaluationException(Errors.CanNotCalculate);
             if (System.Math.Abs(th) == System.Math.PI / 2)
                 return (TNumber)0;
             return (TNumber)System.Math.Cos(th);
@@ -392,7 +392,7 @@ namespace TalviMex.Math.Numeric
         {
             double th = this.ToDouble();
             if (System.Math.Abs(th) > 1E18)
-                throw new EvaluationException(Errors.SinCosTanNonConvergence);
+                throw new EvaluationException(Errors.CanNotCalculate);
             if (System.Math.Abs(th) == System.Math.PI)
                 return (TNumber)0;
             return (TNumber)System.Math.Tan(th);
@@ -404,7 +404,7 @@ namespace TalviMex.Math.Numeric
         {
             double th = this.ToDouble();
             if (System.Math.Abs(th) > 1E18)
-                throw new EvaluationException(Errors.SinCosTanNonConvergence);
+                throw new EvaluationException(Errors.CanNotCalculate);
             if (System.Math.Abs(th) == System.Math.PI / 2)
                 return (TNumber)0;
             return (TNumber)(1 / System.Math.Tan(th));
@@ -424,7 +424,7 @@ namespace TalviMex.Math.Numeric
                 return res;
             }
             else
-                throw new EvaluationException(Errors.IncorrectArgument);
+                throw new EvaluationException(Errors.RoundingCoefficientError);
         }
 
         public TDouble Trunc()
@@ -521,7 +521,7 @@ namespace TalviMex.Math.Numeric
                     return tmp.ToString(decimalPlaces, exponentialThreshold, fractionType) + units;
                 }
                 else
-                    throw new EvaluationException(Errors.UnsupportedFormat);
+                    throw new EvaluationException(Errors.TypeConversionError);
             }
             else
                 return new TDouble(num.Value / denominator.Value).ToString(decimalPlaces, exponentialThreshold, fractionType) + units;

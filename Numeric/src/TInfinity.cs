@@ -63,7 +63,7 @@ namespace TalviMex.Math.Numeric
             if (value.obj is TInfinity)
                 return (TInfinity)value.obj;
 
-            throw new EvaluationException(Errors.BadArgument);
+            throw new EvaluationException(Errors.TypeConversionError);
         }
         #endregion
 
@@ -95,7 +95,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return ((TSystem)this - (TSystem)value).obj;
 
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
 
         public override BaseEntry Mul(BaseEntry value)
@@ -113,7 +113,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return ((TSystem)this * (TSystem)value).obj;
 
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
 
         public override BaseEntry Div(BaseEntry value)
@@ -131,7 +131,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return ((TSystem)this / (TSystem)value).obj;
 
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
 
         public override BaseEntry Pow(BaseEntry value)
@@ -149,7 +149,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return ((TSystem)this).Power((TSystem)value).obj;
 
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -158,19 +158,19 @@ namespace TalviMex.Math.Numeric
         public static TNumber operator +(TInfinity c1, TInfinity c2)
         {
             if (!c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.EqualStructure);
+                throw new EvaluationException(Errors.UnitsDontMatch);
 
             TNumber rez = null;
 
             if (c1.Kind == InfType.infPos)
             {
                 if (c2.Kind == InfType.infPos) rez = new TInfinity(InfType.infPos);
-                else if (c2.Kind == InfType.infNeg) throw new EvaluationException(Errors.Undefined);
+                else if (c2.Kind == InfType.infNeg) throw new EvaluationException(Errors.Uncertainty);
                 else if (c2.Kind == InfType.val) rez = new TInfinity(InfType.infPos);
             }
             else if (c1.Kind == InfType.infNeg)
             {
-                if (c2.Kind == InfType.infPos) throw new EvaluationException(Errors.Undefined);
+                if (c2.Kind == InfType.infPos) throw new EvaluationException(Errors.Uncertainty);
                 else if (c2.Kind == InfType.infNeg) rez = new TInfinity(InfType.infNeg);
                 else if (c2.Kind == InfType.val) rez = new TInfinity(InfType.infNeg);
 
@@ -191,20 +191,20 @@ namespace TalviMex.Math.Numeric
         public static TNumber operator -(TInfinity c1, TInfinity c2)
         {
             if (!c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.EqualStructure);
+                throw new EvaluationException(Errors.UnitsDontMatch);
 
             TNumber rez = null;
 
             if (c1.Kind == InfType.infPos)
             {
-                if (c2.Kind == InfType.infPos) throw new EvaluationException(Errors.Undefined);
+                if (c2.Kind == InfType.infPos) throw new EvaluationException(Errors.Uncertainty);
                 else if (c2.Kind == InfType.infNeg) rez = new TNumber(InfType.infPos);
                 else if (c2.Kind == InfType.val) rez = new TNumber(InfType.infPos);
             }
             else if (c1.Kind == InfType.infNeg)
             {
                 if (c2.Kind == InfType.infPos) rez = new TNumber(InfType.infNeg);
-                else if (c2.Kind == InfType.infNeg) throw new EvaluationException(Errors.Undefined);
+                else if (c2.Kind == InfType.infNeg) throw new EvaluationException(Errors.Uncertainty);
                 else if (c2.Kind == InfType.val) rez = new TNumber(InfType.infNeg);
             }
             else if (c1.Kind == InfType.val)
@@ -231,7 +231,7 @@ namespace TalviMex.Math.Numeric
                 else if (c2.Kind == InfType.val)
                     if (c2.num.Value == 0)
                         if (multiZero) rez = (TNumber)0.0;
-                        else throw new EvaluationException(Errors.Undefined);
+                        else throw new EvaluationException(Errors.Uncertainty);
                     else rez = new TNumber(c2.num.Value > 0 ? InfType.infPos : InfType.infNeg);
             }
             else if (c1.Kind == InfType.infNeg)
@@ -241,7 +241,7 @@ namespace TalviMex.Math.Numeric
                 else if (c2.Kind == InfType.val)
                     if (c2.num.Value == 0)
                         if (multiZero) rez = (TNumber)0.0;
-                        else throw new EvaluationException(Errors.Undefined);
+                        else throw new EvaluationException(Errors.Uncertainty);
                     else rez = new TNumber(c2.num.Value > 0 ? InfType.infNeg : InfType.infPos);
             }
             else if (c1.Kind == InfType.val)
@@ -249,12 +249,12 @@ namespace TalviMex.Math.Numeric
                 if (c2.Kind == InfType.infPos)
                     if (c1.num.Value == 0)
                         if (multiZero) rez = (TNumber)0.0;
-                        else throw new EvaluationException(Errors.Undefined);
+                        else throw new EvaluationException(Errors.Uncertainty);
                     else rez = new TNumber(c1.num.Value > 0 ? InfType.infPos : InfType.infNeg);
                 else if (c2.Kind == InfType.infNeg)
                     if (c1.num.Value == 0)
                         if (multiZero) rez = (TNumber)0.0;
-                        else throw new EvaluationException(Errors.Undefined);
+                        else throw new EvaluationException(Errors.Uncertainty);
                     else rez = new TNumber(c1.num.Value > 0 ? InfType.infNeg : InfType.infPos);
                 else if (c2.Kind == InfType.val)
                     rez = new TFraction(c1.num, c1.Denominator).Mul(new TFraction(c2.num, c2.Denominator));
@@ -271,15 +271,15 @@ namespace TalviMex.Math.Numeric
 
             if (c1.Kind == InfType.infPos)
             {
-                if (c2.Kind == InfType.infPos) throw new EvaluationException(Errors.Undefined);
-                else if (c2.Kind == InfType.infNeg) throw new EvaluationException(Errors.Undefined);
+                if (c2.Kind == InfType.infPos) throw new EvaluationException(Errors.Uncertainty);
+                else if (c2.Kind == InfType.infNeg) throw new EvaluationException(Errors.Uncertainty);
                 else if (c2.Kind == InfType.val)
                     rez = new TNumber(c2.num.Value >= 0 ? InfType.infPos : InfType.infNeg);
             }
             else if (c1.Kind == InfType.infNeg)
             {
-                if (c2.Kind == InfType.infPos) throw new EvaluationException(Errors.Undefined);
-                else if (c2.Kind == InfType.infNeg) throw new EvaluationException(Errors.Undefined);
+                if (c2.Kind == InfType.infPos) throw new EvaluationException(Errors.Uncertainty);
+                else if (c2.Kind == InfType.infNeg) throw new EvaluationException(Errors.Uncertainty);
                 else if (c2.Kind == InfType.val)
                     rez = new TNumber(c2.num.Value >= 0 ? InfType.infNeg : InfType.infPos);
             }
@@ -299,7 +299,7 @@ namespace TalviMex.Math.Numeric
         public static bool operator >(TInfinity c1, TInfinity c2)
         {
             if (!c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.EqualStructure);
+                throw new EvaluationException(Errors.UnitsDontMatch);
 
             if (c1.Kind == InfType.infPos)
             {
@@ -316,13 +316,13 @@ namespace TalviMex.Math.Numeric
                 else if (c2.Kind == InfType.infNeg) return true;
                 else if (c2.Kind == InfType.val) return new TFraction(c1.num, c1.Denominator) > new TFraction(c2.num, c2.Denominator);
 
-            throw new EvaluationException(Errors.Undefined);
+            throw new EvaluationException(Errors.Uncertainty);
         }
 
         public static bool operator <(TInfinity c1, TInfinity c2)
         {
             if (!c1.Units.MathEqual(c2.Units))
-                throw new EvaluationException(Errors.EqualStructure);
+                throw new EvaluationException(Errors.UnitsDontMatch);
             if (c1.Kind == InfType.infPos)
             {
                 return false;
@@ -358,7 +358,7 @@ namespace TalviMex.Math.Numeric
                 }
             }
 
-            throw new EvaluationException(Errors.Undefined);
+            throw new EvaluationException(Errors.Uncertainty);
         }
 
         public static bool operator ==(TInfinity c1, TInfinity c2)
@@ -400,7 +400,7 @@ namespace TalviMex.Math.Numeric
                     else if (powInf.Kind == InfType.val)
                         if (powInf.num.Value > 0) rez = new TNumber(InfType.infPos);
                         else if (powInf.num.Value < 0) rez = new TNumber((TFraction)(TDouble)0);
-                        else throw new EvaluationException(Errors.Undefined);
+                        else throw new EvaluationException(Errors.Uncertainty);
                 }
                 else if (this.Kind == InfType.infNeg)
                 {
@@ -415,11 +415,11 @@ namespace TalviMex.Math.Numeric
                 {
                     if (powInf.Kind == InfType.infPos)
                         if (this.num.Value == 0) rez = new TNumber((TFraction)(TDouble)0);
-                        else if ((num.Value == 1 && Denominator.Value == 1) || ToDouble() <= -1) throw new EvaluationException(Errors.Undefined);
+                        else if ((num.Value == 1 && Denominator.Value == 1) || ToDouble() <= -1) throw new EvaluationException(Errors.Uncertainty);
                         else rez = System.Math.Abs(ToDouble()) < 1 ? new TNumber((TFraction)(TDouble)0) : new TNumber(InfType.infPos);
                     else if (powInf.Kind == InfType.infNeg)
                         if (this.num.Value == 0) rez = new TNumber(InfType.infPos);
-                        else if ((num.Value == 1 && Denominator.Value == 1) || (ToDouble() < 0 && ToDouble() >= -1)) throw new EvaluationException(Errors.Undefined);
+                        else if ((num.Value == 1 && Denominator.Value == 1) || (ToDouble() < 0 && ToDouble() >= -1)) throw new EvaluationException(Errors.Uncertainty);
                         else rez = System.Math.Abs(ToDouble()) < 1 ? new TNumber(InfType.infPos) : new TNumber((TFraction)(TDouble)0);
                     else if (powInf.Kind == InfType.val)
                         rez = new TNumber(new TFraction(num, Denominator)).Power(new TFraction(powInf.num, powInf.Denominator));
@@ -431,7 +431,7 @@ namespace TalviMex.Math.Numeric
                 return rez;
             }
 
-            throw new EvaluationException(Errors.Undefined);
+            throw new EvaluationException(Errors.Uncertainty);
         }
 
         public TNumber Sign()
@@ -446,32 +446,32 @@ namespace TalviMex.Math.Numeric
         {
             if (this.Kind != InfType.val)
                 if (this.Kind == InfType.infPos) return new TInfinity(InfType.infPos);
-                else throw new EvaluationException(Errors.Undefined);
+                else throw new EvaluationException(Errors.Uncertainty);
 
             return new TNumber(this).Factorial();
         }
 
         public TNumber Sin()
         {
-            if (this.Kind != InfType.val) throw new EvaluationException(Errors.Undefined);
+            if (this.Kind != InfType.val) throw new EvaluationException(Errors.Uncertainty);
             else return new TNumber(this).Sin();
         }
 
         public TNumber Cos()
         {
-            if (this.Kind != InfType.val) throw new EvaluationException(Errors.Undefined);
+            if (this.Kind != InfType.val) throw new EvaluationException(Errors.Uncertainty);
             else return new TNumber(this).Cos();
         }
 
         public TNumber Tan()
         {
-            if (this.Kind != InfType.val) throw new EvaluationException(Errors.Undefined);
+            if (this.Kind != InfType.val) throw new EvaluationException(Errors.Uncertainty);
             else return new TNumber(this).Tan();
         }
 
         public TNumber Cot()
         {
-            if (this.Kind != InfType.val) throw new EvaluationException(Errors.Undefined);
+            if (this.Kind != InfType.val) throw new EvaluationException(Errors.Uncertainty);
             else return new TNumber(this).Cot();
         }
 
@@ -548,7 +548,7 @@ namespace TalviMex.Math.Numeric
 
         public override double ToDouble()
         {
-            if (this.Kind != InfType.val) throw new EvaluationException(Errors.ArgumentMustBeReal);
+            if (this.Kind != InfType.val) throw new EvaluationException(Errors.ArgumentMustBeRealNumber);
             
             return new TFraction(num, Denominator).ToDouble();
         }

@@ -123,7 +123,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				throw new EvaluationException(Errors.NANFromStringAbbrevated);
+				throw new EvaluationException(Errors.CanNotParseString);
 			}
 		}
 
@@ -196,7 +196,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				throw new EvaluationException (Errors.IllegalArgument);
+				throw new EvaluationException (Errors.WrongArguments);
 			}
 		}
 		
@@ -232,7 +232,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				throw new EvaluationException (Errors.IllegalArgument);
+				throw new EvaluationException (Errors.WrongArguments);
 			}
 		}
 		
@@ -267,7 +267,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				throw new EvaluationException (Errors.IllegalArgument);
+				throw new EvaluationException (Errors.WrongArguments);
 			}
 		}
 		
@@ -302,7 +302,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				throw new EvaluationException (Errors.IllegalArgument);
+				throw new EvaluationException (Errors.WrongArguments);
 			}
 		}
 
@@ -335,7 +335,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				throw new EvaluationException (Errors.MatrixDimMismatchAdd);
+				throw new EvaluationException (Errors.DimensionsDifferent);
 			}
 			
 			return c;
@@ -400,7 +400,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				throw new EvaluationException (Errors.MatrixDimMismatchAdd);
+				throw new EvaluationException (Errors.DimensionsDifferent);
 			}
 			
 			return c;
@@ -490,7 +490,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				throw new EvaluationException (Errors.MatrixDimMismatchMul);
+				throw new EvaluationException (Errors.NumberOfRowsOrColumnsDoNotMatch);
 			}
 			
 			return c;
@@ -537,7 +537,7 @@ namespace TalviMex.Math.Numeric
 			// size.
 			if(c2.unit.GetLength (0) != c2.unit.GetLength (1))
 			{
-				throw new EvaluationException (Errors.MatrixDimMismatchDiv);
+				throw new EvaluationException (Errors.DivisorMatrixMustBeSquare);
 			}
 			return c1 * c2.GetInverse ();
 		}
@@ -564,7 +564,7 @@ namespace TalviMex.Math.Numeric
 			// A scalar over a matrix is the scalar times the inverse, so 2 / [[2]] gives [[1]].
 			if(c2.unit.GetLength (0) != c2.unit.GetLength (1))
 			{
-				throw new EvaluationException (Errors.MatrixDimMismatchDiv);
+				throw new EvaluationException (Errors.DivisorMatrixMustBeSquare);
 			}
 			return c1 * c2.GetInverse ();
 		}
@@ -636,7 +636,7 @@ namespace TalviMex.Math.Numeric
 				double i = value.obj.ToDouble ();
 				if(i != System.Math.Round (i))
 				{
-					throw new EvaluationException (Errors.InvalidRealArgument);
+					throw new EvaluationException (Errors.ArgumentMustBeRealNumber);
 				}
 				
 				// c starts with a copy of this matrix's array. A negative exponent puts the inverse in its
@@ -677,7 +677,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				throw new EvaluationException (Errors.InvalidRealArgument);
+				throw new EvaluationException (Errors.ArgumentMustBeRealNumber);
 			}
 		}
 
@@ -829,7 +829,7 @@ namespace TalviMex.Math.Numeric
 			// its order.
 			if(unit.GetLength (1) != 1)
 			{
-				throw new EvaluationException (Errors.InvalidArgument);
+				throw new EvaluationException (Errors.WrongArguments);
 			}
 			
 			TNumber[,] newUnit = this.Duplicate ();
@@ -846,7 +846,7 @@ namespace TalviMex.Math.Numeric
 			// El, which count from 1. The sort runs on a copy.
 			if(index < 0 || index >= unit.GetLength (0))
 			{
-				throw new EvaluationException (Errors.IndexOutOfRange);
+				throw new EvaluationException (Errors.NoElementByIndex);
 			}
 			
 			TNumber[,] newUnit = this.Duplicate ();
@@ -863,7 +863,7 @@ namespace TalviMex.Math.Numeric
 			// on a copy.
 			if(index < 0 || index >= unit.GetLength (1))
 			{
-				throw new EvaluationException (Errors.IndexOutOfRange);
+				throw new EvaluationException (Errors.NoElementByIndex);
 			}
 			
 			TNumber[,] newUnit = this.Duplicate ();
@@ -950,7 +950,7 @@ namespace TalviMex.Math.Numeric
 			
 			if(x.Length < 2)
 			{
-				throw new EvaluationException (Errors.InvalidRealArgument);
+				throw new EvaluationException (Errors.ArgumentMustBeRealNumber);
 			}
 			
 			buildlinearspline (x, y, x.Length, out c);
@@ -969,7 +969,7 @@ namespace TalviMex.Math.Numeric
 			
 			if(x.Length < 2)
 			{
-				throw new EvaluationException (Errors.InvalidRealArgument);
+				throw new EvaluationException (Errors.ArgumentMustBeRealNumber);
 			}
 			
 			if(x.Length >= 3)
@@ -1004,7 +1004,7 @@ namespace TalviMex.Math.Numeric
 			// derivative comes from the end parabolas.
 			if(x.Length < 3)
 			{
-				throw new EvaluationException (Errors.InvalidRealArgument);
+				throw new EvaluationException (Errors.ArgumentMustBeRealNumber);
 			}
 			
 			buildakimaspline (x, y, x.Length, out c);
@@ -1873,7 +1873,7 @@ namespace TalviMex.Math.Numeric
 				// regardless.
 				if((determinant.ToString () == Numbers.Zero) && (fName == Functions.Solvels))
 				{
-					throw new EvaluationException (Errors.MatrixIsNotInvertible);
+					throw new EvaluationException (Errors.MatrixNoninvertible);
 				}
 				
 				// Backward elimination clears the entries above each nonzero diagonal element,
@@ -2268,7 +2268,7 @@ namespace TalviMex.Math.Numeric
 			
 			if(!rmatrixluinverse (ref A, ref Index, n))
 			{
-				throw new EvaluationException (Errors.MatrixIsNotInvertible);
+				throw new EvaluationException (Errors.MatrixNoninvertible);
 			}
 			
 			TNumber[,] values = new TNumber[n, n];
@@ -2550,7 +2550,7 @@ namespace TalviMex.Math.Numeric
 			// - 2 and gives ±√2.
 			if(unit.GetLength (1) != 1)
 			{
-				throw new EvaluationException (Errors.InvalidArgument);
+				throw new EvaluationException (Errors.WrongArguments);
 			}
 			
 			int N = unit.GetLength (0);
@@ -2568,7 +2568,7 @@ namespace TalviMex.Math.Numeric
 			// The polynomial's degree is N - 1; failure to converge throws InvalidRealArgument.
 			if(!eigenpolyroots (tempArr, N - 1, out wr, out wi))
 			{
-				throw new EvaluationException (Errors.InvalidRealArgument);
+				throw new EvaluationException (Errors.ArgumentMustBeRealNumber);
 			}
 			
 			TMatrix result = new TMatrix (new TNumber[N - 1, 1]);
@@ -2940,7 +2940,7 @@ namespace TalviMex.Math.Numeric
 			}
 			else
 			{
-				throw new EvaluationException (Errors.WrongParameters);
+				throw new EvaluationException (Errors.CrossProductCanNotBeCalculated);
 			}
 		}
 
@@ -3082,7 +3082,7 @@ namespace TalviMex.Math.Numeric
 			// The result is a 1 x cols matrix holding the same element references.
 			if(unit.GetLength (0) < value || value < 1)
 			{
-				throw new EvaluationException (Errors.MatrixWrongIndex);
+				throw new EvaluationException (Errors.NoElementByIndex);
 			}
 			
 			TMatrix Temp = new TMatrix (new TNumber[1, unit.GetLength (1)]);
@@ -3103,7 +3103,7 @@ namespace TalviMex.Math.Numeric
 			// references.
 			if(unit.GetLength (1) < value || value < 1)
 			{
-				throw new EvaluationException (Errors.MatrixWrongIndex);
+				throw new EvaluationException (Errors.NoElementByIndex);
 			}
 			
 			TMatrix Temp = new TMatrix (new TNumber[unit.GetLength (0), 1]);
@@ -3122,7 +3122,7 @@ namespace TalviMex.Math.Numeric
 			// Both indices count from 1 and are shifted down by one to reach unit.
 			if(unit.GetLength (0) < row || unit.GetLength (1) < col || row < 1 || col < 1)
 			{
-				throw new EvaluationException (Errors.IndexOutOfRange);
+				throw new EvaluationException (Errors.NoElementByIndex);
 			}
 			
 			return unit [row - 1, col - 1];
@@ -3135,12 +3135,12 @@ namespace TalviMex.Math.Numeric
 			// then requires a square one.
 			if(unit.GetLength (0) < row || unit.GetLength (1) < col || row < 1 || col < 1)
 			{
-				throw new EvaluationException (Errors.MatrixWrongIndex);
+				throw new EvaluationException (Errors.NoElementByIndex);
 			}
 			
 			if(unit.GetLength (0) < 2 && unit.GetLength (1) < 2)
 			{
-				throw new EvaluationException (Errors.MatrixWrongDimM1onVMinor);
+				throw new EvaluationException (Errors.DimensionsDifferent);
 			}
 			
 			return fMatrix (Functions.VMinor, row, col);
@@ -3151,12 +3151,12 @@ namespace TalviMex.Math.Numeric
 		{
 			if(unit.GetLength (0) < row || unit.GetLength (1) < col || row < 1 || col < 1)
 			{
-				throw new EvaluationException (Errors.MatrixWrongIndex);
+				throw new EvaluationException (Errors.NoElementByIndex);
 			}
 			
 			if(unit.GetLength (0) < 2 && unit.GetLength (1) < 2)
 			{
-				throw new EvaluationException (Errors.MatrixWrongDimM1onVMinor);
+				throw new EvaluationException (Errors.DimensionsDifferent);
 			}
 			// The field determinant now holds that of the reduced matrix.
 			fMatrix (Functions.Minor, row, col);
@@ -3168,12 +3168,12 @@ namespace TalviMex.Math.Numeric
 		{
 			if(unit.GetLength (0) < row || unit.GetLength (1) < col || row < 1 || col < 1)
 			{
-				throw new EvaluationException (Errors.MatrixWrongIndex);
+				throw new EvaluationException (Errors.NoElementByIndex);
 			}
 			
 			if(unit.GetLength (0) < 2 && unit.GetLength (1) < 2)
 			{
-				throw new EvaluationException (Errors.MatrixWrongDimM1onVMinor);
+				throw new EvaluationException (Errors.DimensionsDifferent);
 			}
 			
 			// fMatrix folds (-1)^(row+col) into determinant, so the result is the signed cofactor.
@@ -3187,7 +3187,7 @@ namespace TalviMex.Math.Numeric
 			// Turns a column vector into a square diagonal matrix, so [1,2] gives [[1,0],[0,2]].
 			if(unit.GetLength (1) != 1)
 			{
-				throw new EvaluationException (Errors.InvalidArgument);
+				throw new EvaluationException (Errors.WrongArguments);
 			}
 
 			int size = unit.GetLength (0);
@@ -3289,7 +3289,7 @@ namespace TalviMex.Math.Numeric
 				(unit.GetLength (1) <= endCol)   || (endCol < 0) ||	
 				(startRow > endRow) || (startCol > endCol) )
 			{
-				throw new EvaluationException(Errors.MatrixWrongIndex);
+				throw new EvaluationException(Errors.NoElementByIndex);
 			}
 			
             int rowIndex, colIndex, i, j;

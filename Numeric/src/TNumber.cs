@@ -121,7 +121,7 @@ namespace TalviMex.Math.Numeric {
                 if (c2.obj is TInfinity)
                     return (TInfinity)c1.obj > (TInfinity)c2.obj;
             }
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -151,7 +151,7 @@ namespace TalviMex.Math.Numeric {
                 if (c2.obj is TInfinity)
                     return (TInfinity)c1.obj < (TInfinity)c2.obj;
             }
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -245,7 +245,7 @@ namespace TalviMex.Math.Numeric {
                 if(c2.obj is TInfinity)
                     return (TInfinity)c1.obj == (TInfinity)c2.obj;
             }
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -274,7 +274,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber VMultiplication(TNumber value) {
             if ((obj is TMatrix) && (value.obj is TMatrix))
                 return (TNumber)((TMatrix)obj).VMultiplication((TMatrix)value.obj);
-            else throw new EvaluationException(Errors.BadArgumentType);
+            else throw new EvaluationException(Errors.ArgumentMustBeVector);
         }
         #endregion
 
@@ -351,7 +351,7 @@ namespace TalviMex.Math.Numeric {
                                         zz = (TComplex)resu.unit[i, 0];
                                         break;
                                     }
-                                if (zz == null) throw new EvaluationException(Errors.CannotEvaluate);
+                                if (zz == null) throw new EvaluationException(Errors.CanNotCalculate);
                                 TComplex M = (TComplex)(g + 2 * zz).Power(new TFraction(1, 2));
                                 TNumber v = (TNumber)0;
                                 TNumber[,] m2 = new TNumber[3, 1];
@@ -376,7 +376,7 @@ namespace TalviMex.Math.Numeric {
                     }
                 }
             }
-            throw new EvaluationException(Errors.Exp2High);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -393,7 +393,7 @@ namespace TalviMex.Math.Numeric {
                         return (TNumber)((TMatrix)obj).FFT(re, (int)((TDouble)c1.obj).ToDouble(), 0);
                     }
             }
-            throw new EvaluationException(Errors.VectorNeeded);
+            throw new EvaluationException(Errors.ArgumentMustBeVector);
         }
         #endregion
 
@@ -401,7 +401,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber Linterp(BaseEntry c2, BaseEntry pnt) {
             BaseEntry.FireExceptionIfUnits(new BaseEntry[3] { obj, c2, pnt });
             if (!(pnt is TDouble) && !(pnt is TFraction))
-                throw new EvaluationException(Errors.RealNumberNeeded);
+                throw new EvaluationException(Errors.ArgumentMustBeRealNumber);
             if (obj is TMatrix && c2 is TMatrix) {
                 TMatrix m1 = (TMatrix)obj;
                 TMatrix m2 = (TMatrix)c2;
@@ -418,7 +418,7 @@ namespace TalviMex.Math.Numeric {
                                 return (TNumber)((TMatrix)obj).Linterp(re, im, pnt.ToDouble());
                             }
             }
-            throw new EvaluationException(Errors.VectorNeeded);
+            throw new EvaluationException(Errors.ArgumentMustBeVector);
         }
         #endregion
 
@@ -426,7 +426,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber Cinterp(BaseEntry c2, BaseEntry pnt) {
             BaseEntry.FireExceptionIfUnits(new BaseEntry[3] { obj, c2, pnt });
             if (!(pnt is TDouble) && !(pnt is TFraction))
-                throw new EvaluationException(Errors.RealNumberNeeded);
+                throw new EvaluationException(Errors.ArgumentMustBeRealNumber);
             if (obj is TMatrix && c2 is TMatrix) {
                 TMatrix m1 = (TMatrix)obj;
                 TMatrix m2 = (TMatrix)c2;
@@ -443,7 +443,7 @@ namespace TalviMex.Math.Numeric {
                                 return (TNumber)((TMatrix)obj).Cinterp(re, im, pnt.ToDouble());
                             }
             }
-            throw new EvaluationException(Errors.VectorNeeded);
+            throw new EvaluationException(Errors.ArgumentMustBeVector);
         }
         #endregion
 
@@ -451,7 +451,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber Ainterp(BaseEntry c2, BaseEntry pnt) {
             BaseEntry.FireExceptionIfUnits(new BaseEntry[3] { obj, c2, pnt });
             if (!(pnt is TDouble) && !(pnt is TFraction))
-                throw new EvaluationException(Errors.RealNumberNeeded);
+                throw new EvaluationException(Errors.ArgumentMustBeRealNumber);
             if (obj is TMatrix && c2 is TMatrix) {
                 TMatrix m1 = (TMatrix)obj;
                 TMatrix m2 = (TMatrix)c2;
@@ -468,7 +468,7 @@ namespace TalviMex.Math.Numeric {
                                 return (TNumber)((TMatrix)obj).Ainterp(re, im, pnt.ToDouble());
                             }
             }
-            throw new EvaluationException(Errors.VectorNeeded);
+            throw new EvaluationException(Errors.ArgumentMustBeVector);
         }
         #endregion
 
@@ -478,7 +478,7 @@ namespace TalviMex.Math.Numeric {
                 return (TNumber)((TMatrix)obj).Reverse();
             }
             else
-                throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+                throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -486,7 +486,7 @@ namespace TalviMex.Math.Numeric {
         public TNumber Sort() {
             if (obj is TMatrix)
                 return (TNumber)((TMatrix)obj).Sort();
-            else throw new EvaluationException(Errors.VectorNeeded);
+            else throw new EvaluationException(Errors.ArgumentMustBeVector);
         }
         #endregion
 
@@ -494,11 +494,11 @@ namespace TalviMex.Math.Numeric {
         public TNumber RSort(TNumber ind) {
             if (obj is TMatrix) {
                 if (!(ind.obj is TDouble))
-                    throw new EvaluationException(Errors.Exp2High);
+                    throw new EvaluationException(Errors.WrongArguments);
                 return (TNumber)((TMatrix)obj).RSort((int)ind.obj.ToDouble() - 1);
             }
             else
-                throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+                throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -506,11 +506,11 @@ namespace TalviMex.Math.Numeric {
         public TNumber CSort(TNumber ind) {
             if (obj is TMatrix) {
                 if (!(ind.obj is TDouble))
-                    throw new EvaluationException(Errors.Exp2High);
+                    throw new EvaluationException(Errors.WrongArguments);
                 return (TNumber)((TMatrix)obj).CSort((int)ind.obj.ToDouble() - 1);
             }
             else
-                throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+                throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -520,7 +520,7 @@ namespace TalviMex.Math.Numeric {
             if (obj is TMatrix)
                 return ((TMatrix)obj).NormI();
             else
-                throw new EvaluationException(Errors.MatrixArgumentNeeded);
+                throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -530,7 +530,7 @@ namespace TalviMex.Math.Numeric {
             if (obj is TMatrix)
                 return ((TMatrix)obj).Norm1();
             else
-                throw new EvaluationException(Errors.MatrixArgumentNeeded);
+                throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -540,7 +540,7 @@ namespace TalviMex.Math.Numeric {
             if (obj is TMatrix)
                 return ((TMatrix)obj).NormE();
             else
-                throw new EvaluationException(Errors.MatrixArgumentNeeded);
+                throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -553,7 +553,7 @@ namespace TalviMex.Math.Numeric {
                 return ((TComplex)(TFraction)obj).xy2pol();
             if (obj is TComplex)
                 return ((TComplex)obj).xy2pol();
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
 
         public TNumber ToPolar(TNumber value) {
@@ -582,7 +582,7 @@ namespace TalviMex.Math.Numeric {
                 if (value.obj is TComplex)
                     return ((TComplex)obj).xy2pol((TComplex)value.obj);
             }
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -613,7 +613,7 @@ namespace TalviMex.Math.Numeric {
                 if (value.obj is TComplex)
                     return ((TComplex)obj).pol2xy((TComplex)value.obj);
             }
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -643,7 +643,7 @@ namespace TalviMex.Math.Numeric {
                 return w.Sin();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -674,7 +674,7 @@ namespace TalviMex.Math.Numeric {
                 return w.Cos();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -705,7 +705,7 @@ namespace TalviMex.Math.Numeric {
                 return w.Tan();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -736,7 +736,7 @@ namespace TalviMex.Math.Numeric {
                 return w.Cot();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -762,7 +762,7 @@ namespace TalviMex.Math.Numeric {
                 return w.ASin();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -789,7 +789,7 @@ namespace TalviMex.Math.Numeric {
                 return w.ACos();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -820,7 +820,7 @@ namespace TalviMex.Math.Numeric {
                 return w.ATan();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -850,7 +850,7 @@ namespace TalviMex.Math.Numeric {
                 return w.ACot();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -880,7 +880,7 @@ namespace TalviMex.Math.Numeric {
                 return ((TSystem)1 / w).ACos();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -912,7 +912,7 @@ namespace TalviMex.Math.Numeric {
                 return ((TSystem)1 / w).ASin();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -938,7 +938,7 @@ namespace TalviMex.Math.Numeric {
                 return w.ASinH();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -964,7 +964,7 @@ namespace TalviMex.Math.Numeric {
                 return w.ACosH();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -990,7 +990,7 @@ namespace TalviMex.Math.Numeric {
                 return w.ATanH();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -1017,7 +1017,7 @@ namespace TalviMex.Math.Numeric {
                 return w.ACotH();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -1044,7 +1044,7 @@ namespace TalviMex.Math.Numeric {
                 return w.SinH();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -1071,7 +1071,7 @@ namespace TalviMex.Math.Numeric {
                 return w.CosH();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -1098,7 +1098,7 @@ namespace TalviMex.Math.Numeric {
                 return w.TanH();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -1124,7 +1124,7 @@ namespace TalviMex.Math.Numeric {
                 return w.CotH();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -1150,7 +1150,7 @@ namespace TalviMex.Math.Numeric {
                 return w.Abs();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -1176,7 +1176,7 @@ namespace TalviMex.Math.Numeric {
                 return w.Arg();
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -1205,7 +1205,7 @@ namespace TalviMex.Math.Numeric {
                 TSystem w = (TSystem)obj;
                 return w.Ln();
             }
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -1276,7 +1276,7 @@ namespace TalviMex.Math.Numeric {
                     return ((TSystem)obj).Log((TSystem)Base);
             }
 
-            throw new EvaluationException(Errors.BadArgumentFormat);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -1297,7 +1297,7 @@ namespace TalviMex.Math.Numeric {
                 return (TNumber)S.Max();
             }
 
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -1317,7 +1317,7 @@ namespace TalviMex.Math.Numeric {
                 TSystem S = (TSystem)obj;
                 return (TNumber)S.Min();
             }
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -1348,7 +1348,7 @@ namespace TalviMex.Math.Numeric {
                 return S.Re();
             }
 
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
         #region <public TNumber Im()>
@@ -1378,7 +1378,7 @@ namespace TalviMex.Math.Numeric {
                 return S.Im();
             }
 
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
         #endregion
 
@@ -1403,7 +1403,7 @@ namespace TalviMex.Math.Numeric {
                 return S.Sign();
             }
 
-            throw new EvaluationException(Errors.RealNumberNeeded);
+            throw new EvaluationException(Errors.ArgumentMustBeRealNumber);
         }
         #endregion
 
@@ -1415,7 +1415,7 @@ namespace TalviMex.Math.Numeric {
                 return (TNumber)w.Identity();
             }
 
-            throw new EvaluationException(Errors.RealNumberNeeded);
+            throw new EvaluationException(Errors.ArgumentMustBeRealNumber);
         }
         #endregion
 
@@ -1427,7 +1427,7 @@ namespace TalviMex.Math.Numeric {
                 return (TNumber)w.Matrix((TDouble)value.obj);
             }
 
-            throw new EvaluationException(Errors.RealNumberNeeded);
+            throw new EvaluationException(Errors.ArgumentMustBeRealNumber);
         }
         #endregion
 
@@ -1451,7 +1451,7 @@ namespace TalviMex.Math.Numeric {
                 TSystem S = (TSystem)obj;
                 return S.Factorial();
             }
-            throw new EvaluationException(Errors.ExpectedToBeLogical);
+            throw new EvaluationException(Errors.FactorialNotDefined);
         }
         #endregion
 
@@ -1465,7 +1465,7 @@ namespace TalviMex.Math.Numeric {
                 TSystem S = (TSystem)obj;
                 return S.Transpose();
             }
-            throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -1479,7 +1479,7 @@ namespace TalviMex.Math.Numeric {
                 TSystem S = (TSystem)obj;
                 return S.Trace();
             }
-            throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -1493,7 +1493,7 @@ namespace TalviMex.Math.Numeric {
                 TSystem S = (TSystem)obj;
                 return S.Rank();
             }
-            throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -1507,7 +1507,7 @@ namespace TalviMex.Math.Numeric {
                 TSystem S = (TSystem)obj;
                 return S.Determinant();
             }
-            throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -1517,7 +1517,7 @@ namespace TalviMex.Math.Numeric {
                 TMatrix m = (TMatrix)obj;
                 return (TNumber)m.Row(value);
             }
-            throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -1527,7 +1527,7 @@ namespace TalviMex.Math.Numeric {
                 TMatrix m = (TMatrix)obj;
                 return (TNumber)m.Col(value);
             }
-            throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -1537,7 +1537,7 @@ namespace TalviMex.Math.Numeric {
                 TMatrix m = (TMatrix)obj;
                 return (TNumber)m.unit.GetLength(0);
             }
-            throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -1547,7 +1547,7 @@ namespace TalviMex.Math.Numeric {
                 TMatrix m = (TMatrix)obj;
                 return (TNumber)m.unit.GetLength(1);
             }
-            throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -1557,7 +1557,7 @@ namespace TalviMex.Math.Numeric {
                 TMatrix m = (TMatrix)obj;
                 return (TNumber)m.Length();
             }
-            throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -1571,20 +1571,20 @@ namespace TalviMex.Math.Numeric {
                 TSystem S = (TSystem)obj;
                 return S.El(row, col);
             }
-            throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
 
         public TNumber Element(int row) {
             if (obj is TMatrix) {
                 TMatrix m = (TMatrix)obj;
-                if (m.unit.GetLength(1) != 1) throw new EvaluationException(Errors.N_VectorNeeded);
+                if (m.unit.GetLength(1) != 1) throw new EvaluationException(Errors.ArgumentMustBeVector);
                 return m.El(row, 1);
             }
             if (obj is TSystem) {
                 TSystem S = (TSystem)obj;
                 return S.El(row, 1);
             }
-            throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -1595,7 +1595,7 @@ namespace TalviMex.Math.Numeric {
                 TMatrix m = (TMatrix)obj;
                 return (TNumber)m.VMinor(row,col);
             }
-            throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
 
         public TNumber Minor(int row, int col) {
@@ -1603,7 +1603,7 @@ namespace TalviMex.Math.Numeric {
                 TMatrix m = (TMatrix)obj;
                 return m.Minor(row, col);
             }
-            throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -1613,7 +1613,7 @@ namespace TalviMex.Math.Numeric {
                 TMatrix m = (TMatrix)obj;
                 return m.Alg(row, col);
             }
-            throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -1623,7 +1623,7 @@ namespace TalviMex.Math.Numeric {
                 TMatrix m = (TMatrix)obj;
                 return (TNumber)m.Diag();
             }
-            throw new EvaluationException(Errors.VectorNeeded);
+            throw new EvaluationException(Errors.ArgumentMustBeVector);
         }
         #endregion
 
@@ -1633,7 +1633,7 @@ namespace TalviMex.Math.Numeric {
                 TMatrix m = (TMatrix)obj;
                 return (TNumber)m.PolyRoots();
             }
-            throw new EvaluationException(Errors.VectorNeeded);
+            throw new EvaluationException(Errors.ArgumentMustBeVector);
         }
         #endregion
 
@@ -1647,10 +1647,10 @@ namespace TalviMex.Math.Numeric {
                 int k = middle.unit.GetLength(0);
                 for (int i = 0; i < value.Length; i++) {
                     if (!(value[i].obj is TMatrix))
-                        throw new EvaluationException(Errors.MatrixNeeded);
+                        throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
                     other[i] = (TMatrix)value[i].obj;
                     if (middle.unit.GetLength(1) != other[i].unit.GetLength(1))
-                        throw new EvaluationException(Errors.MatrixNeeded);
+                        throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
                     k += other[i].unit.GetLength(0);
                 }
                 return (TMatrix)middle.StackRows(other, k);
@@ -1660,12 +1660,12 @@ namespace TalviMex.Math.Numeric {
                 m.unit[0, 0] = (TNumber)(TComplex)this;
                 for (int i = 0; i < value.Length; i++) {
                     if (value[i].obj is TSystem || value[i].obj is TMatrix)
-                        throw new EvaluationException(Errors.MatrixNeeded);
+                        throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
                     m.unit[i + 1, 0] = (TNumber)(TComplex)value[i];
                 }
                 return m;
             }
-            throw new EvaluationException(Errors.MatrixNeeded);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -1678,10 +1678,10 @@ namespace TalviMex.Math.Numeric {
                 int k = middle.unit.GetLength(1);
                 for (int i = 0; i < value.Length; i++) {
                     if (!(value[i].obj is TMatrix))
-                        throw new EvaluationException(Errors.MatrixNeeded);
+                        throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
                     other[i] = (TMatrix)value[i].obj;
                     if (middle.unit.GetLength(0) != other[i].unit.GetLength(0))
-                        throw new EvaluationException(Errors.MatrixNeeded);
+                        throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
                     k += other[i].unit.GetLength(1);
                 }
                 return (TMatrix)middle.StackColumns(other, k);
@@ -1691,12 +1691,12 @@ namespace TalviMex.Math.Numeric {
                 m.unit[0, 0] = (TNumber)(TComplex)this;
                 for (int i = 0; i < value.Length; i++) {
                     if (value[i].obj is TSystem || value[i].obj is TMatrix)
-                        throw new EvaluationException(Errors.MatrixNeeded);
+                        throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
                     m.unit[0, i + 1] = (TNumber)(TComplex)value[i];
                 }
                 return m;
             }
-            throw new EvaluationException(Errors.MatrixNeeded);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -1706,7 +1706,7 @@ namespace TalviMex.Math.Numeric {
                 TMatrix m = (TMatrix)obj;
                 return (TNumber)m.Submatrix(startRow - 1, endRow - 1, startCol - 1, endCol - 1);
             }
-            throw new EvaluationException(Errors.ArgumentMustBeMatrix);
+            throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
         }
         #endregion
 
@@ -1726,7 +1726,7 @@ namespace TalviMex.Math.Numeric {
                 if (value.obj is TFraction)
                     return new TDouble(w.ToDouble()).Mod(new TDouble(new TFraction((TFraction)value.obj).ToDouble()));
             }
-            throw new EvaluationException(Errors.RealNumberNeeded);
+            throw new EvaluationException(Errors.ArgumentMustBeRealNumber);
         }
         #endregion
 
@@ -1738,7 +1738,7 @@ namespace TalviMex.Math.Numeric {
                 return (TNumber)w.Random();
             }
 
-            throw new EvaluationException(Errors.RealNumberNeeded);
+            throw new EvaluationException(Errors.ArgumentMustBeRealNumber);
         }
         #endregion
 
@@ -1753,7 +1753,7 @@ namespace TalviMex.Math.Numeric {
                 TFraction w = (TFraction)obj;
                 return (TNumber)w.Trunc();
             }
-            throw new EvaluationException(Errors.RealNumberNeeded);
+            throw new EvaluationException(Errors.ArgumentMustBeRealNumber);
         }
         #endregion
 
@@ -1774,7 +1774,7 @@ namespace TalviMex.Math.Numeric {
                 if (value.obj is TFraction)
                     return (TNumber)w.Round(new TDouble(new TFraction((TFraction)value.obj).ToDouble()));
             }
-            throw new EvaluationException(Errors.RealNumberNeeded);
+            throw new EvaluationException(Errors.ArgumentMustBeRealNumber);
         }
         #endregion
 
@@ -1794,7 +1794,7 @@ namespace TalviMex.Math.Numeric {
                 m.unit[1, 0] = (TNumber)1d;
             }
             else if (obj is TMatrix || obj is TSystem)
-                throw new EvaluationException(Errors.BadArgumentFormat);
+                throw new EvaluationException(Errors.WrongArguments);
             return (TNumber)m;
         }
         #endregion

@@ -86,7 +86,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return (this - (TSystem)value).obj;
 
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
 
         public override BaseEntry Mul(BaseEntry value)
@@ -104,7 +104,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return (this * (TSystem)value).obj;
 
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
 
         public override BaseEntry Div(BaseEntry value)
@@ -122,7 +122,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return (this / (TSystem)value).obj;
 
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
 
         public override BaseEntry Pow(BaseEntry value)
@@ -140,7 +140,7 @@ namespace TalviMex.Math.Numeric
             if (value is TSystem)
                 return Power((TSystem)value).obj;
 
-            throw new EvaluationException(Errors.IllegalArgument);
+            throw new EvaluationException(Errors.WrongArguments);
         }
 
         // operatori aritmetici tra sistemi
@@ -238,7 +238,7 @@ namespace TalviMex.Math.Numeric
         public TNumber El(int row, int col)
         {
             if (matrix.Length < row || 1 != col || row < 1)
-                throw new EvaluationException(Errors.BadIndex);
+                throw new EvaluationException(Errors.NoElementByIndex);
 
             return matrix[row - 1];
         }

@@ -13,7 +13,7 @@ namespace TalviMex.Math.Numeric
         public string Variable;
 
         public VariableNotDefinedException(string Variable, Exception InnerException)
-            : base(Errors.VariableNotDefined, InnerException, Variable + GetErrorText(Errors.VariableNotDefined))
+            : base(Errors.NotDefined, InnerException, Variable + GetErrorText(Errors.NotDefined))
         { this.Variable = Variable; }
     }
 }

@@ -2001,7 +2001,7 @@ namespace TalviMex.Control
                 }
                 catch (System.Threading.ThreadAbortException)
                 {
-                    base.ShowError(new EvaluationException(Errors.CalculationInProgress), -1, Term.Empty);
+                    base.ShowError(new EvaluationException(Errors.ProcessingInterruptedByUser), -1, Term.Empty);
                 }
                 catch (RegionException re)
                 {
@@ -2047,7 +2047,7 @@ namespace TalviMex.Control
                 }
                 catch (System.Threading.ThreadAbortException)
                 {
-                    base.ShowError(new EvaluationException(Errors.CalculationInProgress), -1, Term.Empty);
+                    base.ShowError(new EvaluationException(Errors.ProcessingInterruptedByUser), -1, Term.Empty);
                 }
                 catch (RegionException re2)
                 {

@@ -97,7 +97,7 @@ namespace SpecialFunctions
 			{
 				if (Convert.ToInt32(args[0][args[0].Length - 2].Text) != 1)
 				{
-					throw new EvaluationException(Errors.ArgumentDoesNotMatchToExpected);
+					throw new EvaluationException(Errors.ArgumentDoesNotMatchToExpectedKind);
 				}
 				equa = TalviMex.Manager.Expression.Split(args[0], args[0].Length - 1);
 				sum = Convert.ToInt32(args[0][args[0].Length - 3].Text);
@@ -123,7 +123,7 @@ namespace SpecialFunctions
 						}
 						if (text == "<" || text == ">" || text == "≤" || text == "≥" || text == "≠")
 						{
-							throw new EvaluationException(Errors.EqualsOperatorExpected);
+							throw new EvaluationException(Errors.InequalitiesNotSupported);
 						}
 					}
 				}
@@ -133,11 +133,11 @@ namespace SpecialFunctions
 			{
 				if (Convert.ToInt32(args[1][args[1].Length - 2].Text) != 1)
 				{
-					throw new EvaluationException(Errors.ArgumentDoesNotMatchToExpected);
+					throw new EvaluationException(Errors.ArgumentDoesNotMatchToExpectedKind);
 				}
 				if (Convert.ToInt32(args[1][args[1].Length - 3].Text) != sum)
 				{
-					throw new EvaluationException(Errors.ArgumentDoesNotMatchToExpected);
+					throw new EvaluationException(Errors.ArgumentDoesNotMatchToExpectedKind);
 				}
 				varj = TalviMex.Manager.Expression.Split(args[1], args[1].Length - 1);
 			}
@@ -167,7 +167,7 @@ namespace SpecialFunctions
 		{
 			if (variable.Length > 1 || MathMethods.IsNumber(variable[0].Text))
 			{
-				throw new EvaluationException(Errors.LastParameterMustBeVariable);
+				throw new EvaluationException(Errors.VariableOfIntegrationNotSpecified);
 			}
 			double bottom = 0, top = 0;
 			int i, j, l;
@@ -245,7 +245,7 @@ namespace SpecialFunctions
 			}
 			catch
 			{
-				throw new EvaluationException(Errors.FailedToComputeIntegral);
+				throw new EvaluationException(Errors.CanNotCalculate);
 			}
 			bool neg = false;
 
@@ -295,7 +295,7 @@ namespace SpecialFunctions
 		{
 			if (variable.Length > 1 || MathMethods.IsNumber(variable[0].Text))
 			{
-				throw new EvaluationException(Errors.FunctionHaveSoleSolution);
+				throw new EvaluationException(Errors.ArgumentDoesNotMatchToExpectedKind);
 			}
 			double d = 200 / (b - a);
 			double n = (b - a) * d;
@@ -309,7 +309,7 @@ namespace SpecialFunctions
 			string lastT = expression[expression.Length - 1].Text;
 			if ((lastT == "<") || (lastT == ">") || (lastT == "≤") || (lastT == "≥") || (lastT == "≠"))
 			{
-				throw new EvaluationException(Errors.EqualsOperatorExpected);
+				throw new EvaluationException(Errors.InequalitiesNotSupported);
 			}
 			Term[] equation = expression;
 			if (lastT == "≡")
@@ -395,7 +395,7 @@ namespace SpecialFunctions
 			}
 			if (roots.Count == 0)
 			{
-				throw new EvaluationException(Errors.NoRealRootsFound);
+				throw new EvaluationException(Errors.NoRealRoots);
 			}
 			if (roots.Count == 1)
 			{
@@ -414,13 +414,13 @@ namespace SpecialFunctions
 		{
 			if (variable.Length != 1 || Char.IsNumber(variable[0].Text[0]) || variable[0].Text[0] == GlobalParams.DecimalSymbol)
 			{
-				throw new EvaluationException(Errors.FunctionHaveSoleSolution);
+				throw new EvaluationException(Errors.ArgumentDoesNotMatchToExpectedKind);
 			}
 			double bottom = TalviMex.Math.Numeric.Expression.Calculate(bottomLimit, store).obj.ToDouble();
 			double top = TalviMex.Math.Numeric.Expression.Calculate(topLimit, store).obj.ToDouble();
 			if ((top != (int)top) || (bottom != (int)bottom))
 			{
-				throw new EvaluationException(Errors.ArgumentMustBeInteger);
+				throw new EvaluationException(Errors.LimitsMustBeInteger);
 			}
 			double t;
 			if (top < bottom)
@@ -474,7 +474,7 @@ namespace SpecialFunctions
 			{
 				return trueResult;
 			}
-			throw new EvaluationException(Errors.ArgumentDoesNotMatchToExpected);
+			throw new EvaluationException(Errors.ArgumentDoesNotMatchToExpectedKind);
 		}
 
 		internal static TNumber GammaFunction(Term[] value, Store store)
@@ -482,7 +482,7 @@ namespace SpecialFunctions
 			TNumber xl = TalviMex.Math.Numeric.Expression.Calculate(value, store);
 			if (!(xl.Re() > 0))
 			{
-				throw new EvaluationException(Errors.FunctionInvalidOperation);
+				throw new EvaluationException(Errors.RealPartMustBeMoreThanZero);
 			}
 			TNumber shifted = (xl.Re() < 12) ? (xl + (12 - xl.Re().Trunc())) : xl;
 			TNumber xe = Math.Log(Math.Pow(2 * Math.PI, 0.5)) + (shifted - 0.5) * shifted.Ln() - shifted + 1 / (12 * shifted);
@@ -498,12 +498,12 @@ namespace SpecialFunctions
 			TNumber cl = TalviMex.Math.Numeric.Expression.Calculate(left, store), cr = TalviMex.Math.Numeric.Expression.Calculate(right, store);
 			if (Double.IsNaN(cl.obj.ToDouble()) || Double.IsNaN(cr.obj.ToDouble()))
 			{
-				throw new EvaluationException(Errors.OutOfVectorRange);
+				throw new EvaluationException(Errors.LimitsMustBeReal);
 			}
 			TNumber cd = next == null ? (cl < cr ? 1 : -1) : TalviMex.Math.Numeric.Expression.Calculate(next, store) - cl;
 			if ((!(0 < cd) || !(cl < cr)) && (!(0 > cd) || !(cl > cr)) && !(cl == cr))
 			{
-				throw new EvaluationException(Errors.ArgumentDoesNotMatchToExpected);
+				throw new EvaluationException(Errors.ArgumentDoesNotMatchToExpectedKind);
 			}
 			int count = (int)(Math.Abs(((cr - cl) / cd).obj.ToDouble())) + 1;
 			List<Term> terms = new List<Term>();
@@ -538,7 +538,7 @@ namespace SpecialFunctions
 			{
 				if (varr.Type != TermType.Function || varr.Text != Functions.El || varr.Items.Length != 2 || varr[0].Type != TermType.Operand || MathMethods.IsNumber(varr[0].Text))
 				{
-					throw new EvaluationException(Errors.FunctionHaveSoleSolution);
+					throw new EvaluationException(Errors.ArgumentDoesNotMatchToExpectedKind);
 				}
 			}
 			int countDiff = 1;
@@ -547,7 +547,7 @@ namespace SpecialFunctions
 				double countTemp = TalviMex.Math.Numeric.Expression.Calculate(args[2], store).obj.ToDouble();
 				if (countTemp < 0 || countTemp != (int)countTemp)
 				{
-					throw new EvaluationException(Errors.PositiveIntegerArgumentExpected);
+					throw new EvaluationException(Errors.ArgumentMustBePositiveInteger);
 				}
 				countDiff = (int)countTemp;
 			}
@@ -564,7 +564,7 @@ namespace SpecialFunctions
 		{
 			if (c0.Length > 1)
 			{
-				throw new EvaluationException(Errors.ArgumentDoesNotMatchToExpected);
+				throw new EvaluationException(Errors.ArgumentDoesNotMatchToExpectedKind);
 			}
 			Term[][] range;
 			int i, length;
@@ -600,7 +600,7 @@ namespace SpecialFunctions
 			}
 			catch
 			{
-				throw new EvaluationException(Errors.ArgumentMustBeInteger);
+				throw new EvaluationException(Errors.LimitsMustBeInteger);
 			}
 
 			for (; ; )

@@ -142,7 +142,7 @@ namespace TalviMex.Math.Symbolic {
         } else if (xr - HalfTurn/3d == Constants.Zero) {
           res = rootItem(new MItem("3"), 2d);
         } else if (xr - HalfTurn/2d == Constants.Zero) {
-          throw new EvaluationException(Errors.Infinity);
+          throw new EvaluationException(Errors.ResultIsAboveMaxAllowedPositiveNumber);
         } else if (xr - 2*HalfTurn/3d == Constants.Zero) {
           res = -rootItem(new MItem("3"), 2d);
         } else if (xr - 3*HalfTurn/4d == Constants.Zero) {
@@ -181,7 +181,7 @@ namespace TalviMex.Math.Symbolic {
       } else {
         MItem xr = x.GetItemWithOptions(true, false);
         if (xr == Constants.Zero) {
-          throw new EvaluationException(Errors.Infinity);
+          throw new EvaluationException(Errors.ResultIsAboveMaxAllowedPositiveNumber);
         } else if (xr - HalfTurn/6d == Constants.Zero) {
           res = rootItem(new MItem("3"), 2d);
         } else if (xr - HalfTurn/4d == Constants.Zero) {
@@ -197,7 +197,7 @@ namespace TalviMex.Math.Symbolic {
         } else if (xr - 5*HalfTurn/6d == Constants.Zero) {
           res = -rootItem(new MItem("3"), 2d);
         } else if (xr - HalfTurn == Constants.Zero) {
-          throw new EvaluationException(Errors.Infinity);
+          throw new EvaluationException(Errors.ResultIsAboveMaxAllowedPositiveNumber);
         }
       }
       if (res == null) {
@@ -670,7 +670,7 @@ namespace TalviMex.Math.Symbolic {
       } else if (x.Text == Functions.Pow && x.Items.Length == 2) {
         y = (x[0] ^ x[1])*(differentiationItem(x[1], variable)*funcItemLn(x[0]) + differentiationItem(x[0], variable)*x[1]/x[0]);
       } else {
-        throw new EvaluationException(Errors.CannotDifferentiate);
+        throw new EvaluationException(Errors.CanNotCalculate);
       }
       return y;
     }
@@ -765,7 +765,7 @@ namespace TalviMex.Math.Symbolic {
           }
           Result = varResult;
         } else {
-          throw new EvaluationException(Errors.CannotDifferentiate);
+          throw new EvaluationException(Errors.CanNotCalculate);
         }
         if (item.Negative) {
           Result = -Result;
@@ -844,7 +844,7 @@ namespace TalviMex.Math.Symbolic {
       if (x.IsDouble() && y.IsDouble()) {
         double value = y.ToDouble();
         if ((int)value != value) {
-          throw new EvaluationException(Errors.InvalidArgument);
+          throw new EvaluationException(Errors.WrongArguments);
         }
         return new MItem(MathMethods.LongNumberSystem(System.Math.Round(x.ToDouble(), (int)y.ToDouble())));
       }
@@ -891,7 +891,7 @@ namespace TalviMex.Math.Symbolic {
     /// </summary>
     static MItem funcItemLn(MItem x) {
       if (x == Constants.Zero) {
-        throw new EvaluationException(Errors.Undefined);
+        throw new EvaluationException(Errors.Uncertainty);
       }
       if (x.Text == Functions.Pow) {
         MItem y = x[0];
@@ -932,7 +932,7 @@ namespace TalviMex.Math.Symbolic {
     /// </summary>
     static MItem funcItemLg(MItem x) {
       if (x == Constants.Zero) {
-        throw new EvaluationException(Errors.Undefined);
+        throw new EvaluationException(Errors.Uncertainty);
       }
       if (x.Text == Functions.Pow) {
         MItem y = x[0];
@@ -981,13 +981,13 @@ namespace TalviMex.Math.Symbolic {
     /// </summary>
     static MItem funcItemLog(MItem x, MItem y) {
       if (x == Constants.Zero) {
-        throw new EvaluationException(Errors.Undefined);
+        throw new EvaluationException(Errors.Uncertainty);
       }
       if (y == Constants.Zero) {
-        throw new EvaluationException(Errors.BaseCannotBeZeroInLog);
+        throw new EvaluationException(Errors.LogarithmCanNotBeZeroBase);
       }
       if (y == 1d) {
-        throw new EvaluationException(Errors.BaseCannotBeEqualOneInLog);
+        throw new EvaluationException(Errors.LogarithmCanNotBeOneBase);
       }
       return funcItemLn(x)/funcItemLn(y);
     }
@@ -1164,12 +1164,12 @@ namespace TalviMex.Math.Symbolic {
       if (x is MMatrix && y.IsDouble()) {
         n1 = y.ToDouble();
         if (n1 != (int)n1) {
-          throw new EvaluationException(Errors.IndexOutsideBounds);
+          throw new EvaluationException(Errors.NoElementByIndex);
         }
         n = (int)n1;
         mtr = (MMatrix)x;
         if (n < 1 || n > mtr.Rows || mtr.Cols != 1) {
-          throw new EvaluationException(Errors.IndexOutsideBounds);
+          throw new EvaluationException(Errors.NoElementByIndex);
         }
         res = MItem.Create(mtr[n - 1, 0]);
         res.Negative = x.Negative ? !res.Negative : res.Negative;
@@ -1188,13 +1188,13 @@ namespace TalviMex.Math.Symbolic {
         n1 = y.ToDouble();
         n2 = z.ToDouble();
         if (n1 != (int)n1 || n2 != (int)n2) {
-          throw new EvaluationException(Errors.IndexOutsideBounds);
+          throw new EvaluationException(Errors.NoElementByIndex);
         }
         i = (int)n1;
         j = (int)n2;
         mtr = (MMatrix)x;
         if (i < 1 || j < 1 || i > mtr.Rows || j > mtr.Cols) {
-          throw new EvaluationException(Errors.IndexOutsideBounds);
+          throw new EvaluationException(Errors.NoElementByIndex);
         }
         res = MItem.Create(mtr[i - 1, j - 1]);
         res.Negative = x.Negative ? !res.Negative : res.Negative;
@@ -1230,7 +1230,7 @@ namespace TalviMex.Math.Symbolic {
           int n = (int)n1;
           MMatrix minput = (MMatrix)x;
           if (minput.Rows < n || n < 1) {
-            throw new EvaluationException(Errors.InvalidArgument);
+            throw new EvaluationException(Errors.WrongArguments);
           }
           MMatrix momega = new MMatrix(false, false, 1, minput.Cols);
           for (int j = 0, je = minput.Cols; j < je; j++) {
@@ -1253,7 +1253,7 @@ namespace TalviMex.Math.Symbolic {
           int n = (int)n1;
           MMatrix minput = (MMatrix)x;
           if (minput.Cols < n || n < 1) {
-            throw new EvaluationException(Errors.InvalidArgument);
+            throw new EvaluationException(Errors.WrongArguments);
           }
           MMatrix momega = new MMatrix(false, false, minput.Rows, 1);
           for (int j = 0, je = minput.Rows; j < je; j++) {
@@ -1332,7 +1332,7 @@ namespace TalviMex.Math.Symbolic {
 
     static MItem funcItemDiag(MItem x) {
       if (!(x is MMatrix) || ((MMatrix)x).Cols != 1) {
-        throw new EvaluationException(Errors.InvalidDiag);
+        throw new EvaluationException(Errors.ArgumentMustBeVector);
       }
       int n = ((MMatrix)x).Rows;
       MItem[] mtr = new MItem[n*n + 2];
@@ -1360,11 +1360,11 @@ namespace TalviMex.Math.Symbolic {
         int rowsc = mres.Rows;
         for (int k = 1, kk = 0; k < items.Length; k++, kk++) {
           if (!(items[k] is MMatrix)) {
-            throw new EvaluationException(Errors.HomogeneousMatrixRequired);
+            throw new EvaluationException(Errors.NumberOfRowsOrColumnsDoNotMatch);
           }
           marr[kk] = (MMatrix)items[k];
           if (mres.Cols != marr[kk].Cols) {
-            throw new EvaluationException(Errors.HomogeneousMatrixRequired);
+            throw new EvaluationException(Errors.NumberOfRowsOrColumnsDoNotMatch);
           }
           rowsc += marr[kk].Rows;
         }
@@ -1393,12 +1393,12 @@ namespace TalviMex.Math.Symbolic {
         return mr;
       }
       if (items[0].Type == TermType.Function && items[0].Text == Functions.Sys) {
-        throw new EvaluationException(Errors.HomogeneousMatrixRequired);
+        throw new EvaluationException(Errors.NumberOfRowsOrColumnsDoNotMatch);
       }
       MMatrix mtr = new MMatrix(false, false, items.Length, 1);
       for (int i = 0; i < items.Length; i++) {
         if (items[i] is MMatrix) {
-          throw new EvaluationException(Errors.HomogeneousMatrixRequired);
+          throw new EvaluationException(Errors.NumberOfRowsOrColumnsDoNotMatch);
         }
         mtr[i, 0] = items[i];
       }
@@ -1412,11 +1412,11 @@ namespace TalviMex.Math.Symbolic {
         int colsc = mres.Cols;
         for (int k = 1, kk = 0; k < items.Length; k++, kk++) {
           if (!(items[k] is MMatrix)) {
-            throw new EvaluationException(Errors.HomogeneousMatrixRequired);
+            throw new EvaluationException(Errors.NumberOfRowsOrColumnsDoNotMatch);
           }
           marr[kk] = (MMatrix)items[k];
           if (mres.Rows != marr[kk].Rows) {
-            throw new EvaluationException(Errors.HomogeneousMatrixRequired);
+            throw new EvaluationException(Errors.NumberOfRowsOrColumnsDoNotMatch);
           }
           colsc += marr[kk].Cols;
         }
@@ -1445,12 +1445,12 @@ namespace TalviMex.Math.Symbolic {
         return mr;
       }
       if (items[0].Type == TermType.Function && items[0].Text == Functions.Sys) {
-        throw new EvaluationException(Errors.HomogeneousMatrixRequired);
+        throw new EvaluationException(Errors.NumberOfRowsOrColumnsDoNotMatch);
       }
       MMatrix mtr = new MMatrix(false, false, 1, items.Length);
       for (int i = 0; i < items.Length; i++) {
         if (items[i] is MMatrix) {
-          throw new EvaluationException(Errors.HomogeneousMatrixRequired);
+          throw new EvaluationException(Errors.NumberOfRowsOrColumnsDoNotMatch);
         }
         mtr[0, i] = items[i];
       }
@@ -1469,7 +1469,7 @@ namespace TalviMex.Math.Symbolic {
         if (minput.Rows <= ix || ix < 0 || minput.Cols <= iix || iix < 0 ||
           minput.Rows <= jx || jx < 0 || minput.Cols <= jjx || jjx < 0 ||
           ix > jx || iix > jjx) {
-          throw new EvaluationException(Errors.InvalidArgument);
+          throw new EvaluationException(Errors.WrongArguments);
         }
         momega = new MMatrix(false, false, jx - ix + 1, jjx - iix + 1);
         for (i = ix, k = 0; k < momega.Rows; k++) {
@@ -1693,7 +1693,7 @@ namespace TalviMex.Math.Symbolic {
         double res = 1d;
         long i = (long)argument.ToDouble();
         if (i <= -1d) {
-          throw new EvaluationException(Errors.CannotCalcFactorial);
+          throw new EvaluationException(Errors.FactorialNotDefined);
         }
         for (int j = 2; j <= i; j++) {
           res *= j;
@@ -1703,7 +1703,7 @@ namespace TalviMex.Math.Symbolic {
         MItem[] items = new MItem[] { argument };
         return new MItem(items, Operators.Factorial, TermType.Operator, TermOrigin.Numeric, false, false);
       } else {
-        throw new EvaluationException(Errors.CannotCalcFactorial);
+        throw new EvaluationException(Errors.FactorialNotDefined);
       }
     }
 
@@ -1737,7 +1737,7 @@ namespace TalviMex.Math.Symbolic {
             if (left is MMatrix && right is MMatrix) {
               Result = ((MMatrix)left).VMultiplication((MMatrix)right);
             } else {
-              throw new EvaluationException(Errors.MatrixRequired);
+              throw new EvaluationException(Errors.ArgumentMustBeMatrixOrVector);
             }
             break;
           case Functions.Equal:
@@ -2078,13 +2078,13 @@ namespace TalviMex.Math.Symbolic {
       switch (item.Type) {
         case TermType.Operand:
           if (item.Text == Constants.EmptyOperand) {
-            throw new EvaluationException(Errors.UserInputNotHandled);
+            throw new EvaluationException(Errors.EmptyElements);
           }
           Result = item;
           break;
         case TermType.Operator:
           if (item.Text == Constants.EmptyOperator) {
-            throw new EvaluationException(Errors.UndefinedFunction);
+            throw new EvaluationException(Errors.FunctionNotDefined);
           }
           Result = operationItemBody(item, store);
           break;
@@ -2094,7 +2094,7 @@ namespace TalviMex.Math.Symbolic {
         case TermType.Name:
           throw new InvalidOperationException();
         default: 
-          throw new EvaluationException(Errors.CannotDifferentiate);
+          throw new EvaluationException(Errors.CanNotCalculate);
       }
       if (GlobalParams.Debug) {
         GlobalParams.AppendToLog("Symbolic.Expression.AtomEvaluation " + item.Text + " => " + Result, "Symbolic.Expression.AtomEvaluation");

@@ -169,7 +169,7 @@ namespace TalviMex.Math.Symbolic
                 if (!c1.Inverse && !c2.Inverse)
                 {
                     if (c1.Negative != c2.Negative)
-                        throw new EvaluationException(Errors.OperationNotSupported);
+                        throw new EvaluationException(Errors.Uncertainty);
                     else
                         return new MItem(c1);
                 }
@@ -311,7 +311,7 @@ namespace TalviMex.Math.Symbolic
         public static MItem operator *(MItem c1, MItem c2)
         {
             if ((c1.Inverse && c1.Text == Constants.ZeroStr) || (c2.Inverse && c2.Text == Constants.ZeroStr))
-                throw new EvaluationException(Errors.NoZeroDividing);
+                throw new EvaluationException(Errors.DivisionByZero);
             else if (c1 is MMatrix && c2 is MMatrix)
                 return (MMatrix)c1 * (MMatrix)c2;
             else if (c1 is MMatrix)
@@ -326,7 +326,7 @@ namespace TalviMex.Math.Symbolic
                 else if (c1.Inverse && c2.Inverse)
                     return Constants.Zero;
                 else if (c1.Inverse != c2.Inverse)
-                    throw new EvaluationException(Errors.OperationNotSupported);
+                    throw new EvaluationException(Errors.Uncertainty);
             }
             else
             {
@@ -515,7 +515,7 @@ namespace TalviMex.Math.Symbolic
                     return Constants.Zero;
             else if (c1.Text == Constants.Infinity && c1.Type == TermType.Operand)
                 if (c2 == Constants.Zero)
-                    throw new EvaluationException(Errors.OperationNotSupported);
+                    throw new EvaluationException(Errors.Uncertainty);
                 else if (c2.Negative)
                     return Constants.Zero;
                 else
@@ -523,7 +523,7 @@ namespace TalviMex.Math.Symbolic
             else if (c2 == Constants.Zero)
             {
                 if (c1 == Constants.Zero)
-                    throw new EvaluationException(Errors.OperationNotSupported);
+                    throw new EvaluationException(Errors.Uncertainty);
                 else
                     return 1;
             }
@@ -1091,7 +1091,7 @@ namespace TalviMex.Math.Symbolic
                     }
                     else
                     {
-                        throw new EvaluationException(Errors.UnknownMItemError);
+                        throw new EvaluationException(Errors.CanNotParse);
                     }
                     return ToString(negativeText + ToString(result, parentInverted, TermType.Operator), ChooseBrackets(this, outerBrackets, parentText));
                 case TermType.Function:
@@ -1113,7 +1113,7 @@ namespace TalviMex.Math.Symbolic
                                                 this.Text : this.Text.Replace(GlobalParams.DecimalSymbolSystem, GlobalParams.DecimalSymbol),
                                                 parentInverted, TermType.Operand), ChooseBrackets(this, outerBrackets, parentText));
                 default:
-                    throw new EvaluationException(Errors.UnknownMItemError);
+                    throw new EvaluationException(Errors.CanNotParse);
             }
         }
 

@@ -81,7 +81,7 @@ namespace TalviMex.Math.Symbolic
 
                 return mat;
             }
-            else throw new EvaluationException(Errors.MatrixSizesInequal);
+            else throw new EvaluationException(Errors.DimensionsDifferent);
         }
 
         public static MItem operator +(MItem c1, MMatrix c2)
@@ -165,7 +165,7 @@ namespace TalviMex.Math.Symbolic
                 return mat;
             }
 
-            else throw new EvaluationException(Errors.MatrixSizesNotCompatible);
+            else throw new EvaluationException(Errors.NumberOfRowsOrColumnsDoNotMatch);
         }
 
         public static MItem operator *(MItem c1, MMatrix c22)
@@ -213,7 +213,7 @@ namespace TalviMex.Math.Symbolic
         public static MItem operator ^(MMatrix c1, MItem c2)
         {
             if (!c2.IsDouble())
-                throw new EvaluationException(Errors.NotValidNumber);
+                throw new EvaluationException(Errors.ArgumentMustBeRealNumber);
             double dPow = c2.ToDouble();
             if (dPow == 0.0)
             {
@@ -267,7 +267,7 @@ namespace TalviMex.Math.Symbolic
 
                 return result;
             }
-            else throw new EvaluationException(Errors.OnlyVectorMultiplicationAllowed);
+            else throw new EvaluationException(Errors.CrossProductCanNotBeCalculated);
         }
 
         public MMatrix Transpose()
@@ -300,7 +300,7 @@ namespace TalviMex.Math.Symbolic
                     trace.Negative = !trace.Negative;
                 return trace;
             }
-            throw new EvaluationException(Errors.MatrixIsNotSquare);
+            throw new EvaluationException(Errors.MatrixMustBeSquare);
         }
 
         public MItem Rank()
@@ -353,7 +353,7 @@ namespace TalviMex.Math.Symbolic
             if (asAction == Functions.Det || asAction == Functions.Alg || asAction == Functions.Vminor || asAction == Functions.Minor || asAction == Functions.Invert)
             {
                 if (this.Rows != this.Cols)
-                    throw new EvaluationException(Errors.MatrixIsNotSquare);
+                    throw new EvaluationException(Errors.MatrixMustBeSquare);
             }
 
             int lRows = this.Rows;
@@ -375,9 +375,9 @@ namespace TalviMex.Math.Symbolic
             if (asAction == Functions.Vminor || asAction == Functions.Minor || asAction == Functions.Alg)
             {
                 if (this.Rows < lRow || this.Cols < lCol || lRow < 1 || lCol < 1)
-                    throw new EvaluationException(Errors.WrongRowOrCol);
+                    throw new EvaluationException(Errors.NoElementByIndex);
                 if (this.Rows < 2 && this.Cols < 2)
-                    throw new EvaluationException(Errors.MatrixMustBeBigger);
+                    throw new EvaluationException(Errors.DimensionsDifferent);
 
                 if (asAction == Functions.Alg)
                     determinant = ((lRow + lCol) % 2 == 0) ? Constants.One : -Constants.One;
@@ -467,7 +467,7 @@ namespace TalviMex.Math.Symbolic
             if (asAction == Functions.Invert || asAction == Functions.Rank)
             {
                 if (determinant.ToString() == Constants.ZeroStr && asAction == Functions.Invert)
-                    throw new EvaluationException(Errors.MatrixIsSingular);
+                    throw new EvaluationException(Errors.MatrixNoninvertible);
 
                 for (int k = lRows - 1; k >= 0; k--)
                     for (int i = k - 1; i >= 0; i--)
@@ -774,7 +774,7 @@ namespace TalviMex.Math.Symbolic
         public MMatrix GetInverse()
         {
             if (Rows != Cols)
-                throw new EvaluationException(Errors.MatrixIsNotSquare);
+                throw new EvaluationException(Errors.MatrixMustBeSquare);
 
             MMatrix inv = new MMatrix(this);
             int cols = Rows;
@@ -782,7 +782,7 @@ namespace TalviMex.Math.Symbolic
             this.mlMatrixMainTrf(ref inv, cols, cols, ref vpiv);
 
             if (!mlInv(ref inv, ref vpiv, cols))
-                throw new EvaluationException(Errors.MatrixIsSingular);
+                throw new EvaluationException(Errors.MatrixNoninvertible);
 
             return inv;
         }
