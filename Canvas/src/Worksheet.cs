@@ -1194,13 +1194,6 @@ namespace TalviMex.Control
 	}
 
 	/// <summary>
-	/// The program's name of the worksheet.
-	/// </summary>
-	public class CanvasControl : Worksheet
-	{
-	}
-
-	/// <summary>
 	/// Metadata of a worksheet in one language.
 	/// </summary>
 	public class CanvasInfo

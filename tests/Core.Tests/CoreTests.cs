@@ -27,9 +27,9 @@ namespace Core.Tests
 			GlobalParams.Plugins = PluginsManager.Load(Path.Combine(root, "bin") + Path.DirectorySeparatorChar);
 		}
 
-		static CanvasControl Type(params string[] lines)
+		static Worksheet Type(params string[] lines)
 		{
-			CanvasControl sheet = new CanvasControl();
+			Worksheet sheet = new Worksheet();
 			foreach (string line in lines)
 			{
 				foreach (char c in line)
@@ -42,9 +42,9 @@ namespace Core.Tests
 		/// <summary>
 		/// The worksheet's own mouse handler ("Down", "Move", "Up") with the left button at a point of the page.
 		/// </summary>
-		static void Mouse(CanvasControl sheet, string what, int x, int y)
+		static void Mouse(Worksheet sheet, string what, int x, int y)
 		{
-			typeof(CanvasControl).GetMethod("OnMouse" + what, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+			typeof(Worksheet).GetMethod("OnMouse" + what, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.Invoke(sheet, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
 		}
 
@@ -56,7 +56,7 @@ namespace Core.Tests
 		[Fact]
 		public void TypedMathIsParsedDrawnAndEvaluatedTopToBottom()
 		{
-			CanvasControl sheet = Type("x:=3", "f(t):=t^2", "x+1=");
+			Worksheet sheet = Type("x:=3", "f(t):=t^2", "x+1=");
 			Assert.Equal(3, sheet.Regions.Count);
 			Assert.Equal("x 3 ←", Postfix(sheet.Regions[0]));
 			Assert.Equal("x 1 + # =", Postfix(sheet.Regions[2]));
@@ -73,7 +73,7 @@ namespace Core.Tests
 		[Fact]
 		public void MoveAndDeleteAreUndoneAndRedone()
 		{
-			CanvasControl sheet = Type("1+2", "a");
+			Worksheet sheet = Type("1+2", "a");
 			RegionBase first = sheet.Regions[0];
 			System.Drawing.Point start = first.Location;
 			Mouse(sheet, "Down", start.X + 2, start.Y + 2);
@@ -96,7 +96,7 @@ namespace Core.Tests
 		[Fact]
 		public void RegionIsCopiedAndPastedAtTheCaret()
 		{
-			CanvasControl sheet = Type("y:=2");
+			Worksheet sheet = Type("y:=2");
 			sheet.CurrentRegion = sheet.Regions[0];
 			Assert.True(sheet.Copy());
 			Mouse(sheet, "Down", 90, 90);
@@ -109,7 +109,7 @@ namespace Core.Tests
 		[Fact]
 		public void RegionPluginMenuItemPlacesItsRegionAtTheCaret()
 		{
-			CanvasControl sheet = new CanvasControl();
+			Worksheet sheet = new Worksheet();
 			Mouse(sheet, "Down", 18, 27);
 			sheet.GetInsertMenuItems().Single(m => m.Text == GlobalParams.StringsGUI[75]).PerformClick();
 			foreach (char c in "hello")
@@ -123,13 +123,13 @@ namespace Core.Tests
 		[Fact]
 		public void PageIsSavedAndOpenedThroughTheFileTypePlugin()
 		{
-			CanvasControl sheet = Type("z:=5", "z*2=");
+			Worksheet sheet = Type("z:=5", "z*2=");
 			sheet.MetaData.Add("ENG", new WorksheetInfo(new CanvasInfo("Page", "", "", "", "", "")));
 			string file = Path.Combine(Path.GetTempPath(), "core_" + Guid.NewGuid().ToString("N") + ".sm");
 			try
 			{
 				Assert.True(sheet.Save(file));
-				CanvasControl opened = new CanvasControl();
+				Worksheet opened = new Worksheet();
 				Assert.True(opened.Open(file));
 				Assert.Equal(sheet.Regions.Select(Postfix), opened.Regions.Select(Postfix));
 				Assert.Equal(sheet.Regions.Select(r => r.Location), opened.Regions.Select(r => r.Location));
@@ -145,7 +145,7 @@ namespace Core.Tests
 		[Fact]
 		public void UnfinishedExpressionComesBackFromUndoAndTheFileWithItsError()
 		{
-			CanvasControl sheet = Type("1+)", "x+1");
+			Worksheet sheet = Type("1+)", "x+1");
 			sheet.Undo();
 			Assert.Equal("x+", sheet.Regions[1].ToString());
 			Assert.NotEmpty(((RegionEvaluable)sheet.Regions[1]).ErrorText);
@@ -153,7 +153,7 @@ namespace Core.Tests
 			try
 			{
 				Assert.True(sheet.Save(file));
-				CanvasControl opened = new CanvasControl();
+				Worksheet opened = new Worksheet();
 				Assert.True(opened.Open(file));
 				Assert.Equal(new[] { "1+)", "x+" }, opened.Regions.Select(r => r.ToString()));
 				Assert.All(opened.Regions, r => Assert.NotEmpty(((RegionEvaluable)r).ErrorText));
@@ -167,7 +167,7 @@ namespace Core.Tests
 		[Fact]
 		public void CollapsedAreaHidesItsRegionsAndNestedAreas()
 		{
-			CanvasControl sheet = new CanvasControl();
+			Worksheet sheet = new Worksheet();
 			AreaRegion outer = new AreaRegion { Top = true, Collapsed = true };
 			RegionBase[] page = { outer, new AreaRegion { Top = true }, new MathRegion(), new AreaRegion(), new AreaRegion(), new MathRegion() };
 			int y = 10;
@@ -183,7 +183,7 @@ namespace Core.Tests
 		[Fact]
 		public void MistakesTheWorksheetChecks()
 		{
-			CanvasControl sheet = Type("1+)");
+			Worksheet sheet = Type("1+)");
 			RegionEvaluable bad = (RegionEvaluable)sheet.Regions.Single();
 			Assert.NotEmpty(bad.ErrorText);
 			Assert.Empty(bad.Values);

@@ -74,9 +74,9 @@ namespace Program.Tests
 		/// <summary>
 		/// The worksheet that the main window holds.
 		/// </summary>
-		static CanvasControl Page(Form1 form)
+		static Worksheet Page(Form1 form)
 		{
-			return form.Controls.OfType<CanvasControl>().Single();
+			return form.Controls.OfType<Worksheet>().Single();
 		}
 
 		static string Typed(Form1 form)
@@ -181,7 +181,7 @@ namespace Program.Tests
 		{
 			using (Form1 form = Start())
 			{
-				CanvasControl page = form.Controls.OfType<CanvasControl>().Single();
+				Worksheet page = form.Controls.OfType<Worksheet>().Single();
 				page.Insert("f(x):=x^2");
 				page.Insert("ENTER");
 				foreach (var pick in new[] { Tuple.Create(1, "+"), Tuple.Create(2, "π"), Tuple.Create(4, "≤"), Tuple.Create(7, "f") })
@@ -206,7 +206,7 @@ namespace Program.Tests
 					typeof(Form).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { new MouseEventArgs(MouseButtons.Left, 1, dialog.ClientSize.Width / 2, dialog.ClientSize.Height - 5, 0) });
 					Press(dialog, 0);
 				});
-				Assert.Equal(Function.Mat + "(4" + GlobalParams.ArgumentsSeparator + "3)", form.Controls.OfType<CanvasControl>().Single().Regions[0].ToString());
+				Assert.Equal(Function.Mat + "(4" + GlobalParams.ArgumentsSeparator + "3)", form.Controls.OfType<Worksheet>().Single().Regions[0].ToString());
 			}
 		}
 
@@ -291,7 +291,7 @@ namespace Program.Tests
 			using (Form1 form = Start())
 				Answer(() => Item(form, 5, GlobalParams.StringsGUI[141]).PerformClick(), book =>
 				{
-					CanvasControl page = book.Controls.OfType<CanvasControl>().Single();
+					Worksheet page = book.Controls.OfType<Worksheet>().Single();
 					Assert.Equal("index.sm", page.Title);
 					Assert.Equal(GlobalParams.StringsMathBookContent[0], page.Regions[0].ToString());
 					page.GetType().GetMethod("OpenLink", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { "help.sm" });

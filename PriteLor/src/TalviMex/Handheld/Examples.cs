@@ -74,7 +74,7 @@ namespace TalviMex.Handheld
                 if (!System.IO.Directory.Exists(GlobalParams.ApplicationPath + "examples"))
                     return;
 
-                CanvasControl tempCanvasControl;
+                Worksheet tempWorksheet;
                 Hashtable[] tempLocalizedInfo;
                 int[] tempChosenLocalize;
                 string[] tempLocForDot;
@@ -89,8 +89,8 @@ namespace TalviMex.Handheld
                 for (int i = 0; i < tempExFiles.Length; i++)
                 {
                     tempLocalizedInfo[i] = new Hashtable();
-                    tempCanvasControl = new CanvasControl();
-                    tempCanvasControl.OpenXML(tempExFiles[i], true, true);
+                    tempWorksheet = new Worksheet();
+                    tempWorksheet.OpenXML(tempExFiles[i], true, true);
                     int engLang = -1;
                     int curLang = -1;
                     int availableLang = -1;
@@ -98,10 +98,10 @@ namespace TalviMex.Handheld
                     // lowest-indexed language the file contains. Each match stores a new
                     // CanvasInfo built from the file's entry for that language.
                     for (int j = GlobalParams.AvailableLanguages.GetLength(0) - 1; j >= 0; j--)
-                        if (tempCanvasControl.canvasInfo.ContainsKey(GlobalParams.AvailableLanguages[j, 0]))
+                        if (tempWorksheet.canvasInfo.ContainsKey(GlobalParams.AvailableLanguages[j, 0]))
                         {
                             availableLang = j;
-                            tempLocalizedInfo[i].Add(GlobalParams.AvailableLanguages[j, 0], new CanvasInfo((CanvasInfo)tempCanvasControl.canvasInfo[GlobalParams.AvailableLanguages[j, 0]]));
+                            tempLocalizedInfo[i].Add(GlobalParams.AvailableLanguages[j, 0], new CanvasInfo((CanvasInfo)tempWorksheet.canvasInfo[GlobalParams.AvailableLanguages[j, 0]]));
                             if (GlobalParams.AvailableLanguages[j, 0] == "ENG")
                                 engLang = j;
                             if (GlobalParams.AvailableLanguages[j, 0] == GlobalParams.CurLang3Letter)

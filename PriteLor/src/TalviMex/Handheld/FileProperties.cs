@@ -45,7 +45,7 @@ namespace TalviMex.Handheld
         /// <summary>
         /// Verweist auf das aktuell detailliert zubearbeitende Dokument.
         /// </summary>
-        public CanvasControl currentFile = null;
+        public Worksheet currentFile = null;
 
         /// <summary>
         /// Verweist auf die dynamisch bearbeitbare CanvasInfo's.
@@ -54,7 +54,7 @@ namespace TalviMex.Handheld
 
 
         /// <summary>
-        /// Referenz auf den CanvasControl Status.
+        /// Referenz auf den Worksheet Status.
         /// </summary>
         public CanvasEditStatus canvasEditStatus = null;
 

@@ -19,7 +19,7 @@ namespace TalviMex.Handheld
 {
 	public class Form1 : Form
 	{
-		private CanvasControl page;
+		private Worksheet page;
 		private string[] files;
 		private List<TabsControl> panels = new List<TabsControl>();
 		private List<string> recent = new List<string>();
@@ -41,7 +41,7 @@ namespace TalviMex.Handheld
 			Icon = Utility.GetIcon("app");
 
 			MenuItem file = Add(mainMenu.MenuItems, 300, null);
-			Add(file.MenuItems, 301, delegate { SetPage(new CanvasControl()); });
+			Add(file.MenuItems, 301, delegate { SetPage(new Worksheet()); });
 			Add(file.MenuItems, 164, delegate { string name = TalviMex.Dialogs.FileDialog.Open(this, Filter(FileBehavior.Open)); if (name != null) OpenFile(name); });
 			Add(file.MenuItems, 302, delegate { SaveFile(page.FileName); });
 			Add(file.MenuItems, 303, delegate { SaveFile(null); });
@@ -92,7 +92,7 @@ namespace TalviMex.Handheld
 			Add(help.MenuItems, 103, delegate { Show(new Donation()); });
 			Menu = mainMenu;
 
-			SetPage(new CanvasControl());
+			SetPage(new Worksheet());
 		}
 
 		private static MenuItem Add(System.Windows.Forms.Menu.MenuItemCollection items, int text, EventHandler click)
@@ -122,7 +122,7 @@ namespace TalviMex.Handheld
 			GlobalParams.DisposePlugins();
 		}
 
-		private void SetPage(CanvasControl value)
+		private void SetPage(Worksheet value)
 		{
 			if (page != null)
 			{

@@ -17,7 +17,7 @@ namespace TalviMex.Handheld
 		/// <summary>
 		/// The worksheet whose user-defined functions the User-defined section lists.
 		/// </summary>
-		public CanvasControl currentFile = null;
+		public Worksheet currentFile = null;
 
 		private void listBox2_SelectedIndexChanged(object sender, System.EventArgs e)
 		{

@@ -10,7 +10,7 @@ namespace TalviMex.Handheld
 	public class MathBook : Form
 	{
 		private System.ComponentModel.IContainer components;
-		private TalviMex.Control.CanvasControl book;
+		private TalviMex.Control.Worksheet book;
 		private System.Windows.Forms.MainMenu mainMenu5;
 		private System.Windows.Forms.MenuItem menuItem72;
 		private System.Windows.Forms.MenuItem menuItem73;
@@ -81,7 +81,7 @@ namespace TalviMex.Handheld
 		/// </summary>
 		private void InitializeComponent()
 		{
-            this.book = new TalviMex.Control.CanvasControl();
+            this.book = new TalviMex.Control.Worksheet();
             this.mainMenu5 = new System.Windows.Forms.MainMenu();
             this.menuItem72 = new System.Windows.Forms.MenuItem();
             this.menuItem73 = new System.Windows.Forms.MenuItem();
