@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -134,20 +133,6 @@ namespace TalviMex.Control
 		{
 			get { return metaData; }
 			set { metaData = value; }
-		}
-
-		/// <summary>
-		/// The program's view of MetaData: keys are language codes, values CanvasInfo.
-		/// </summary>
-		public Hashtable canvasInfo
-		{
-			get { return new MetaDataTable(this); }
-			set
-			{
-				metaData = new Dictionary<string, WorksheetInfo>();
-				foreach (DictionaryEntry entry in value)
-					new MetaDataTable(this).Add(entry.Key, entry.Value);
-			}
 		}
 
 		public string Title
@@ -1141,53 +1126,6 @@ namespace TalviMex.Control
 					region.Dispose();
 			}
 			base.Dispose(disposing);
-		}
-
-		#endregion
-
-		#region MetaDataTable
-
-		/// <summary>
-		/// Hashtable over the worksheet's MetaData, for the program's canvasInfo.
-		/// </summary>
-		private class MetaDataTable : Hashtable
-		{
-			private Worksheet owner;
-
-			public MetaDataTable(Worksheet owner)
-			{
-				this.owner = owner;
-			}
-
-			public override void Add(object key, object value)
-			{
-				owner.metaData.Add((string)key, value is WorksheetInfo ? (WorksheetInfo)value : new WorksheetInfo((CanvasInfo)value));
-			}
-
-			public override bool ContainsKey(object key)
-			{
-				return owner.metaData.ContainsKey((string)key);
-			}
-
-			public override bool Contains(object key)
-			{
-				return ContainsKey(key);
-			}
-
-			public override object this[object key]
-			{
-				get
-				{
-					WorksheetInfo info;
-					return owner.metaData.TryGetValue((string)key, out info) ? info : null;
-				}
-				set { owner.metaData[(string)key] = value is WorksheetInfo ? (WorksheetInfo)value : new WorksheetInfo((CanvasInfo)value); }
-			}
-
-			public override int Count
-			{
-				get { return owner.metaData.Count; }
-			}
 		}
 
 		#endregion

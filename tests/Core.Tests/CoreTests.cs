@@ -133,7 +133,7 @@ namespace Core.Tests
 				Assert.True(opened.Open(file));
 				Assert.Equal(sheet.Regions.Select(Postfix), opened.Regions.Select(Postfix));
 				Assert.Equal(sheet.Regions.Select(r => r.Location), opened.Regions.Select(r => r.Location));
-				Assert.Equal("Page", ((CanvasInfo)opened.canvasInfo["ENG"]).Title);
+				Assert.Equal("Page", opened.MetaData["ENG"].Title);
 				Assert.Equal(Path.GetFileName(file), opened.title[0]);
 			}
 			finally

@@ -99,7 +99,7 @@ namespace Program.Tests
 			{
 				Assert.Equal(Path.GetFullPath(example), Page(form).FileName);
 				Assert.Equal(2, Page(form).Regions.Count);
-				Assert.Equal("Definitions", ((CanvasInfo)Page(form).canvasInfo["ENG"]).Title);
+				Assert.Equal("Definitions", Page(form).MetaData["ENG"].Title);
 			}
 		}
 
@@ -257,7 +257,7 @@ namespace Program.Tests
 				Item(form, 0, GlobalParams.StringsGUI[304]).MenuItems.Cast<RecentToolStripItem>().Single().PerformClick();
 				Assert.Equal(file, Page(form).FileName);
 				Assert.Single(Page(form).Regions);
-				Assert.Equal("Sums", ((CanvasInfo)Page(form).canvasInfo["ENG"]).Title);
+				Assert.Equal("Sums", Page(form).MetaData["ENG"].Title);
 
 				// Cancel in the properties leaves them as they are.
 				Answer(() => Item(form, 0, GlobalParams.StringsGUI[217]).PerformClick(), dialog =>
@@ -265,7 +265,7 @@ namespace Program.Tests
 					((TextBox)Field(dialog, "tbTitle")).Text = "Other";
 					Press(dialog, 1);
 				});
-				Assert.Equal("Sums", ((CanvasInfo)Page(form).canvasInfo["ENG"]).Title);
+				Assert.Equal("Sums", Page(form).MetaData["ENG"].Title);
 			}
 		}
 

@@ -98,10 +98,10 @@ namespace TalviMex.Handheld
                     // lowest-indexed language the file contains. Each match stores a new
                     // CanvasInfo built from the file's entry for that language.
                     for (int j = GlobalParams.AvailableLanguages.GetLength(0) - 1; j >= 0; j--)
-                        if (tempWorksheet.canvasInfo.ContainsKey(GlobalParams.AvailableLanguages[j, 0]))
+                        if (tempWorksheet.MetaData.ContainsKey(GlobalParams.AvailableLanguages[j, 0]))
                         {
                             availableLang = j;
-                            tempLocalizedInfo[i].Add(GlobalParams.AvailableLanguages[j, 0], new CanvasInfo((CanvasInfo)tempWorksheet.canvasInfo[GlobalParams.AvailableLanguages[j, 0]]));
+                            tempLocalizedInfo[i].Add(GlobalParams.AvailableLanguages[j, 0], new CanvasInfo(tempWorksheet.MetaData[GlobalParams.AvailableLanguages[j, 0]]));
                             if (GlobalParams.AvailableLanguages[j, 0] == "ENG")
                                 engLang = j;
                             if (GlobalParams.AvailableLanguages[j, 0] == GlobalParams.CurLang3Letter)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
@@ -380,10 +381,10 @@ namespace TalviMex.Handheld
             int indexCurrent = -1;
             for (int i = 0; i < GlobalParams.AvailableLanguages.GetLength(0); i++)
             {
-                if (currentFile.canvasInfo.ContainsKey(GlobalParams.AvailableLanguages[i, 0]))
+                if (currentFile.MetaData.ContainsKey(GlobalParams.AvailableLanguages[i, 0]))
                 {
                     indexCurrent = i;
-                    canvasInfo.Add(GlobalParams.AvailableLanguages[i, 0], new CanvasInfo((CanvasInfo)currentFile.canvasInfo[GlobalParams.AvailableLanguages[i, 0]]));
+                    canvasInfo.Add(GlobalParams.AvailableLanguages[i, 0], new CanvasInfo(currentFile.MetaData[GlobalParams.AvailableLanguages[i, 0]]));
                 }
                 if ((GlobalParams.AvailableLanguages[i, 0] == "ENG"))
                 {
@@ -522,7 +523,7 @@ namespace TalviMex.Handheld
         private void btnOK_Click(object sender, System.EventArgs e)
         {
             currentFile.pageState = canvasEditStatus;
-            currentFile.canvasInfo = new Hashtable();
+            currentFile.MetaData = new Dictionary<string, WorksheetInfo>();
             for (int i = GlobalParams.AvailableLanguages.GetLength(0) - 1; i >= 0; i--)
             {
                 if (canvasInfo.ContainsKey(GlobalParams.AvailableLanguages[i, 0]))
@@ -532,7 +533,7 @@ namespace TalviMex.Handheld
                     {
                         if ((!string.IsNullOrEmpty(toAdd.Title) || !string.IsNullOrEmpty(toAdd.Author) || !string.IsNullOrEmpty(toAdd.Translator) || !string.IsNullOrEmpty(toAdd.Description) || !string.IsNullOrEmpty(toAdd.Company) || !string.IsNullOrEmpty(toAdd.Keywords)))
                         {
-                            currentFile.canvasInfo.Add(GlobalParams.AvailableLanguages[i, 0], new CanvasInfo(toAdd));
+                            currentFile.MetaData.Add(GlobalParams.AvailableLanguages[i, 0], new WorksheetInfo(toAdd));
                         }
                     }
                 }
