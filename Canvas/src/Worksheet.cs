@@ -1134,7 +1134,7 @@ namespace TalviMex.Control
 	/// <summary>
 	/// Metadata of a worksheet in one language.
 	/// </summary>
-	public class CanvasInfo
+	public class WorksheetInfo
 	{
 		public string Title = string.Empty;
 		public string Author = string.Empty;
@@ -1143,16 +1143,16 @@ namespace TalviMex.Control
 		public string Company = string.Empty;
 		public string Keywords = string.Empty;
 
-		public CanvasInfo()
+		public WorksheetInfo()
 		{
 		}
 
-		public CanvasInfo(CanvasInfo value)
+		public WorksheetInfo(WorksheetInfo value)
 			: this(value.Title, value.Author, value.Translator, value.Description, value.Company, value.Keywords)
 		{
 		}
 
-		public CanvasInfo(string title, string author, string translator, string description, string company, string keywords)
+		public WorksheetInfo(string title, string author, string translator, string description, string company, string keywords)
 		{
 			Title = title;
 			Author = author;
@@ -1160,21 +1160,6 @@ namespace TalviMex.Control
 			Description = description;
 			Company = company;
 			Keywords = keywords;
-		}
-	}
-
-	/// <summary>
-	/// The plug-ins' name of <see cref="CanvasInfo"/>.
-	/// </summary>
-	public class WorksheetInfo : CanvasInfo
-	{
-		public WorksheetInfo()
-		{
-		}
-
-		public WorksheetInfo(CanvasInfo value)
-			: base(value)
-		{
 		}
 	}
 }

@@ -79,7 +79,7 @@ namespace TalviMex.Handheld
                 int[] tempChosenLocalize;
                 string[] tempLocForDot;
                 string tempText;
-                CanvasInfo metaInfo;
+                WorksheetInfo metaInfo;
                 string[] tempExFiles = System.IO.Directory.GetFiles(GlobalParams.ApplicationPath + "examples", "*.sm");
                 List<ListBoxItemExample> itemsList = new List<ListBoxItemExample>();
 
@@ -96,12 +96,12 @@ namespace TalviMex.Handheld
                     int availableLang = -1;
                     // Scans the language table backwards, so availableLang ends on the
                     // lowest-indexed language the file contains. Each match stores a new
-                    // CanvasInfo built from the file's entry for that language.
+                    // WorksheetInfo built from the file's entry for that language.
                     for (int j = GlobalParams.AvailableLanguages.GetLength(0) - 1; j >= 0; j--)
                         if (tempWorksheet.MetaData.ContainsKey(GlobalParams.AvailableLanguages[j, 0]))
                         {
                             availableLang = j;
-                            tempLocalizedInfo[i].Add(GlobalParams.AvailableLanguages[j, 0], new CanvasInfo(tempWorksheet.MetaData[GlobalParams.AvailableLanguages[j, 0]]));
+                            tempLocalizedInfo[i].Add(GlobalParams.AvailableLanguages[j, 0], new WorksheetInfo(tempWorksheet.MetaData[GlobalParams.AvailableLanguages[j, 0]]));
                             if (GlobalParams.AvailableLanguages[j, 0] == "ENG")
                                 engLang = j;
                             if (GlobalParams.AvailableLanguages[j, 0] == GlobalParams.CurLang3Letter)
@@ -118,13 +118,13 @@ namespace TalviMex.Handheld
                     else
                         tempChosenLocalize[i] = -1;
                     if (tempChosenLocalize[i] != -1)
-                        metaInfo = (CanvasInfo)tempLocalizedInfo[i][GlobalParams.AvailableLanguages[tempChosenLocalize[i], 0]];
+                        metaInfo = (WorksheetInfo)tempLocalizedInfo[i][GlobalParams.AvailableLanguages[tempChosenLocalize[i], 0]];
                     else
                     {
                         // With no known language, the bare file name becomes the title and the
                         // other fields are left empty.
                         tempLocForDot = tempExFiles[i].Split(Path.DirectorySeparatorChar);
-                        metaInfo = new CanvasInfo(tempLocForDot[tempLocForDot.Length - 1], string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+                        metaInfo = new WorksheetInfo(tempLocForDot[tempLocForDot.Length - 1], string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
                     }
                     // When the shown language is not the current one, the second column of its
                     // language row is prefixed in parentheses; e.g. with only ENG present the text
@@ -352,8 +352,8 @@ namespace TalviMex.Handheld
                 }
             }
 
-            private CanvasInfo metaInfo;
-            public CanvasInfo MetaInfo
+            private WorksheetInfo metaInfo;
+            public WorksheetInfo MetaInfo
             {
                 get
                 {
@@ -365,7 +365,7 @@ namespace TalviMex.Handheld
                 }
             }
 
-            public ListBoxItemExample(string text, string fileName, CanvasInfo metaInfo)
+            public ListBoxItemExample(string text, string fileName, WorksheetInfo metaInfo)
                 : base(text, 2, 2)
             {
                 this.fileName = fileName;

@@ -49,7 +49,7 @@ namespace TalviMex.Handheld
         public Worksheet currentFile = null;
 
         /// <summary>
-        /// Verweist auf die dynamisch bearbeitbare CanvasInfo's.
+        /// Verweist auf die dynamisch bearbeitbare WorksheetInfo's.
         /// </summary>
         public Hashtable canvasInfo = null;
 
@@ -384,7 +384,7 @@ namespace TalviMex.Handheld
                 if (currentFile.MetaData.ContainsKey(GlobalParams.AvailableLanguages[i, 0]))
                 {
                     indexCurrent = i;
-                    canvasInfo.Add(GlobalParams.AvailableLanguages[i, 0], new CanvasInfo(currentFile.MetaData[GlobalParams.AvailableLanguages[i, 0]]));
+                    canvasInfo.Add(GlobalParams.AvailableLanguages[i, 0], new WorksheetInfo(currentFile.MetaData[GlobalParams.AvailableLanguages[i, 0]]));
                 }
                 if ((GlobalParams.AvailableLanguages[i, 0] == "ENG"))
                 {
@@ -445,7 +445,7 @@ namespace TalviMex.Handheld
         /// </summary>
         private void AddKey(string key)
         {
-            canvasInfo.Add(key, new CanvasInfo());
+            canvasInfo.Add(key, new WorksheetInfo());
         }
 
 
@@ -466,7 +466,7 @@ namespace TalviMex.Handheld
         {
             if (currentFile != null && canvasInfo.ContainsKey(GlobalParams.AvailableLanguages[cbLanguage.SelectedIndex, 0]))
             {
-                CanvasInfo info = (CanvasInfo)canvasInfo[GlobalParams.AvailableLanguages[cbLanguage.SelectedIndex, 0]];
+                WorksheetInfo info = (WorksheetInfo)canvasInfo[GlobalParams.AvailableLanguages[cbLanguage.SelectedIndex, 0]];
                 // Value-Felder mit Werten füllen:
                 tbTitle.Text = info.Title;
                 tbAuthor.Text = info.Author;
@@ -489,32 +489,32 @@ namespace TalviMex.Handheld
 
         private void tbTitle_TextChanged(object sender, System.EventArgs e)
         {
-            ((CanvasInfo)canvasInfo[GetKey()]).Title = tbTitle.Text;
+            ((WorksheetInfo)canvasInfo[GetKey()]).Title = tbTitle.Text;
         }
 
         private void tbAuthor_TextChanged(object sender, System.EventArgs e)
         {
-            ((CanvasInfo)canvasInfo[GetKey()]).Author = tbAuthor.Text;
+            ((WorksheetInfo)canvasInfo[GetKey()]).Author = tbAuthor.Text;
         }
 
         private void tbTranslator_TextChanged(object sender, System.EventArgs e)
         {
-            ((CanvasInfo)canvasInfo[GetKey()]).Translator = tbTranslator.Text;
+            ((WorksheetInfo)canvasInfo[GetKey()]).Translator = tbTranslator.Text;
         }
 
         private void tbDescription_TextChanged(object sender, System.EventArgs e)
         {
-            ((CanvasInfo)canvasInfo[GetKey()]).Description = tbDescription.Text;
+            ((WorksheetInfo)canvasInfo[GetKey()]).Description = tbDescription.Text;
         }
 
         private void tbCompany_TextChanged(object sender, System.EventArgs e)
         {
-            ((CanvasInfo)canvasInfo[GetKey()]).Company = tbCompany.Text;
+            ((WorksheetInfo)canvasInfo[GetKey()]).Company = tbCompany.Text;
         }
 
         private void tbKeywords_TextChanged(object sender, System.EventArgs e)
         {
-            ((CanvasInfo)canvasInfo[GetKey()]).Keywords = tbKeywords.Text;
+            ((WorksheetInfo)canvasInfo[GetKey()]).Keywords = tbKeywords.Text;
         }
 
         /// <summary>
@@ -528,7 +528,7 @@ namespace TalviMex.Handheld
             {
                 if (canvasInfo.ContainsKey(GlobalParams.AvailableLanguages[i, 0]))
                 {
-                    CanvasInfo toAdd = (CanvasInfo)canvasInfo[GlobalParams.AvailableLanguages[i, 0]];
+                    WorksheetInfo toAdd = (WorksheetInfo)canvasInfo[GlobalParams.AvailableLanguages[i, 0]];
                     if (((toAdd != null)))
                     {
                         if ((!string.IsNullOrEmpty(toAdd.Title) || !string.IsNullOrEmpty(toAdd.Author) || !string.IsNullOrEmpty(toAdd.Translator) || !string.IsNullOrEmpty(toAdd.Description) || !string.IsNullOrEmpty(toAdd.Company) || !string.IsNullOrEmpty(toAdd.Keywords)))
