@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -134,20 +133,6 @@ namespace TalviMex.Control
 		{
 			get { return metaData; }
 			set { metaData = value; }
-		}
-
-		/// <summary>
-		/// The program's view of MetaData: keys are language codes, values CanvasInfo.
-		/// </summary>
-		public Hashtable canvasInfo
-		{
-			get { return new MetaDataTable(this); }
-			set
-			{
-				metaData = new Dictionary<string, WorksheetInfo>();
-				foreach (DictionaryEntry entry in value)
-					new MetaDataTable(this).Add(entry.Key, entry.Value);
-			}
 		}
 
 		public string Title
@@ -1144,66 +1129,12 @@ namespace TalviMex.Control
 		}
 
 		#endregion
-
-		#region MetaDataTable
-
-		/// <summary>
-		/// Hashtable over the worksheet's MetaData, for the program's canvasInfo.
-		/// </summary>
-		private class MetaDataTable : Hashtable
-		{
-			private Worksheet owner;
-
-			public MetaDataTable(Worksheet owner)
-			{
-				this.owner = owner;
-			}
-
-			public override void Add(object key, object value)
-			{
-				owner.metaData.Add((string)key, value is WorksheetInfo ? (WorksheetInfo)value : new WorksheetInfo((CanvasInfo)value));
-			}
-
-			public override bool ContainsKey(object key)
-			{
-				return owner.metaData.ContainsKey((string)key);
-			}
-
-			public override bool Contains(object key)
-			{
-				return ContainsKey(key);
-			}
-
-			public override object this[object key]
-			{
-				get
-				{
-					WorksheetInfo info;
-					return owner.metaData.TryGetValue((string)key, out info) ? info : null;
-				}
-				set { owner.metaData[(string)key] = value is WorksheetInfo ? (WorksheetInfo)value : new WorksheetInfo((CanvasInfo)value); }
-			}
-
-			public override int Count
-			{
-				get { return owner.metaData.Count; }
-			}
-		}
-
-		#endregion
-	}
-
-	/// <summary>
-	/// The program's name of the worksheet.
-	/// </summary>
-	public class CanvasControl : Worksheet
-	{
 	}
 
 	/// <summary>
 	/// Metadata of a worksheet in one language.
 	/// </summary>
-	public class CanvasInfo
+	public class WorksheetInfo
 	{
 		public string Title = string.Empty;
 		public string Author = string.Empty;
@@ -1212,16 +1143,16 @@ namespace TalviMex.Control
 		public string Company = string.Empty;
 		public string Keywords = string.Empty;
 
-		public CanvasInfo()
+		public WorksheetInfo()
 		{
 		}
 
-		public CanvasInfo(CanvasInfo value)
+		public WorksheetInfo(WorksheetInfo value)
 			: this(value.Title, value.Author, value.Translator, value.Description, value.Company, value.Keywords)
 		{
 		}
 
-		public CanvasInfo(string title, string author, string translator, string description, string company, string keywords)
+		public WorksheetInfo(string title, string author, string translator, string description, string company, string keywords)
 		{
 			Title = title;
 			Author = author;
@@ -1229,21 +1160,6 @@ namespace TalviMex.Control
 			Description = description;
 			Company = company;
 			Keywords = keywords;
-		}
-	}
-
-	/// <summary>
-	/// The plug-ins' name of <see cref="CanvasInfo"/>.
-	/// </summary>
-	public class WorksheetInfo : CanvasInfo
-	{
-		public WorksheetInfo()
-		{
-		}
-
-		public WorksheetInfo(CanvasInfo value)
-			: base(value)
-		{
 		}
 	}
 }

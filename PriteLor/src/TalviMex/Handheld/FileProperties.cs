@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
@@ -45,16 +46,16 @@ namespace TalviMex.Handheld
         /// <summary>
         /// Verweist auf das aktuell detailliert zubearbeitende Dokument.
         /// </summary>
-        public CanvasControl currentFile = null;
+        public Worksheet currentFile = null;
 
         /// <summary>
-        /// Verweist auf die dynamisch bearbeitbare CanvasInfo's.
+        /// Verweist auf die dynamisch bearbeitbare WorksheetInfo's.
         /// </summary>
         public Hashtable canvasInfo = null;
 
 
         /// <summary>
-        /// Referenz auf den CanvasControl Status.
+        /// Referenz auf den Worksheet Status.
         /// </summary>
         public CanvasEditStatus canvasEditStatus = null;
 
@@ -380,10 +381,10 @@ namespace TalviMex.Handheld
             int indexCurrent = -1;
             for (int i = 0; i < GlobalParams.AvailableLanguages.GetLength(0); i++)
             {
-                if (currentFile.canvasInfo.ContainsKey(GlobalParams.AvailableLanguages[i, 0]))
+                if (currentFile.MetaData.ContainsKey(GlobalParams.AvailableLanguages[i, 0]))
                 {
                     indexCurrent = i;
-                    canvasInfo.Add(GlobalParams.AvailableLanguages[i, 0], new CanvasInfo((CanvasInfo)currentFile.canvasInfo[GlobalParams.AvailableLanguages[i, 0]]));
+                    canvasInfo.Add(GlobalParams.AvailableLanguages[i, 0], new WorksheetInfo(currentFile.MetaData[GlobalParams.AvailableLanguages[i, 0]]));
                 }
                 if ((GlobalParams.AvailableLanguages[i, 0] == "ENG"))
                 {
@@ -444,7 +445,7 @@ namespace TalviMex.Handheld
         /// </summary>
         private void AddKey(string key)
         {
-            canvasInfo.Add(key, new CanvasInfo());
+            canvasInfo.Add(key, new WorksheetInfo());
         }
 
 
@@ -465,7 +466,7 @@ namespace TalviMex.Handheld
         {
             if (currentFile != null && canvasInfo.ContainsKey(GlobalParams.AvailableLanguages[cbLanguage.SelectedIndex, 0]))
             {
-                CanvasInfo info = (CanvasInfo)canvasInfo[GlobalParams.AvailableLanguages[cbLanguage.SelectedIndex, 0]];
+                WorksheetInfo info = (WorksheetInfo)canvasInfo[GlobalParams.AvailableLanguages[cbLanguage.SelectedIndex, 0]];
                 // Value-Felder mit Werten füllen:
                 tbTitle.Text = info.Title;
                 tbAuthor.Text = info.Author;
@@ -488,32 +489,32 @@ namespace TalviMex.Handheld
 
         private void tbTitle_TextChanged(object sender, System.EventArgs e)
         {
-            ((CanvasInfo)canvasInfo[GetKey()]).Title = tbTitle.Text;
+            ((WorksheetInfo)canvasInfo[GetKey()]).Title = tbTitle.Text;
         }
 
         private void tbAuthor_TextChanged(object sender, System.EventArgs e)
         {
-            ((CanvasInfo)canvasInfo[GetKey()]).Author = tbAuthor.Text;
+            ((WorksheetInfo)canvasInfo[GetKey()]).Author = tbAuthor.Text;
         }
 
         private void tbTranslator_TextChanged(object sender, System.EventArgs e)
         {
-            ((CanvasInfo)canvasInfo[GetKey()]).Translator = tbTranslator.Text;
+            ((WorksheetInfo)canvasInfo[GetKey()]).Translator = tbTranslator.Text;
         }
 
         private void tbDescription_TextChanged(object sender, System.EventArgs e)
         {
-            ((CanvasInfo)canvasInfo[GetKey()]).Description = tbDescription.Text;
+            ((WorksheetInfo)canvasInfo[GetKey()]).Description = tbDescription.Text;
         }
 
         private void tbCompany_TextChanged(object sender, System.EventArgs e)
         {
-            ((CanvasInfo)canvasInfo[GetKey()]).Company = tbCompany.Text;
+            ((WorksheetInfo)canvasInfo[GetKey()]).Company = tbCompany.Text;
         }
 
         private void tbKeywords_TextChanged(object sender, System.EventArgs e)
         {
-            ((CanvasInfo)canvasInfo[GetKey()]).Keywords = tbKeywords.Text;
+            ((WorksheetInfo)canvasInfo[GetKey()]).Keywords = tbKeywords.Text;
         }
 
         /// <summary>
@@ -522,17 +523,17 @@ namespace TalviMex.Handheld
         private void btnOK_Click(object sender, System.EventArgs e)
         {
             currentFile.pageState = canvasEditStatus;
-            currentFile.canvasInfo = new Hashtable();
+            currentFile.MetaData = new Dictionary<string, WorksheetInfo>();
             for (int i = GlobalParams.AvailableLanguages.GetLength(0) - 1; i >= 0; i--)
             {
                 if (canvasInfo.ContainsKey(GlobalParams.AvailableLanguages[i, 0]))
                 {
-                    CanvasInfo toAdd = (CanvasInfo)canvasInfo[GlobalParams.AvailableLanguages[i, 0]];
+                    WorksheetInfo toAdd = (WorksheetInfo)canvasInfo[GlobalParams.AvailableLanguages[i, 0]];
                     if (((toAdd != null)))
                     {
                         if ((!string.IsNullOrEmpty(toAdd.Title) || !string.IsNullOrEmpty(toAdd.Author) || !string.IsNullOrEmpty(toAdd.Translator) || !string.IsNullOrEmpty(toAdd.Description) || !string.IsNullOrEmpty(toAdd.Company) || !string.IsNullOrEmpty(toAdd.Keywords)))
                         {
-                            currentFile.canvasInfo.Add(GlobalParams.AvailableLanguages[i, 0], new CanvasInfo(toAdd));
+                            currentFile.MetaData.Add(GlobalParams.AvailableLanguages[i, 0], new WorksheetInfo(toAdd));
                         }
                     }
                 }
