@@ -1706,7 +1706,7 @@ namespace TalviMex.Math.Numeric
 			
 			if(fName == Functions.Det || 
 			   fName == Functions.Alg || 
-			   fName == Functions.VMinor || 
+			   fName == Functions.Vminor || 
 			   fName == Functions.Minor ||
 			   fName == Functions.Solvels)
 			{
@@ -1724,7 +1724,7 @@ namespace TalviMex.Math.Numeric
 				// solvels doubles the width to hold the identity beside the matrix.
 				cols = unit.GetLength (1) * 2;
 			}
-			if(fName == Functions.Minor || fName == Functions.VMinor || fName == Functions.Alg)
+			if(fName == Functions.Minor || fName == Functions.Vminor || fName == Functions.Alg)
 			{
 				// The minor modes work on the (n-1) x (n-1) matrix left after deleting one row and
 				// one column.
@@ -1738,7 +1738,7 @@ namespace TalviMex.Math.Numeric
 			
 			int _p, _q, i, j, k, g, i_, j_, k_, i__, _i, j__;
 			
-			if(fName == Functions.Minor || fName == Functions.VMinor || fName == Functions.Alg)
+			if(fName == Functions.Minor || fName == Functions.Vminor || fName == Functions.Alg)
 			{
 				if(fName == Functions.Alg)
 				{
@@ -1766,7 +1766,7 @@ namespace TalviMex.Math.Numeric
 						++_q;
 					}
 				}
-				if(fName == Functions.VMinor)
+				if(fName == Functions.Vminor)
 				{
 					return new TMatrix (A);
 				}
@@ -3143,7 +3143,7 @@ namespace TalviMex.Math.Numeric
 				throw new EvaluationException (Errors.MatrixWrongDimM1onVMinor);
 			}
 			
-			return fMatrix (Functions.VMinor, row, col);
+			return fMatrix (Functions.Vminor, row, col);
 		}
 		
 		/// <summary>Минор.</summary>

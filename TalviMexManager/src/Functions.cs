@@ -888,10 +888,6 @@ namespace TalviMex.Manager
 		/// </summary>
 		public const string I = "%i";
 		/// <summary>
-		/// Vminor
-		/// </summary>
-		public const string VMinor = Vminor;
-		/// <summary>
 		/// быстрое преобразование Фурье
 		/// </summary>
 		public const string FFT = "fft";
