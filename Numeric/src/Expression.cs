@@ -20,12 +20,12 @@ namespace TalviMex.Math.Numeric
 
         static TNumber ThrowException_Expression(Term term, int count)
         {
-            if (term.Text == Functions.Empty)
+            if (term.Text == Symbols.EmptyOperand)
                 throw new EvaluationException(Errors.LNonFull, new Exception(count.ToString()));
 
-            var args = Functions.Empty;
+            var args = Symbols.EmptyOperand;
             for (int i = 1; i < term.ChildCount; i++)
-                args += GlobalParams.ArgumentsSeparator + Functions.Empty;
+                args += GlobalParams.ArgumentsSeparator + Symbols.EmptyOperand;
             throw new EvaluationException(Errors.Psu, new Exception(count.ToString()),
                 term.Text + GlobalParams.BracketBegin + args + GlobalParams.BracketEnd + " " + EvaluationException.GetErrorText(Errors.Psu));
         }
@@ -38,17 +38,17 @@ namespace TalviMex.Math.Numeric
 
                     switch (term.Text)
                     {
-                        case Functions.Plus:
+                        case Operators.Composition:
 
                             stack[length - 1] = stack[length - 1];
                             break;
 
-                        case Functions.Minus:
+                        case Operators.Substraction:
 
                             stack[length - 1] = (TNumber)0.0 - stack[length - 1];
                             break;
 
-                        case Functions.PlusMinus:
+                        case Operators.PlusMinus:
 
                             int count_plus_minus = 1;
 
@@ -81,7 +81,7 @@ namespace TalviMex.Math.Numeric
 
                             break;
 
-                        case Functions.MinusPlus:
+                        case Operators.MinusPlus:
 
                             int count_minus_plus = 1;
 
@@ -114,7 +114,7 @@ namespace TalviMex.Math.Numeric
 
                             break;
 
-                        case Functions.Not:
+                        case Operators.BooleanNot:
 
                             stack[length - 1] = (stack[length - 1] == (TNumber)0.0) ? 1 : 0;
 
@@ -137,27 +137,27 @@ namespace TalviMex.Math.Numeric
 
                     switch (term.Text)
                     {
-                        case Functions.Plus:
+                        case Operators.Composition:
 
                             stack[length - 2] = stack[length - 2] + stack[length - 1];
                             break;
 
-                        case Functions.Minus:
+                        case Operators.Substraction:
 
                             stack[length - 2] = stack[length - 2] - stack[length - 1];
                             break;
 
-                        case Functions.Multiplication:
+                        case Operators.Multiplication:
 
                             stack[length - 2] = stack[length - 2] * stack[length - 1];
                             break;
 
-                        case Functions.Division:
+                        case Operators.Division:
 
                             stack[length - 2] = stack[length - 2] / stack[length - 1];
                             break;
 
-                        case Functions.PlusMinus:
+                        case Operators.PlusMinus:
 
                             int count_plus_minus = 1;
 
@@ -190,7 +190,7 @@ namespace TalviMex.Math.Numeric
 
                             break;
 
-                        case Functions.MinusPlus:
+                        case Operators.MinusPlus:
 
                             int count_minus_plus = 1;
 
@@ -223,63 +223,63 @@ namespace TalviMex.Math.Numeric
 
                             break;
 
-                        case Functions.Equal:
+                        case Operators.BooleanEqual:
 
                             stack[length - 2] = ((stack[length - 2] == stack[length - 1]) ? 1 : 0);
                             break;
 
-                        case Functions.NotEqual:
+                        case Operators.BooleanNotEqual:
 
                             stack[length - 2] = ((stack[length - 2] != stack[length - 1]) ? 1 : 0);
                             break;
 
-                        case Functions.Greater:
+                        case Operators.BooleanMore:
 
                             stack[length - 2] = ((stack[length - 2] > stack[length - 1]) ? 1 : 0);
                             break;
 
-                        case Functions.Less:
+                        case Operators.BooleanLess:
 
                             stack[length - 2] = ((stack[length - 2] < stack[length - 1]) ? 1 : 0);
                             break;
 
-                        case Functions.GreaterEq:
+                        case Operators.BooleanMoreOrEqual:
 
                             stack[length - 2] = ((stack[length - 2] < stack[length - 1]) ? 0 : 1);
                             break;
 
-                        case Functions.LessEq:
+                        case Operators.BooleanLessOrEqual:
 
                             stack[length - 2] = ((stack[length - 2] > stack[length - 1]) ? 0 : 1);
                             break;
 
-                        case Functions.And:
+                        case Operators.BooleanAnd:
 
                             stack[length - 2] = (((stack[length - 2] != 0) && (stack[length - 1] != 0)) ? 1 : 0);
                             break;
 
-                        case Functions.Or:
+                        case Operators.BooleanOr:
 
                             stack[length - 2] = (((stack[length - 2] != 0) || (stack[length - 1] != 0)) ? 1 : 0);
                             break;
 
-                        case Functions.Xor:
+                        case Operators.BooleanXor:
 
                             stack[length - 2] = ((((stack[length - 2] == 0) && (stack[length - 1] != 0)) ||
                                 ((stack[length - 2] != 0) && (stack[length - 1] == 0))) ? 1 : 0);
                             break;
 
-                        case Functions.MultiplicationVector:
+                        case Operators.VectorMultiplication:
 
                             stack[length - 2] = stack[length - 2].VMultiplication(stack[length - 1]);
                             break;
 
-                        case Functions.Power:
+                        case Operators.Exponentiation:
 
                             stack[length - 2] = stack[length - 2].Power(stack[length - 1]);
                             break;
 
-                        case Functions.Equal + Functions.Equal:
+                        case Operators.BooleanEqual + Operators.BooleanEqual:
 
                             throw new EvaluationException(Errors.OneEqual, new Exception(count.ToString()));
 
@@ -516,7 +516,7 @@ namespace TalviMex.Math.Numeric
                     stack[length - 1] = stack[length - 1].PolyRoots();
                 }
                 else if (term.Text == (Functions.Polyroots
-                    + ',' + Functions.Empty))
+                    + ',' + Symbols.EmptyOperand))
                 {
                     stack[length - 1] = stack[length - 1].PolyRootsByRadicals();
                 }
@@ -619,7 +619,7 @@ namespace TalviMex.Math.Numeric
                     stack[length - 2] = stack[length - 2].CSort(stack[length - 1]);
                 }
                 else if (term.Text == Functions.FFT
-                    + ',' + Functions.Empty)
+                    + ',' + Symbols.EmptyOperand)
                 {
                     stack[length - 2] = stack[length - 2].FFT(stack[length - 1]);
                 }
@@ -787,12 +787,12 @@ namespace TalviMex.Math.Numeric
 
                     case TermType.A:
 
-                        bool term_minus = (value[count].Text[0] == Functions.Minus[0]);
+                        bool term_minus = (value[count].Text[0] == Operators.Substraction[0]);
 
                         obj_value = value[count].Text.
                             TrimStart('-');
 
-                        if (obj_value == Functions.Inf)
+                        if (obj_value == Symbols.Infinity)
                         {
                             stack[length] = new TInfinity(term_minus ? InfType.infNeg : InfType.infPos);
 
@@ -818,7 +818,7 @@ namespace TalviMex.Math.Numeric
 
                             else if (!MathMethods.IsNumber(obj_value))
                             {
-                                if (obj_value == Functions.Empty)
+                                if (obj_value == Symbols.EmptyOperand)
                                     throw new EvaluationException(Errors.LNonFull, new Exception(count.ToString()));
 
                                 if (obj_value.Length >= 2)

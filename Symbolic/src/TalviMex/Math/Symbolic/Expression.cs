@@ -19,7 +19,7 @@ namespace TalviMex.Math.Symbolic {
     /// </summary>
     static MItem rootItem(MItem a, MItem b) {
       b.Inverse = !b.Inverse;
-      return MItem.Create(new MItem[] { a, b }, Functions.Pow, TermType.Operation, TermOrigin.Calculated, false, false);
+      return MItem.Create(new MItem[] { a, b }, Operators.Exponentiation, TermType.Operation, TermOrigin.Calculated, false, false);
     }
 
     /// <summary>
@@ -283,7 +283,7 @@ namespace TalviMex.Math.Symbolic {
             res.Negative = !res.Negative;
           }
         }
-      } else if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
+      } else if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Operators.Multiplication || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
         MItem xr = x.GetItemWithOptions(true, false);
         if (xr == Constants.Zero) {
           res = 0d;
@@ -317,7 +317,7 @@ namespace TalviMex.Math.Symbolic {
             res = x[0];
           }
         }
-      } else if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
+      } else if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Operators.Multiplication || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
         MItem xr = x.GetItemWithOptions(true, false);
         if (xr == Constants.Zero) {
           res = HalfTurn / 2d;
@@ -342,7 +342,7 @@ namespace TalviMex.Math.Symbolic {
     /// </summary>
     static MItem funcItemSec0f(MItem x, ActionContext store) {
       MItem res = funcItemArcsec(x);
-      if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
+      if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Operators.Multiplication || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
         MItem xr = x.GetItemWithOptions(true, false);
         if (xr.ToString() == "90") {
           res = HalfTurn / 2d;
@@ -367,7 +367,7 @@ namespace TalviMex.Math.Symbolic {
     /// </summary>
     static MItem funcItemCosec0f(MItem x, ActionContext store) {
       MItem res = funcItemArccosec(x);
-      if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
+      if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Operators.Multiplication || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
         MItem xr = x.GetItemWithOptions(true, false);
         if (xr.ToString() == "90") {
           res = 0d;
@@ -399,7 +399,7 @@ namespace TalviMex.Math.Symbolic {
             res.Negative = !res.Negative;
           }
         }
-      } else if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
+      } else if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Operators.Multiplication || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
         MItem xr = x.GetItemWithOptions(true, false);
         if (xr == Constants.Zero) {
           res = 0d;
@@ -433,7 +433,7 @@ namespace TalviMex.Math.Symbolic {
             res = x[0];
           }
         }
-      } else if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Functions.Mul || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
+      } else if (x.Type == TermType.Number || (x.Type == TermType.Operation && x.Text == Operators.Multiplication || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
         MItem xr = x.GetItemWithOptions(true, false);
         if (xr.Text == "90") {
           res = 0d;
@@ -647,12 +647,12 @@ namespace TalviMex.Math.Symbolic {
     /// </summary>
     static MItem funcItemDiffNSys(MItem x, MItem variable) {
       MItem y;
-      if (x.Text == Functions.Plus) {
+      if (x.Text == Operators.Composition) {
         y = differentiationItem(x[0], variable);
         for (int i = 1, ie = x.Items.Length; i < ie; i++) {
           y += differentiationItem(x[i], variable);
         }
-      } else if (x.Text == Functions.Mul) {
+      } else if (x.Text == Operators.Multiplication) {
         y = 0d;
         MItem yi;
         int i = 0, ie = x.Items.Length;
@@ -665,9 +665,9 @@ namespace TalviMex.Math.Symbolic {
           i++;
           y += yi;
         }
-      } else if (x.Text == Functions.Div && x.Items.Length == 2) {
+      } else if (x.Text == Operators.Division && x.Items.Length == 2) {
         y = (differentiationItem(x[0], variable)*x[1] - x[0]*differentiationItem(x[1], variable))/(x[1] ^ 2d);
-      } else if (x.Text == Functions.Pow && x.Items.Length == 2) {
+      } else if (x.Text == Operators.Exponentiation && x.Items.Length == 2) {
         y = (x[0] ^ x[1])*(differentiationItem(x[1], variable)*funcItemLn(x[0]) + differentiationItem(x[0], variable)*x[1]/x[0]);
       } else {
         throw new EvaluationException(Errors.CannotDifferentiate);
@@ -805,7 +805,7 @@ namespace TalviMex.Math.Symbolic {
       if (x.Inverse && x.Origin == TermOrigin.Input) {
         return x.GetItemWithOptions(true, false);
       }
-      if (x.Type == TermType.Operation && x.Text == Functions.Mul) {
+      if (x.Type == TermType.Operation && x.Text == Operators.Multiplication) {
         double v = 1d;
         int i;
         for (i = x.Items.Length-1; i >= 0; i--) {
@@ -862,7 +862,7 @@ namespace TalviMex.Math.Symbolic {
       if (x.Inverse && x.Origin == TermOrigin.Input) {
         return new MItem(new MItem[] { }, MathMethods.LongNumberSystem(System.Math.Truncate(1d/Convert.ToDouble(x.Text))), TermType.Number, TermOrigin.Input, x.Negative, false);
       }
-      if (x.Type == TermType.Operation && x.Text == Functions.Mul) {
+      if (x.Type == TermType.Operation && x.Text == Operators.Multiplication) {
         double v = 1d;
         int i;
         for (i = x.Items.Length-1; i >= 0; i--) {
@@ -893,7 +893,7 @@ namespace TalviMex.Math.Symbolic {
       if (x == Constants.Zero) {
         throw new EvaluationException(Errors.Undefined);
       }
-      if (x.Text == Functions.Pow) {
+      if (x.Text == Operators.Exponentiation) {
         MItem y = x[0];
         if (x.Negative) {
           y = -y;
@@ -903,7 +903,7 @@ namespace TalviMex.Math.Symbolic {
         }
         return x[1]*funcItemLn(y);
       }
-      if (x.Text == Functions.Mul) {
+      if (x.Text == Operators.Multiplication) {
         MItem mltRes = Constants.Zero;
         for (int i = 0; i < x.Items.Length; i++) {
           bool inv = x.Inverse;
@@ -934,7 +934,7 @@ namespace TalviMex.Math.Symbolic {
       if (x == Constants.Zero) {
         throw new EvaluationException(Errors.Undefined);
       }
-      if (x.Text == Functions.Pow) {
+      if (x.Text == Operators.Exponentiation) {
         MItem y = x[0];
         if (x.Negative) {
           y = -y;
@@ -944,7 +944,7 @@ namespace TalviMex.Math.Symbolic {
         }
         return x[1]*funcItemLg(y);
       }
-      if (x.Text == Functions.Mul) {
+      if (x.Text == Operators.Multiplication) {
         MItem mltRes = Constants.Zero;
         for (int i = 0; i < x.Items.Length; i++) {
           bool inv = x.Inverse;
@@ -1494,7 +1494,7 @@ namespace TalviMex.Math.Symbolic {
       } else if (numerator.Count == 1) {
         num = numerator[0];
       } else {
-        num = new MItem(numerator.ToArray(), Functions.Mul, TermType.Operation, TermOrigin.Calculated, false, false);
+        num = new MItem(numerator.ToArray(), Operators.Multiplication, TermType.Operation, TermOrigin.Calculated, false, false);
       }
       MItem den;
       if (denumerator.Count == 0) {
@@ -1502,7 +1502,7 @@ namespace TalviMex.Math.Symbolic {
       } else if (denumerator.Count == 1) {
         den = denumerator[0];
       } else {
-        den = new MItem(denumerator.ToArray(), Functions.Mul, TermType.Operation, TermOrigin.Calculated, false, false);
+        den = new MItem(denumerator.ToArray(), Operators.Multiplication, TermType.Operation, TermOrigin.Calculated, false, false);
       }
       if (x.Negative) {
         num.Negative = !num.Negative;
@@ -1569,7 +1569,7 @@ namespace TalviMex.Math.Symbolic {
     /// <returns></returns>
     static MItem Uniting(MItem x, MItem y) {
       if (x.Negative == y.Negative) {
-        if (x.Text == Functions.Pow && y.Text == Functions.Pow && x.Items.Length == 2 && y.Items.Length == 2 && x.Items[1].Text == "2" && y.Items[1].Text == "2" &&
+        if (x.Text == Operators.Exponentiation && y.Text == Operators.Exponentiation && x.Items.Length == 2 && y.Items.Length == 2 && x.Items[1].Text == "2" && y.Items[1].Text == "2" &&
               x.Items[0].Items.Length == 1 && y.Items[0].Items.Length == 1) {
           if (((x.Items[0].Text == Functions.Sin && y.Items[0].Text == Functions.Cos) ||
                 (x.Items[0].Text == Functions.Cos && y.Items[0].Text == Functions.Sin)) &&
@@ -1610,7 +1610,7 @@ namespace TalviMex.Math.Symbolic {
         MItem mi = item[i];
         for (int j = i + 1; j < item.Items.Length; ) {
           MItem temp = Uniting(mi, item[j]);
-          if (temp.Text != Functions.Plus) {
+          if (temp.Text != Operators.Composition) {
             mi = temp;
             item.Items = MItem.ItemsRemoveAt(item.Items, j);
           } else {
@@ -1643,7 +1643,7 @@ namespace TalviMex.Math.Symbolic {
       MItem temp;
       for (int i = 0; i < item.Items.Length; i++) {
         temp = AtomEvaluation(item.Items[i], store);
-        if (temp.Text == Functions.Mul) {
+        if (temp.Text == Operators.Multiplication) {
           temp.Items[0].Negative = temp.Negative ? !temp.Items[0].Negative : temp.Items[0].Negative;
           for (j = 0; j < temp.Items.Length; j++) {
             temp.Items[j].Inverse = temp.Inverse ? !temp.Items[j].Inverse : temp.Items[j].Inverse;
@@ -1662,7 +1662,7 @@ namespace TalviMex.Math.Symbolic {
         MItem merged = list[i];
         for (j = i + 1; j < list.Count; ) {
           temp = merged * list[j];
-          if (temp.Text != Functions.Mul) {
+          if (temp.Text != Operators.Multiplication) {
             merged = temp;
             list.RemoveAt(j);
           } else {
@@ -1675,7 +1675,7 @@ namespace TalviMex.Math.Symbolic {
           rItem *= merged;
         }
       }
-      if (rItem.Text == Functions.Mul) {
+      if (rItem.Text == Operators.Multiplication) {
         SortItem(rItem.Items);
       }
       return rItem;
@@ -1716,22 +1716,22 @@ namespace TalviMex.Math.Symbolic {
     static MItem operationItemBody(MItem item, ActionContext store) {
       MItem Result = null;
       switch (item.Text) {
-          case Functions.Plus:
+          case Operators.Composition:
             Result = sumItemBody(item, store);
             break;
-          case Functions.Mul:
+          case Operators.Multiplication:
             Result = mulItemBody(item, store);
             break;
-          case Functions.Pow:
+          case Operators.Exponentiation:
             Result = AtomEvaluation(item[0], store) ^ AtomEvaluation(item[1], store);
-            if (Result.Type != TermType.Operation || Result.Text != Functions.Pow) {
+            if (Result.Type != TermType.Operation || Result.Text != Operators.Exponentiation) {
               Result = AtomEvaluation(Result, store);
             }
             break;
           case Operators.Factorial:
             Result = factorialItemBody(item, store);
             break;
-          case Functions.MultiplicationVector:
+          case Operators.VectorMultiplication:
             MItem left = AtomEvaluation(item[0], store);
             MItem right = AtomEvaluation(item[1], store);
             if (left is MMatrix && right is MMatrix) {
@@ -1740,7 +1740,7 @@ namespace TalviMex.Math.Symbolic {
               throw new EvaluationException(Errors.MatrixRequired);
             }
             break;
-          case Functions.Equal:
+          case Operators.BooleanEqual:
             item[0] = AtomEvaluation(item[0], store);
             item[1] = AtomEvaluation(item[1], store);
             if (item[0].IsDouble() && item[1].IsDouble()) {
@@ -1761,7 +1761,7 @@ namespace TalviMex.Math.Symbolic {
               Result = item.GetItemWithOptions(true, true);
             }
             break;
-          case Functions.NotEqual:
+          case Operators.BooleanNotEqual:
             item[0] = AtomEvaluation(item[0], store);
             item[1] = AtomEvaluation(item[1], store);
             if (item[0].IsDouble() && item[1].IsDouble()) {
@@ -1782,7 +1782,7 @@ namespace TalviMex.Math.Symbolic {
               Result = item.GetItemWithOptions(true, true);
             }
             break;
-          case Functions.LessEqual:
+          case Operators.BooleanLessOrEqual:
             item[0] = AtomEvaluation(item[0], store);
             item[1] = AtomEvaluation(item[1], store);
             if (item[0].IsDouble() && item[1].IsDouble()) {
@@ -1795,7 +1795,7 @@ namespace TalviMex.Math.Symbolic {
               Result = item.GetItemWithOptions(true, true);
             }
             break;
-          case Functions.Less:
+          case Operators.BooleanLess:
             item[0] = AtomEvaluation(item[0], store);
             item[1] = AtomEvaluation(item[1], store);
             if (item[0].IsDouble() && item[1].IsDouble()) {
@@ -1808,7 +1808,7 @@ namespace TalviMex.Math.Symbolic {
               Result = item.GetItemWithOptions(true, true);
             }
             break;
-          case Functions.GreaterEqual:
+          case Operators.BooleanMoreOrEqual:
             item[0] = AtomEvaluation(item[0], store);
             item[1] = AtomEvaluation(item[1], store);
             if (item[0].IsDouble() && item[1].IsDouble()) {
@@ -1821,7 +1821,7 @@ namespace TalviMex.Math.Symbolic {
               Result = item.GetItemWithOptions(true, true);
             }
             break;
-          case Functions.Greater:
+          case Operators.BooleanMore:
             item[0] = AtomEvaluation(item[0], store);
             item[1] = AtomEvaluation(item[1], store);
             if (item[0].IsDouble() && item[1].IsDouble()) {
