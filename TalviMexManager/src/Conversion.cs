@@ -57,13 +57,13 @@ namespace TalviMex.Manager
 		/// <returns>Стек элементов в обратной польской записи.</returns>
 		public Stack<T> ToPostfix(ref string value) {
 			// Если нет выражения, то и делать нечего
-			if (value == string.Empty) { value = SRes.Null; }
+			if (value == string.Empty) { value = Symbols.EmptyOperand; }
 			this.lastPriority = 0;
 			// Выделение памяти
 			this.operatorStack = new Stack<T>(); this.argumentCounts = new Stack<int>(); this.result = new Stack<T>();
 			// "Ссылки" на последние символы для определения унарных операторов
-			string prev = SRes.Null;
-			string s = SRes.Null;
+			string prev = Symbols.EmptyOperand;
+			string s = Symbols.EmptyOperand;
 			// Проверяем символы выражения
 			char ch1 = value[0];
 			// Был ли предыдущий символ частью операнда

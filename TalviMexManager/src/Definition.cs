@@ -131,12 +131,12 @@ namespace TalviMex.Manager
 		public override string ToString() {
 			string result = Name;
 			if (IsFunction) {
-				result += SRes.BracketBegin;
+				result += Brackets.LeftVisible;
 				for (int i = 0; i < Variables.Length; i++) { result += Variables[i].ToString(); }
-				result += SRes.BracketEnd;
+				result += Brackets.RightVisible;
 			}
 			if (!IsTerminator) {
-				result += SRes.Assign + Converter.ToStringStandard(Answer);
+				result += Operators.Definition + Converter.ToStringStandard(Answer);
 			}
 			if (IsInUse) {
 				result += SRes.Marker;

@@ -240,7 +240,7 @@ namespace TalviMex.Manager
 			}
 			else { expression.Add(new Term(name, TermType.Operand, 0)); }
 			for (int i = 0; i < answer.Length; i++) { expression.Add(new Term(answer[i])); }
-			if (answer.Length > 0) { expression.Add(new Term(SRes.Assign, TermType.Operator, 2)); }
+			if (answer.Length > 0) { expression.Add(new Term(Operators.Definition, TermType.Operator, 2)); }
 			return expression;
 		}
 		#endregion
