@@ -27,7 +27,7 @@ namespace TalviMex.Math.Numeric
             for (int i = 1; i < term.ChildCount; i++)
                 args += GlobalParams.ArgumentsSeparator + Symbols.EmptyOperand;
             throw new EvaluationException(Errors.Psu, new Exception(count.ToString()),
-                term.Text + GlobalParams.BracketBegin + args + GlobalParams.BracketEnd + " " + EvaluationException.GetErrorText(Errors.Psu));
+                term.Text + Brackets.LeftVisible + args + Brackets.RightVisible + " " + EvaluationException.GetErrorText(Errors.Psu));
         }
 
         static void PerformOperator(Term term, ref int count, ref TNumber[] stack, ref int length)

@@ -100,8 +100,8 @@ namespace TalviMex.Manager
 				int priority = MathMethods.Priority(s);
 				if (priority == 0) {
 					// Если это скобяточки, то проталкиваем их в стек (до проверки приоритетов)
-					if (s == GlobalParams.BracketBegin || s == GlobalParams.MatrixBegin) { this.operatorStack.Push(this.CreateBracket(ref s)); this.lastPriority = MathMethods.Priority(s); }
-					else if (s == GlobalParams.BracketEnd || s == GlobalParams.MatrixEnd) {
+					if (s == Brackets.LeftVisible || s == Brackets.LeftInvisible) { this.operatorStack.Push(this.CreateBracket(ref s)); this.lastPriority = MathMethods.Priority(s); }
+					else if (s == Brackets.RightVisible || s == Brackets.RightInvisible) {
 						// Если это конец скобяточек, то выгружаем стек в выходной список
 						while (this.lastPriority > 1) { this.popOperator(); }
 						this.popOperator();
@@ -117,7 +117,7 @@ namespace TalviMex.Manager
 					// Первый оператор всегда унарный
 					if (i == 0) { isUnary = true; }
 					// После операнда, оператора или закрывающей скобяточки
-					else if (oldLevel != 0 || prev == GlobalParams.MatrixEnd || prev == GlobalParams.BracketEnd) {
+					else if (oldLevel != 0 || prev == Brackets.RightInvisible || prev == Brackets.RightVisible) {
 						// После оператора - унарный (кроме оператора аргумента)
 						if (oldLevel > 0 && oldLevel < 12) { isUnary = prev != Functions.Arg; }
 						else { isUnary = false; }
@@ -133,9 +133,9 @@ namespace TalviMex.Manager
 					// Присваиваем приоритет текущего оператора
 					this.lastPriority = MathMethods.Priority(s);
 				}
-				else if (ch1 == GlobalParams.BracketBegin[0] || ch1 == GlobalParams.MatrixBegin[0]) {
+				else if (ch1 == Brackets.LeftVisible[0] || ch1 == Brackets.LeftInvisible[0]) {
 					// Функция: её аргументы заключаются в особые скобяточки
-					ch1 = GlobalParams.MatrixBegin[0];
+					ch1 = Brackets.LeftInvisible[0];
 					argumentCounts.Push(1);
 					while (this.lastPriority >= priority) { this.popOperator(); }
 					this.operatorStack.Push(this.CreateFunction(ref s));

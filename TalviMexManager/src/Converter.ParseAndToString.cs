@@ -35,7 +35,7 @@ namespace TalviMex.Manager
 					length -= count;
 					string text;
 					if (term.Type == TermType.Bracket) {
-						text = term.Text + items[length].Operand + (term.Text == GlobalParams.MatrixBegin ? GlobalParams.MatrixEnd : GlobalParams.BracketEnd);
+						text = term.Text + items[length].Operand + (term.Text == Brackets.LeftInvisible ? Brackets.RightInvisible : Brackets.RightVisible);
 					}
 					else if (term.Type == TermType.Operator) {
 						bool word = Char.IsLetter(term.Text[0]);
@@ -46,12 +46,12 @@ namespace TalviMex.Manager
 						continue;
 					}
 					else {
-						StringBuilder sb = new StringBuilder(term.Text).Append(GlobalParams.BracketBegin);
+						StringBuilder sb = new StringBuilder(term.Text).Append(Brackets.LeftVisible);
 						for (int i = 0; i < count; i++) {
 							if (i > 0) { sb.Append(GlobalParams.ArgumentsSeparator); }
 							sb.Append(items[length + i].Operand);
 						}
-						text = sb.Append(GlobalParams.BracketEnd).ToString();
+						text = sb.Append(Brackets.RightVisible).ToString();
 					}
 					items[length++] = new Item(null, false, text);
 				}
@@ -62,7 +62,7 @@ namespace TalviMex.Manager
 			// Brackets an argument that binds looser than its operator (or as loose, on the right).
 			private static string Wrap(Item item, string op, bool right) {
 				int priority = MathMethods.Priority(item.Operator), level = MathMethods.Priority(op);
-				if (priority < level || (right && priority == level && priority < 12)) { return GlobalParams.BracketBegin + item.Operand + GlobalParams.BracketEnd; }
+				if (priority < level || (right && priority == level && priority < 12)) { return Brackets.LeftVisible + item.Operand + Brackets.RightVisible; }
 				return item.Operand;
 			}
 		}

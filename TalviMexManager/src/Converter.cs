@@ -98,7 +98,7 @@ namespace TalviMex.Manager
 			protected override Term CreateOperator(ref string value, int child) { return new Term(value, TermType.Operator, child); }
 			protected override Term CreateFunction(ref string value) { return new Term(value, TermType.Function, 1); }
 			protected override Term CreateBracket(ref string value) { return new Term(value, TermType.Bracket, 1); }
-			protected override void PushFromStack(Term last) { if (last.Text != GlobalParams.MatrixBegin) { this.result.Push(last); } }
+			protected override void PushFromStack(Term last) { if (last.Text != Brackets.LeftInvisible) { this.result.Push(last); } }
 			protected override int PushFromStack(Term last, Term prev) {
 				if (last.Type == TermType.Bracket && prev.Type == TermType.Function) { prev.ChildCount = this.argumentCounts.Pop(); }
 				return MathMethods.Priority(prev.Text);

@@ -68,10 +68,6 @@ namespace TalviMex.Manager
         public static bool IsWebApplication = false;
         public static OptimizationType DefinitionOptimization = OptimizationType.Symbolic;
         public static List<PluginInfo> Plugins = new List<PluginInfo>();
-        public static string BracketBegin = Brackets.LeftVisible;
-        public static string BracketEnd = Brackets.RightVisible;
-        public static string MatrixBegin = Brackets.LeftInvisible;
-        public static string MatrixEnd = Brackets.RightInvisible;
         public static string PluginsFolder = "plugins";
         public static string PluginsFilter = "*.dll";
         public static string PluginInterfaceName = typeof(IPlugin).AssemblyQualifiedName;
