@@ -921,7 +921,7 @@ namespace TalviMex.Math.Symbolic {
       if (x == 1d) {
         return Constants.Zero;
       }
-      if (x.Type == TermType.Number && x.Text == Constants.NaturalLogarithm) {
+      if (x.Type == TermType.Number && x.Text == Functions.Eu) {
         return 1d;
       }
       return MItem.Create(new MItem[] { x }, Functions.Ln, TermType.Function, TermOrigin.Calculated, false, false);
@@ -1750,8 +1750,8 @@ namespace TalviMex.Math.Symbolic {
                 Result = Constants.Zero;
               }
             } else if (item[0].Type == TermType.Number && item[1].Type == TermType.Number &&
-              item[0].Text.StartsWith(Constants.Quote) && item[0].Text.EndsWith(Constants.Quote) &&
-              item[1].Text.StartsWith(Constants.Quote) && item[1].Text.EndsWith(Constants.Quote)) {
+              item[0].Text.StartsWith(Symbols.StringChar) && item[0].Text.EndsWith(Symbols.StringChar) &&
+              item[1].Text.StartsWith(Symbols.StringChar) && item[1].Text.EndsWith(Symbols.StringChar)) {
               if (item[0].Text == item[1].Text) {
                 Result = Constants.One;
               } else {
@@ -1771,8 +1771,8 @@ namespace TalviMex.Math.Symbolic {
                 Result = Constants.One;
               }
             } else if (item[0].Type == TermType.Number && item[1].Type == TermType.Number &&
-              item[0].Text.StartsWith(Constants.Quote) && item[0].Text.EndsWith(Constants.Quote) &&
-              item[1].Text.StartsWith(Constants.Quote) && item[1].Text.EndsWith(Constants.Quote)) {
+              item[0].Text.StartsWith(Symbols.StringChar) && item[0].Text.EndsWith(Symbols.StringChar) &&
+              item[1].Text.StartsWith(Symbols.StringChar) && item[1].Text.EndsWith(Symbols.StringChar)) {
               if (item[0].Text == item[1].Text) {
                 Result = Constants.Zero;
               } else {
@@ -2077,13 +2077,13 @@ namespace TalviMex.Math.Symbolic {
       }
       switch (item.Type) {
         case TermType.Number:
-          if (item.Text == Constants.EmptyOperand) {
+          if (item.Text == Symbols.EmptyOperand) {
             throw new EvaluationException(Errors.UserInputNotHandled);
           }
           Result = item;
           break;
         case TermType.Operation:
-          if (item.Text == Constants.EmptyOperator) {
+          if (item.Text == Operators.EmptyOperator) {
             throw new EvaluationException(Errors.UndefinedFunction);
           }
           Result = operationItemBody(item, store);

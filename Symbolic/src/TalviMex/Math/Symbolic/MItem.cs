@@ -65,7 +65,7 @@ namespace TalviMex.Math.Symbolic
                 {
                     this.Type = TermType.Operator;
                     this.Origin = TermOrigin.Numeric;
-                    this.Text = Constants.Division;
+                    this.Text = Operators.Division;
                     double num = Convert.ToDouble(numberText.Replace(GlobalParams.DecimalSymbolSystem.ToString(), string.Empty));
                     double dem = System.Math.Pow(10, s[1].Length);
                     MMath.FractionReduction(ref num, ref dem);
@@ -163,7 +163,7 @@ namespace TalviMex.Math.Symbolic
                 return (MMatrix)c1 + c2;
             else if (c2 is MMatrix)
                 return c1 + (MMatrix)c2;
-            else if (c1.Text == Constants.Infinity && c2.Text == Constants.Infinity &&
+            else if (c1.Text == Symbols.Infinity && c2.Text == Symbols.Infinity &&
                         c1.Type == c2.Type && c1.Type == TermType.Variable)
             {
                 if (!c1.Inverse && !c2.Inverse)
@@ -176,17 +176,17 @@ namespace TalviMex.Math.Symbolic
             }
             else
             {
-                if (c1.Text == Constants.Infinity && c1.Type == TermType.Variable)
+                if (c1.Text == Symbols.Infinity && c1.Type == TermType.Variable)
                 {
                     if (!c1.Inverse)
-                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, c1.Negative, false);
+                        return new MItem(new MItem[0], Symbols.Infinity, TermType.Variable, TermOrigin.Unknow, c1.Negative, false);
                     else
                         return Constants.Zero;
                 }
-                else if (c2.Text == Constants.Infinity && c2.Type == TermType.Variable)
+                else if (c2.Text == Symbols.Infinity && c2.Type == TermType.Variable)
                 {
                     if (!c2.Inverse)
-                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, c2.Negative, false);
+                        return new MItem(new MItem[0], Symbols.Infinity, TermType.Variable, TermOrigin.Unknow, c2.Negative, false);
                     else
                         return Constants.Zero;
                 }
@@ -200,7 +200,7 @@ namespace TalviMex.Math.Symbolic
                 return new MItem(c1);
             if (c1.IsDouble() && c2.IsDouble())
                 return new MItem(MathMethods.LongNumberSystem(c1.ToDouble() + c2.ToDouble()));
-            else if (c1.Text == Constants.Product || c2.Text == Constants.Product || c1.Inverse || c2.Inverse)
+            else if (c1.Text == Operators.Multiplication || c2.Text == Operators.Multiplication || c1.Inverse || c2.Inverse)
             {
                 List<MItem> denums1 = c1.GetDenumeratorList();
                 List<MItem> denums2 = c2.GetDenumeratorList();
@@ -233,7 +233,7 @@ namespace TalviMex.Math.Symbolic
                 }
             }
             MItem result = null;
-            if (c1.Text == Constants.Plus && c2.Text == Constants.Plus)
+            if (c1.Text == Operators.Composition && c2.Text == Operators.Composition)
             {
                 if (c1.Negative == c2.Negative)
                     result = new MItem(ItemsAddRange(c1.Items, c2.Items), c1.Text, c1.Type, c1.Origin, c1.Negative, c1.Inverse);
@@ -253,10 +253,10 @@ namespace TalviMex.Math.Symbolic
                         if (c2.Negative)
                             items[itemIndex].Negative = !items[itemIndex].Negative;
                     }
-                    result = MItem.Create(items, Constants.Plus, TermType.Operator, TermOrigin.Numeric, false, false);
+                    result = MItem.Create(items, Operators.Composition, TermType.Operator, TermOrigin.Numeric, false, false);
                 }
             }
-            else if (c1.Text == Constants.Plus)
+            else if (c1.Text == Operators.Composition)
             {
                 MItem c2new = c2.GetItemWithOptions(true, false);
                 result = new MItem(c1);
@@ -268,7 +268,7 @@ namespace TalviMex.Math.Symbolic
                     result.Items = ItemsAddRange(result.Items, new MItem[] { c2new });
                 }
             }
-            else if (c2.Text == Constants.Plus)
+            else if (c2.Text == Operators.Composition)
             {
                 MItem c1new = c1.GetItemWithOptions(true, false);
                 result = new MItem(c2);
@@ -318,7 +318,7 @@ namespace TalviMex.Math.Symbolic
                 return (MMatrix)c1 * c2;
             else if (c2 is MMatrix)
                 return c1 * (MMatrix)c2;
-            else if (c1.Text == Constants.Infinity && c2.Text == Constants.Infinity &&
+            else if (c1.Text == Symbols.Infinity && c2.Text == Symbols.Infinity &&
                      c1.Type == c2.Type && c1.Type == TermType.Variable)
             {
                 if (!c1.Inverse && !c2.Inverse)
@@ -330,17 +330,17 @@ namespace TalviMex.Math.Symbolic
             }
             else
             {
-                if (c1.Text == Constants.Infinity && c1.Type == TermType.Variable)
+                if (c1.Text == Symbols.Infinity && c1.Type == TermType.Variable)
                 {
                     if (!c1.Inverse)
-                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, !(c1.Negative == c2.Negative), false);
+                        return new MItem(new MItem[0], Symbols.Infinity, TermType.Variable, TermOrigin.Unknow, !(c1.Negative == c2.Negative), false);
                     else
                         return Constants.Zero;
                 }
-                else if (c2.Text == Constants.Infinity && c2.Type == TermType.Variable)
+                else if (c2.Text == Symbols.Infinity && c2.Type == TermType.Variable)
                 {
                     if (!c2.Inverse)
-                        return new MItem(new MItem[0], Constants.Infinity, TermType.Variable, TermOrigin.Unknow, !(c1.Negative == c2.Negative), false);
+                        return new MItem(new MItem[0], Symbols.Infinity, TermType.Variable, TermOrigin.Unknow, !(c1.Negative == c2.Negative), false);
                     else
                         return Constants.Zero;
                 }
@@ -374,7 +374,7 @@ namespace TalviMex.Math.Symbolic
             if (!item1.Inverse && item2.Inverse)
             {
                 List<MItem> newItems;
-                if (item1.Text == Constants.Product && item2.Text == Constants.Product)
+                if (item1.Text == Operators.Multiplication && item2.Text == Operators.Multiplication)
                 {
                     newItems = new List<MItem>(new MItem[item1.Items.Length + item2.Items.Length]);
                     int itemIndex = 0;
@@ -390,14 +390,14 @@ namespace TalviMex.Math.Symbolic
                         itemIndex++;
                     }
                 }
-                else if (item1.Text == Constants.Product)
+                else if (item1.Text == Operators.Multiplication)
                 {
                     newItems = new List<MItem>(new MItem[item1.Items.Length + 1]);
                     for (int j = 0; j < item1.Items.Length; j++)
                         newItems[j] = item1[j];
                     newItems[newItems.Count - 1] = item2;
                 }
-                else if (item2.Text == Constants.Product)
+                else if (item2.Text == Operators.Multiplication)
                 {
                     newItems = new List<MItem>(new MItem[item2.Items.Length + 1]);
                     newItems[0] = item1;
@@ -421,7 +421,7 @@ namespace TalviMex.Math.Symbolic
                     newItems[0] = item1;
                     newItems[1] = item2;
                 }
-                result = MItem.Create(newItems.ToArray(), Constants.Product, TermType.Operator, TermOrigin.Numeric, false, false);
+                result = MItem.Create(newItems.ToArray(), Operators.Multiplication, TermType.Operator, TermOrigin.Numeric, false, false);
             }
             else if (!item1.Inverse && !item2.Inverse)
             {
@@ -433,23 +433,23 @@ namespace TalviMex.Math.Symbolic
                     if (!Double.IsInfinity(val1 * val2))
                         return new MItem(MathMethods.LongNumberSystem(val1 * val2));
                 }
-                if (item1.Text == Constants.Product && item2.Text == Constants.Product)
+                if (item1.Text == Operators.Multiplication && item2.Text == Operators.Multiplication)
                 {
                     result = new MItem(item1);
                     result.Items = ItemsAddRange(result.Items, item2.Items);
                 }
-                else if (item1.Text == Constants.Product)
+                else if (item1.Text == Operators.Multiplication)
                 {
                     result = new MItem(item1);
                     result.Items = ItemsAddRange(result.Items, new MItem[] { item2 });
                 }
-                else if (item2.Text == Constants.Product)
+                else if (item2.Text == Operators.Multiplication)
                 {
                     result = new MItem(item2);
                     result.Items = ItemsAddRange(result.Items, new MItem[] { item1 });
                 }
                 else
-                    result = MItem.Create(new MItem[] { item1, item2 }, Constants.Product, TermType.Operator, TermOrigin.Numeric, false, false);
+                    result = MItem.Create(new MItem[] { item1, item2 }, Operators.Multiplication, TermType.Operator, TermOrigin.Numeric, false, false);
             }
             else if (item1.Inverse && item2.Inverse)
             {
@@ -457,7 +457,7 @@ namespace TalviMex.Math.Symbolic
                 result.Inverse = !result.Inverse;
             }
             else
-                result = MItem.Create(new MItem[] { item1, item2 }, Constants.Product, TermType.Operator, TermOrigin.Numeric, false, false);
+                result = MItem.Create(new MItem[] { item1, item2 }, Operators.Multiplication, TermType.Operator, TermOrigin.Numeric, false, false);
             //sign is placed regardless of what was done before
             result.Negative = resultNegative;
             result = MMath.NumberSimplifier(result);
@@ -496,24 +496,24 @@ namespace TalviMex.Math.Symbolic
                 return (MMatrix)c1 ^ c2;
             else if (c1.Text == Constants.Unity && !c1.Negative)
                 return Constants.One;
-            else if (c2.Text == Constants.Infinity && c2.Type == TermType.Variable)
+            else if (c2.Text == Symbols.Infinity && c2.Type == TermType.Variable)
                 if (c1 == Constants.Zero)
                 {
                     if(!c2.Inverse)
                         return Constants.Zero;
                     else
-                        return new MItem(Constants.Infinity);
+                        return new MItem(Symbols.Infinity);
                 }
                 else if (!c2.Inverse)
                 {
                     if (!c2.Negative)
-                        return new MItem(Constants.Infinity);
+                        return new MItem(Symbols.Infinity);
                     else
                         return Constants.Zero;
                 }
                 else
                     return Constants.Zero;
-            else if (c1.Text == Constants.Infinity && c1.Type == TermType.Variable)
+            else if (c1.Text == Symbols.Infinity && c1.Type == TermType.Variable)
                 if (c2 == Constants.Zero)
                     throw new EvaluationException(Errors.OperationNotSupported);
                 else if (c2.Negative)
@@ -541,7 +541,7 @@ namespace TalviMex.Math.Symbolic
                 result.Inverse = !result.Inverse;
                 return result;
             }
-            else if (c1.Type == TermType.Variable && !c1.Negative && c1.Text == Constants.ImaginaryUnit && c2.IsDouble())
+            else if (c1.Type == TermType.Variable && !c1.Negative && c1.Text == Functions.I && c2.IsDouble())
             {
                 double exponent = c2.ToDouble();
                 if (exponent == (int)exponent)
@@ -556,17 +556,17 @@ namespace TalviMex.Math.Symbolic
                         if ((((exponent + 1) / 2) % 2) == 0)
                         return new MItem(Constants.NegativeImaginaryUnit);
                     else
-                        return new MItem(Constants.ImaginaryUnit);
+                        return new MItem(Functions.I);
             }
             //power exponentiation
-            if (c1.Text == Constants.Power && !c1.Negative && ((c1[0].Text == Constants.NaturalLogarithm || c1[0].Text == Constants.Pi) && !c1[0].Negative || c1[0].Text[0] == Constants.Log[0] && !c1[0].Negative || c1[0].IsDouble() && !c1[0].Negative || c1[1].Inverse == c2.Inverse && c1[1].GetItemWithOptions(false, true).IsDouble() && c2.GetItemWithOptions(false, true).IsDouble()))
+            if (c1.Text == Operators.Exponentiation && !c1.Negative && ((c1[0].Text == Functions.Eu || c1[0].Text == Functions.Pi) && !c1[0].Negative || c1[0].Text[0] == Functions.Log[0] && !c1[0].Negative || c1[0].IsDouble() && !c1[0].Negative || c1[1].Inverse == c2.Inverse && c1[1].GetItemWithOptions(false, true).IsDouble() && c2.GetItemWithOptions(false, true).IsDouble()))
             {
                 MItem newitem = MItem.Create(c1[0] ^ (c1[1] * c2));
                 if (c1.Inverse)
                     newitem.Inverse = !newitem.Inverse;
                 return newitem;
             }
-            else if (c1.Text == Constants.Product)
+            else if (c1.Text == Operators.Multiplication)
             {
                 MItem newc1 = new MItem(c1);
                 if (c1.Negative)
@@ -578,7 +578,7 @@ namespace TalviMex.Math.Symbolic
                     newc1[j] = newc1[j] ^ c2;
                 return newc1;
             }
-            MItem power = MItem.Create(new MItem[] { c1, c2 }, Constants.Power, TermType.Operator, TermOrigin.Numeric, false, false);
+            MItem power = MItem.Create(new MItem[] { c1, c2 }, Operators.Exponentiation, TermType.Operator, TermOrigin.Numeric, false, false);
             if (c1.Negative && c2.IsDouble())
             {
                 power[0].Negative = false;
@@ -587,7 +587,7 @@ namespace TalviMex.Math.Symbolic
             }
             else
             {
-                if (power.Text == Constants.Power && power[1].Type == TermType.Operator && power[1].Text == Constants.Product)
+                if (power.Text == Operators.Exponentiation && power[1].Type == TermType.Operator && power[1].Text == Operators.Multiplication)
                     for (int j = 0; j < power[1].Items.Length; j++)
                         if (power[1][j].Inverse && power[1][j].Type == TermType.FunctionOrVariable && power[1][j].Text == Functions.Ln &&
                             power[1][j][0].MathEqual(power[0]))
@@ -595,18 +595,18 @@ namespace TalviMex.Math.Symbolic
                             power[1].Negative = power[1][j].Negative ? !power[1].Negative : power[1].Negative;
                             power[1].Items = ItemsRemoveAt(power[1].Items, j);
                             if (power[1].Items.Length >= 2)
-                                power = (new MItem(Constants.NaturalLogarithm) ^ power[1]);
+                                power = (new MItem(Functions.Eu) ^ power[1]);
                             else
-                                power = (new MItem(Constants.NaturalLogarithm) ^ power[1][0]);
+                                power = (new MItem(Functions.Eu) ^ power[1][0]);
                             break;
                         }
-                for (int logtype = 0; power.Text == Constants.Power && logtype < 2; logtype++)
+                for (int logtype = 0; power.Text == Operators.Exponentiation && logtype < 2; logtype++)
                 {
                     string sign, funcName;
                     if (logtype == 0)
                     //if natural
                     {
-                        sign = Constants.NaturalLogarithm;
+                        sign = Functions.Eu;
                         funcName = Functions.Ln;
                     }
                     else
@@ -623,7 +623,7 @@ namespace TalviMex.Math.Symbolic
                             if (neg)
                                 power.Inverse = !power.Inverse;
                         }
-                        else if (power[1].Type == TermType.Operator && power[1].Text == Constants.Product)
+                        else if (power[1].Type == TermType.Operator && power[1].Text == Operators.Multiplication)
                             for (int itemNumber = 0; itemNumber < power[1].Items.Length; itemNumber++)
                                 if (!power[1][itemNumber].Inverse && power[1][itemNumber].Type == TermType.FunctionOrVariable && power[1][itemNumber].Text == funcName &&
                                     power[1][itemNumber].Items.Length == 1)
@@ -712,7 +712,7 @@ namespace TalviMex.Math.Symbolic
         {
             if (this.Text != value.Text)
                 return false;
-            else if (this.Text != Constants.Plus && this.Text != Constants.Product)
+            else if (this.Text != Operators.Composition && this.Text != Operators.Multiplication)
                 return this == value;
             else
             {
@@ -810,7 +810,7 @@ namespace TalviMex.Math.Symbolic
         {
             List<MItem> numerator = new List<MItem>(this.Items.Length);
             bool inversed = this.Inverse;
-            if (this.Text == Constants.Product)
+            if (this.Text == Operators.Multiplication)
             {
                 for (int j = 0; j < this.Items.Length; j++)
                     if (this.Items[j].Inverse == inversed)
@@ -828,7 +828,7 @@ namespace TalviMex.Math.Symbolic
         {
             List<MItem> denumerator = new List<MItem>(this.Items.Length);
             bool inversed = this.Inverse;
-            if (this.Text == Constants.Product)
+            if (this.Text == Operators.Multiplication)
             {
                 for (int j = 0; j < this.Items.Length; j++)
                     if (this.Items[j].Inverse == !inversed)
@@ -880,7 +880,7 @@ namespace TalviMex.Math.Symbolic
         /// </summary>
         public double ToDouble()
         {
-            return Convert.ToDouble((this.Negative ? Constants.Minus : string.Empty) + this.Text);
+            return Convert.ToDouble((this.Negative ? Operators.Substraction : string.Empty) + this.Text);
         }
 
         public bool ContainsVariable()
@@ -934,9 +934,9 @@ namespace TalviMex.Math.Symbolic
         private static string ToString(string text, MItemBrackets brackets)
         {
             if (brackets == MItemBrackets.Visible)
-                return Constants.OpenParentheses + text + Constants.CloseParentheses;
+                return Brackets.LeftVisible + text + Brackets.RightVisible;
             else if (brackets == MItemBrackets.Invisible)
-                return Constants.OpenInvisibleBracket + text + Constants.CloseInvisibleBracket;
+                return Brackets.LeftInvisible + text + Brackets.RightInvisible;
             else
                 return text;
         }
@@ -950,7 +950,7 @@ namespace TalviMex.Math.Symbolic
                     return MItemBrackets.Invisible;
                 else if (item.Type == TermType.Variable || item.Type == TermType.FunctionOrVariable ||
                     (MathMethods.Priority(item.Text) >= 8 && MathMethods.Priority(item.Text) <= 10 &&
-                    parentText != Constants.Power))
+                    parentText != Operators.Exponentiation))
                     return MItemBrackets.None;
                 else
                     return MItemBrackets.Invisible;
@@ -969,13 +969,13 @@ namespace TalviMex.Math.Symbolic
         private string ToString(MItemBrackets outerBrackets, string parentText, bool parentInverted)
         {
             string result = string.Empty;
-            string negativeText = this.Negative ? Constants.Minus : string.Empty;
+            string negativeText = this.Negative ? Operators.Substraction : string.Empty;
             switch (this.Type)
             {
                 case TermType.Operator:
-                    if (this.Text == Constants.Power && this.Items.Length == 2)
+                    if (this.Text == Operators.Exponentiation && this.Items.Length == 2)
                         result = this.Items[0].ToString(MItemBrackets.Visible, this.Text, this.Items[0].Inverse) + this.Text + this.Items[1].ToString(MItemBrackets.Invisible, this.Text, this.Items[1].Inverse);
-                    else if (this.Text == Constants.Plus)
+                    else if (this.Text == Operators.Composition)
                     {
                         result = this.Items[0].ToString(MItemBrackets.None, this.Text, this.Items[0].Inverse);
                         for (int j = 1; j < this.Items.Length; j++)
@@ -984,15 +984,15 @@ namespace TalviMex.Math.Symbolic
                             {
                                 MItem temp = new MItem(this.Items[j]);
                                 temp.Negative = false;
-                                result += Constants.Minus + temp.ToString(MItemBrackets.Visible, Constants.Minus, temp.Inverse);
+                                result += Operators.Substraction + temp.ToString(MItemBrackets.Visible, Operators.Substraction, temp.Inverse);
                             }
                             else
-                                result = result + Constants.Plus + this.Items[j].ToString(MItemBrackets.None, this.Text, this.Items[j].Inverse);
+                                result = result + Operators.Composition + this.Items[j].ToString(MItemBrackets.None, this.Text, this.Items[j].Inverse);
                         }
                         if (this.Negative)
                             result = ToString(result, MItemBrackets.Visible);
                     }
-                    else if (this.Text == Constants.Product)
+                    else if (this.Text == Operators.Multiplication)
                     {
                         string num = string.Empty;
                         string den = string.Empty;
@@ -1064,8 +1064,8 @@ namespace TalviMex.Math.Symbolic
                         if (denList.Count == 0)
                             result = result + num;
                         else
-                            result = result + num + Constants.Division + den;
-                        if (parentText == Constants.Division || parentText == Constants.Power)
+                            result = result + num + Operators.Division + den;
+                        if (parentText == Operators.Division || parentText == Operators.Exponentiation)
                             return ToString(negativeText + result, outerBrackets);
                         else
                             return ToString(negativeText + result, ChooseBrackets(this, outerBrackets, parentText));
@@ -1095,10 +1095,10 @@ namespace TalviMex.Math.Symbolic
                     }
                     return ToString(negativeText + ToString(result, parentInverted, TermType.Operator), ChooseBrackets(this, outerBrackets, parentText));
                 case TermType.FunctionOrVariable:
-                    result += this.Text + Constants.OpenParentheses + this.Items[0].ToString(MItemBrackets.None, this.Text, this.Items[0].Inverse);
+                    result += this.Text + Brackets.LeftVisible + this.Items[0].ToString(MItemBrackets.None, this.Text, this.Items[0].Inverse);
                     for (int j = 1; j < this.Items.Length; j++)
                         result += GlobalParams.ArgumentsSeparator.ToString() + this.Items[j].ToString(MItemBrackets.None, this.Text, this.Items[j].Inverse);
-                    return ToString(negativeText + ToString(result, parentInverted, TermType.FunctionOrVariable) + Constants.CloseParentheses, ChooseBrackets(this, outerBrackets, parentText));
+                    return ToString(negativeText + ToString(result, parentInverted, TermType.FunctionOrVariable) + Brackets.RightVisible, ChooseBrackets(this, outerBrackets, parentText));
                 case TermType.Bracket:
                     return ToString(negativeText + this.Items[0].ToString(MItemBrackets.None, this.Text, parentInverted), MItemBrackets.Visible);
                 case TermType.Variable:
@@ -1108,8 +1108,8 @@ namespace TalviMex.Math.Symbolic
                         return ToString(negativeText + this.Text, ChooseBrackets(this, outerBrackets, parentText));
                     else
                         return ToString(negativeText +
-                                       ToString(this.Text.StartsWith(Constants.Quote) &&
-                                                this.Text.EndsWith(Constants.Quote) ?
+                                       ToString(this.Text.StartsWith(Symbols.StringChar) &&
+                                                this.Text.EndsWith(Symbols.StringChar) ?
                                                 this.Text : this.Text.Replace(GlobalParams.DecimalSymbolSystem, GlobalParams.DecimalSymbol),
                                                 parentInverted, TermType.Variable), ChooseBrackets(this, outerBrackets, parentText));
                 default:

@@ -6,7 +6,7 @@ namespace TalviMex.Math.Symbolic
 	{
 		public static MItem Factor(MItem c1, MItem c2)
 		{
-			if (c1.Text == Constants.Power && c2.Text == Constants.Power && c1[1] == c2[1])
+			if (c1.Text == Operators.Exponentiation && c2.Text == Operators.Exponentiation && c1[1] == c2[1])
 			{
 				if (c1[1].IsDouble() && c1[1].GetItemWithOptions(true, false).ToDouble() >= 2.0)
 				{
@@ -59,7 +59,7 @@ namespace TalviMex.Math.Symbolic
 					{
 						if (power % 2 != 0)
 						{
-							MItem sum = MItem.Create(new MItem[0], Constants.Plus, TermType.Expression, TermOrigin.User, false, false);
+							MItem sum = MItem.Create(new MItem[0], Operators.Composition, TermType.Expression, TermOrigin.User, false, false);
 							bool negative = isDifference;
 							for (int i = 1; i < power + 1; i++)
 							{
@@ -79,7 +79,7 @@ namespace TalviMex.Math.Symbolic
 							{
 								c1,
 								c2
-							}, Constants.Plus, TermType.Expression, TermOrigin.User, false, false);
+							}, Operators.Composition, TermType.Expression, TermOrigin.User, false, false);
 					}
 				}
 			}
@@ -88,7 +88,7 @@ namespace TalviMex.Math.Symbolic
 				{
 					c1,
 					c2
-				}, Constants.Plus, TermType.Expression, TermOrigin.User, false, false);
+				}, Operators.Composition, TermType.Expression, TermOrigin.User, false, false);
 		}
 		private static bool IsCommonDivisor(MItem a, MItem value, ref MItem divisor)
 		{
@@ -99,7 +99,7 @@ namespace TalviMex.Math.Symbolic
 			divisor = a.GetItemWithOptions(true, false);
 			for (int i = 1; i < value.Items.Length; i++)
 			{
-				if (value.Items[i].Text == Constants.Product)
+				if (value.Items[i].Text == Operators.Multiplication)
 				{
 					bool found = false;
 					for (int j = 0; j < value.Items[i].Items.Length; j++)
@@ -126,7 +126,7 @@ namespace TalviMex.Math.Symbolic
 		}
 		public static MItem NumberSimplifier(MItem item)
 		{
-			if (item.Type == TermType.Expression && item.Text == Constants.Product)
+			if (item.Type == TermType.Expression && item.Text == Operators.Multiplication)
 			{
 				List<MItem> numeratorList = item.GetNumeratorList();
 				List<MItem> denumeratorList = item.GetDenumeratorList();
@@ -190,7 +190,7 @@ namespace TalviMex.Math.Symbolic
 					}
 					else
 					{
-						result = new MItem(factors.ToArray(), Constants.Product, TermType.Expression, TermOrigin.User, false, false);
+						result = new MItem(factors.ToArray(), Operators.Multiplication, TermType.Expression, TermOrigin.User, false, false);
 					}
 				}
 				else
@@ -209,7 +209,7 @@ namespace TalviMex.Math.Symbolic
 						{
 							numeratorItem,
 							denominatorItem
-						}, Constants.Product, TermType.Expression, TermOrigin.User, false, false);
+						}, Operators.Multiplication, TermType.Expression, TermOrigin.User, false, false);
 					}
 				}
 				if (item.Negative)
@@ -224,7 +224,7 @@ namespace TalviMex.Math.Symbolic
 		{
 			MItem base1;
 			MItem exponent1;
-			if (c1.Text == Constants.Power)
+			if (c1.Text == Operators.Exponentiation)
 			{
 				base1 = c1[0];
 				exponent1 = c1[1];
@@ -236,7 +236,7 @@ namespace TalviMex.Math.Symbolic
 			}
 			MItem base2;
 			MItem exponent2;
-			if (c2.Text == Constants.Power)
+			if (c2.Text == Operators.Exponentiation)
 			{
 				base2 = c2[0];
 				exponent2 = c2[1];
@@ -265,7 +265,7 @@ namespace TalviMex.Math.Symbolic
 		}
 		public static MItem Factorization(MItem value)
 		{
-			if (value.Text == Constants.Plus)
+			if (value.Text == Operators.Composition)
 			{
 				bool[] cancelled = new bool[value.Items.Length];
 				int balance = 0;
@@ -286,7 +286,7 @@ namespace TalviMex.Math.Symbolic
 					}
 					balance += ((!value[i].Negative) ? 1 : -1);
 				}
-				MItem result = MItem.Create(new MItem[0], Constants.Plus, TermType.Expression, TermOrigin.User, (balance >= 0) ? value.Negative : !value.Negative, value.Inverse);
+				MItem result = MItem.Create(new MItem[0], Operators.Composition, TermType.Expression, TermOrigin.User, (balance >= 0) ? value.Negative : !value.Negative, value.Inverse);
 				int k = 0;
 				int kept = 0;
 				while (k < value.Items.Length)
@@ -314,7 +314,7 @@ namespace TalviMex.Math.Symbolic
 					else
 					{
 						List<MItem> common = new List<MItem>();
-						if (result[0].Text == Constants.Product)
+						if (result[0].Text == Operators.Multiplication)
 						{
 							for (int l = 0; l < result[0].Items.Length; l++)
 							{
@@ -328,7 +328,7 @@ namespace TalviMex.Math.Symbolic
 						for (int m = 1; m < result.Items.Length; m++)
 						{
 							List<MItem> next = new List<MItem>();
-							if (result[m].Text == Constants.Product)
+							if (result[m].Text == Operators.Multiplication)
 							{
 								for (int n = 0; n < common.Count; n++)
 								{
@@ -370,7 +370,7 @@ namespace TalviMex.Math.Symbolic
 							{
 								for (int v = 0; v < common.Count; v++)
 								{
-									if (result[u].Text == Constants.Product)
+									if (result[u].Text == Operators.Multiplication)
 									{
 										for (int w = 0; w < result[u].Items.Length; w++)
 										{
@@ -426,7 +426,7 @@ namespace TalviMex.Math.Symbolic
 		}
 		public static MItem PowerSimp(MItem item)
 		{
-			if (item.Text != Constants.Product)
+			if (item.Text != Operators.Multiplication)
 			{
 				return item;
 			}
@@ -438,7 +438,7 @@ namespace TalviMex.Math.Symbolic
 			{
 				if (!item[i].Inverse)
 				{
-					if (item[i].Text == Constants.Power)
+					if (item[i].Text == Operators.Exponentiation)
 					{
 						if (item[i][0].Inverse)
 						{
@@ -465,7 +465,7 @@ namespace TalviMex.Math.Symbolic
 				}
 				if (item[i].Inverse)
 				{
-					if (item[i].Text == Constants.Power)
+					if (item[i].Text == Operators.Exponentiation)
 					{
 						if (item[i][0].Inverse)
 						{
@@ -543,8 +543,8 @@ namespace TalviMex.Math.Symbolic
 			}
 			else
 			{
-				numerator = new MItem(new MItem[0], Constants.Product, TermType.Expression, TermOrigin.User, false, false);
-				denominator = new MItem(new MItem[0], Constants.Product, TermType.Expression, TermOrigin.User, false, false);
+				numerator = new MItem(new MItem[0], Operators.Multiplication, TermType.Expression, TermOrigin.User, false, false);
+				denominator = new MItem(new MItem[0], Operators.Multiplication, TermType.Expression, TermOrigin.User, false, false);
 				for (int n = 0; n < bases.Count; n++)
 				{
 					if (!bases[n].FactorEqual(1.0))
