@@ -768,106 +768,6 @@ namespace TalviMex.Manager
 		/// </summary>
 		public const string Transp = "transp";
 		/// <summary>
-		/// сложение
-		/// </summary>
-		public const string Plus = Operators.Composition;
-		/// <summary>
-		/// вычитание
-		/// </summary>
-		public const string Minus = Operators.Substraction;
-		/// <summary>
-		/// плюс-минус
-		/// </summary>
-		public const string PlusMinus = Operators.PlusMinus;
-		/// <summary>
-		/// минус-плюс
-		/// </summary>
-		public const string MinusPlus = Operators.MinusPlus;
-		/// <summary>
-		/// логическое отрицание
-		/// </summary>
-		public const string Not = Operators.BooleanNot;
-		/// <summary>
-		/// умножение
-		/// </summary>
-		public const string Multiplication = Operators.Multiplication;
-		/// <summary>
-		/// умножение
-		/// </summary>
-		public const string Mul = Operators.Multiplication;
-		/// <summary>
-		/// деление
-		/// </summary>
-		public const string Division = Operators.Division;
-		/// <summary>
-		/// деление
-		/// </summary>
-		public const string Div = Operators.Division;
-		/// <summary>
-		/// возведение в степень
-		/// </summary>
-		public const string Power = Operators.Exponentiation;
-		/// <summary>
-		/// возведение в степень
-		/// </summary>
-		public const string Pow = Operators.Exponentiation;
-		/// <summary>
-		/// равно
-		/// </summary>
-		public const string Equal = Operators.BooleanEqual;
-		/// <summary>
-		/// не равно
-		/// </summary>
-		public const string NotEqual = Operators.BooleanNotEqual;
-		/// <summary>
-		/// больше
-		/// </summary>
-		public const string Greater = Operators.BooleanMore;
-		/// <summary>
-		/// меньше
-		/// </summary>
-		public const string Less = Operators.BooleanLess;
-		/// <summary>
-		/// больше или равно
-		/// </summary>
-		public const string GreaterEq = Operators.BooleanMoreOrEqual;
-		/// <summary>
-		/// больше или равно
-		/// </summary>
-		public const string GreaterEqual = Operators.BooleanMoreOrEqual;
-		/// <summary>
-		/// меньше или равно
-		/// </summary>
-		public const string LessEq = Operators.BooleanLessOrEqual;
-		/// <summary>
-		/// меньше или равно
-		/// </summary>
-		public const string LessEqual = Operators.BooleanLessOrEqual;
-		/// <summary>
-		/// логическое И
-		/// </summary>
-		public const string And = Operators.BooleanAnd;
-		/// <summary>
-		/// логическое ИЛИ
-		/// </summary>
-		public const string Or = Operators.BooleanOr;
-		/// <summary>
-		/// исключающее ИЛИ
-		/// </summary>
-		public const string Xor = Operators.BooleanXor;
-		/// <summary>
-		/// векторное произведение
-		/// </summary>
-		public const string MultiplicationVector = Operators.VectorMultiplication;
-		/// <summary>
-		/// пустой операнд
-		/// </summary>
-		public const string Empty = Symbols.EmptyOperand;
-		/// <summary>
-		/// бесконечность
-		/// </summary>
-		public const string Inf = Symbols.Infinity;
-		/// <summary>
 		/// число пи
 		/// </summary>
 		public const string Pi = "π";
@@ -887,10 +787,6 @@ namespace TalviMex.Manager
 		/// мнимая единица
 		/// </summary>
 		public const string I = "%i";
-		/// <summary>
-		/// Vminor
-		/// </summary>
-		public const string VMinor = Vminor;
 		/// <summary>
 		/// быстрое преобразование Фурье
 		/// </summary>
