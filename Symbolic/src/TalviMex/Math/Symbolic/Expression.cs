@@ -274,7 +274,7 @@ namespace TalviMex.Math.Symbolic {
     /// <summary>
     /// If necessary, apply built-in trigonometric formulae
     /// </summary>
-    static MItem funcItemSin0f(MItem x) {
+    static MItem funcItemArcsinByFormulae(MItem x) {
       MItem res = funcItemArcsin(x);
       if (x.Type == TermType.Function && x.Items.Length == 1 && x.Text != Functions.Sqrt) {
         if (x.Text == Functions.Sin && !x.Inverse) {
@@ -306,7 +306,7 @@ namespace TalviMex.Math.Symbolic {
     /// <summary>
     /// If necessary, apply built-in trigonometric formulae
     /// </summary>
-    static MItem funcItemCos0f(MItem x) {
+    static MItem funcItemArccosByFormulae(MItem x) {
       MItem res = funcItemArccos(x);
       MItem arccos = res;
       if (x.Type == TermType.Function && x.Items.Length == 1 && x.Text != Functions.Sqrt) {
@@ -340,7 +340,7 @@ namespace TalviMex.Math.Symbolic {
     /// <summary>
     /// If necessary, apply built-in trigonometric formulae
     /// </summary>
-    static MItem funcItemSec0f(MItem x, ActionContext store) {
+    static MItem funcItemArcsecByFormulae(MItem x, ActionContext store) {
       MItem res = funcItemArcsec(x);
       if (x.Type == TermType.Operand || (x.Type == TermType.Operator && x.Text == Operators.Multiplication || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
         MItem xr = x.GetItemWithOptions(true, false);
@@ -365,7 +365,7 @@ namespace TalviMex.Math.Symbolic {
     /// <summary>
     /// If necessary, apply built-in trigonometric formulae
     /// </summary>
-    static MItem funcItemCosec0f(MItem x, ActionContext store) {
+    static MItem funcItemArccosecByFormulae(MItem x, ActionContext store) {
       MItem res = funcItemArccosec(x);
       if (x.Type == TermType.Operand || (x.Type == TermType.Operator && x.Text == Operators.Multiplication || x.Text == Functions.Sqrt && x.Items.Length == 1)) {
         MItem xr = x.GetItemWithOptions(true, false);
@@ -390,7 +390,7 @@ namespace TalviMex.Math.Symbolic {
     /// <summary>
     /// If necessary, apply built-in trigonometric formulae
     /// </summary>
-    static MItem funcItemTan0f(MItem x) {
+    static MItem funcItemArctgByFormulae(MItem x) {
       MItem res = funcItemArctg(x);
       if (x.Type == TermType.Function && x.Items.Length == 1 && x.Text != Functions.Sqrt) {
         if (x.Text == Functions.Tg && !x.Inverse) {
@@ -422,7 +422,7 @@ namespace TalviMex.Math.Symbolic {
     /// <summary>
     /// If necessary, apply built-in trigonometric formulae
     /// </summary>
-    static MItem funcItemCtg0f(MItem x) {
+    static MItem funcItemArcctgByFormulae(MItem x) {
       MItem res = funcItemArcctg(x);
       MItem arcctg = res;
       if (x.Type == TermType.Function && x.Items.Length == 1 && x.Text != Functions.Sqrt) {
@@ -1884,17 +1884,17 @@ namespace TalviMex.Math.Symbolic {
       } else if (item.Text == Functions.Ctg && item.Items.Length == 1) {
         Result = funcItemCtg(AtomEvaluation(item[0], store));
       } else if (item.Text == Functions.Arcsin && item.Items.Length == 1) {
-        Result = funcItemSin0f(AtomEvaluation(item[0], store));
+        Result = funcItemArcsinByFormulae(AtomEvaluation(item[0], store));
       } else if (item.Text == Functions.Arccos && item.Items.Length == 1) {
-        Result = funcItemCos0f(AtomEvaluation(item[0], store));
+        Result = funcItemArccosByFormulae(AtomEvaluation(item[0], store));
       } else if (item.Text == Functions.Arcsec && item.Items.Length == 1) {
-        Result = funcItemSec0f(AtomEvaluation(item[0], store), store);
+        Result = funcItemArcsecByFormulae(AtomEvaluation(item[0], store), store);
       } else if (item.Text == Functions.Arccosec && item.Items.Length == 1) {
-        Result = funcItemCosec0f(AtomEvaluation(item[0], store), store);
+        Result = funcItemArccosecByFormulae(AtomEvaluation(item[0], store), store);
       } else if (item.Text == Functions.Arctg && item.Items.Length == 1) {
-        Result = funcItemTan0f(AtomEvaluation(item[0], store));
+        Result = funcItemArctgByFormulae(AtomEvaluation(item[0], store));
       } else if (item.Text == Functions.Arcctg && item.Items.Length == 1) {
-        Result = funcItemCtg0f(AtomEvaluation(item[0], store));
+        Result = funcItemArcctgByFormulae(AtomEvaluation(item[0], store));
       } else if (item.Text == Functions.Numden && item.Items.Length == 1) {
         Result = funcItemFraction(AtomEvaluation(item[0], store));
       } else if (item.Text == Functions.El && item.Items.Length == 2) {
