@@ -3,7 +3,7 @@
 
 Usage: python3 tools/mlc_check.py [path]   (default: TalviMexManager/config/lang_ENG.mlc)
 
-GlobalParams.ParseLanguage (002) accepts a file only if, with V = line 3, d = digit V[10] and
+GlobalParams.ParseLanguage accepts a file only if, with V = line 3, d = digit V[10] and
 n = V + d * 10^8:  long(n.ToString() without its first 3 chars) / 10 + fileSizeInBytes == 6543210.
 n.ToString()[1] == '7' selects namingWorld, any other digit namingEuro.  This script keeps the
 first three digits of n (and so the naming digit; '7' = world if line 3 is not valid yet) and the

@@ -1,6 +1,6 @@
 /*
  * Stand-in for coredll.dll and aygshell.dll, the Windows CE system and shell libraries that the
- * program's Utility class (006 Handheld/Utility.cs) calls. There is no Windows CE shell on the
+ * program's Utility class (PriteLor Handheld/Utility.cs) calls. There is no Windows CE shell on the
  * desktop: no taskbar, Start icon or input panel button to hide, and no CE window to move. This
  * library lets those calls run under Mono (PriteLor.exe.config maps both names to it with dllmap):
  * GetForegroundWindow returns no window (0), GetWindowRect gives an empty rectangle, and

@@ -13,7 +13,7 @@ using Xunit;
 namespace FileTypes.Tests
 {
 	/// <summary>
-	/// The file-type plug-ins 005 (.sm, .smz) and 001 (.html), loaded by the Manager and driven
+	/// The file-type plug-ins TalviMexFileType (.sm, .smz) and HTMLFileType (.html), loaded by the Manager and driven
 	/// through the worksheet's own Open and Save.
 	/// </summary>
 	public class FileTypesTests
