@@ -251,7 +251,7 @@ namespace TalviMex.Control
         {
             PlotRegion region = new PlotRegion();
 
-            // Tablets get 350 and other platforms 220. The height is two-thirds of the width, for
+            // A desktop PC gets 350 and other platforms 220. The height is two-thirds of the width, for
             // example 220 / 1.5 = 146.67, truncated to 146, and both sides are then scaled by
             // ScreenFactorAccept.
             int defaultSize = 350;
