@@ -919,7 +919,7 @@ namespace TalviMexFileType
                 
                 bool isString = false;
                 bool isUnit = false;
-                bool isSingularity = false;
+                bool isPreserved = false;
 
                 TermInfo var = null;
                 UnitDefinition un = null;
@@ -930,9 +930,9 @@ namespace TalviMexFileType
                         writer.WriteAttributeString("type", "operand");
                         isString = !string.IsNullOrEmpty(terms[i].Text) && terms[i].Text.Length >= 2 && terms[i].Text.StartsWith("\"") && terms[i].Text.EndsWith("\"");
                         isUnit = !string.IsNullOrEmpty(terms[i].Text) && terms[i].Text.Length >= 1 && terms[i].Text.StartsWith("'");
-                        isSingularity = !Worksheet.IsDefinedByUser(controls, terms[i], controls.CurrentIndex)
+                        isPreserved = !Worksheet.IsDefinedByUser(controls, terms[i], controls.CurrentIndex)
                             && UnitDefinition.IsUnitPreserved(terms[i], out un);
-                        if (isUnit && !isSingularity)
+                        if (isUnit && !isPreserved)
                         {
                             writer.WriteAttributeString("preserve", "false");
                         }
@@ -943,9 +943,9 @@ namespace TalviMexFileType
                         break;
                     case TermType.Function:
                         writer.WriteAttributeString("type", "function");
-                        isSingularity = !Worksheet.IsDefinedByUser(controls, terms[i], controls.CurrentIndex)
+                        isPreserved = !Worksheet.IsDefinedByUser(controls, terms[i], controls.CurrentIndex)
                             && TermInfo.IsPreserved(terms[i], GlobalParams.NamingType, out var);
-                        if (isSingularity)
+                        if (isPreserved)
                         {
                             writer.WriteAttributeString("preserve", "true");
                         }
