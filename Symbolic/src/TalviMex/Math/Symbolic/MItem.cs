@@ -650,7 +650,7 @@ namespace TalviMex.Math.Symbolic
                 return false;
             if (c1.Inverse != c2.Inverse)
                 return false;
-            //special test for undefined
+            //special test for zero
             if (c1.Text == Constants.ZeroStr && c2.Text == Constants.ZeroStr)
                 return true;
             else
