@@ -220,7 +220,7 @@ namespace TalviMex.Math.Symbolic
 			}
 			return item;
 		}
-		private static MItem FactorEqual(MItem c1, MItem c2)
+		private static MItem CommonFactor(MItem c1, MItem c2)
 		{
 			MItem base1;
 			MItem exponent1;
@@ -334,7 +334,7 @@ namespace TalviMex.Math.Symbolic
 								{
 									for (int o = 0; o < result[m].Items.Length; o++)
 									{
-										MItem shared = MMath.FactorEqual(result[m][o].GetItemWithOptions(true, false), common[n]);
+										MItem shared = MMath.CommonFactor(result[m][o].GetItemWithOptions(true, false), common[n]);
 										if (shared != null)
 										{
 											next.Add(shared);
@@ -346,7 +346,7 @@ namespace TalviMex.Math.Symbolic
 							{
 								for (int q = 0; q < common.Count; q++)
 								{
-									MItem shared = MMath.FactorEqual(result[m].GetItemWithOptions(true, false), common[q]);
+									MItem shared = MMath.CommonFactor(result[m].GetItemWithOptions(true, false), common[q]);
 									if (shared != null)
 									{
 										next.Add(shared);
@@ -380,7 +380,7 @@ namespace TalviMex.Math.Symbolic
 											}
 											else
 											{
-												if (MMath.FactorEqual(result[u][w].GetItemWithOptions(true, false), common[v]) != null)
+												if (MMath.CommonFactor(result[u][w].GetItemWithOptions(true, false), common[v]) != null)
 												{
 													result[u][w] /= common[v];
 												}
@@ -408,7 +408,7 @@ namespace TalviMex.Math.Symbolic
 										}
 										else
 										{
-											if (MMath.FactorEqual(result[u].GetItemWithOptions(true, false), common[v]) != null)
+											if (MMath.CommonFactor(result[u].GetItemWithOptions(true, false), common[v]) != null)
 											{
 												result[u] /= common[v];
 											}
