@@ -1562,7 +1562,7 @@ namespace TalviMex.Math.Symbolic {
     }
 
     /// <summary>
-    /// Performs compilation of two arguments
+    /// Performs addition of two arguments
     /// </summary>
     /// <param name="x"></param>
     /// <param name="y"></param>
@@ -1595,7 +1595,7 @@ namespace TalviMex.Math.Symbolic {
     }
 
     /// <summary>
-    /// Performs full compilation of arguments
+    /// Performs full processing of the addition operation
     /// </summary>
     /// <param name="item"></param>
     /// <param name="store"></param>
