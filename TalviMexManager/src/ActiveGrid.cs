@@ -187,7 +187,7 @@ namespace TalviMex.Manager {
                 else
                     this.messagePos.Y -= this.cellSize;
             }
-            // Four white copies offset by one pixel up, down, left and right form a halo. The
+            // Four white copies offset by one pixel diagonally form a halo. The
             // black text drawn next sits on top of them.
             for (int i = -1; i <= 1; i += 2)
             {
