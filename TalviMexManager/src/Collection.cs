@@ -74,11 +74,11 @@ namespace TalviMex.Manager
             this._Count++;
             if (this._Count > this.items.Length)
             {
-                T[] oldItems = new T[this._Count];
+                T[] newItems = new T[this._Count];
                 for (int i = this._Count - 2; i >= 0; i--)
-                    oldItems[i] = this.items[i];
-                oldItems[this._Count - 1] = value;
-                this.items = oldItems;
+                    newItems[i] = this.items[i];
+                newItems[this._Count - 1] = value;
+                this.items = newItems;
             }
             else
                 this.items[this._Count - 1] = value;
@@ -103,15 +103,15 @@ namespace TalviMex.Manager
                 // then the new ones.
                 if (this._Count + Items.Length > this.items.Length)
                 {
-                    T[] oldItems = new T[this._Count + Items.Length];
+                    T[] newItems = new T[this._Count + Items.Length];
 
                     int index = 0;
                     for (int i = 0; i < this._Count; i++)
-                        oldItems[index++] = this.items[i];
+                        newItems[index++] = this.items[i];
                     for (int i = 0; i < Items.Length; i++)
-                        oldItems[index++] = Items[i];
+                        newItems[index++] = Items[i];
 
-                    this.items = oldItems;
+                    this.items = newItems;
                 }
                 else
                 {
@@ -135,14 +135,14 @@ namespace TalviMex.Manager
             this._Count++;
             if (this._Count > this.items.Length)
             {
-                T[] oldItems = new T[this._Count];
+                T[] newItems = new T[this._Count];
                 for (int i = 0; i < index; i++)
-                    oldItems[i] = this.items[i];
-                oldItems[index] = item;
+                    newItems[i] = this.items[i];
+                newItems[index] = item;
                 // Example: inserting x at 1 into [a,b] gives a at 0, x at 1 and b at 2.
                 for (int i = index; i < this._Count - 1; i++)
-                     oldItems[i + 1] = this.items[i];
-                this.items = oldItems;
+                     newItems[i + 1] = this.items[i];
+                this.items = newItems;
             }
             else
             {
@@ -185,15 +185,15 @@ namespace TalviMex.Manager
             this._Count -= noCount;
             if (this._Count <= this.items.Length - 1)
             {
-                T[] oldItems = new T[this.items.Length - 1];
+                T[] newItems = new T[this.items.Length - 1];
                 int deleteCount = 0;
                 for (int i = 0; i < this._Count; i++)
                 {
                     if (i == index)
                         deleteCount = noCount;
-                    oldItems[i] = this.items[i + deleteCount];
+                    newItems[i] = this.items[i + deleteCount];
                 }
-                this.items = oldItems;
+                this.items = newItems;
             }
             else
             {

@@ -70,13 +70,13 @@ namespace TalviMex.Manager
 		}
 		#endregion
 		#region Undefined
-		private Term[] _Var;
+		private Term[] _Undefined;
 		/// <summary>
 		/// Не определенные переменные в определении <see cref="Answer"/>.
 		/// </summary>
 		public Term[] Undefined {
-			get { return _Var; }
-			set { _Var = value; }
+			get { return _Undefined; }
+			set { _Undefined = value; }
 		}
 		#endregion
 		#region IsFunction

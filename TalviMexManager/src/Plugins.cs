@@ -47,31 +47,31 @@ namespace TalviMex.Manager
                     foreach (Type i in t.GetInterfaces())
                         if (i.Equals(Type.GetType(typeof(IPlugin).ToString())))
                         {
-                            IPlugin g = (IPlugin)Activator.CreateInstance(t);
-                            g.Initialize();
+                            IPlugin plugin = (IPlugin)Activator.CreateInstance(t);
+                            plugin.Initialize();
 
                             Guid id = new Guid();
                             string title = string.Empty,
                                 desc = string.Empty,
                                 comp = string.Empty;
 
-                            object[] ch = dll.GetCustomAttributes(typeof(GuidAttribute), false);
-                            if (ch.Length > 0)
-                                id = new Guid(((GuidAttribute)ch[0]).Value);
+                            object[] attributes = dll.GetCustomAttributes(typeof(GuidAttribute), false);
+                            if (attributes.Length > 0)
+                                id = new Guid(((GuidAttribute)attributes[0]).Value);
 
-                            ch = dll.GetCustomAttributes(typeof(AssemblyTitleAttribute), false);
-                            if (ch.Length > 0)
-                                title = ((AssemblyTitleAttribute)ch[0]).Title;
+                            attributes = dll.GetCustomAttributes(typeof(AssemblyTitleAttribute), false);
+                            if (attributes.Length > 0)
+                                title = ((AssemblyTitleAttribute)attributes[0]).Title;
 
-                            ch = dll.GetCustomAttributes(typeof(AssemblyDescriptionAttribute), false);
-                            if (ch.Length > 0)
-                                desc = ((AssemblyDescriptionAttribute)ch[0]).Description;
+                            attributes = dll.GetCustomAttributes(typeof(AssemblyDescriptionAttribute), false);
+                            if (attributes.Length > 0)
+                                desc = ((AssemblyDescriptionAttribute)attributes[0]).Description;
 
-                            ch = dll.GetCustomAttributes(typeof(AssemblyCompanyAttribute), false);
-                            if (ch.Length > 0)
-                                comp = ((AssemblyCompanyAttribute)ch[0]).Company;
+                            attributes = dll.GetCustomAttributes(typeof(AssemblyCompanyAttribute), false);
+                            if (attributes.Length > 0)
+                                comp = ((AssemblyCompanyAttribute)attributes[0]).Company;
 
-                            pluginsList.Add(new PluginInfo(g,
+                            pluginsList.Add(new PluginInfo(plugin,
                                 new AssemblyInfo(title, desc, comp, dll.GetName().Version, id),
                                 fileName));
 
@@ -94,13 +94,13 @@ namespace TalviMex.Manager
                                 x.Info.Title, i.Title, i.Version.ToString()));
                     } else
                     {
-                        bool pl = false;
+                        bool found = false;
 
                         foreach (PluginInfo y in pluginsList)
                             if (y != x)
                                 if (i.PublicGuid == y.Info.PublicGuid)
                                 {
-                                    pl = true;
+                                    found = true;
 
                                     if (i.Version > y.Info.Version)
                                         alerts.Add(string.Format(
@@ -111,10 +111,10 @@ namespace TalviMex.Manager
                                 }
 
                         // Plugins of the other files of the folder, matched by their assembly Guid.
-                        Assembly other = pl ? null : PluginsManager.FolderAssembly(fileName, i.PublicGuid);
+                        Assembly other = found ? null : PluginsManager.FolderAssembly(fileName, i.PublicGuid);
                         if (other != null)
                         {
-                            pl = true;
+                            found = true;
 
                             if (i.Version > other.GetName().Version)
                                 alerts.Add(string.Format(
@@ -122,7 +122,7 @@ namespace TalviMex.Manager
                                     x.Info.Title, i.Title, i.Version.ToString()));
                         }
 
-                        if (!pl)
+                        if (!found)
                             alerts.Add(string.Format(
                                 EvaluationException.GetErrorText(Errors.PluginRequiresForPlugin),
                                 x.Info.Title, i.Title, i.Version.ToString(), i.PublicGuid.ToString()));
