@@ -120,7 +120,7 @@ namespace TalviMex.Manager
             if (value == LanguageResource.GetString(LanguageKeys.LanguageDependent)[0]) return true;
             if (value == '°' || value == '\'' || value == '"') return true;
             if (value == '_') return true;
-            if (value == '`' || value == 0x221E) return true;
+            if (value == '`' || value == Symbols.Infinity[0]) return true;
 
             return false;
         }
