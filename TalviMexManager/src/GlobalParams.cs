@@ -666,10 +666,7 @@ namespace TalviMex.Manager
             g = value.G.ToString("X2");
             b = value.B.ToString("X2");
 
-            return "#" +
-                ((r == "00") ? "00" : r) +
-                ((g == "00") ? "00" : g) +
-                ((b == "00") ? "00" : b);
+            return "#" + r + g + b;
         }
 
         /// <summary>
