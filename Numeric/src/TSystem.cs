@@ -247,7 +247,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Sign();
+                C.matrix[i] = matrix[i].Sign();
             return C;
         }
 
@@ -255,7 +255,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Factorial();
+                C.matrix[i] = matrix[i].Factorial();
             return C;
         }
 
@@ -263,7 +263,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Transpose();
+                C.matrix[i] = matrix[i].Transpose();
             return C;
         }
 
@@ -271,7 +271,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Trace();
+                C.matrix[i] = matrix[i].Trace();
             return C;
         }
 
@@ -279,7 +279,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Rank();
+                C.matrix[i] = matrix[i].Rank();
             return C;
         }
 
@@ -287,7 +287,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Determinant();
+                C.matrix[i] = matrix[i].Determinant();
             return C;
         }
 
@@ -295,7 +295,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Arg();
+                C.matrix[i] = matrix[i].Arg();
             return C;
         }
 
@@ -303,7 +303,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Abs();
+                C.matrix[i] = matrix[i].Abs();
             return C;
         }
 
@@ -311,7 +311,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Re();
+                C.matrix[i] = matrix[i].Re();
             return C;
         }
 
@@ -319,7 +319,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Im();
+                C.matrix[i] = matrix[i].Im();
             return C;
         }
 
@@ -327,7 +327,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Max();
+                C.matrix[i] = matrix[i].Max();
             return C;
         }
 
@@ -335,7 +335,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Min();
+                C.matrix[i] = matrix[i].Min();
             return C;
         }
 
@@ -343,7 +343,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Sin();
+                C.matrix[i] = matrix[i].Sin();
             return C;
         }
 
@@ -351,7 +351,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Cos();
+                C.matrix[i] = matrix[i].Cos();
             return C;
         }
 
@@ -359,7 +359,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Tan();
+                C.matrix[i] = matrix[i].Tan();
             return C;
         }
 
@@ -367,7 +367,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Cot();
+                C.matrix[i] = matrix[i].Cot();
             return C;
         }
 
@@ -375,7 +375,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].ASin();
+                C.matrix[i] = matrix[i].ASin();
             return C;
         }
 
@@ -383,7 +383,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].ACos();
+                C.matrix[i] = matrix[i].ACos();
             return C;
         }
 
@@ -391,7 +391,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].ATan();
+                C.matrix[i] = matrix[i].ATan();
             return C;
         }
 
@@ -399,7 +399,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].ACot();
+                C.matrix[i] = matrix[i].ACot();
             return C;
         }
 
@@ -407,7 +407,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].ASinH();
+                C.matrix[i] = matrix[i].ASinH();
             return C;
         }
 
@@ -415,7 +415,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].ACosH();
+                C.matrix[i] = matrix[i].ACosH();
             return C;
         }
 
@@ -423,7 +423,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].ATanH();
+                C.matrix[i] = matrix[i].ATanH();
             return C;
         }
 
@@ -431,7 +431,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].ACotH();
+                C.matrix[i] = matrix[i].ACotH();
             return C;
         }
 
@@ -439,7 +439,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].SinH();
+                C.matrix[i] = matrix[i].SinH();
             return C;
         }
 
@@ -447,7 +447,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].CosH();
+                C.matrix[i] = matrix[i].CosH();
             return C;
         }
 
@@ -455,7 +455,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].TanH();
+                C.matrix[i] = matrix[i].TanH();
             return C;
         }
 
@@ -463,7 +463,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].CotH();
+                C.matrix[i] = matrix[i].CotH();
             return C;
         }
 
@@ -471,7 +471,7 @@ namespace TalviMex.Math.Numeric
         {
             TSystem C = new TSystem(new TNumber[matrix.Length]);
             for (int i = 0; i < matrix.Length; ++i)
-                C.matrix[i] = (TNumber)matrix[i].Ln();
+                C.matrix[i] = matrix[i].Ln();
             return C;
         }
 
