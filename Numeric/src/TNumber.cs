@@ -353,18 +353,16 @@ namespace TalviMex.Math.Numeric {
                                     }
                                 if (zz == null) throw new EvaluationException(Errors.CanNotCalculate);
                                 TComplex M = (TComplex)(g + 2 * zz).Power(new TFraction(1, 2));
-                                TNumber v = (TNumber)0;
                                 TNumber[,] m2 = new TNumber[3, 1];
                                 m2[0, 0] = 1;
                                 m2[1, 0] = 0 - M;
                                 m2[2, 0] = h / (2 * M) + (TNumber)zz;
-                                TMatrix r1 = (TMatrix)(v - (((TNumber)new TMatrix(m2)).PolyRootsByRadicals() + p / 4));
-                                TNumber w = (TNumber)0;
+                                TMatrix r1 = (TMatrix)((TNumber)0 - (((TNumber)new TMatrix(m2)).PolyRootsByRadicals() + p / 4));
                                 TNumber[,] m3 = new TNumber[3, 1];
                                 m3[0, 0] = 1;
                                 m3[1, 0] = (TNumber)M;
                                 m3[2, 0] = (TNumber)zz - h / (2 * M);
-                                TMatrix r2 = (TMatrix)(w - (((TNumber)new TMatrix(m3)).PolyRootsByRadicals() + p / 4));
+                                TMatrix r2 = (TMatrix)((TNumber)0 - (((TNumber)new TMatrix(m3)).PolyRootsByRadicals() + p / 4));
                                 TNumber[,] res = new TNumber[4, 1];
                                 res[0, 0] = r1.unit[0, 0];
                                 res[1, 0] = r1.unit[1, 0];
