@@ -168,7 +168,7 @@ namespace TalviMex.Math.Numeric
 		public override BaseEntry Sub (BaseEntry value)
 		{
 			// Handles scalars and matrices the same way Add does. A TSystem operand first turns
-			// this matrix into a TSystem, and any other kind throws IllegalArgument, because
+			// this matrix into a TSystem, and any other kind throws WrongArguments, because
 			// subtraction cannot swap its operands.
 			if(value is TDouble)
 			{
@@ -630,7 +630,7 @@ namespace TalviMex.Math.Numeric
 		public TNumber Power (TNumber value)
 		{
 			// Only a wrapped TDouble exponent is accepted, and it must be integral; 2.5 throws
-			// InvalidRealArgument.
+			// ArgumentMustBeRealNumber.
 			if(value.obj is TDouble)
 			{
 				double i = value.obj.ToDouble ();
@@ -1869,7 +1869,7 @@ namespace TalviMex.Math.Numeric
 			determinant = (TComplex)((TNumber)determinant / (TNumber)divisor);
 			if(fName == Functions.Solvels || fName == Functions.Rank)
 			{
-				// A zero determinant makes solvels throw MatrixIsNotInvertible; Rank continues
+				// A zero determinant makes solvels throw MatrixNoninvertible; Rank continues
 				// regardless.
 				if((determinant.ToString () == Numbers.Zero) && (fName == Functions.Solvels))
 				{
@@ -2263,7 +2263,7 @@ namespace TalviMex.Math.Numeric
 			int[] Index = new int[0];
 			
 			// Index receives the pivot rows. The LU step does not report singularity; a zero U
-			// diagonal shows up in the inverse step, which then throws MatrixIsNotInvertible.
+			// diagonal makes the inverse step fail, and MatrixNoninvertible is thrown.
 			rmatrixlu (ref A, n, n, ref Index);
 			
 			if(!rmatrixluinverse (ref A, ref Index, n))
@@ -2565,7 +2565,7 @@ namespace TalviMex.Math.Numeric
 			double[] wr;
 			double[] wi;
 			
-			// The polynomial's degree is N - 1; failure to converge throws InvalidRealArgument.
+			// The polynomial's degree is N - 1; failure to converge throws ArgumentMustBeRealNumber.
 			if(!eigenpolyroots (tempArr, N - 1, out wr, out wi))
 			{
 				throw new EvaluationException (Errors.ArgumentMustBeRealNumber);
@@ -3078,7 +3078,7 @@ namespace TalviMex.Math.Numeric
 		/// <summary>Строки матрицы.</summary>
 		public TMatrix Row(int value)
 		{
-			// value counts from 1, and 0 or anything above the row count throws MatrixWrongIndex.
+			// value counts from 1, and 0 or anything above the row count throws NoElementByIndex.
 			// The result is a 1 x cols matrix holding the same element references.
 			if(unit.GetLength (0) < value || value < 1)
 			{
