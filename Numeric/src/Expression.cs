@@ -765,12 +765,12 @@ namespace TalviMex.Math.Numeric
                 foreach (var info in EvaluationPlugins)
                 {
                     if (!info.Enabled) continue;
-                    var res = ((IPluginMathNumericEvaluation)info.Plugin);
+                    var plugin = ((IPluginMathNumericEvaluation)info.Plugin);
                     TNumber result = null;
                     var args = new TNumber[value[count].ChildCount];
                     for (int i = 0, n = args.Length; i < n; i++)
                         args[i] = stack[length - n + i];
-                    if (res.NumericEvaluation(value[count], args, ref result))
+                    if (plugin.NumericEvaluation(value[count], args, ref result))
                     {
                         stack[length - value[count].ChildCount] = result;
                         store.AddDependence(info.Info);
