@@ -52,7 +52,7 @@ namespace SpecialFunctions
 
 		internal static MItem Subs(MItem item, MItem[] from, double[] to)
 		{
-			MItem newItem, graderItem;
+			MItem newItem, plainItem;
 			bool neg, inv;
 			for (int i = from.Length - 1; i >= 0; i--)
 			{
@@ -60,13 +60,13 @@ namespace SpecialFunctions
 				inv = item.Inverse;
 				if (neg || inv)
 				{
-					graderItem = item.GetItemWithOptions(neg, inv);
+					plainItem = item.GetItemWithOptions(neg, inv);
 				}
 				else
 				{
-					graderItem = item;
+					plainItem = item;
 				}
-				if (graderItem.MathEqual(from[i]))
+				if (plainItem.MathEqual(from[i]))
 				{
 					newItem = new MItem(MathMethods.LongNumberSystem(to[i]));
 					if (neg)
