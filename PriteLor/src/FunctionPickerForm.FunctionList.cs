@@ -2,7 +2,7 @@
  * The function list of FunctionPickerForm (as Handheld/Functions.FunctionList.cs is of its twin
  * Functions): choosing a section fills the function list with the built-in functions and those that the
  * enabled plug-ins handle, sorted by name. A function belongs to the sections its Manager tag
- * names; one whose tag names none of the form's sections (Unknown, complex numbers) is Basic.
+ * names; one whose tag names none of the form's sections (Unknown, complex numbers) is Common.
  */
 using System;
 using System.Collections.Generic;
