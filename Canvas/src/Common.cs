@@ -58,30 +58,6 @@ namespace TalviMex.Control
 		NotEditable = 1
 	}
 
-	/// <summary>
-	/// The program's name of <see cref="WorksheetEditStatus"/>; a reference type, as the program keeps
-	/// it in a field that starts as null, and converting to and from the enum both ways.
-	/// </summary>
-	public sealed class CanvasEditStatus
-	{
-		private readonly WorksheetEditStatus value;
-
-		private CanvasEditStatus(WorksheetEditStatus value)
-		{
-			this.value = value;
-		}
-
-		public static implicit operator CanvasEditStatus(WorksheetEditStatus value)
-		{
-			return new CanvasEditStatus(value);
-		}
-
-		public static implicit operator WorksheetEditStatus(CanvasEditStatus value)
-		{
-			return value == null ? WorksheetEditStatus.Editable : value.value;
-		}
-	}
-
 	#endregion
 
 	#region Region capabilities

@@ -57,7 +57,7 @@ namespace TalviMex.Handheld
         /// <summary>
         /// Referenz auf den Worksheet Status.
         /// </summary>
-        public CanvasEditStatus canvasEditStatus = null;
+        public WorksheetEditStatus canvasEditStatus = WorksheetEditStatus.Editable;
 
 
         #region Windows Forms Designer Code
