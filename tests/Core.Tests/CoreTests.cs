@@ -124,7 +124,7 @@ namespace Core.Tests
 		public void PageIsSavedAndOpenedThroughTheFileTypePlugin()
 		{
 			Worksheet sheet = Type("z:=5", "z*2=");
-			sheet.MetaData.Add("ENG", new WorksheetInfo(new WorksheetInfo("Page", "", "", "", "", "")));
+			sheet.MetaData.Add("ENG", new WorksheetInfo("Page", "", "", "", "", ""));
 			string file = Path.Combine(Path.GetTempPath(), "core_" + Guid.NewGuid().ToString("N") + ".sm");
 			try
 			{
