@@ -33,7 +33,7 @@ namespace TalviMex.Handheld
 			GlobalParams.SetLanguage(CultureInfo.CurrentUICulture.ThreeLetterISOLanguageName);
 			GlobalParams.InitUnits();
 			GlobalParams.LoadPlugins(GlobalParams.ApplicationPath);
-			// FunctionNameGuid: the naming of function names that the language file selects.
+			// The naming of function names that the language file selects.
 			GlobalParams.NamingType = GlobalParams.CurrentNamingType;
 			files = args;
 
