@@ -77,7 +77,7 @@ namespace TalviMex.Handheld
                 Worksheet tempWorksheet;
                 Hashtable[] tempLocalizedInfo;
                 int[] tempChosenLocalize;
-                string[] tempLocForDot;
+                string[] tempPathParts;
                 string tempText;
                 WorksheetInfo metaInfo;
                 string[] tempExFiles = System.IO.Directory.GetFiles(GlobalParams.ApplicationPath + "examples", "*.sm");
@@ -123,8 +123,8 @@ namespace TalviMex.Handheld
                     {
                         // With no known language, the bare file name becomes the title and the
                         // other fields are left empty.
-                        tempLocForDot = tempExFiles[i].Split(Path.DirectorySeparatorChar);
-                        metaInfo = new WorksheetInfo(tempLocForDot[tempLocForDot.Length - 1], string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
+                        tempPathParts = tempExFiles[i].Split(Path.DirectorySeparatorChar);
+                        metaInfo = new WorksheetInfo(tempPathParts[tempPathParts.Length - 1], string.Empty, string.Empty, string.Empty, string.Empty, string.Empty);
                     }
                     // When the shown language is not the current one, the second column of its
                     // language row is prefixed in parentheses; e.g. with only ENG present the text
