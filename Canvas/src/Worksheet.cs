@@ -306,7 +306,7 @@ namespace TalviMex.Control
 		#region Regions
 
 		/// <summary>
-		/// Puts a region on the page: at the caret when asked, else where it stands.
+		/// Puts a region on the page: at the caret when it has no place yet, else where it stands.
 		/// </summary>
 		public void InsertRegion(RegionBase region)
 		{
